@@ -1,0 +1,111 @@
+using DorreTia;
+using DorreTia.Monitor;
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Linq;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Threading;
+
+namespace DDM2._0_UX.ViewPage.NetworkKVM;
+
+public class NetworkKvmShowId : Window, IComponentConnector
+{
+	private System.Timers.Timer? _showIdentifyTimer;
+
+	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
+	[DebuggerNonUserCode]
+	internal TextBox TextBoxId;
+
+	private bool _contentLoaded;
+
+	public int pcId = 2;
+
+	public int monId;
+
+	public NetworkKvmShowId()
+	{
+		InitializeComponent();
+	}
+
+	public void SetPcId(int id)
+	{
+		pcId = id + 1;
+	}
+
+	public void SetMonId(int id)
+	{
+		if (id >= 0)
+		{
+			monId = id;
+		}
+		_showIdentifyTimer = new System.Timers.Timer(3000.0);
+		_showIdentifyTimer.AutoReset = false;
+		_showIdentifyTimer.Elapsed += delegate
+		{
+			System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)delegate
+			{
+				Hide();
+			}, DispatcherPriority.Normal, Array.Empty<object>());
+		};
+		_showIdentifyTimer.Start();
+	}
+
+	private void Window_Loaded(object sender, RoutedEventArgs e)
+	{
+		TextBoxId.Text = pcId.ToString();
+		try
+		{
+			int screenCount = ClassMonitorControllerBase.ALLScreens.ToArray().Length;
+			ClassMonitorControllerBase.MonitorInfoEx[] array2 = ClassMonitorControllerBase.GetInstance().MonitorHandle_info.ToArray();
+			if (monId + 1 > screenCount)
+			{
+				return;
+			}
+			var rcMonitor = array2[monId].rcMonitor;
+			int left = rcMonitor.left;
+			int bottom = rcMonitor.bottom;
+			base.Left = left + 100;
+			base.Top = bottom - 100 - base.Height;
+		}
+		catch (Exception ex)
+		{
+			Logger.LogLine(LogLevel.Warn, "[Exception in LogUnhandledException]" + ex.ToString());
+		}
+	}
+
+	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
+	[DebuggerNonUserCode]
+	public void InitializeComponent()
+	{
+		if (!_contentLoaded)
+		{
+			_contentLoaded = true;
+			Uri resourceLocator = new Uri("/DDM;V2.3.2.23;component/viewpage/networkkvm/networkkvmshowid.xaml", UriKind.Relative);
+			System.Windows.Application.LoadComponent(this, resourceLocator);
+		}
+	}
+
+	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
+	[DebuggerNonUserCode]
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	void IComponentConnector.Connect(int connectionId, object target)
+	{
+		switch (connectionId)
+		{
+		case 1:
+			((NetworkKvmShowId)target).Loaded += Window_Loaded;
+			break;
+		case 2:
+			TextBoxId = (TextBox)target;
+			break;
+		default:
+			_contentLoaded = true;
+			break;
+		}
+	}
+}

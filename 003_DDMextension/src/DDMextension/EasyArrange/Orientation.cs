@@ -1,0 +1,11 @@
+namespace DDMextension.EasyArrange
+{
+    /// <summary>
+    /// Horizontal is zero and therefore the default.
+    /// </summary>
+    public enum Orientation
+    {
+        Horizontal,
+        Vertical
+    }
+}

@@ -1,0 +1,8 @@
+namespace DDMextension.Utility
+{
+    public enum AutoOperation
+    {
+        AutoSave,
+        AutoRestore
+    }
+}

@@ -1,0 +1,9 @@
+namespace DDMextension.Utility
+{
+    public enum DCMStatus
+    {
+        Stop,
+        Run,
+        Uninstall,
+    }
+}

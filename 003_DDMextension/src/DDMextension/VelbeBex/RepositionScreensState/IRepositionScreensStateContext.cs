@@ -1,0 +1,7 @@
+namespace DDMextension.VelbeBex.RepositionScreensState
+{
+    public interface IRepositionScreensStateContext
+    {
+        void SetRepositionScreensState(BaseState newState);
+    }
+}

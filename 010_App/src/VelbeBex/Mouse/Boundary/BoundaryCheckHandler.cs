@@ -1,0 +1,209 @@
+/*
+ * Builds the model that decides when the pointer crosses to another machine, and answers position
+ * queries against it. Setup snapshots cluster data under the cluster lock, then picks a model by
+ * setup type: a no-op one for invalid or offline clusters, a split-screen one with rotation and
+ * client slots, or a multiple- or single-display one. Check and HitBoundary take the same lock
+ * that Setup holds while it replaces the model, so queries never run during a rebuild. Any setup
+ * failure falls back to the no-op model.
+ */
+using VelbeBex.Common;
+using VelbeBex.Common.Proto;
+
+namespace VelbeBex.Mouse.Boundary
+{
+    class BoundaryCheckHandler : IBoundary
+    {
+        readonly object _boundaryLock = new();
+        /// <summary>
+        /// Starts as the no-op model, so queries made before the first Setup get its results.
+        /// </summary>
+        IBoundary _boundary = new NoneBoundary();
+        public void Setup(IRemoteOperation core, Common.Cluster cluster, int pbpLayout)
+        {
+            ClusterDataForBoundary clusterData = null;
+            // The cluster is read under the shared cluster lock so it is seen whole; the rest of
+            // setup works on the derived data without holding that lock.
+            lock (Locks.CLUSTER)
+            {
+                clusterData = ClusterDataForBoundary.From(cluster, core.GetMonitorDeviceName(), core.IsClientOnline);
+            }
+            try
+            {
+                lock (_boundaryLock)
+                {
+                    SKvmLog.Debug(clusterData.ToString());
+                    switch (clusterData.Setup)
+                    {
+                        case SetupType.Invalid:
+                        case SetupType.Offline:
+                            _boundary = new NoneBoundary();
+                            break;
+                        case SetupType.Pbp:
+                            SetUpPbp(clusterData, pbpLayout);
+                            break;
+                        case SetupType.MultipleDisplays:
+                            SetupMultipleDisplays(clusterData);
+                            break;
+                        case SetupType.SingleDisplay:
+                            SetupSingleDisplays(clusterData);
+                            break;
+                    }
+                }
+                SKvmLog.Debug(_boundary.ToString());
+            }
+            catch (Exception e)
+            {
+                SKvmLog.Error(e, "Setup boundary failed");
+                // Any exception while deriving the data or building a model leaves the handler on
+                // the no-op model instead of a partly built one.
+                _boundary = new NoneBoundary();
+            }
+        }
+        private void SetUpPbp(ClusterDataForBoundary clusterData, int pbpLayout)
+        {
+            // Portrait maps to 270 and PortraitFlipped to 90, not the reverse; any unrecognized
+            // value is treated as unrotated.
+            MonitorRotation monitorRotation = MonitorRotation.Rotate0;
+            switch (clusterData.Local.ScreenRotation)
+            {
+                case ClientInfo.Types.ScreenRotation.Landscape:
+                    monitorRotation = MonitorRotation.Rotate0;
+                    break;
+                case ClientInfo.Types.ScreenRotation.Portrait:
+                    monitorRotation = MonitorRotation.Rotate270;
+                    break;
+                case ClientInfo.Types.ScreenRotation.LandscapeFlipped:
+                    monitorRotation = MonitorRotation.Rotate180;
+                    break;
+                case ClientInfo.Types.ScreenRotation.PortraitFlipped:
+                    monitorRotation = MonitorRotation.Rotate90;
+                    break;
+                default:
+                    monitorRotation = MonitorRotation.Rotate0;
+                    break;
+            }
+            SKvmLog.Debug($"Set up PBP layout: 0x{pbpLayout:X} Rotation:{monitorRotation}");
+            try
+            {
+                // Without the selected monitor's DPI info there is no real pixel rectangle for the
+                // local slot, so crossing stays off until a later Setup.
+                var monitorDpiInfos = Monitor.PositionManager.GetInstance().GetSelectedMonitorDpiInfos();
+                if (monitorDpiInfos == null)
+                {
+                    SKvmLog.Error("Can't GetSelectedMonitorDpiInfos yet");
+                    _boundary = new NoneBoundary();
+                    return;
+                }
+
+                System.Drawing.Rectangle monitorBounds = monitorDpiInfos.GetRealCoordinate();
+                // Configuration order: layout and rotation first, then the layout adjustment that
+                // also reads cluster data, then the client list is emptied before the local and
+                // remote slots are filled.
+                PbpBoundary pbpBoundary = new PbpBoundary();
+                pbpBoundary.InitLayout(pbpLayout, monitorRotation);
+                pbpBoundary.LayoutWorkaround(pbpLayout, monitorRotation, clusterData);
+                pbpBoundary.ClearClients();
+                // Only the first monitor window is used as the local slot; with none, the local
+                // slot stays unset but remotes are still added.
+                if (clusterData.Local.MonitorWindows.Count > 0)
+                {
+                    SKvmLog.Debug($"Set PBP boundary(local): position={clusterData.Local.MonitorWindows[0]} rect={monitorBounds.Location},{monitorBounds.Size}");
+                    pbpBoundary.SetLocal(clusterData.Local.MonitorWindows[0], clusterData.Local.ClientId, monitorBounds);
+                }
+                else
+                {
+                    SKvmLog.Debug($"Set PBP boundary(local) error: MonitorWindows.Count={clusterData.Local.MonitorWindows.Count}");
+                }
+                foreach (var remote in clusterData.ClientsInOrder)
+                {
+                    // Skips entries whose Item3 is false and the local client itself, so only
+                    // other clients are mapped to slots.
+                    if (remote.Item3
+                        && remote.Item1 != clusterData.Local.ClientId)
+                    {
+                        ClientInfo remoteInfo = remote.Item2;
+                        // A remote needs a non-negative first monitor window to get a slot; for
+                        // example, -1 or an empty list only logs the entry and skips it.
+                        if (remoteInfo.MonitorWindows.Count > 0
+                            && remoteInfo.MonitorWindows[0] >= 0)
+                        {
+                            SKvmLog.Debug($"PBP boundary add: {remoteInfo.MonitorWindows[0]} -> {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, remoteInfo.ClientId))}");
+                            pbpBoundary.AddClient(remoteInfo.MonitorWindows[0], remoteInfo.ClientId);
+                        }
+                        else
+                        {
+                            SKvmLog.Debug($"PBP boundary add remote error: {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, remoteInfo.ClientId))}: " +
+                                $"MonitorWindows.Count={remoteInfo.MonitorWindows.Count} MonitorWindows[0]={(remoteInfo.MonitorWindows.Count > 0 ? remoteInfo.MonitorWindows[0] : -1)}");
+                        }
+                    }
+                }
+                // Assigned only after every step has succeeded, so a throw above never exposes a
+                // half-filled model.
+                _boundary = pbpBoundary;
+            }
+            catch (Exception e)
+            {
+                SKvmLog.Error(e, $"Set up PBP layout(0x{pbpLayout:X}) failed");
+                _boundary = new NoneBoundary();
+            }
+        }
+        private void SetupMultipleDisplays(ClusterDataForBoundary clusterData)
+        {
+            MultipleDisplaysBoundary multipleDisplaysBoundary = new();
+            multipleDisplaysBoundary.InitLayout(clusterData);
+            _boundary = multipleDisplaysBoundary;
+        }
+        private void SetupSingleDisplays(ClusterDataForBoundary clusterData)
+        {
+            SingleDisplaysBoundary multipleDisplaysBoundary = new();
+            multipleDisplaysBoundary.InitLayout(clusterData);
+            _boundary = multipleDisplaysBoundary;
+        }
+
+        /// <summary>
+        /// Holds the lock so a query never sees the model while Setup is replacing it.
+        /// </summary>
+        public BoundaryCheckResult Check(int screenX, int screenY)
+        {
+            BoundaryCheckResult result;
+            lock (_boundaryLock)
+            {
+                result = _boundary.Check(screenX, screenY);
+            }
+            return result;
+        }
+        public bool HitBoundary(int screenX, int screenY)
+        {
+            bool result = false;
+            lock (_boundaryLock)
+            {
+                result = _boundary.HitBoundary(screenX, screenY);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the current model without taking the lock.
+        /// </summary>
+        public override string ToString()
+        {
+            return _boundary.ToString();
+        }
+    }
+    /// <summary>
+    /// Outcome of one boundary check; the defaults (not crossed, position -1, empty client id, zero
+    /// start percentages) describe no crossing.
+    /// </summary>
+    class BoundaryCheckResult
+    {
+        public bool Crossed;
+        public int NewPosition = -1;
+        public string NewClientId = string.Empty;
+        public float StartPercentX;
+        public float StartPercentY;
+        public override string ToString()
+        {
+            return $"{Crossed} {NewPosition} {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, NewClientId))} {StartPercentX} {StartPercentY}";
+        }
+    }
+}

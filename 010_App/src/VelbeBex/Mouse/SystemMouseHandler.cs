@@ -1,0 +1,20 @@
+/*
+ * Passes raw pointer motion events from the hook to the inherited local handler, in that handler's
+ * own event type.
+ */
+using ShareMouseUtility.KVM.RawMouseHooker;
+
+namespace VelbeBex.Mouse
+{
+    class SystemMouseHandler : LocalMouseHandler
+    {
+        public SystemMouseHandler(IRemoteOperation remoteOperation, DragDrop.DragHandler dragHandler) : base(remoteOperation, dragHandler) { }
+
+        public void OnRawMouseMove(object sender, RawMouseHooker.RawMouseMoveEventArgs e)
+        {
+            // Only the X and Y deltas are carried into the new event.
+            LocalRawMouseListenerHandle.RawMouseMoveEventArgs args = new LocalRawMouseListenerHandle.RawMouseMoveEventArgs(e.DeltaX, e.DeltaY);
+            OnRawMouseMove(sender, args);
+        }
+    }
+}

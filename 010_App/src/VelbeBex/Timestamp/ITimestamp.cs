@@ -1,0 +1,14 @@
+using Serilog;
+using VelbeBex.Helpers;
+
+namespace VelbeBex.Timestamp
+{
+    /// <summary>
+    /// Stores one integer timestamp.
+    /// </summary>
+    public interface ITimestamp
+    {
+        public int Get();
+        public void Set(int value);
+    }
+}
