@@ -13,7 +13,7 @@ namespace Generate_ICC
         public bool ApplyICCProfileToOS(string ICCFilePath,string ServiceTag,bool bAssociate)
         {
             List<string> DeviceNames, DeviceKeys;
-            a gen = new a();
+            Generate_ICC_Profile.ApplyProfile gen = new Generate_ICC_Profile.ApplyProfile();
             bool flag = DisplayEnumerator.GetProfiledDisplays(out DeviceNames, out DeviceKeys, ServiceTag);
 
             Logger.WriteLine(Resources.Strings.DecodedString0() + flag.ToString());
@@ -22,7 +22,7 @@ namespace Generate_ICC
             {
                 for (int i = 0; i < DeviceKeys.Count; i++)
                 {
-                    gen.A(ICCFilePath, DeviceKeys[i], bAssociate);
+                    gen.InstallProfileForMonitor(ICCFilePath, DeviceKeys[i], bAssociate);
                 }
                 return true;
             }
