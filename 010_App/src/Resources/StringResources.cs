@@ -13,7 +13,7 @@ namespace Resources
       internal static byte[] EncodedBytes;
       /// <summary>
       /// Holds one slot per accessor, indexed by the same number as the accessor's name. It needs
-      /// at least 2175 slots (0 to 2174), and every slot must start as null so that the first call
+      /// at least 2178 slots (0 to 2177), and every slot must start as null so that the first call
       /// decodes. A slot that is already filled is returned as it is and never checked against the
       /// bytes again, so changing EncodedBytes later does not refresh texts already served.
       /// </summary>
@@ -1159,5 +1159,8 @@ namespace Resources
       public static string qg() { return CachedStrings[2172]; }
       public static string qh() { return CachedStrings[2173]; }
       public static string qi() { return CachedStrings[2174]; }
+      public static string @if() { return CachedStrings[2175]; }
+      public static string @in() { return CachedStrings[2176]; }
+      public static string @is() { return CachedStrings[2177]; }
     }
 }
