@@ -5,7 +5,7 @@ using App.Cluster;
 using Resources;
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
-using VelbeBex.Common.SKvmException;
+using static VelbeBex.Common.SKvmException;
 
 // ReSharper disable InconsistentNaming
 

@@ -8,7 +8,7 @@ using App.Cluster;
 using Resources;
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
-using VelbeBex.Common.SKvmException;
+using static VelbeBex.Common.SKvmException;
 
 
 namespace App.Connection

@@ -7,7 +7,7 @@ using Resources;
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
 using VelbeBex.Common.SKvm;
-using VelbeBex.Common.SKvmException;
+using static VelbeBex.Common.SKvmException;
 using VelbeBex.Net;
 using VelbeBex.Net.Connect;
 using VelbeBex.Net.Ssh;

@@ -7,7 +7,7 @@ using App.Connection;
 using Resources;
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
-using VelbeBex.Common.SKvmException;
+using static VelbeBex.Common.SKvmException;
 using VelbeBex.Net;
 
 // ReSharper disable LocalizableElement

@@ -6,7 +6,7 @@ using App.Connection;
 using Renci.SshNet.Common;
 using Resources;
 using VelbeBex.Common.Proto;
-using VelbeBex.Common.SKvmException;
+using static VelbeBex.Common.SKvmException;
 using VelbeBex.Net;
 using VelbeBex.Net.Connect;
 using VelbeBex.Net.Ssh;

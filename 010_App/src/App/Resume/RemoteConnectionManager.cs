@@ -6,7 +6,7 @@ using VelbeBex;
 using VelbeBex.Common;
 using VelbeBex.Common.Interface;
 using VelbeBex.Common.Proto;
-using VelbeBex.Common.SKvmException;
+using static VelbeBex.Common.SKvmException;
 using System.Collections.Concurrent;
 using VelbeBex.Net.Connect;
 using VelbeBex.Net.Ssh;

@@ -4,7 +4,7 @@ using Renci.SshNet.Common;
 using VelbeBex;
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
-using VelbeBex.Common.SKvmException;
+using static VelbeBex.Common.SKvmException;
 using VelbeBex.Net.Connect;
 using VelbeBex.Net.Ssh;
 using System;

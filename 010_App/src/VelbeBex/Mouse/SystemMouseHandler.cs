@@ -2,7 +2,7 @@
  * Passes raw pointer motion events from the hook to the inherited local handler, in that handler's
  * own event type.
  */
-using ShareMouseUtility.KVM.RawMouseHooker;
+using static ShareMouseUtility.KVM.RawMouseHooker;
 
 namespace VelbeBex.Mouse
 {
