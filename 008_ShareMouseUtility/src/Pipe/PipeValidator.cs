@@ -54,7 +54,7 @@ namespace ShareMouseUtility.Pipe
 
         [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
         [DllImport("Wtsapi32.dll")]
-        public static extern  bool WTSQuerySessionInformation(IntPtr hServer, int sessionId, WTSInfoClass wtsInfoClass, out StringBuilder ppBuffer, out int pBytesReturned);
+        public static extern  bool WTSQuerySessionInformation(IntPtr hServer, int sessionId, WTSInfoClass wtsInfoClass, out IntPtr ppBuffer, out int pBytesReturned);
 
         [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
         [DllImport("wtsapi32.dll")]
@@ -260,12 +260,15 @@ namespace ShareMouseUtility.Pipe
             string result = string.Empty;
             try
             {
-                StringBuilder ppBuffer = new StringBuilder();
                 int activeConsoleSessionId = WTSGetActiveConsoleSessionId();
-                bool success = WTSQuerySessionInformation(IntPtr.Zero, activeConsoleSessionId, WTSInfoClass.WTSUserName, out ppBuffer, out int length);
+                bool success = WTSQuerySessionInformation(IntPtr.Zero, activeConsoleSessionId, WTSInfoClass.WTSUserName, out IntPtr ppBuffer, out int length);
                 if (success && length > 1) // zero terminator
                 {
-                    result = ppBuffer.ToString().Trim();
+                    result = Marshal.PtrToStringAnsi(ppBuffer).Trim();
+                }
+                if (success)
+                {
+                    WTSFreeMemory(ppBuffer);
                 }
             }
             catch (Exception)

@@ -6,6 +6,7 @@ namespace ShareMouseUtility.Security
     using System.Security.AccessControl;
     using System.Security.Cryptography.X509Certificates;
     using Serilog;
+    using AllocMethod = App.Cluster.UnmanagedAllocationKind;
     /// <summary>
     /// Checks executables through Authenticode trust, the publisher name in the signer certificate,
     /// and the install folder.
@@ -34,7 +35,7 @@ namespace ShareMouseUtility.Security
             using (UnmanagedPointer guidPtr = new UnmanagedPointer(Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Guid))), AllocMethod.HGlobal))
             using (UnmanagedPointer wvtDataPtr = new UnmanagedPointer(Marshal.AllocHGlobal(Marshal.SizeOf(typeof(WINTRUST_DATA))), AllocMethod.HGlobal))
             {
-                WINTRUST_DATA wintrust_data = new WINTRUST_DATA(wintrust_file_info);
+                using WINTRUST_DATA wintrust_data = new WINTRUST_DATA(wintrust_file_info);
                 IntPtr pGuid = guidPtr;
                 IntPtr pData = wvtDataPtr;
                 Marshal.StructureToPtr(wintrust_action_generic_verify_v2, pGuid, true);
