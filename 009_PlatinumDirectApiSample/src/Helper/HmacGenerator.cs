@@ -70,7 +70,7 @@ namespace Platinum_DirectApi_Sample.Helper
             }
             finally
             {
-                secureRandom.Dispose();
+                secureRandom?.Dispose();
             }
         }
     }

@@ -9,14 +9,14 @@ namespace Platinum_DirectApi_Sample.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class ResourceStrings {
+    internal class Resources {
 
         private static global::System.Resources.ResourceManager resourceMan;
 
         private static global::System.Globalization.CultureInfo resourceCulture;
 
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal ResourceStrings() {
+        internal Resources() {
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Platinum_DirectApi_Sample.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Platinum_DirectApi_Sample.Properties.ResourceStrings", typeof(ResourceStrings).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Platinum_DirectApi_Sample.Properties.ResourceStrings", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -44,6 +44,133 @@ namespace Platinum_DirectApi_Sample.Properties {
             }
             set {
                 resourceCulture = value;
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to CorrelationId.
+        /// </summary>
+        internal static string CorrelationResponse {
+            get {
+                return ResourceManager.GetString("CorrelationResponse", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to DirectApiCorrelationHeader.
+        /// </summary>
+        internal static string DirectApiCorrelationHeader {
+            get {
+                return ResourceManager.GetString("DirectApiCorrelationHeader", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to DirectApiHostUrl.
+        /// </summary>
+        internal static string DirectApiHostUrl {
+            get {
+                return ResourceManager.GetString("DirectApiHostUrl", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to application/json.
+        /// </summary>
+        internal static string DirectApiMediaTypeHeader {
+            get {
+                return ResourceManager.GetString("DirectApiMediaTypeHeader", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Signature.
+        /// </summary>
+        internal static string DirectApiRequestSignature {
+            get {
+                return ResourceManager.GetString("DirectApiRequestSignature", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to DirectApiSecretKey.
+        /// </summary>
+        internal static string DirectApiSecretkey {
+            get {
+                return ResourceManager.GetString("DirectApiSecretkey", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to maxValue is less than minValue.
+        /// </summary>
+        internal static string ErrorMaxValueNegative {
+            get {
+                return ResourceManager.GetString("ErrorMaxValueNegative", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0}={1}|.
+        /// </summary>
+        internal static string HashUnit {
+            get {
+                return ResourceManager.GetString("HashUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789.
+        /// </summary>
+        internal static string RandomList {
+            get {
+                return ResourceManager.GetString("RandomList", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized resource of type System.Int32.
+        /// </summary>
+        internal static int RandomListIterativeCount {
+            get {
+                object obj = ResourceManager.GetObject("RandomListIterativeCount", resourceCulture);
+                return ((int)(obj));
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Entropy.
+        /// </summary>
+        internal static string RequestEntropy {
+            get {
+                return ResourceManager.GetString("RequestEntropy", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to GeoId.
+        /// </summary>
+        internal static string RequestGeoId {
+            get {
+                return ResourceManager.GetString("RequestGeoId", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to SerialNumber.
+        /// </summary>
+        internal static string RequestSerialNumber {
+            get {
+                return ResourceManager.GetString("RequestSerialNumber", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to signature.
+        /// </summary>
+        internal static string RequestSignature {
+            get {
+                return ResourceManager.GetString("RequestSignature", resourceCulture);
             }
         }
     }
