@@ -13,8 +13,8 @@ namespace DdmCommon
         /// </summary>
         public List<string> GetSupportedMonitorList()
         {
-            // Returns the list held by the network settings as is; callers get that instance, not
-            // a copy built here.
+            // Returns the list as the network settings store it; each call reads a new list, so
+            // passing it back to SetSupportedMonitorList keeps its models.
             var list = DDMNetworkUserSettings.NetworkKVMMonitorList;
             return list;
         }

@@ -1,6 +1,7 @@
+using DdmCommon.VCP;
 using DorreTia;
 using DorreTia.Utility;
-using DorreTia.Utility.MISCLibrary;
+using static DorreTia.Utility.MISCLibrary;
 
 namespace DdmCommon
 {
@@ -46,16 +47,18 @@ namespace DdmCommon
 
             Logger.LogLine(LogLevel.DEBUG, $"[SKVM][MonitorInfoHelper][GetSupportedMonitorInfo] supportedMonitors=[{String.Join(",", supportedMonitors)}]");
             Logger.LogLine(LogLevel.DEBUG, $"[SKVM][MonitorInfoHelper][GetSupportedMonitorInfo] monitorHandles.Count={monitorHandles.Count}");
+            // Index counts supported monitors across all logical handles, in enumeration order.
+            int index = 0;
             foreach (IntPtr monitor in monitorHandles)
             {
                 string deviceName = _monitorUtilities.GetDeviceName(monitor);
                 List<string> deviceIDs = _monitorUtilities.GetDeviceIDs(monitor);
                 Logger.LogLine(LogLevel.DEBUG, $"[SKVM][MonitorInfoHelper][GetSupportedMonitorInfo] deviceIDs=[{String.Join(",", deviceIDs)}]");
-                // Index counts supported monitors per logical handle, starting again at 0 for each
-                // handle, so it is not unique across handles.
-                int index = 0;
-                foreach (string deviceID in deviceIDs)
+                // Read once per handle, for its physical monitors in the order of deviceIDs.
+                List<string> capabilityStrings = null;
+                for (int physicalIndex = 0; physicalIndex < deviceIDs.Count; physicalIndex++)
                 {
+                    string deviceID = deviceIDs[physicalIndex];
                    if (_monitorUtilities.IsTorritixMonitor(deviceID))
                     {
                         string modelName = _monitorUtilities.GetModelName(deviceID);
@@ -73,6 +76,12 @@ namespace DdmCommon
                         Logger.LogLine(LogLevel.DEBUG, $"[SKVM][MonitorInfoHelper][GetSupportedMonitorInfo] serialNo=" + serialNumber + ", serviceTag=" + serviceTag);
                         MonitorInfo monitorInfo = new MonitorInfo(modelName, serialNumber, serviceTag, deviceName);
                         monitorInfo.Index = index;
+                        // The monitor's own VCP codes, read over DDC/CI behind a cache.
+                        capabilityStrings ??= _monitorUtilities.GetCapabilityStrings(monitor);
+                        monitorInfo.Capability = new Capability(physicalIndex < capabilityStrings.Count ? capabilityStrings[physicalIndex] : "");
+                        VcpCache vcpCache = new VcpCache(new DdcCiVcp(_monitorUtilities, monitor, physicalIndex, monitorInfo.Capability));
+                        vcpCache.Fetch();
+                        monitorInfo.VCP = vcpCache;
                         index++;
                         MOs.Add(monitorInfo);
                     }

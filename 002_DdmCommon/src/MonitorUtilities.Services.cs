@@ -19,6 +19,11 @@ namespace DdmCommon
         string GetDeviceName(nint hMonitor);
         uint GetPhysicalMonitorCount(nint hMonitor);
         List<string> GetCapabilityStrings(nint hMonitor);
+        /// <summary>
+        /// Read and write a VCP code of one physical monitor (by its position under hMonitor).
+        /// </summary>
+        (bool success, int value) GetVcpValue(nint hMonitor, int physicalIndex, byte code);
+        bool SetVcpValue(nint hMonitor, int physicalIndex, byte code, int value);
         List<string> GetDeviceIDs(nint hMonitor);
         List<string> GetModelNames(nint hMonitor);
         string GetModelName(string deviceID);

@@ -1,8 +1,5 @@
 using System.Runtime.InteropServices;
 using System.Text;
-using DorreTia.Definitions;
-using DorreTia.Extensions;
-using DorreTia.VCP.Receive;
 using Microsoft.Win32;
 
 namespace DdmCommon
@@ -101,6 +98,28 @@ namespace DdmCommon
             IntPtr hMonitor,
             uint dwPhysicalMonitorArraySize,
             [Out] PHYSICAL_MONITOR[] pPhysicalMonitorArray);
+
+        [DllImport("dxva2.dll", SetLastError = true)]
+        [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
+        public static extern bool DestroyPhysicalMonitors(
+            uint dwPhysicalMonitorArraySize,
+            PHYSICAL_MONITOR[] pPhysicalMonitorArray);
+
+        [DllImport("dxva2.dll", SetLastError = true)]
+        [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
+        public static extern bool GetVCPFeatureAndVCPFeatureReply(
+            IntPtr hMonitor,
+            byte bVCPCode,
+            IntPtr pvct,
+            out uint pdwCurrentValue,
+            out uint pdwMaximumValue);
+
+        [DllImport("dxva2.dll", SetLastError = true)]
+        [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
+        public static extern bool SetVCPFeature(
+            IntPtr hMonitor,
+            byte bVCPCode,
+            uint dwNewValue);
 
         [DllImport("dxva2.dll", SetLastError = true)]
         [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
@@ -252,7 +271,51 @@ namespace DdmCommon
                 }
                 result.Add(capabilitiesString.ToString());
             }
+            // The handles opened above are released here, once all strings are read.
+            DestroyPhysicalMonitors(monitorsArraySize, physicalMonitors);
             return result;
+        }
+
+        /// <summary>
+        /// Reads a VCP code of the physical monitor at physicalIndex under hMonitor over DDC/CI.
+        /// </summary>
+        public (bool success, int value) GetVcpValue(IntPtr hMonitor, int physicalIndex, byte code)
+        {
+            uint current = 0;
+            bool success = WithPhysicalMonitor(hMonitor, physicalIndex,
+                hPhysical => GetVCPFeatureAndVCPFeatureReply(hPhysical, code, IntPtr.Zero, out current, out _));
+            return (success, success ? (int)current : 0);
+        }
+
+        /// <summary>
+        /// Writes a VCP code of the physical monitor at physicalIndex under hMonitor over DDC/CI.
+        /// </summary>
+        public bool SetVcpValue(IntPtr hMonitor, int physicalIndex, byte code, int value)
+        {
+            return WithPhysicalMonitor(hMonitor, physicalIndex,
+                hPhysical => SetVCPFeature(hPhysical, code, (uint)value));
+        }
+
+        /// <summary>
+        /// Opens the physical monitors of hMonitor, runs the call on the one at physicalIndex and
+        /// releases them all again; false when the monitor is gone or the call fails.
+        /// </summary>
+        private bool WithPhysicalMonitor(IntPtr hMonitor, int physicalIndex, Func<IntPtr, bool> call)
+        {
+            uint count = 0;
+            if (!GetNumberOfPhysicalMonitorsFromHMONITOR(hMonitor, ref count) || physicalIndex < 0 || physicalIndex >= count)
+                return false;
+            var physicalMonitors = new PHYSICAL_MONITOR[count];
+            if (!GetPhysicalMonitorsFromHMONITOR(hMonitor, count, physicalMonitors))
+                return false;
+            try
+            {
+                return call(physicalMonitors[physicalIndex].hPhysicalMonitor);
+            }
+            finally
+            {
+                DestroyPhysicalMonitors(count, physicalMonitors);
+            }
         }
 
         /// <summary>

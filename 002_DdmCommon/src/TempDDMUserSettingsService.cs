@@ -38,9 +38,8 @@ namespace DdmCommon
         {
             try
             {              
-                // Appends rather than replaces, so saving the same list again duplicates its
-                // lines.
-                File.AppendAllLines(monitorListFilePath, list);
+                // Replaces the file, so it holds exactly the list given.
+                File.WriteAllLines(monitorListFilePath, list);
             }
             catch (Exception ex)
             {

@@ -20,6 +20,9 @@ namespace DdmCommon.VCP
             PIPPBPVideoSwap = 0xe5,
             MiscBitSupport1 = 0xF1,         
             USBUpstreamAssociation = 0xE7,
+            // No line of the first commit gives this code; the value only has to differ from the
+            // others, which the switches that name it need.
+            USBCSwitch = 0xE6,
         }
 
         public enum PipPbpVideoSwapArgs : int
@@ -59,6 +62,10 @@ namespace DdmCommon.VCP
         /// </summary>
         public enum InputSelectName
         {
+            /// <summary>
+            /// No source, or the source is unknown.
+            /// </summary>
+            NONE = 0,
             VGA1 = 1,
             VGA2 = 2,
             DVI1 = 3,

@@ -58,7 +58,7 @@ namespace DdmCommon.VCP
 
             int source = DivideInputSelect(value).commandInputSource;
             source = ConvertSource(source);
-            // Returns NONE for undefined values, but a raw 0 passes and is cast as is.
+            // Returns NONE for undefined values; a raw 0 is NONE as well.
             if (!ValidInputSourceOrZero(source))
                 return InputSelectName.NONE;
 

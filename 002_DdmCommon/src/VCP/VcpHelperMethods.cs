@@ -14,7 +14,8 @@ namespace DdmCommon.VCP
 
         public static bool ValidInputSource(int source)
         {
-            return Enum.IsDefined(typeof(InputSelectName), source);
+            // NONE is defined but is no source.
+            return source != (int)InputSelectName.NONE && Enum.IsDefined(typeof(InputSelectName), source);
         }
 
         /// <summary>

@@ -1,0 +1,87 @@
+using System.Text.Json;
+
+namespace DorreTia.Utility
+{
+    /// <summary>
+    /// The user's network KVM settings, kept as JSON in "DDMNetworkUserSettings.json" under
+    /// ProgramDataHandler.UserProfilePth. Each read goes to the file, each change is saved at once.
+    /// </summary>
+    public static class DDMNetworkUserSettings
+    {
+        private class Settings
+        {
+            public List<string> NetworkKVMMonitorList { get; set; } = new List<string>();
+        }
+
+        private static readonly object _lock = new object();
+
+        private static string FilePath => Path.Combine(ProgramDataHandler.UserProfilePth, "DDMNetworkUserSettings.json");
+
+        /// <summary>
+        /// Model names of the monitors the network KVM supports, as stored; a new list on each
+        /// read.
+        /// </summary>
+        public static List<string> NetworkKVMMonitorList
+        {
+            get
+            {
+                lock (_lock)
+                    return Load().NetworkKVMMonitorList;
+            }
+        }
+
+        public static void clearNetworkKVMMonitorList()
+        {
+            lock (_lock)
+            {
+                Settings settings = Load();
+                settings.NetworkKVMMonitorList.Clear();
+                Save(settings);
+            }
+        }
+
+        public static void addNetworkKVMMonitorList(string modelName)
+        {
+            lock (_lock)
+            {
+                Settings settings = Load();
+                settings.NetworkKVMMonitorList.Add(modelName);
+                Save(settings);
+            }
+        }
+
+        private static Settings Load()
+        {
+            try
+            {
+                if (File.Exists(FilePath))
+                {
+                    Settings settings = JsonSerializer.Deserialize<Settings>(File.ReadAllText(FilePath));
+                    if (settings != null)
+                    {
+                        settings.NetworkKVMMonitorList ??= new List<string>();
+                        return settings;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.LogLine(LogLevel.ERROR, $"[DDMNetworkUserSettings] read {FilePath}: {ex.Message}");
+            }
+            return new Settings();
+        }
+
+        private static void Save(Settings settings)
+        {
+            try
+            {
+                Directory.CreateDirectory(ProgramDataHandler.UserProfilePth);
+                File.WriteAllText(FilePath, JsonSerializer.Serialize(settings));
+            }
+            catch (Exception ex)
+            {
+                Logger.LogLine(LogLevel.ERROR, $"[DDMNetworkUserSettings] write {FilePath}: {ex.Message}");
+            }
+        }
+    }
+}
