@@ -1,11 +1,11 @@
 /*
  * Runs input sharing for the logon session. Start checks the ports, builds a fresh cluster around
- * the local client and routes cluster and system events to InternalEventsHandler. It then starts
+ * the local client and routes cluster and system events to ClusterEventHandler. It then starts
  * security, the input hooks, the listener and, unless security is locked, discovery. Stop and a
  * failed Start both undo this through Cleanup. Hooked keys and mouse moves come back through
  * RedirectKeyToActive, RedirectMouseToActive and the ChangeActive paths, which turn them into
  * cluster commands for the active client. Almost all reads and writes of the shared Cluster happen
- * under Locks.CLUSTER, and UI status goes out through StatusUpdated after connection or membership
+ * under SyncLocks.CLUSTER, and UI status goes out through StatusUpdated after connection or membership
  * changes.
  */
 using VelbeBex.Clipboard;
@@ -35,24 +35,27 @@ using static VelbeBex.Common.SKvmException;
 using static ShareMouseUtility.Service.ServiceControlManager;
 using Keys = System.Windows.Forms.Keys;
 using static ShareMouseUtility.KVM.RawMouseHooker;
+using App.Cluster;
+using App.Connection;
+using App.Resume;
 
 namespace VelbeBex
 {
     /// <summary>
-    /// Implements IRemoteOperation so the hookers, handlers and managers built here can call back
+    /// Implements IClusterOperations so the hookers, handlers and managers built here can call back
     /// into it. One instance can go through several Start and Stop cycles: the objects made in the
     /// constructor are reused, and the cluster and request handlers are rebuilt on each Start.
     /// </summary>
-    internal class SKvmLogonCore : IRemoteOperation
+    internal class SKvmLogonCore : IClusterOperations
     {
         /// <summary>
         /// Turns Windows Keys values into VirtualKey values for RedirectKeyToActive.
-        /// VirtualKey.Noconvert means the key has no mapping, and such keys are dropped.
+        /// VirtualKey.InvalidKey means the key has no mapping, and such keys are dropped.
         /// </summary>
-        private readonly VirtualKeyMapper _keyMapper = new();
+        private readonly KeyMapper _keyMapper = new();
         /// <summary>
         /// Built with Enable set to false, so drag handling starts switched off. The same instance
-        /// goes to SystemMouseHandler and RemoteRequestHandler, so a change to Enable affects both.
+        /// goes to SystemMouseHandler and ClusterCommandHandler, so a change to Enable affects both.
         /// </summary>
         private readonly DragHandler _dragHandler;
         private readonly LocalMouseHooker _localMouseHooker;
@@ -74,10 +77,10 @@ namespace VelbeBex
         private Common.Cluster _cluster;
         public IDisplayRecentClusterManager RecentClusterManager { get; private set; }
         private Net.IRemoteConnectionManager _remoteConnectionManager;
-        private RemoteRequestHandler _remoteRequestHandler;
+        private ClusterCommandHandler _remoteRequestHandler;
         private DiscoveryManager _discoveryManager;
 
-        private InternalEventsHandler _internalEventsHandler;
+        private ClusterEventHandler _internalEventsHandler;
         /// <summary>
         /// Set to true only at the end of a successful Start and to false in Stop. A Start that
         /// fails port checks or throws leaves it false.
@@ -97,11 +100,11 @@ namespace VelbeBex
         private string scanNetworkInterfaceId = null;
         private readonly SKvmSystemManager _systemManager;
         private readonly ISKvmSettings _settings;
-        private readonly SecurityManagerLogon _securityManager;
+        private readonly MachineLevelAuthenticator _securityManager;
 
 
         /// <summary>
-        /// Copied into SKvmLog.IsPrivacyLog at each Start. CheckPrivacyFlag must therefore run
+        /// Copied into Logger.IsPrivacyLog at each Start. CheckPrivacyFlag must therefore run
         /// before Start for a change to apply to that session's log.
         /// </summary>
         private bool _isPrivacyLog = false;
@@ -148,8 +151,8 @@ namespace VelbeBex
 
             // The security and connection managers are created once here and reused by every Start
             // and Stop, unlike the cluster and request handlers.
-            _securityManager = new SecurityManagerLogon(this, _systemManager, _settings);
-            _remoteConnectionManager = new RemoteConnectionManager(this, new RemoteConnectionManager.ConnectionBuilder(), new JoinHandler());
+            _securityManager = new MachineLevelAuthenticator(this, _systemManager, _settings);
+            _remoteConnectionManager = new RemoteConnectionManager(this, new RemoteConnectionManager.SshConnectionBuilder(), new JoinCommandHandler());
 
             _dragHandler = new DragHandler(this, null, null)
             {
@@ -163,9 +166,9 @@ namespace VelbeBex
 
             _systemMouseKeyboardHooker = new Service.SystemMouseKeyboardHooker(_localKeyboardHooker, _localMouseHooker, _systemRawMouseHooker);
 
-            // Only sets where logs go. Logging itself begins with SKvmLog.Start inside Start.
-            SKvmLog.SetLogFolder(settings.LogFolder);
-            SKvmLog.SetLogFilePrefix(settings.LogFilePrefix);
+            // Only sets where logs go. Logging itself begins with Logger.Start inside Start.
+            Logger.SetLogFolder(settings.LogFolder);
+            Logger.SetLogFilePrefix(settings.LogFilePrefix);
         }
 
         public void Start()
@@ -174,14 +177,14 @@ namespace VelbeBex
             // from being set up twice.
             if (Running)
             {
-                SKvmLog.Debug("SKVM already started");
+                Logger.LogDebug("SKVM already started");
                 return;
             }
 
-            // The privacy flag is set before SKvmLog.Start so that the first messages of the
+            // The privacy flag is set before Logger.Start so that the first messages of the
             // session already use it.
-            SKvmLog.IsPrivacyLog = _isPrivacyLog;
-            SKvmLog.Start();
+            Logger.IsPrivacyLog = _isPrivacyLog;
+            Logger.Start();
 
             _networkPort = _settings.NetworkPort;
             _networkWritePort = _settings.NetworkWritePort;
@@ -191,7 +194,7 @@ namespace VelbeBex
             // method returns without throwing, so callers must check Running to learn the result.
             if (!CheckPortsAreValid())
             {
-                SKvmLog.Stop();
+                Logger.Shutdown();
                 return;
             }
 
@@ -206,32 +209,32 @@ namespace VelbeBex
 
             // Both handlers receive the new cluster, so they must be created after it and again on
             // every Start.
-            _remoteRequestHandler = new RemoteRequestHandler(this, _cluster, _remoteConnectionManager, _dragHandler, null, null, _securityManager, null, _systemManager);
-            _internalEventsHandler = new InternalEventsHandler(this, _cluster, _remoteConnectionManager, _remoteRequestHandler, _localKeyboardHandler, _systemMouseHandler, _systemManager, null);
+            _remoteRequestHandler = new ClusterCommandHandler(this, _cluster, _remoteConnectionManager, _dragHandler, null, null, _securityManager, null, _systemManager);
+            _internalEventsHandler = new ClusterEventHandler(this, _cluster, _remoteConnectionManager, _remoteRequestHandler, _localKeyboardHandler, _systemMouseHandler, _systemManager, null);
 
             // From here on, changes to the active client, removed remotes and arrangement reach
-            // InternalEventsHandler. These handlers are attached to the new cluster object made
+            // ClusterEventHandler. These handlers are attached to the new cluster object made
             // above.
-            _cluster.OnActiveClientChanged += _internalEventsHandler.OnActiveClientChanged;
+            _cluster.OnActiveClientChanged += _internalEventsHandler.OnActiveClusterChanged;
             _cluster.OnRemoteClientRemoved += _internalEventsHandler.OnRemoteClientRemoved;
             _cluster.OnArrangementChanged += _internalEventsHandler.OnArrangementChanged;
 
            
             // These subscriptions are added on every Start.
-            _systemManager.Disconnect += _internalEventsHandler.OnDisconnect;
+            _systemManager.Disconnect += _internalEventsHandler.OnSessionRefresh;
             _systemManager.DisplayChanged += _internalEventsHandler.OnDisplayChanged;
-            _systemManager.UpdateAll += _internalEventsHandler.OnUpdateMyPositionToRemotes;
+            _systemManager.UpdateAll += _internalEventsHandler.OnClusterRefreshed;
             _systemManager.NetworkChanged += OnNetworkChanged;
 
-            var discoveryReportCollector = new DiscoveryReportCollector();
+            var discoveryReportCollector = new DiscoveryReportStore();
             _discoveryManager = new DiscoveryManager(this, discoveryReportCollector);
-            _discoveryManager.OnSecurityLockChanged += _securityManager.OnSecurityLockChanged;
+            _discoveryManager.OnSecurityLockChanged += _securityManager.ApplySecurityLock;
 
             try
             {
                 // Security starts before the hooks and the listener, so it is running before any
                 // peer can connect.
-                _securityManager.Start();
+                _securityManager.RefreshSecurityState();
 
                 HookKeyboardAndMouse();
 
@@ -253,17 +256,17 @@ namespace VelbeBex
             {
                 // Cleanup undoes whatever part of the start succeeded, and the exception is then
                 // rethrown to the caller with Running still false.
-                SKvmLog.Error(e, "SKVM Start error");
+                Logger.LogError(e, "SKVM Start error");
                 Cleanup();
 
-                SKvmLog.Stop();
+                Logger.Shutdown();
                 throw;
             }
 
             // The UI gets the new status before Running turns true and Started is raised.
             UpdateUI();
             Running = true;
-            SKvmLog.Information($"SKVM started with networkPort={_networkPort} networkWritePort={_networkWritePort} contentTransferPort={_contentTransferPort}");
+            Logger.LogInfo($"SKVM started with networkPort={_networkPort} networkWritePort={_networkWritePort} contentTransferPort={_contentTransferPort}");
             Started?.Invoke(this, null);
         }
 
@@ -282,7 +285,7 @@ namespace VelbeBex
             }
             catch (Exception)
             {
-                SKvmLog.Error("An error occurred while finding the resource string: " + resourceName);
+                Logger.LogError("An error occurred while finding the resource string: " + resourceName);
                 return resourceName;
             }
         }
@@ -295,25 +298,25 @@ namespace VelbeBex
         {
             if (_networkPort == _networkWritePort || _networkPort == _contentTransferPort || _networkWritePort == _contentTransferPort )
             {
-                SKvmLog.Error($"Network Port {_networkPort}, Network Write Port {_networkWritePort}, and Content Transfer Port {_contentTransferPort} must be different");
+                Logger.LogError($"Network Port {_networkPort}, Network Write Port {_networkWritePort}, and Content Transfer Port {_contentTransferPort} must be different");
                 return false;
             }
 
             if (_networkPort < 1024 || _networkPort>  49151)
             {
-                SKvmLog.Error($"Network port {_networkPort} must be 1024 to 49151");
+                Logger.LogError($"Network port {_networkPort} must be 1024 to 49151");
                 return false;
             }
 
             if (_networkWritePort < 1024 || _networkWritePort > 49151)
             {
-                SKvmLog.Error($"Network write port {_networkWritePort} must be 1024 to 49151");
+                Logger.LogError($"Network write port {_networkWritePort} must be 1024 to 49151");
                 return false;
             }
 
             if (_contentTransferPort < 1024 || _contentTransferPort > 49151)
             {
-                SKvmLog.Error($"Content Transfer port {_contentTransferPort} must be 1024 to 49151");
+                Logger.LogError($"Content Transfer port {_contentTransferPort} must be 1024 to 49151");
                 return false;
             }
 
@@ -368,7 +371,7 @@ namespace VelbeBex
         /// </summary>
         public void resetCluster()
         {
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                 _cluster.Clear(); //Reset cluster status
                 _cluster.ClusterName = GenerateClusterName();
@@ -386,7 +389,7 @@ namespace VelbeBex
         /// </summary>
         public void ClearCluster()
         {
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                 _cluster.Clear();
             }
@@ -418,7 +421,7 @@ namespace VelbeBex
 
                 HotkeyInfo hotkeyInfo;
                 HotkeyFormatUtils.ToHotkeyInfo(keyList, hotkeyFunction, WindowsTimestamp.GetInstance().Get(), out hotkeyInfo);
-                lock (Locks.CLUSTER)
+                lock (SyncLocks.CLUSTER)
                 {
                     _cluster.SetHotkey(hotkeyFunction, hotkeyInfo);
                 }
@@ -436,7 +439,7 @@ namespace VelbeBex
 
                 HotkeyInfo hotkeyInfo;
                 HotkeyFormatUtils.ToHotkeyInfo(keyList, hotkeyFunction, WindowsTimestamp.GetInstance().Get(), out hotkeyInfo);
-                lock (Locks.CLUSTER)
+                lock (SyncLocks.CLUSTER)
                 {
                     _cluster.SetHotkey(hotkeyFunction, hotkeyInfo);
                 }
@@ -485,7 +488,7 @@ namespace VelbeBex
             // than once.
             if (!Running)
             {
-                SKvmLog.Debug("SKVM already stopped");
+                Logger.LogDebug("SKVM already stopped");
                 return;
             }
 
@@ -495,8 +498,8 @@ namespace VelbeBex
             Cleanup();
             UpdateUI();
             Running = false;
-            SKvmLog.Information("SKVM stopped");
-            SKvmLog.Stop();
+            Logger.LogInfo("SKVM stopped");
+            Logger.Shutdown();
             Stopped?.Invoke(this, null);
         }
 
@@ -510,7 +513,7 @@ namespace VelbeBex
             DisconnectSelf();
             UnHookKeyboardAndMouse();
             _remoteConnectionManager.StopListen();
-            _securityManager.Stop();
+            _securityManager.StopAndClearKeys();
             _discoveryManager.Stop();
             _cluster.Clear();
 
@@ -521,7 +524,7 @@ namespace VelbeBex
         {
             // The disconnect command names the local client both as the client leaving and as the
             // sender, with reason UserRequest.
-            var cmd = ClusterCommands.NewDisconnect(_cluster.ClusterId, _cluster.Local.ClientId, CommandDisconnect.Types.DisconnectReason.UserRequest, _cluster.Local.ClientId);
+            var cmd = BaseCommandFactory.NewDisconnect(_cluster.ClusterId, _cluster.Local.ClientId, CommandDisconnect.Types.DisconnectReason.UserRequest, _cluster.Local.ClientId);
 
 
             // Sent to every connected remote, and waits for their responses before Cleanup goes
@@ -545,17 +548,17 @@ namespace VelbeBex
         /// <summary>
         /// Requires a RemoteConnection; any other IRemoteConnection throws InvalidCastException at
         /// the cast. Incoming requests and close events from the connection are sent to
-        /// InternalEventsHandler before the connection is registered.
+        /// ClusterEventHandler before the connection is registered.
         /// </summary>
         public void SetRemoteConnection(string clientId, IRemoteConnection connection)   //call by case 2
         {
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
-                SKvmLog.Debug("Set remote connection clientId=" +
-                    SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, clientId)));
+                Logger.LogDebug("Set remote connection clientId=" +
+                    Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, clientId)));
                 var c = ((RemoteConnection)connection);
-                c.OnRequestReceived += _internalEventsHandler.HandleReceivedRequest;
-                c.OnClosed += _internalEventsHandler.HandleClosedConnection;
+                c.OnRequestReceived += _internalEventsHandler.ProcessRequest;
+                c.OnClosed += _internalEventsHandler.OnRemoteConnectionClosed;
 
                 RemoteClient tmp = _cluster.GetRemote(clientId);
                 if (tmp != null)
@@ -583,7 +586,7 @@ namespace VelbeBex
         /// </summary>
         public void SetCluster(ClusterState newCluster, ClusterData clusterData, IPEndPoint preferredLocalEp)   //call by case 2
         {
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                 _cluster.InitCluster(newCluster.ClusterId, clusterData.ClusterName, newCluster.Setup, preferredLocalEp);
                 UpdateClusterAll(newCluster, clusterData);
@@ -599,7 +602,7 @@ namespace VelbeBex
         /// </summary>
         public void UpdateClusterAll(ClusterState newCluster, ClusterData clusterData)  //call by case 3
         {
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
 
                 if (_cluster.ClusterId != newCluster.ClusterId)
@@ -623,7 +626,7 @@ namespace VelbeBex
         public void UpdateClusterState(ClusterState newCluster)  //call by case 3
         {
 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                
                 if (_cluster.ClusterId != newCluster.ClusterId)
@@ -647,7 +650,7 @@ namespace VelbeBex
         public void UpdateClusterData(ClusterData clusterData)  //call by case 3
         {
 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
 
                 if (_cluster.ClusterId != clusterData.ClusterId)
@@ -714,10 +717,10 @@ namespace VelbeBex
         {
             // Reads the status and raises Identify while holding the cluster lock, so subscribers
             // get a status that matches the cluster at that moment.
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
 
-                SKvmLog.Debug("Handle Identify");
+                Logger.LogDebug("Handle Identify");
                 var newStatus = GetStatus();
 
                 Identify?.Invoke(this, newStatus);
@@ -728,7 +731,7 @@ namespace VelbeBex
 
         public void HandleNotifyError(ErrorType error)
         {
-            SKvmLog.Debug("Handle notify error");
+            Logger.LogDebug("Handle notify error");
             // Only ClipboardDataExceededMaxSize leads to a user notification. Every other error is
             // only logged.
             if (error == ErrorType.ClipboardDataExceededMaxSize)
@@ -745,15 +748,15 @@ namespace VelbeBex
         public SKvmStatusForUi GetStatus()
         {
 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
 
-                SKvmLog.Debug("Update UI");
+                Logger.LogDebug("Update UI");
                 SKvmStatusForUi uiStatus = new();
 
                 if (_cluster != null)
                 {
-                    SKvmLog.Debug(_cluster.ToString());
+                    Logger.LogDebug(_cluster.ToString());
                     uiStatus = _cluster.GetUiStatus();
                 }
                 uiStatus.PxPMode = _systemManager.PbpLayout;
@@ -773,16 +776,16 @@ namespace VelbeBex
 
                 // Online ids pass through the privacy formatter before logging, so the log follows
                 // the IsPrivacyLog setting.
-                var strIDs = onlineRemotes.ConvertAll(x => SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, x)));
+                var strIDs = onlineRemotes.ConvertAll(x => Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, x)));
 
-                SKvmLog.Debug("Online remotes = [" + String.Join(", ", strIDs) + "]");
+                Logger.LogDebug("Online remotes = [" + String.Join(", ", strIDs) + "]");
                 return uiStatus;
             }
         }
 
         public void StartDragOnActive(DragData data)
         { 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
 
                 // A null command means the drag data produced nothing to send, and then the active
@@ -801,19 +804,19 @@ namespace VelbeBex
 
         public void RedirectKeyToActive(CommandKeyboard.Types.SubType type, Keys winKey)
         { 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
 
                 // Keys with no VirtualKey mapping are logged and dropped, so the active client
                 // never sees them.
-                VirtualKey kvmKey = _keyMapper.ToKvmKey(winKey);
-                if (kvmKey == VirtualKey.Noconvert)
+                VirtualKey kvmKey = _keyMapper.ToVirtualKey(winKey);
+                if (kvmKey == VirtualKey.InvalidKey)
                 {
-                    SKvmLog.Error($"Failed to map win key to kvm key winKey={winKey}");
+                    Logger.LogError($"Failed to map win key to kvm key winKey={winKey}");
                     return;
                 }
 
-                var cmd = ClusterCommands.NewKeyboard(_cluster.ClusterId, type, kvmKey);
+                var cmd = BaseCommandFactory.NewKeyboard(_cluster.ClusterId, type, kvmKey);
                 _remoteConnectionManager.Send(_cluster.ActiveClientId, cmd);
 
 
@@ -823,12 +826,12 @@ namespace VelbeBex
         public void RedirectMouseToActive(CommandMouse.Types.SubType type, int dx, int dy, int delta)
         {
     
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
 
                 // dx and dy are passed as given, together with the wheel delta, in a single
                 // command to the current active client.
-                var cmd = ClusterCommands.NewMouse(_cluster.ClusterId, type, dx, dy, delta);
+                var cmd = BaseCommandFactory.NewMouse(_cluster.ClusterId, type, dx, dy, delta);
                 _remoteConnectionManager.Send(_cluster.ActiveClientId, cmd);
 
             }
@@ -841,21 +844,21 @@ namespace VelbeBex
         /// </summary>
         public void ChangeActiveByMouseCrossing(string newActiveClientId, float startPercentX, float startPercentY)
         { 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
 
                 if (!_cluster.IsActive() || string.IsNullOrWhiteSpace(newActiveClientId))
                 {
                     return;
                 }
-                SKvmLog.Debug("Change active by Mouse crossing newActiveId=" +
-                    SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, newActiveClientId)));
+                Logger.LogDebug("Change active by Mouse crossing newActiveId=" +
+                    Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, newActiveClientId)));
                 ChangeActive(CommandSetActive.Types.ActiveReason.MouseCrossing, newActiveClientId, startPercentX, startPercentY);
             }
         }
 
         /// <summary>
-        /// Callers hold Locks.CLUSTER when they call this. The active client changes only when the
+        /// Callers hold SyncLocks.CLUSTER when they call this. The active client changes only when the
         /// target is online and is not already active.
         /// </summary>
         private void ChangeActive(CommandSetActive.Types.ActiveReason reason, string newActiveClientId, float startPercentX, float startPercentY)
@@ -874,7 +877,7 @@ namespace VelbeBex
             targetActive = (reason == CommandSetActive.Types.ActiveReason.ChangeSource) ? false : targetActive;
             if (targetOff || targetActive)
             {
-                SKvmLog.Error("ChangeActive: target offline or target already active");
+                Logger.LogError("ChangeActive: target offline or target already active");
                 return;
             }
 
@@ -887,7 +890,7 @@ namespace VelbeBex
 
             // The command carries the current term, and the local term then goes up by one. For
             // example, term 7 is broadcast and the local cluster moves to term 8.
-            var cmd = ClusterCommands.NewSetActive(_cluster.ClusterId, _cluster.Local.ClientId, newActiveClientId, reason, startPercentX, startPercentY, _cluster.ActiveTerm);
+            var cmd = BaseCommandFactory.NewSetActive(_cluster.ClusterId, _cluster.Local.ClientId, newActiveClientId, reason, startPercentX, startPercentY, _cluster.ActiveTerm);
 
             _remoteConnectionManager.SendAll(cmd);
             _cluster.SetActive(_cluster.ActiveTerm + 1, newActiveClientId);
@@ -907,23 +910,23 @@ namespace VelbeBex
                 // Key-up is sent for codes 17, 18 and 16, which the log messages name as the
                 // control, alt and shift keys.
                 KeyboardInput.PressUp(17);
-                SKvmLog.Debug("Force release control key before mouse crossing");
+                Logger.LogDebug("Force release control key before mouse crossing");
             }
             if (isAltDown)
             {
                 KeyboardInput.PressUp(18);
-                SKvmLog.Debug("Force release alt key before mouse crossing");
+                Logger.LogDebug("Force release alt key before mouse crossing");
             }
             if (isShiftDown)
             {
                 KeyboardInput.PressUp(16);
-                SKvmLog.Debug("Force release shift key before mouse crossing");
+                Logger.LogDebug("Force release shift key before mouse crossing");
             }
         }
 
         public void ChangeActiveByHotkey(int position)
         {
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                 string newActiveClientId = null;
                 // Position 0 means the local client. Any other position n picks the
@@ -943,8 +946,8 @@ namespace VelbeBex
                     return;
                 }
 
-                SKvmLog.Debug("Change active by hotkey newActiveId=" +
-                    SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, newActiveClientId)));
+                Logger.LogDebug("Change active by hotkey newActiveId=" +
+                    Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, newActiveClientId)));
 
                 ChangeActive(CommandSetActive.Types.ActiveReason.Hotkey, newActiveClientId, 0.5f, 0.5f);
                 // When the local client becomes active, the cursor is placed at the screen centre.
@@ -970,7 +973,7 @@ namespace VelbeBex
 
         public void Send(string clientId, BaseClusterCommand cmd)
         { 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                 _remoteConnectionManager.Send(clientId, cmd);
 
@@ -985,17 +988,17 @@ namespace VelbeBex
             // slow sends do not hold the cluster lock. The client being disconnected itself gets
             // no command.
             List<string>remotelist = new List<string>();
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                 remotelist=_cluster.GetRemoteClientIds();
             }
                 
-            var disconnCmd = ClusterCommands.NewDisconnect(_cluster.ClusterId, disconnectClientId, CommandDisconnect.Types.DisconnectReason.UserRequest, _cluster.Local.ClientId);
+            var disconnCmd = BaseCommandFactory.NewDisconnect(_cluster.ClusterId, disconnectClientId, CommandDisconnect.Types.DisconnectReason.UserRequest, _cluster.Local.ClientId);
             foreach (var remoteClientId in remotelist)
             {
                 if (!_cluster.compare(remoteClientId, disconnectClientId))
                 {
-                    SKvmLog.Debug($"Notify {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, remoteClientId))} to ask {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, disconnectClientId))} to disconnect");
+                    Logger.LogDebug($"Notify {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, remoteClientId))} to ask {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, disconnectClientId))} to disconnect");
                     _remoteConnectionManager.Send(remoteClientId, disconnCmd);
                 }
             }
@@ -1003,16 +1006,16 @@ namespace VelbeBex
 
         public bool AskToDisconnect(string disconnectClientId)    //Call by PositionWindow.cs
         {
-            SKvmLog.Information("Ask " + SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, disconnectClientId)) + " to disconnect");
+            Logger.LogInfo("Ask " + Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, disconnectClientId)) + " to disconnect");
 
             // Returns true only when the target answers with Success. A null or any other response
             // gives false.
-            var disconnCmd = ClusterCommands.NewDisconnect(_cluster.ClusterId, disconnectClientId, CommandDisconnect.Types.DisconnectReason.UserRequest, _cluster.Local.ClientId);
+            var disconnCmd = BaseCommandFactory.NewDisconnect(_cluster.ClusterId, disconnectClientId, CommandDisconnect.Types.DisconnectReason.UserRequest, _cluster.Local.ClientId);
 
             var response = SendAndWaitResponse(disconnectClientId, disconnCmd);
             if (response != null && response.Type == BaseClusterCommand.Types.Type.Success)
             {
-                SKvmLog.Verbose("Receive " + SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, disconnectClientId)) + " disconnect response");
+                Logger.LogVerbose("Receive " + Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, disconnectClientId)) + " disconnect response");
                 return true;
             }
 
@@ -1024,7 +1027,7 @@ namespace VelbeBex
         {
 
 
-            var disconnCmd = ClusterCommands.NewDisconnect(_cluster.ClusterId, disconnectClientId, CommandDisconnect.Types.DisconnectReason.UserRequest, _cluster.Local.ClientId);
+            var disconnCmd = BaseCommandFactory.NewDisconnect(_cluster.ClusterId, disconnectClientId, CommandDisconnect.Types.DisconnectReason.UserRequest, _cluster.Local.ClientId);
 
             return disconnCmd;
         }
@@ -1037,7 +1040,7 @@ namespace VelbeBex
         /// </summary>
         public void Disconnect(string disconnectClientId)
         {
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                 if (_cluster.isLocalClient(disconnectClientId,null))
                 {
@@ -1061,7 +1064,7 @@ namespace VelbeBex
         /// <param name="leaveClientId"></param>
         public void Leave(string leaveClientId)
         {
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
 
                 // When the local client leaves, every remote is removed. Otherwise only the named
@@ -1075,7 +1078,7 @@ namespace VelbeBex
                     _cluster.RemoveRemote(leaveClientId);
                 }
 
-                // Called while the lock is held. resetCluster takes Locks.CLUSTER again, which
+                // Called while the lock is held. resetCluster takes SyncLocks.CLUSTER again, which
                 // works because C# lock can be re-entered by the same thread.
                 DismissClusterIfNoRemote();
                 UpdateUI();
@@ -1088,13 +1091,13 @@ namespace VelbeBex
             // defaults.
             if (_cluster.GetRemoteClientIds().Count == 0)
             {
-                SKvmLog.Debug("Dismiss cluster because all remote left");
+                Logger.LogDebug("Dismiss cluster because all remote left");
                 resetCluster();
             }
 
         }
 
-        internal RemoteRequestHandler GetRemoteRequestHandler()
+        internal ClusterCommandHandler GetClusterCommandHandler()
         {
             return _remoteRequestHandler;
         }
@@ -1117,7 +1120,7 @@ namespace VelbeBex
         { 
             (var clusterState, var clusterData) = GetClusterAll();
 
-            var cmd = ClusterCommands.NewSyncFull(clusterState, clusterData);
+            var cmd = BaseCommandFactory.A(clusterState, clusterData);
             _remoteConnectionManager.SendAll(cmd);
 
         }
@@ -1125,7 +1128,7 @@ namespace VelbeBex
         public void SyncData()
         { 
             // Only the data part is broadcast. The state is built but not sent.
-            var cmd = ClusterCommands.NewSyncData(GetClusterAll().clusterData);
+            var cmd = BaseCommandFactory.NewSyncData(GetClusterAll().clusterData);
             _remoteConnectionManager.SendAll(cmd);
 
         }
@@ -1134,7 +1137,7 @@ namespace VelbeBex
         { 
             (var clusterState, _) = GetClusterAll();
 
-            var cmd = ClusterCommands.NewSyncState(clusterState);
+            var cmd = BaseCommandFactory.NewSyncState(clusterState);
             _remoteConnectionManager.SendAll(cmd);
 
         }
@@ -1145,7 +1148,7 @@ namespace VelbeBex
         /// </summary>
         public bool IsCurrentClusterOnline()
         { 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
             
                 foreach (var id in _cluster.GetRemoteClientIds())
@@ -1166,7 +1169,7 @@ namespace VelbeBex
         /// </summary>
         public bool IsClientOnline(string clientId)
         { 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                 var cluster = GetCluster();
                 if (!cluster.IsClientExist(clientId))
@@ -1190,7 +1193,7 @@ namespace VelbeBex
 
         public void ForceStop()
         {
-            SKvmLog.Debug("Force Stop SKVM");
+            Logger.LogDebug("Force Stop SKVM");
             Stop();
         }
 
@@ -1207,7 +1210,7 @@ namespace VelbeBex
         /// </summary>
         public bool IsOnline(string clientId)
         { 
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                
                 if (!_cluster.IsClientExist(clientId))
@@ -1224,7 +1227,7 @@ namespace VelbeBex
             }
         }
 
-        public BaseSecurityManager GetSecurityManager()
+        public SecurityBase GetSecurityManager()
         {
             return _securityManager;
         }
@@ -1233,17 +1236,17 @@ namespace VelbeBex
         {
             // Host keys are scanned and the security key is synced before the user account is set
             // for the current setup type.
-            _securityManager.ScanHostKeys(remoteClientId, scanAll);
-            _securityManager.SyncSecurityKey(remoteClientId, requestRelay);
+            _securityManager.SetClusterEnabled(remoteClientId, scanAll);
+            _securityManager.SetFeatureEnabled(remoteClientId, requestRelay);
         
-            _securityManager.SetUserAuthAccount(_cluster.Setup); 
+            _securityManager.ApplySetup(_cluster.Setup); 
         }
 
         public void RenewSecurityKeys()
         {
             // Old authentication keys are reset before new ones are generated.
-            _securityManager.ResetAuthenticationKeys();
-            _securityManager.GenerateAuthenticationKeys();
+            _securityManager.RegenerateKeys();
+            _securityManager.InitializeKeys();
  
         }
 
@@ -1280,20 +1283,20 @@ namespace VelbeBex
                 return;
             }
 
-            SKvmLog.Debug("Sync single display positions");
+            Logger.LogDebug("Sync single display positions");
 
             // The two tasks run in parallel with no order between them. This machine's own update
             // and the request asking others for their monitor window can finish in either order.
             Task.Run(() =>
             {
-                SKvmLog.Debug("Update myself, send my position to others");
+                Logger.LogDebug("Update myself, send my position to others");
                 _systemManager.Update();
             });
 
             Task.Run(() =>
             {
-                SKvmLog.Debug("Ask others to update themself");
-                var cmd = VelbeBex.Common.Proto.ClusterCommands.NewGetMonitorWindow(_cluster.ClusterId);
+                Logger.LogDebug("Ask others to update themself");
+                var cmd = BaseCommandFactory.NewGetMonitorWindow(_cluster.ClusterId);
                 _remoteConnectionManager.SendAll(cmd);
             });
 
@@ -1325,7 +1328,7 @@ namespace VelbeBex
             }
             else
             {
-                lock (Locks.CLUSTER)
+                lock (SyncLocks.CLUSTER)
                 {
                     string newActiveClientId = null;
                     foreach (var remoteClientId in _cluster.GetRemoteClientIds())
@@ -1410,7 +1413,7 @@ namespace VelbeBex
             }
             else
             {
-                SKvmLog.Debug("SKVM is stopped. Not necessary to suspend");
+                Logger.LogDebug("SKVM is stopped. Not necessary to suspend");
             }
         }
 
@@ -1423,7 +1426,7 @@ namespace VelbeBex
             }
             else
             {
-                SKvmLog.Debug("SKVM is stopped. Not necessary to resume");
+                Logger.LogDebug("SKVM is stopped. Not necessary to resume");
             }
         }
         public void StartListen()
@@ -1506,7 +1509,7 @@ namespace VelbeBex
                 return;
             }
 
-            lock (Locks.CLUSTER) { _cluster.Setup = SetupType.MultipleDisplays; }
+            lock (SyncLocks.CLUSTER) { _cluster.Setup = SetupType.MultipleDisplays; }
 
         }
         public long getClusterTimestamp(string ClusterId)
@@ -1583,7 +1586,7 @@ namespace VelbeBex
 
         public bool IsClusterOnline()
         {
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
                 // Same result as IsCurrentClusterOnline: true when any remote member has a live
                 // connection.

@@ -33,7 +33,7 @@ namespace App.Connection
         TcpListener _listener;
         CancellationTokenSource _cts = new CancellationTokenSource();
         object _pendingConnectionLock = new object();
-        List<PendingConnection> _pendingConnections = new List<PendingConnection>();
+        List<ConnectionSession> _pendingConnections = new List<ConnectionSession>();
         object _streamPairPoolLock = new object();
         /// <summary>
         /// Each remote address is paired with exactly one half-open StreamPair at a time. A second
@@ -119,7 +119,7 @@ namespace App.Connection
         /// <param name="e"></param>
         private void ConnectionComplete(object sender, EventArgs e)
         {
-            if (sender is PendingConnection completeParam)
+            if (sender is ConnectionSession completeParam)
             {
                 completeParam.OnComplete -= ConnectionComplete;
                 lock (_pendingConnectionLock)
@@ -159,7 +159,7 @@ namespace App.Connection
             {
                 // The list is copied because each pending.Stop may complete the connection and
                 // call ConnectionComplete, which removes it from the original list.
-                var pendingList = new List<PendingConnection>(_pendingConnections);
+                var pendingList = new List<ConnectionSession>(_pendingConnections);
                 foreach (var pending in pendingList)
                 {
                     pending.Stop();
@@ -270,7 +270,7 @@ namespace App.Connection
 
         /// <summary>
         /// The handler to keep track new connections made on ssh channel.
-        /// When a pair of connection made, it starts the PendingConnection connection handler
+        /// When a pair of connection made, it starts the ConnectionSession connection handler
         /// to handle all new ssh channels on this connection
         /// </summary>
         private void StreamPairManager()
@@ -296,13 +296,13 @@ namespace App.Connection
                 foreach (var pending in completeList)
                 {
                     Logger.LogDebug($"StreamPairManager starting new connection " + Logger.BuildPrivacyText(new[] { new PrivacyValue(PrivacyType.IP, pending.Key) }));
-                    var handler = new PendingConnection(pending.Value.StreamClientRead, pending.Value.StreamServerRead, _core, _joinhandler);
+                    var handler = new ConnectionSession(pending.Value.StreamClientRead, pending.Value.StreamServerRead, _core, _joinhandler);
                     handler.OnComplete += ConnectionComplete;
                     lock (_pendingConnectionLock)
                     {
                         _pendingConnections.Add(handler);
                     }
-                    Task.Run(() => handler.Handle());
+                    Task.Run(() => handler.RunSession());
                 }
             }
         }

@@ -3,6 +3,7 @@ using VelbeBex.Common;
 using VelbeBex.Common.Proto;
 using VelbeBex.Net;
 using Stream = System.IO.Stream;
+using VelbeBex.Mouse.Boundary;
 
 namespace App.Connection;
 
@@ -16,5 +17,5 @@ internal struct Point2 {
 
 internal interface IGridMap {
 	public bool IsValid(int x, int y);
-	public CrossingResult GetCell(int x, int y);
+	public BoundaryCheckResult GetCell(int x, int y);
 }

@@ -496,7 +496,7 @@ namespace App.Connection
                 }
                 var debugHosts = this.ToHostnameList(clientHostKeyFiles);
                 Logger.LogDebug(StringResources.GetString1473() + clientHostKeyFiles.Count + StringResources.GetString1484() + string.Join(',', debugHosts));
-                _knownHostsStore.BuildFromHostKeyFiles(clientHostKeyFiles);
+                _knownHostsStore.RemoveClients(clientHostKeyFiles);
             }
             catch (Exception e)
             {

@@ -7,6 +7,7 @@ using VelbeBex.Monitor;
 using JetBrains.Annotations;
 using System.Drawing;
 using System.Text;
+using VelbeBex.Mouse.Boundary;
 
 namespace App.Resume;
 
@@ -181,7 +182,7 @@ internal class ScreenEdgeTracker : IGridMap {
         return this._screenBounds.Exists(r => r.Left == screen.Right);
     }
 
-    public CrossingResult GetCell(int screenX, int screenY) {
+    public BoundaryCheckResult GetCell(int screenX, int screenY) {
         // 兼容多屏未设置位置信息
         if (0 >= this._screenBounds.Count) {
             // 合并为一个比较方便
@@ -209,18 +210,18 @@ internal class ScreenEdgeTracker : IGridMap {
         return this.CreateNotCrossed();
     }
 
-    private CrossingResult CreateNotCrossed() {
-        return new CrossingResult {
+    private BoundaryCheckResult CreateNotCrossed() {
+        return new BoundaryCheckResult {
             Crossed = false,
         };
     }
 
-    private CrossingResult CreateCrossed(PositionNode item, float p, int screenY) {
+    private BoundaryCheckResult CreateCrossed(PositionNode item, float p, int screenY) {
         // Vertical entry is the fraction of the whole local desktop height, clamped to 0..1; with
         // top 0 and bottom 1080, y 540 gives 0.5.
         float f = (float)(screenY - this._topBound) / (this._bottomBound - this._topBound);
         f = Math.Max(0, Math.Min(1, f));
-        return new CrossingResult {
+        return new BoundaryCheckResult {
             Crossed = true,
             NewPosition = item.Position,
             NewClientId = item.ClientId,
@@ -245,8 +246,8 @@ internal class NullScreenBoundary : IGridMap {
         return false;
     }
 
-    public CrossingResult GetCell(int X, int Y) {
-        return new CrossingResult { Crossed = false };
+    public BoundaryCheckResult GetCell(int X, int Y) {
+        return new BoundaryCheckResult { Crossed = false };
     }
 
     public void ClearState() {

@@ -5,6 +5,7 @@ using VelbeBex.Common.Proto;
 using VelbeBex.Utils;
 using JetBrains.Annotations;
 using System.Drawing;
+using VelbeBex.Mouse.Boundary;
 
 namespace App.Resume;
 
@@ -141,7 +142,7 @@ internal class GridScreenMapper : IGridMap {
     public bool IsValid(int screenX, int screenY) {
         return !_localScreenRect.Contains(screenX, screenY);
     }
-    public CrossingResult GetCell(int screenX, int screenY) {
+    public BoundaryCheckResult GetCell(int screenX, int screenY) {
         // 越界检查
         if (this._localScreenRect.Width <= 0 || this._localScreenRect.Height <= 0) {
             return this.CreateNotCrossed();
@@ -172,14 +173,14 @@ internal class GridScreenMapper : IGridMap {
         return this.CreateNotCrossed();
     }
 
-    private CrossingResult CreateNotCrossed() {
-        return new CrossingResult {
+    private BoundaryCheckResult CreateNotCrossed() {
+        return new BoundaryCheckResult {
             Crossed = false,
         };
     }
 
-    private CrossingResult CreateCrossed(float screenX, float screenY, int nextPosition, RectangleF s) {
-        var result = new CrossingResult();
+    private BoundaryCheckResult CreateCrossed(float screenX, float screenY, int nextPosition, RectangleF s) {
+        var result = new BoundaryCheckResult();
         result.Crossed = true;
         result.NewPosition = nextPosition;
         if(this._posToClientId.TryGetValue(nextPosition, out var clientId)) {

@@ -544,7 +544,7 @@ namespace App.Resume {
 					IPEndPoint iPEndPoint = new IPEndPoint(foundClient.IpAddress, _port);
 					try
 					{
-						_core.GetSessionToken().A(SetupType.MultipleDisplays);
+						_core.GetSessionToken().ApplySetup(SetupType.MultipleDisplays);
 						Exception ex = _core.StartClusterSetup(iPEndPoint.Address, SetupType.MultipleDisplays, false, false, _cts, true, true, foundClient.ClientId, foundClient.ClusterId);
 						if (ex != null)
 						{
@@ -637,7 +637,7 @@ namespace App.Resume {
 			IPEndPoint iPEndPoint = new IPEndPoint(foundClient.IpAddress, _port);
 			try
 			{
-				_core.GetSessionToken().A(SetupType.MultipleDisplays);
+				_core.GetSessionToken().ApplySetup(SetupType.MultipleDisplays);
 				_core.GetCluster();
 				// A peer that already has a remote connection counts as connected without a new
 				// setup.

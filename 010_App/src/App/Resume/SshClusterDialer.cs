@@ -124,13 +124,13 @@ namespace App.Resume
         private void ReadWrite(Stream clientRead, Stream serverWrite)
         {
             Logger.LogDebug($"Connection resume communication initialization writing to stream " + serverWrite);
-            var joinCommand = AcknowledgementCommands.CreateJoinCommand(_core, string.Empty, 0);
+            var joinCommand = AcknowledgementCommands.CreateHello(_core, string.Empty, 0);
             CommandStream.WriteCommand(serverWrite, joinCommand);
 
             Logger.LogDebug($"Connection resume communication initialization read " + clientRead);
             var result = CommandStream.ReadCommand(clientRead);
 
-            AcknowledgementCommands.HandleResponse(result);
+            AcknowledgementCommands.ParseResponse(result);
         }
 
         private void WriteAndReadJoin(Stream clientRead, Stream fromServer)

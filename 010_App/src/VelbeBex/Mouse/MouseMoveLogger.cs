@@ -5,6 +5,7 @@
  * counters under one lock.
  */
 using VelbeBex.Common;
+using App.Cluster;
 
 namespace VelbeBex.Mouse
 {
@@ -35,7 +36,7 @@ namespace VelbeBex.Mouse
         private void StartMoveTrace()
         {
             M.MousePoint point = MouseInput.GetPos();
-            SKvmLog.Verbose($"Mouse move start x={point.x} y={point.y}");
+            Logger.LogVerbose($"Mouse move start x={point.x} y={point.y}");
             _timer.Start();
         }
         void OnTick(object source, System.Timers.ElapsedEventArgs e)
@@ -56,7 +57,7 @@ namespace VelbeBex.Mouse
         private void StopMoveTrace()
         {
             _timer.Stop();
-            SKvmLog.Verbose($"Mouse move stop dx={_totalDx} dy={_totalDy} count={_count}");
+            Logger.LogVerbose($"Mouse move stop dx={_totalDx} dy={_totalDy} count={_count}");
             _count = 0;
             _totalDx = _totalDy = 0;
         }

@@ -3,12 +3,13 @@
  * own event type.
  */
 using static ShareMouseUtility.KVM.RawMouseHooker;
+using App.Cluster;
 
 namespace VelbeBex.Mouse
 {
     class SystemMouseHandler : LocalMouseHandler
     {
-        public SystemMouseHandler(IRemoteOperation remoteOperation, DragDrop.DragHandler dragHandler) : base(remoteOperation, dragHandler) { }
+        public SystemMouseHandler(IClusterOperations remoteOperation, DragDrop.DragHandler dragHandler) : base(remoteOperation, dragHandler) { }
 
         public void OnRawMouseMove(object sender, RawMouseHooker.RawMouseMoveEventArgs e)
         {

@@ -4,6 +4,7 @@ using VelbeBex.Common.Net;
 using VelbeBex.Common.Proto;
 using VelbeBex.Net.Bridging;
 using VelbeBex.Net.Discovery;
+using App.Cluster;
 
 namespace VelbeBex.Net;
 
@@ -51,11 +52,11 @@ internal class SingleDisplayAutoConnector
     {
         return Task.Run(async () =>
         {
-            SKvmLog.Debug("Start single display autoconnect");
+            Logger.LogDebug("Start single display autoconnect");
             // discover only in current network
             var report = await _discoveryManager.ScanAll(_networkInterfaceId, null, ct);
             _foundClients = ConvertDiscoveryReportToFoundClients(report);
-            SKvmLog.Debug($"Resume scan found {_foundClients.Count} clients");
+            Logger.LogDebug($"Resume scan found {_foundClients.Count} clients");
 
             // Only clients from the first recent cluster passed in are asked for a hello, and only
             // after the scan, because the missing list is computed from the scan results.
@@ -67,11 +68,11 @@ internal class SingleDisplayAutoConnector
 
             if (_foundClients == null || _foundClients.Count == 0)
             {
-                SKvmLog.Debug("Auto connect can't found any display");
+                Logger.LogDebug("Auto connect can't found any display");
                 return new AutoConnectResult(false, 0, 0);
             }
 
-            SKvmLog.Debug($"Auto connect found {_foundClients.Count} displays");
+            Logger.LogDebug($"Auto connect found {_foundClients.Count} displays");
             foreach (var fc in _foundClients)
             {
                 // A single client that does not share this display aborts the whole run before any
@@ -94,13 +95,13 @@ internal class SingleDisplayAutoConnector
                 
                 if (_isCancelled)
                 {
-                    SKvmLog.Debug("Single display auto connect cancelled");
+                    Logger.LogDebug("Single display auto connect cancelled");
                     break;
                 }
 
                 try
                 {
-                    SKvmLog.Debug($"Auto connecting {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.IP, fc.IpAddress))}:{_port}");
+                    Logger.LogDebug($"Auto connecting {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.IP, fc.IpAddress))}:{_port}");
                     var remote = new IPEndPoint(fc.IpAddress, _port);
 
                     // A layout value of zero selects the single setup type; any other value
@@ -116,7 +117,7 @@ internal class SingleDisplayAutoConnector
                 }
                 catch (Exception e)
                 {
-                    SKvmLog.Error(e, $"Failed to auto connect {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.IP, fc.IpAddress))}");
+                    Logger.LogError(e, $"Failed to auto connect {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.IP, fc.IpAddress))}");
                 }
             }
 
@@ -176,7 +177,7 @@ internal class SingleDisplayAutoConnector
             try
             {
                 var remote = new IPEndPoint(IPAddress.Parse(r.Ip), _port);
-                SKvmLog.Debug($"Request client info from {SKvmLog.GetPriStr(new PrivacyObj(remote))}");
+                Logger.LogDebug($"Request client info from {Logger.BuildPrivacyText(new PrivacyValue(remote))}");
                 var setup = (_systemManager.PbpLayout == 0) ? SetupType.OnlyOurSideOnceD : SetupType.OnlyOurSideTwiceD;
                 var msg = _remoteConnectionManager.GetHelloResponse(remote, setup);
                 if (msg.Type == BaseClusterCommand.Types.Type.HelloResponse)
@@ -192,7 +193,7 @@ internal class SingleDisplayAutoConnector
             }
             catch (Exception e)
             {
-                SKvmLog.Error(e, $"Failed get hello response from {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.IP, r.Ip))}");
+                Logger.LogError(e, $"Failed get hello response from {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.IP, r.Ip))}");
             }
         }
     }

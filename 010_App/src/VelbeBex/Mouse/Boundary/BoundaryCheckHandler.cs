@@ -8,6 +8,8 @@
  */
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
+using App.Cluster;
+using App.Connection;
 
 namespace VelbeBex.Mouse.Boundary
 {
@@ -18,20 +20,20 @@ namespace VelbeBex.Mouse.Boundary
         /// Starts as the no-op model, so queries made before the first Setup get its results.
         /// </summary>
         IBoundary _boundary = new NoneBoundary();
-        public void Setup(IRemoteOperation core, Common.Cluster cluster, int pbpLayout)
+        public void Setup(IClusterOperations core, Common.Cluster cluster, int pbpLayout)
         {
             ClusterDataForBoundary clusterData = null;
             // The cluster is read under the shared cluster lock so it is seen whole; the rest of
             // setup works on the derived data without holding that lock.
-            lock (Locks.CLUSTER)
+            lock (SyncLocks.CLUSTER)
             {
-                clusterData = ClusterDataForBoundary.From(cluster, core.GetMonitorDeviceName(), core.IsClientOnline);
+                clusterData = ClusterDataForBoundary.From(cluster, core.GetCurrentStatus(), core.IsClientOnline);
             }
             try
             {
                 lock (_boundaryLock)
                 {
-                    SKvmLog.Debug(clusterData.ToString());
+                    Logger.LogDebug(clusterData.ToString());
                     switch (clusterData.Setup)
                     {
                         case SetupType.Invalid:
@@ -49,11 +51,11 @@ namespace VelbeBex.Mouse.Boundary
                             break;
                     }
                 }
-                SKvmLog.Debug(_boundary.ToString());
+                Logger.LogDebug(_boundary.ToString());
             }
             catch (Exception e)
             {
-                SKvmLog.Error(e, "Setup boundary failed");
+                Logger.LogError(e, "Setup boundary failed");
                 // Any exception while deriving the data or building a model leaves the handler on
                 // the no-op model instead of a partly built one.
                 _boundary = new NoneBoundary();
@@ -82,7 +84,7 @@ namespace VelbeBex.Mouse.Boundary
                     monitorRotation = MonitorRotation.Rotate0;
                     break;
             }
-            SKvmLog.Debug($"Set up PBP layout: 0x{pbpLayout:X} Rotation:{monitorRotation}");
+            Logger.LogDebug($"Set up PBP layout: 0x{pbpLayout:X} Rotation:{monitorRotation}");
             try
             {
                 // Without the selected monitor's DPI info there is no real pixel rectangle for the
@@ -90,7 +92,7 @@ namespace VelbeBex.Mouse.Boundary
                 var monitorDpiInfos = Monitor.PositionManager.GetInstance().GetSelectedMonitorDpiInfos();
                 if (monitorDpiInfos == null)
                 {
-                    SKvmLog.Error("Can't GetSelectedMonitorDpiInfos yet");
+                    Logger.LogError("Can't GetSelectedMonitorDpiInfos yet");
                     _boundary = new NoneBoundary();
                     return;
                 }
@@ -107,12 +109,12 @@ namespace VelbeBex.Mouse.Boundary
                 // slot stays unset but remotes are still added.
                 if (clusterData.Local.MonitorWindows.Count > 0)
                 {
-                    SKvmLog.Debug($"Set PBP boundary(local): position={clusterData.Local.MonitorWindows[0]} rect={monitorBounds.Location},{monitorBounds.Size}");
+                    Logger.LogDebug($"Set PBP boundary(local): position={clusterData.Local.MonitorWindows[0]} rect={monitorBounds.Location},{monitorBounds.Size}");
                     pbpBoundary.SetLocal(clusterData.Local.MonitorWindows[0], clusterData.Local.ClientId, monitorBounds);
                 }
                 else
                 {
-                    SKvmLog.Debug($"Set PBP boundary(local) error: MonitorWindows.Count={clusterData.Local.MonitorWindows.Count}");
+                    Logger.LogDebug($"Set PBP boundary(local) error: MonitorWindows.Count={clusterData.Local.MonitorWindows.Count}");
                 }
                 foreach (var remote in clusterData.ClientsInOrder)
                 {
@@ -127,12 +129,12 @@ namespace VelbeBex.Mouse.Boundary
                         if (remoteInfo.MonitorWindows.Count > 0
                             && remoteInfo.MonitorWindows[0] >= 0)
                         {
-                            SKvmLog.Debug($"PBP boundary add: {remoteInfo.MonitorWindows[0]} -> {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, remoteInfo.ClientId))}");
+                            Logger.LogDebug($"PBP boundary add: {remoteInfo.MonitorWindows[0]} -> {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, remoteInfo.ClientId))}");
                             pbpBoundary.AddClient(remoteInfo.MonitorWindows[0], remoteInfo.ClientId);
                         }
                         else
                         {
-                            SKvmLog.Debug($"PBP boundary add remote error: {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, remoteInfo.ClientId))}: " +
+                            Logger.LogDebug($"PBP boundary add remote error: {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, remoteInfo.ClientId))}: " +
                                 $"MonitorWindows.Count={remoteInfo.MonitorWindows.Count} MonitorWindows[0]={(remoteInfo.MonitorWindows.Count > 0 ? remoteInfo.MonitorWindows[0] : -1)}");
                         }
                     }
@@ -143,7 +145,7 @@ namespace VelbeBex.Mouse.Boundary
             }
             catch (Exception e)
             {
-                SKvmLog.Error(e, $"Set up PBP layout(0x{pbpLayout:X}) failed");
+                Logger.LogError(e, $"Set up PBP layout(0x{pbpLayout:X}) failed");
                 _boundary = new NoneBoundary();
             }
         }
@@ -203,7 +205,7 @@ namespace VelbeBex.Mouse.Boundary
         public float StartPercentY;
         public override string ToString()
         {
-            return $"{Crossed} {NewPosition} {SKvmLog.GetPriStr(new PrivacyObj(PrivacyType.ClientID, NewClientId))} {StartPercentX} {StartPercentY}";
+            return $"{Crossed} {NewPosition} {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, NewClientId))} {StartPercentX} {StartPercentY}";
         }
     }
 }
