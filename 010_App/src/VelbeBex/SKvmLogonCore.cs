@@ -57,7 +57,7 @@ namespace VelbeBex
         /// Built with Enable set to false, so drag handling starts switched off. The same instance
         /// goes to SystemMouseHandler and ClusterCommandHandler, so a change to Enable affects both.
         /// </summary>
-        private readonly DragHandler _dragHandler;
+        private readonly RemoteDragIndicator _dragHandler;
         private readonly LocalMouseHooker _localMouseHooker;
 
         private readonly SystemMouseHandler _systemMouseHandler;
@@ -154,7 +154,7 @@ namespace VelbeBex
             _securityManager = new MachineLevelAuthenticator(this, _systemManager, _settings);
             _remoteConnectionManager = new RemoteConnectionManager(this, new RemoteConnectionManager.SshConnectionBuilder(), new JoinCommandHandler());
 
-            _dragHandler = new DragHandler(this, null, null)
+            _dragHandler = new RemoteDragIndicator(this, null, null)
             {
                 Enable = false
             };

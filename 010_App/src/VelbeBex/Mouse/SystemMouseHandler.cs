@@ -9,7 +9,7 @@ namespace VelbeBex.Mouse
 {
     class SystemMouseHandler : LocalMouseHandler
     {
-        public SystemMouseHandler(IClusterOperations remoteOperation, DragDrop.DragHandler dragHandler) : base(remoteOperation, dragHandler) { }
+        public SystemMouseHandler(IClusterOperations remoteOperation, App.Resume.RemoteDragIndicator dragHandler) : base(remoteOperation, dragHandler) { }
 
         public void OnRawMouseMove(object sender, RawMouseHooker.RawMouseMoveEventArgs e)
         {
