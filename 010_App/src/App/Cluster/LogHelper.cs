@@ -338,7 +338,7 @@ namespace App.Cluster
         {
             if (IsPrivacyLog)
             {
-                string hashValue = CommonUtils.SHA256Hash(original);
+                string hashValue = Sha256Hasher.ComputeSha256Hex(original);
                 if (hashValue.Length < 8) return hashValue;
                 return hashValue.Substring(0, 8);
             }

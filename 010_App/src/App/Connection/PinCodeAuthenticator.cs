@@ -210,7 +210,7 @@ namespace App.Connection
                 {
                     if (username.Equals(USERNAME_MD))
                     {
-                        var hashedPwd = VelbeBex.Utils.CommonUtils.SHA256Hash(VelbeBex.Utils.CommonUtils.GetHex_5(expectedPassword));
+                        var hashedPwd = Sha256Hasher.ComputeSha256Hex(VelbeBex.Utils.CommonUtils.GetHex_5(expectedPassword));
                         if (!string.IsNullOrEmpty(hashedPwd) && hashedPwd.Equals(password))
                         {
                             verified = true;

@@ -331,10 +331,10 @@ namespace VelbeBex.Common
             public bool ContentTransferFeature = false;
         }
         /// <summary>
-        /// Setup, Hotkeys and MonitorRotation start null rather than empty, so readers must check
-        /// them before use.
+        /// Hotkeys starts null rather than empty, so readers must check it before use; Setup and
+        /// MonitorRotation start at None.
         /// </summary>
-        public SKvmSetup Setup = null;
+        public SKvmSetup Setup;
         public string ClusterName = string.Empty;
         /// <summary>
         /// -1 means no mode has been reported.
@@ -347,6 +347,6 @@ namespace VelbeBex.Common
         /// </summary>
         public List<Client> Clients = new();
         public Dictionary<int, List<int>> Hotkeys = null;
-        public MonitorRotation MonitorRotation = null;
+        public MonitorRotation MonitorRotation;
     }
 }
