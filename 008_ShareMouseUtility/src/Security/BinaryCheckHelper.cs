@@ -20,5 +20,14 @@ namespace ShareMouseUtility.Security
         {
             return Registry.GetValue(UninstallKey, "DisplayVersion", null) as string ?? string.Empty;
         }
+
+        /// <summary>
+        /// True when the install key turns on the network-latency analysis (a non-zero
+        /// NetLatencyAnalysis value); a missing value is off.
+        /// </summary>
+        public static bool CheckNetlatencyAnalysis()
+        {
+            return Registry.GetValue(InstallKey, "NetLatencyAnalysis", 0) is int enabled && enabled != 0;
+        }
     }
 }

@@ -32,7 +32,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using static VelbeBex.Common.SKvmException;
-using static ShareMouseUtility.Service.ServiceControlManager;
 using Keys = System.Windows.Forms.Keys;
 using static ShareMouseUtility.KVM.RawMouseHooker;
 using App.Cluster;
@@ -220,7 +219,7 @@ namespace VelbeBex
             _cluster.OnArrangementChanged += _internalEventsHandler.OnArrangementChanged;
 
            
-            // These subscriptions are added on every Start.
+            // These subscriptions are added on every Start and removed again by Cleanup.
             _systemManager.Disconnect += _internalEventsHandler.OnSessionRefresh;
             _systemManager.DisplayChanged += _internalEventsHandler.OnDisplayChanged;
             _systemManager.UpdateAll += _internalEventsHandler.OnClusterRefreshed;
@@ -325,7 +324,7 @@ namespace VelbeBex
 
         private LocalClient InitLocalClient()
         {
-            LocalClient localClient = new(InitLocalSystemClientId(), _systemManager, _settings, InitLocalSystemClientId(), true);
+            LocalClient localClient = new(InitLocalClientId(), _systemManager, _settings, InitLocalSystemClientId(), true);
             localClient.MonitorWindow = _systemManager.PbpWindow;
             // Only the first network in the list is used. With no networks, PreferredEp stays
             // unset until OnNetworkChanged fills it in.
@@ -449,7 +448,7 @@ namespace VelbeBex
         private string GenerateClusterName()
         {
             // Names look like "KVM_" followed by four random characters, eight characters in all.
-            string name = "KVM_" + RandomUtils.RandomString(4);
+            string name = "KVM_" + RandomText.CreateRandomString(4);
             if (RecentClusterManager != null)
             {
                 RecentClusterManager.RecClusterIsClusterNameExist( name);
@@ -511,6 +510,11 @@ namespace VelbeBex
         private void Cleanup()
         {
             DisconnectSelf();
+            // The next Start subscribes its own handler, so this one must not stay on.
+            _systemManager.Disconnect -= _internalEventsHandler.OnSessionRefresh;
+            _systemManager.DisplayChanged -= _internalEventsHandler.OnDisplayChanged;
+            _systemManager.UpdateAll -= _internalEventsHandler.OnClusterRefreshed;
+            _systemManager.NetworkChanged -= OnNetworkChanged;
             UnHookKeyboardAndMouse();
             _remoteConnectionManager.StopListen();
             _securityManager.StopAndClearKeys();
@@ -1389,7 +1393,7 @@ namespace VelbeBex
                     localClient.PreferredEp = new IPEndPoint(nI.IpAddress, _networkPort);
                     UpdateUI();
                 }                    
-                else if (!String.Equals(localClient.PreferredEp.ToString(), nI.IpAddress.ToString()))
+                else if (!localClient.PreferredEp.Address.Equals(nI.IpAddress))
                 {
                     localClient.PreferredEp = new IPEndPoint(nI.IpAddress, _networkPort);
                     UpdateUI();
@@ -1421,8 +1425,9 @@ namespace VelbeBex
         {
             if (Running)
             {
-                _dragHandler.Enable = false;
-                WindowsClipboard.Allow = false;
+                // Turns drag handling and clipboard transfer back on after Suspend.
+                _dragHandler.Enable = true;
+                WindowsClipboard.Allow = true;
             }
             else
             {
@@ -1502,9 +1507,9 @@ namespace VelbeBex
 
         public void updateClusterSetupType()
         {
-            // Unknown and Offline setups are kept as they are. Any other setup becomes
+            // Invalid (unknown) and Offline setups are kept as they are. Any other setup becomes
             // MultipleDisplays.
-            if (_cluster.Setup == SetupType.Unknown|| _cluster.Setup == SetupType.Offline)
+            if (_cluster.Setup == SetupType.Invalid|| _cluster.Setup == SetupType.Offline)
             {
                 return;
             }
@@ -1548,7 +1553,7 @@ namespace VelbeBex
 
             if (versionParts.Length != 4)
             {
-                if (ShareMouseUtility.BinaryCheckHelper.CheckNetlatencyAnalysis())
+                if (ShareMouseUtility.Security.BinaryCheckHelper.CheckNetlatencyAnalysis())
                 {
                     _isCheckNetLatency = true;
                 }
@@ -1637,5 +1642,113 @@ namespace VelbeBex
         {
             return;
         }
+            #region IClusterOperations members under the names their callers use (survey 2.6; what
+        // each does follows its callers' use, the name does not tell it)
+
+        LocalClient IClusterOperations.GetLocalClient() => GetLocal();
+        void IClusterOperations.StartDrag(DragData dropItem) => StartDragOnActive(dropItem);
+        void IClusterOperations.SendKeyboardCommand(CommandKeyboard.Types.SubType subtype, Keys key) => RedirectKeyToActive(subtype, key);
+        void IClusterOperations.SendMouseCommand(CommandMouse.Types.SubType subtype, int dx, int dy, int delta) => RedirectMouseToActive(subtype, dx, dy, delta);
+        void IClusterOperations.SetClientCursorPosition(string clientId, float startPercentX, float startPercentY) => ChangeActiveByMouseCrossing(clientId, startPercentX, startPercentY);
+        void IClusterOperations.SetActiveMonitor(int position) => ChangeActiveByHotkey(position);
+        void IClusterOperations.SendClusterCommand(string clientId, BaseClusterCommand cmd) => Send(clientId, cmd);
+        BaseClusterCommand IClusterOperations.QueueClusterCommand(string clientId, BaseClusterCommand cmd) => SendAndWaitResponse(clientId, cmd);
+        void IClusterOperations.RemoveClient(string clientId) => Disconnect(clientId);
+        void IClusterOperations.ConnectClient(string clientId) => Leave(clientId);
+        void IClusterOperations.StopService() => ForceStop();
+        /// <summary>Called with the text of a message for the user.</summary>
+        void IClusterOperations.DisconnectClient(string notice) => RaiseNotification(notice);
+        /// <summary>The logon core keeps no scan results.</summary>
+        List<FoundClient> IClusterOperations.GetFoundClients() => new List<FoundClient>();
+        void IClusterOperations.RegisterRemoteConnection(string clientId, IRemoteConnection connection) => SetRemoteConnection(clientId, connection);
+        void IClusterOperations.AddDiscoveredClient(IPEndPoint remoteEp, string remoteClientId) => StartDirect(remoteEp, remoteClientId);
+        void IClusterOperations.UpdateClusterStateWithEndPoint(ClusterState state, ClusterData data, IPEndPoint preferredLocalEp) => SetCluster(state, data, preferredLocalEp);
+        void IClusterOperations.UpdateClusterState(ClusterState state, ClusterData data) => UpdateClusterAll(state, data);
+        void IClusterOperations.SetClusterState(ClusterState state) => UpdateClusterState(state);
+        void IClusterOperations.SetClusterData(ClusterData data) => UpdateClusterData(data);
+        ValueTuple<ClusterState, ClusterData> IClusterOperations.GetClusterStateAndData() => GetClusterAll();
+        /// <summary>A member that is online: the local client, or a remote with a live connection.</summary>
+        bool IClusterOperations.HasClient(string clientId) => IsOnline(clientId);
+        /// <summary>The cluster has a live connection to some remote.</summary>
+        bool IClusterOperations.IsReady() => IsCurrentClusterOnline();
+        /// <summary>
+        /// The client is a member of this cluster: its key may connect (authenticators), and an
+        /// invite from it is one from a cluster this machine is already in (ConnectionSession).
+        /// </summary>
+        bool IClusterOperations.CanJoinCluster(string clientId)
+        {
+            lock (SyncLocks.CLUSTER)
+            {
+                return _cluster != null && _cluster.IsClientExist(clientId);
+            }
+        }
+        void IClusterOperations.ResetCluster() => resetCluster();
+        void IClusterOperations.ReleaseResources() => SyncHotkey();
+        /// <summary>After a display change or a lost connection the peers get this machine's state.</summary>
+        void IClusterOperations.StartService() => SyncState();
+        void IClusterOperations.Refresh() => SyncAll();
+        void IClusterOperations.Pause() => Suspend();
+        SecurityBase IClusterOperations.GetSessionToken() => GetSecurityManager();
+        void IClusterOperations.SetAutoConnect(string remoteClientId, bool requestRelay, bool scanAll) => SetSecureConnected(remoteClientId, requestRelay, scanAll);
+        void IClusterOperations.SetExpiryDate(DateTime validTime) => SecurityLock(validTime);
+        void IClusterOperations.ShowSettingsWindow() => SecurityUnlock();
+        void IClusterOperations.ApplySecuritySettings(SKvmSecurityForUi security) => UpdateSecurityUI(security);
+        /// <summary>After joining a single-display cluster the positions are exchanged.</summary>
+        void IClusterOperations.LockSecurityUi() => SyncSingleDisplayPositions();
+        string IClusterOperations.GetCurrentStatus() => GetMonitorDeviceName();
+        int IClusterOperations.GetConnectionCount()
+        {
+            lock (SyncLocks.CLUSTER)
+            {
+                return _cluster.GetRemoteClientIds().Count(_remoteConnectionManager.Exist);
+            }
+        }
+        int IClusterOperations.GetClientCount()
+        {
+            lock (SyncLocks.CLUSTER)
+            {
+                return _cluster.getAllClientIds().Count;
+            }
+        }
+        /// <summary>Called wherever a screen edge may have moved: positions, members, connections, displays.</summary>
+        void IClusterOperations.ClearHotkeys() => UpdateBoundary();
+        void IClusterOperations.Initialize() => UpdateUI();
+        void IClusterOperations.Restart() => DoUpdateUI();
+        void IClusterOperations.CloseAllWindows() => HandleIdentify();
+        void IClusterOperations.ReportError(ErrorType error) => HandleNotifyError(error);
+        void IClusterOperations.ScheduleRefresh() => SyncHotkey();
+        void IClusterOperations.AddCluster(Common.Cluster cluster) => SaveCluster(cluster);
+        long IClusterOperations.GetClusterTimestamp(string clusterId) => getClusterTimestamp(clusterId);
+        bool IClusterOperations.IsClientInCluster(string clusterId, string clientId) => isClientExsist(clusterId, clientId);
+        void IClusterOperations.RemoveCluster(string clusterId) => RemoveClusterWithId(clusterId);
+        void IClusterOperations.SaveRecentClusters() => SaveCluster(_cluster);
+        void IClusterOperations.ApplySettings(ISKvmSettings settings) => CheckPrivacyFlag(settings);
+        Exception IClusterOperations.BuildError(string clientId, bool isUserActive, bool inviteClientFlag) => Reconnect(clientId, isUserActive, inviteClientFlag);
+        void IClusterOperations.ApplyHotkeys(List<HotkeyInfo> hotkeyInfos) => TryToUpdateHotkeys(hotkeyInfos);
+        void IClusterOperations.ConnectToEndPoint(IPEndPoint ep) => CheckNetworkChanged(ep);
+        void IClusterOperations.SelectCluster(string clientId) => TrySyncClipboard(clientId);
+        void IClusterOperations.StartDiscovery() => StartListen();
+        void IClusterOperations.StopDiscovery() => StopListen();
+        void IClusterOperations.ResumeSessions() => CancelResume();
+        void IClusterOperations.ClearSessions() => cancelretry();
+        void IClusterOperations.ShowHotkeyEditor() => CheckContentTransferSFTP();
+        void IClusterOperations.HideHotkeyEditor() => CheckPreferCluster();
+        BaseClusterCommand IClusterOperations.CreateClusterCommand(string clientId) => getDisConnctCmd(clientId);
+        void IClusterOperations.AddRecentCluster(SkvmRecentCluster recentCluster) => LoadRecentCluster(recentCluster);
+        void IClusterOperations.SaveSettings() => LoadRecentClusterOne();
+        bool IClusterOperations.IsConnected() => IsClusterOnline();
+        /// <summary>
+        /// The setup goes to NewConnect; the logon core makes no new connections, so the key
+        /// path arguments (which carry the client and cluster ids) are not used.
+        /// </summary>
+        Exception IClusterOperations.StartClusterSetup(IPAddress address, SetupType type, bool overwriteWarnings, bool skipLBTest, CancellationTokenSource ctsCancelTask, bool isFirstTimeSetup, bool isForAuthentication, string userKeyPath, string systemKeyPath) =>
+            NewConnect(address, type, overwriteWarnings, skipLBTest, ctsCancelTask, isFirstTimeSetup);
+        void IClusterOperations.RenameCluster(string clusterId) => LoadRecentClusterWithId(clusterId);
+        string IClusterOperations.ResolveClusterName(string resourceName) => FindResourceString(resourceName);
+        /// <summary>Called with the network interface that scans go out on.</summary>
+        void IClusterOperations.SetLocalClientName(string networkInterfaceId) => scanNetworkInterfaceId = networkInterfaceId;
+        void IClusterOperations.Shutdown() => Stop();
+
+        #endregion
     }
 }

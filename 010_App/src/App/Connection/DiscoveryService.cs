@@ -133,8 +133,15 @@ namespace App.Connection
                     Task.Run(() =>
                         HandleReceived(data, remoteEp, ref _hasError, ref taskException));
 
+                    // The flags are cleared as the error is taken, so one failed packet is
+                    // reported once rather than on every later receive.
                     if (_hasError && taskException != null)
-                        throw taskException; //交给上层 Catch 处理
+                    {
+                        var error = taskException;
+                        _hasError = false;
+                        taskException = null;
+                        throw error; //交给上层 Catch 处理
+                    }
                 }
                 catch (UDPFloodException ex)
                 {

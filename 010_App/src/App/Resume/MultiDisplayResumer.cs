@@ -198,7 +198,7 @@ namespace App.Resume {
 					}
 					_core.DisconnectClient(StringResources.RK());
 					_mdrcs = mdrcs;
-					_core.Q();
+					_core.ClearSessions();
 					AutoConnectResult autoConnectResult = nextClientOrRetry();
 					// A non-blank ClusterName only comes from repaint, that is, after at least one
 					// successful connect.
@@ -338,9 +338,8 @@ namespace App.Resume {
 			string text = _core.GetLocalClient().PreferredEp.Address.ToString();
 			_needScannedFlag = !(_localip == text);
 			_localip = text;
-			// _scannedtime is compared in Unix seconds, so 300000 here spans about 3.5 days, not
-			// five minutes.
-			if (_scannedtime + 300000 < ((DateTimeOffset)DateTime.Now).ToUnixTimeSeconds())
+			// _scannedtime and the timeout are in Unix milliseconds: a rescan after five minutes.
+			if (_scannedtime + ConnectionTimings.RESCANNED_TIMEOUT < ((DateTimeOffset)DateTime.Now).ToUnixTimeMilliseconds())
 			{
 				_needScannedFlag = true;
 			}

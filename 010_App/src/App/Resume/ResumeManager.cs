@@ -649,7 +649,7 @@ namespace App.Resume
     /// Holds the lock, running flag and current state. Subclasses must keep _currentState non-null
     /// while running, because SwitchState calls Release on it.
     /// </summary>
-    internal abstract class ResumeManagerBase : IClusterConnector, IAutoConnect
+    internal abstract class ResumeManagerBase : IClusterConnector
     {
         protected Object _lock;
         protected Boolean _isRunning;

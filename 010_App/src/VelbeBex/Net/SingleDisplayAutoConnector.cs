@@ -1,8 +1,6 @@
 using System.Net;
 using VelbeBex.Common;
-using VelbeBex.Common.Net;
 using VelbeBex.Common.Proto;
-using VelbeBex.Net.Bridging;
 using VelbeBex.Net.Discovery;
 using App.Cluster;
 
@@ -14,7 +12,7 @@ internal class SingleDisplayAutoConnector
     private int _port;
     private bool _isCancelled;
 
-    public SingleDisplayAutoConnector(SKvmCore core,
+    public SingleDisplayAutoConnector(CoreServiceImpl core,
         IDiscoveryManager discoveryManager,
         IRemoteConnectionManager remoteConnectionManager,
         ISKvmSystemManager systemManager,
@@ -104,13 +102,15 @@ internal class SingleDisplayAutoConnector
                     Logger.LogDebug($"Auto connecting {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.IP, fc.IpAddress))}:{_port}");
                     var remote = new IPEndPoint(fc.IpAddress, _port);
 
-                    // A layout value of zero selects the single setup type; any other value
-                    // selects the double one. The hello request uses the same rule.
+                    // A layout value of zero (no PbP split) selects SingleDisplay; any other value
+                    // selects Pbp. The hello request uses the same rule.
                     var setup = (_systemManager.PbpLayout == 0)
-                        ? SetupType.OnlyOurSideOnceD
-                        : SetupType.OnlyOurSideTwiceD;
+                        ? SetupType.SingleDisplay
+                        : SetupType.Pbp;
                     
-                    _remoteConnectionManager.Invite(remote, setup);
+                    // Opens the streams and invites; a failure comes back as an exception.
+                    var error = _remoteConnectionManager.NewConnect(remote, setup, string.Empty, CancellationToken.None, true, true);
+                    if (error != null) throw error;
                     // Counts invitations that did not throw, not peers that accepted. A failure is
                     // logged and the loop moves on to the next client.
                     cnt++;
@@ -178,7 +178,7 @@ internal class SingleDisplayAutoConnector
             {
                 var remote = new IPEndPoint(IPAddress.Parse(r.Ip), _port);
                 Logger.LogDebug($"Request client info from {Logger.BuildPrivacyText(new PrivacyValue(remote))}");
-                var setup = (_systemManager.PbpLayout == 0) ? SetupType.OnlyOurSideOnceD : SetupType.OnlyOurSideTwiceD;
+                var setup = (_systemManager.PbpLayout == 0) ? SetupType.SingleDisplay : SetupType.Pbp;
                 var msg = _remoteConnectionManager.GetHelloResponse(remote, setup);
                 if (msg.Type == BaseClusterCommand.Types.Type.HelloResponse)
                 {
@@ -262,7 +262,7 @@ internal class SingleDisplayAutoConnector
         public bool IsSameMoniter;
     }
 
-    private SKvmCore _core;
+    private CoreServiceImpl _core;
     private IDiscoveryManager _discoveryManager;
     private IRemoteConnectionManager _remoteConnectionManager;
     private ISKvmSystemManager _systemManager;

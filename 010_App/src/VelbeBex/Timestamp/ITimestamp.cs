@@ -1,5 +1,4 @@
 using Serilog;
-using VelbeBex.Helpers;
 
 namespace VelbeBex.Timestamp
 {
