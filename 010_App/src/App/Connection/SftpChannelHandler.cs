@@ -210,7 +210,7 @@ internal class SftpChannelHandler : IDisposable
       long offset = (long) reader.ReadUInt64();
       int count = (int) reader.ReadUInt32();
       byte[] buffer = new byte[count];
-      if (fileStream.Length - offset < 0L)
+      if (fileStream.Length - offset <= 0L)
       {
         this.SendStatus(requestId, SftpStatusCode.SSH_FX_EOF);
       }
@@ -327,7 +327,6 @@ internal class SftpChannelHandler : IDisposable
     else
     {
       string key = SftpChannelHandler.CreateHandle();
-      this.HandleToPathDictionary.Add(key, path);
       uint openFlags = reader.ReadUInt32();
       reader.ReadUInt32();
       uint writeFlag = openFlags & 2U;
@@ -340,6 +339,11 @@ internal class SftpChannelHandler : IDisposable
         {
           FileStream fileStream = fileInfo.OpenRead();
           this.HandleToFileStreamDictionary.Add(key, fileStream);
+        }
+        else
+        {
+          this.SendStatus(requestId, SftpStatusCode.SSH_FX_OP_UNSUPPORTED);
+          return;
         }
       }
       catch (IOException)
@@ -362,6 +366,7 @@ internal class SftpChannelHandler : IDisposable
         this.SendStatus(requestId, code);
         return;
       }
+      this.HandleToPathDictionary.Add(key, path);
       writer.Write((byte) SftpPacketType.SSH_FXP_HANDLE);
       writer.Write(requestId);
       writer.Write(key, Encoding.UTF8);
@@ -523,7 +528,7 @@ internal class SftpChannelHandler : IDisposable
     Microsoft.DevTunnels.Ssh.IO.SshDataWriter writer = this.CreateWriter();
     uint clientVersion = reader.ReadUInt32();
     writer.Write((byte) SftpPacketType.SSH_FXP_VERSION);
-    uint version = Math.Max(3U, clientVersion);
+    uint version = Math.Min(3U, clientVersion);
     writer.Write(version);
     this.SendPacket(writer.ToBuffer().ToArray());
   }

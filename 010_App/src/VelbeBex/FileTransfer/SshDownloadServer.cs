@@ -51,7 +51,7 @@ namespace VelbeBex.FileTransfer
         private Task _observeServerTask;
         private TraceSource _traceSource;
         private int _sftpSubCount;
-        public SkvmCallback Callback;
+        public SkvmCallback Callback = new SkvmCallback();
         private List<FileItem> _whiteListPaths;
 
         private readonly object _stateLock;
