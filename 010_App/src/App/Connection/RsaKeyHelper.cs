@@ -57,7 +57,7 @@ namespace App.Connection
                     {
                         var rsaKey = new RsaKey(rsa.ExportRSAPrivateKey());
                         var signature = new RsaDigitalSignature(rsaKey, HashAlgorithmName.SHA256);
-                        keySource = new PrivateKeyFile(rsaKey, StringResources.GetString457(), signature);
+                        keySource = new RsaPrivateKeySource(rsaKey, StringResources.GetString457(), signature);
                     }
                 }
             }
