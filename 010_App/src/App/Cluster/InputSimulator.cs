@@ -134,17 +134,21 @@ namespace App.Cluster {
 		[DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
 		public static extern nint GetMessageExtraInfo();
 
-		[DllImport("user32.dll", ExactSpelling = true)]
+		[DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
 		[DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
 		public static extern bool SetCursorPos(int x, int y);
 
-		[DllImport("user32.dll", ExactSpelling = true)]
+		[DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
 		[DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
-		private static extern bool ShowSystemCursor(bool show);
+		private static extern bool SetSystemCursor(nint cursor, uint id);
 
-		[DllImport("kernel32.dll", ExactSpelling = true)]
+		[DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
 		[DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
-		private static extern uint GetLastError();
+		private static extern nint CreateCursor(nint instance, int hotSpotX, int hotSpotY, int width, int height, byte[] andPlane, byte[] xorPlane);
+
+		[DllImport("user32.dll", EntryPoint = "SystemParametersInfoW", ExactSpelling = true, SetLastError = true)]
+		[DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
+		private static extern bool SystemParametersInfo(uint action, uint param, nint value, uint winIni);
 
 		[DllImport("shcore.dll", ExactSpelling = true)]
 		[DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
@@ -248,7 +252,7 @@ namespace App.Cluster {
 				success = SetCursorPos(x, y);
 				if (!success)
 				{
-					uint error = GetLastError();
+					int error = Marshal.GetLastWin32Error();
 					Serilog.Log.Error($"{StringResources.GetString277()}{x}{StringResources.GetString136()}{y}{StringResources.GetString278()}{error}");
 				}
 			}
@@ -309,23 +313,48 @@ namespace App.Cluster {
 		}
 
 		/// <summary>
-		/// Only virtual keys 37 to 40 count as extended here; every other key is sent without the
-		/// extended flag.
+		/// The keys of the navigation block (PgUp, PgDn, End, Home, the arrows, Insert, Delete),
+		/// the Windows and menu keys, numpad divide, NumLock and the right Ctrl and Alt are
+		/// extended; without the flag they would arrive as their numpad or left-hand twins.
 		/// </summary>
 		private static bool IsExtendedKey(byte virtualKey)
 		{
-			if (virtualKey >= 37 && virtualKey <= 40)
+			if (virtualKey is (>= 33 and <= 40) or 45 or 46 or (>= 91 and <= 93) or 111 or 144 or 163 or 165)
 			{
 				return true;
 			}
 			return false;
 		}
 
+		/// <summary>
+		/// Windows has no call that hides the pointer of every program: hiding puts a blank cursor
+		/// in place of each standard system cursor, and showing reloads the user's cursor scheme
+		/// (SPI_SETCURSORS).
+		/// </summary>
+		private static bool ShowSystemCursor(bool show)
+		{
+			if (show)
+			{
+				return SystemParametersInfo(0x57, 0, 0, 0);
+			}
+			foreach (uint id in new uint[] { 32512, 32513, 32514, 32515, 32516, 32642, 32643, 32644, 32645, 32646, 32648, 32649, 32650 })
+			{
+				// SetSystemCursor takes over the cursor it is given, so every id gets its own blank
+				// one (AND plane all ones, XOR plane all zeros).
+				nint blank = CreateCursor(0, 0, 0, 32, 32, Enumerable.Repeat((byte)0xFF, 128).ToArray(), new byte[128]);
+				if (blank == 0 || !SetSystemCursor(blank, id))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
 		public static void ShowCursor()
 		{
 			if (!ShowSystemCursor(true))
 			{
-				uint error = GetLastError();
+				int error = Marshal.GetLastWin32Error();
 				Serilog.Log.Error($"{StringResources.GetString279()}{error}");
 			}
 		}
@@ -334,7 +363,7 @@ namespace App.Cluster {
 		{
 			if (!ShowSystemCursor(false))
 			{
-				uint error = GetLastError();
+				int error = Marshal.GetLastWin32Error();
 				Serilog.Log.Error($"{StringResources.GetString279()}{error}");
 			}
 		}
