@@ -517,7 +517,7 @@ namespace VelbeBex
             _discoveryManager.Stop();
             _cluster.Clear();
 
-            MouseInput.ShowCursor();
+            InputSimulator.ShowCursor();
         }
 
         public void DisconnectSelf()
@@ -909,17 +909,17 @@ namespace VelbeBex
             {
                 // Key-up is sent for codes 17, 18 and 16, which the log messages name as the
                 // control, alt and shift keys.
-                KeyboardInput.PressUp(17);
+                InputSimulator.SendKeyUp(17);
                 Logger.LogDebug("Force release control key before mouse crossing");
             }
             if (isAltDown)
             {
-                KeyboardInput.PressUp(18);
+                InputSimulator.SendKeyUp(18);
                 Logger.LogDebug("Force release alt key before mouse crossing");
             }
             if (isShiftDown)
             {
-                KeyboardInput.PressUp(16);
+                InputSimulator.SendKeyUp(16);
                 Logger.LogDebug("Force release shift key before mouse crossing");
             }
         }
@@ -957,15 +957,15 @@ namespace VelbeBex
                 {
                     if (_cluster.Setup == SetupType.Pbp)
                     {
-                        MoveMouseUtils.MoveMouseToStartPositionSingleMonitor(0.5f, 0.5f, null);
+                        CursorPositioner.PlaceCursor(0.5f, 0.5f, null);
                     }
                     else if (_cluster.Setup == SetupType.MultipleDisplays)
                     {
-                        MoveMouseUtils.MoveMouseToStartPositionMultipleMonitor(0.5f, 0.5f, null);
+                        CursorPositioner.PlaceCursorAcrossDisplays(0.5f, 0.5f, null);
                     }
                     else if (_cluster.Setup == SetupType.SingleDisplay)
                     {
-                        MoveMouseUtils.MoveMouseToStartPositionSingleDisplay(GetMonitorDeviceName(), _cluster, 0.5f, 0.5f, null);
+                        CursorPositioner.PlaceCursor(GetMonitorDeviceName(), _cluster, 0.5f, 0.5f, null);
                     }
                 }
             }
@@ -1324,7 +1324,7 @@ namespace VelbeBex
             if (_cluster.Local.MonitorSource == _systemManager.PrimarySource)
             {
                 ChangeActive(CommandSetActive.Types.ActiveReason.ChangeSource, _cluster.Local.ClientId, 0.5f, 0.5f);
-                MoveMouseUtils.MoveMouseToCenterPositionSingleDisplay(GetMonitorDeviceName(), null);
+                CursorPositioner.PlaceCursor(GetMonitorDeviceName(), null);
             }
             else
             {

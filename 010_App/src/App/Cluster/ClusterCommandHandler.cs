@@ -275,11 +275,11 @@ namespace App.Cluster
 
             if (command.Type == CommandKeyboard.Types.SubType.Keydown)
            {
-                KeyboardSimulator.KeyDown(Convert.ToByte(k));
+                InputSimulator.SendKeyDown(Convert.ToByte(k));
             }
             else if(command.Type == CommandKeyboard.Types.SubType.Keyup)
            {
-                KeyboardSimulator.KeyUp(Convert.ToByte(k));
+                InputSimulator.SendKeyUp(Convert.ToByte(k));
             }
         }
         private void HandleKeyboardViaService(CommandKeyboard command)
@@ -297,35 +297,31 @@ namespace App.Cluster
         private void HandleMouse(CommandMouse command)
        {
             if (!_cluster.IsActive()) return;
-            Point2 location;
             switch (command.Type)
            {
                 case CommandMouse.Types.SubType.Move:
-                    NativeMouse.MoveCursorBy(command.Dx, command.Dy);
+                    InputSimulator.MoveMouse(command.Dx, command.Dy);
                     break;
                 case CommandMouse.Types.SubType.LeftDown:
-                    location = NativeMouse.GetCursorLocation();
-                    NativeMouse.LeftDown(location.X, location.Y);
+                    InputSimulator.MouseLeftDown();
                     break;
                 case CommandMouse.Types.SubType.LeftUp:
-                    NativeMouse.LeftUp();
+                    InputSimulator.MouseLeftUp();
                     break;
                 case CommandMouse.Types.SubType.RightDown:
-                    location = NativeMouse.GetCursorLocation();
-                    NativeMouse.RightDown(location.X, location.Y);
+                    InputSimulator.MouseRightDown();
                     break;
                 case CommandMouse.Types.SubType.RightUp:
-                    NativeMouse.RightUp();
+                    InputSimulator.MouseRightUp();
                     break;
                 case CommandMouse.Types.SubType.MiddleDown:
-                    location = NativeMouse.GetCursorLocation();
-                    NativeMouse.MiddleDown(location.X, location.Y);
+                    InputSimulator.MouseMiddleDown();
                     break;
                 case CommandMouse.Types.SubType.MiddleUp:
-                    NativeMouse.MiddleUp();
+                    InputSimulator.MouseMiddleUp();
                     break;
                 case CommandMouse.Types.SubType.Wheel:
-                    NativeMouse.Wheel(command.Delta);
+                    InputSimulator.MouseWheel(command.Delta);
                     break;
             }
         }

@@ -21,8 +21,8 @@ internal class ClusterEventHandler
     private VelbeBex.Common.Cluster _cluster;
     private VelbeBex.Net.IRemoteConnectionManager _remoteConnectionManager;
     private ClusterCommandHandler _remoteRequestHandler;
-    private KeyboardHandler _localKeyboardHandler;
-    private MouseHandler _localMouseHandler;
+    private VelbeBex.Keyboard.LocalKeyboardHandler _localKeyboardHandler;
+    private VelbeBex.Mouse.LocalMouseHandler _localMouseHandler;
     private VelbeBex.ISKvmSystemManager _systemManager;
     private VelbeBex.Service.IShareMouseServiceConnection _shareMouseServiceConnection;
 
@@ -32,7 +32,7 @@ internal class ClusterEventHandler
     private VelbeBex.DragDrop.TorritixDisplayManager24_Full _fakeSourceForm;
     private const int FakeSourceFormSize = 400;
 
-    public ClusterEventHandler(IClusterOperations core, VelbeBex.Common.Cluster cluster, VelbeBex.Net.IRemoteConnectionManager remoteConnectionManager, ClusterCommandHandler remoteRequestHandler, KeyboardHandler localKeyboardHandler, MouseHandler localMouseHandler, VelbeBex.ISKvmSystemManager systemManager, VelbeBex.Service.IShareMouseServiceConnection shareMouseServiceConnection)
+    public ClusterEventHandler(IClusterOperations core, VelbeBex.Common.Cluster cluster, VelbeBex.Net.IRemoteConnectionManager remoteConnectionManager, ClusterCommandHandler remoteRequestHandler, VelbeBex.Keyboard.LocalKeyboardHandler localKeyboardHandler, VelbeBex.Mouse.LocalMouseHandler localMouseHandler, VelbeBex.ISKvmSystemManager systemManager, VelbeBex.Service.IShareMouseServiceConnection shareMouseServiceConnection)
     {
         _core = core;
         _cluster = cluster;
@@ -71,21 +71,21 @@ internal class ClusterEventHandler
         if (cluster.IsActive())
         {
             _shareMouseServiceConnection?.DisableRedirect();
-            _localMouseHandler.A(cluster, this._systemManager.PbpLayout);
-            _localKeyboardHandler.a();
+            _localMouseHandler.DisableRedirect(cluster, this._systemManager.PbpLayout);
+            _localKeyboardHandler.DisableRedirect();
 
             // Without the service connection, the system cursor is shown or hidden directly
             // instead.
-            if (_shareMouseServiceConnection == null) { NativeMouse.RestoreSystemCursor(); }
+            if (_shareMouseServiceConnection == null) { InputSimulator.ShowCursor(); }
         }
         else
         {
             // Disappear Windows Pointer
-            _localMouseHandler.A();
-            _localKeyboardHandler.A();
+            _localMouseHandler.EnableRedirect();
+            _localKeyboardHandler.EnableRedirect();
             _shareMouseServiceConnection?.EnableRedirect();
 
-            if (_shareMouseServiceConnection == null) { NativeMouse.HideSystemCursor(); }
+            if (_shareMouseServiceConnection == null) { InputSimulator.HideCursor(); }
         }
 
         this._core.Initialize();
@@ -98,7 +98,7 @@ internal class ClusterEventHandler
 
         if (cluster.IsActive())
         {
-            _localMouseHandler.a(cluster, this._systemManager.PbpLayout);
+            _localMouseHandler.UpdateBoundary(cluster, this._systemManager.PbpLayout);
         }
     }
 
@@ -324,7 +324,7 @@ internal class ClusterEventHandler
             _fakeSourceForm.Close();
         }
 
-        var point = NativeMouse.GetCursorLocation();
+        var point = InputSimulator.GetCursorLocation();
         int formWidth = 2;
         int formHeight = 2;
 

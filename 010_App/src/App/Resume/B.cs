@@ -184,7 +184,7 @@ internal class ScreenEdgeTracker : IGridMap {
 
     public BoundaryCheckResult GetCell(int screenX, int screenY) {
         // 兼容多屏未设置位置信息
-        if (0 >= this._screenBounds.Count) {
+        if (0 >= this._screenBounds.Count && null != this._localItem) {
             // 合并为一个比较方便
             // 越界的情况下判断 
             if (null != this._localItem.Left) {
@@ -232,7 +232,7 @@ internal class ScreenEdgeTracker : IGridMap {
 
     public override string ToString() {
         StringBuilder sb = new StringBuilder();
-        sb.Append($"{StringResources.Oy()}{this._localItem.Position}{StringResources.OZ()}{this._lastScreenRect.Location}{StringResources.GetString263()}{this._lastScreenRect.Size}{StringResources.Oz()}");
+        sb.Append($"{StringResources.Oy()}{this._localItem?.Position}{StringResources.OZ()}{this._lastScreenRect.Location}{StringResources.GetString263()}{this._lastScreenRect.Size}{StringResources.Oz()}");
         sb.AppendJoin(StringResources.GetString263(), this._screenBounds);
         return sb.ToString();
     }

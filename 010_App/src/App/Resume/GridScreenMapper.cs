@@ -68,8 +68,8 @@ internal class GridScreenMapper : IGridMap {
             // 4屏时候排除 已配置的相关的数据处理
             case 52:
             case 66: {
-                // The upper four bits of the layout code are read as the window count; 52 and 66
-                // both give 4.
+                // The upper four bits of the layout code are the window count: 52 (0x34, three
+                // columns) gives 3 and 66 (0x42, four columns) gives 4.
                 int monitorWindowTotalNum = preMonitorWindowPosition >> 4;
                 // 累加位置
                 int configualWinNum = 0;
@@ -96,9 +96,9 @@ internal class GridScreenMapper : IGridMap {
                 var calcRects = _pbpRotationHelper.GetRectangleFs();
                 int monitorIndex = 0;
                 for (int i = 0; i < calcRects.Count; i++) {
-                    // Only free slots are kept. They are filled from the start of the computed
-                    // rectangles, so the key is the slot index but the rectangle is taken by
-                    // running count.
+                    // Free slots are left out. The others keep their slot index as key but take
+                    // the computed windows by running count, so the configured ones sit next to
+                    // each other.
                     if (lfList.Contains(i)) {
                         continue;
                     }

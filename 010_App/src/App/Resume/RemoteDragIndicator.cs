@@ -123,7 +123,7 @@ namespace App.Resume
             Logger.LogDebug(StringResources.qe());
             // The mouse button is released before the drag is cancelled, matching the press made
             // in StartFakeDrag.
-            NativeMouse.LeftUp();
+            InputSimulator.MouseLeftUp();
             _fakeDragStarterForm.CancelDrag();
             _fakeDragStarterForm.Hide();
             IsDragStarted = false;
@@ -166,14 +166,14 @@ namespace App.Resume
             // must happen on the UI thread.
             System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                var mousePosition = NativeMouse.GetCursorLocation();
+                var mousePosition = InputSimulator.GetCursorLocation();
                 Logger.LogDebug(StringResources.Ru() + mousePosition.X + StringResources.ee() + mousePosition.Y);
                 _fakeDragStarterForm.Show();
                 SetFakeDragStarterFormLocation(mousePosition.X, mousePosition.Y);
                 _fakeDragStarterForm.SetDragData(dragData);
                 // Pressing the button only after the form is shown, positioned under the cursor
                 // and given its data lets the press begin a drag from that form.
-                NativeMouse.LeftDown(mousePosition.X,mousePosition.Y);
+                InputSimulator.MouseLeftDown();
             }, DispatcherPriority.Normal);
         }
 

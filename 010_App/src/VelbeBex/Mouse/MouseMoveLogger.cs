@@ -35,8 +35,8 @@ namespace VelbeBex.Mouse
         }
         private void StartMoveTrace()
         {
-            M.MousePoint point = MouseInput.GetPos();
-            Logger.LogVerbose($"Mouse move start x={point.x} y={point.y}");
+            var point = InputSimulator.GetCursorLocation();
+            Logger.LogVerbose($"Mouse move start x={point.X} y={point.Y}");
             _timer.Start();
         }
         void OnTick(object source, System.Timers.ElapsedEventArgs e)

@@ -11,7 +11,7 @@ namespace VelbeBex.Mouse
     {
         public SystemMouseHandler(IClusterOperations remoteOperation, App.Resume.RemoteDragIndicator dragHandler) : base(remoteOperation, dragHandler) { }
 
-        public void OnRawMouseMove(object sender, RawMouseHooker.RawMouseMoveEventArgs e)
+        public void OnRawMouseMove(object sender, RawMouseMoveEventArgs e)
         {
             // Only the X and Y deltas are carried into the new event.
             LocalRawMouseListenerHandle.RawMouseMoveEventArgs args = new LocalRawMouseListenerHandle.RawMouseMoveEventArgs(e.DeltaX, e.DeltaY);

@@ -2,7 +2,7 @@
  * Builds the model that decides when the pointer crosses to another machine, and answers position
  * queries against it. Setup snapshots cluster data under the cluster lock, then picks a model by
  * setup type: a no-op one for invalid or offline clusters, a split-screen one with rotation and
- * client slots, or a multiple- or single-display one. Check and HitBoundary take the same lock
+ * client slots, or a multiple- or single-display one. GetCell and IsValid take the same lock
  * that Setup holds while it replaces the model, so queries never run during a rebuild. Any setup
  * failure falls back to the no-op model.
  */
@@ -10,16 +10,17 @@ using VelbeBex.Common;
 using VelbeBex.Common.Proto;
 using App.Cluster;
 using App.Connection;
+using App.Resume;
 
 namespace VelbeBex.Mouse.Boundary
 {
-    class BoundaryCheckHandler : IBoundary
+    class BoundaryCheckHandler : IGridMap
     {
         readonly object _boundaryLock = new();
         /// <summary>
         /// Starts as the no-op model, so queries made before the first Setup get its results.
         /// </summary>
-        IBoundary _boundary = new NoneBoundary();
+        IGridMap _boundary = new NullScreenBoundary();
         public void Setup(IClusterOperations core, Common.Cluster cluster, int pbpLayout)
         {
             ClusterDataForBoundary clusterData = null;
@@ -38,7 +39,7 @@ namespace VelbeBex.Mouse.Boundary
                     {
                         case SetupType.Invalid:
                         case SetupType.Offline:
-                            _boundary = new NoneBoundary();
+                            _boundary = new NullScreenBoundary();
                             break;
                         case SetupType.Pbp:
                             SetUpPbp(clusterData, pbpLayout);
@@ -58,7 +59,7 @@ namespace VelbeBex.Mouse.Boundary
                 Logger.LogError(e, "Setup boundary failed");
                 // Any exception while deriving the data or building a model leaves the handler on
                 // the no-op model instead of a partly built one.
-                _boundary = new NoneBoundary();
+                _boundary = new NullScreenBoundary();
             }
         }
         private void SetUpPbp(ClusterDataForBoundary clusterData, int pbpLayout)
@@ -93,7 +94,7 @@ namespace VelbeBex.Mouse.Boundary
                 if (monitorDpiInfos == null)
                 {
                     Logger.LogError("Can't GetSelectedMonitorDpiInfos yet");
-                    _boundary = new NoneBoundary();
+                    _boundary = new NullScreenBoundary();
                     return;
                 }
 
@@ -101,16 +102,16 @@ namespace VelbeBex.Mouse.Boundary
                 // Configuration order: layout and rotation first, then the layout adjustment that
                 // also reads cluster data, then the client list is emptied before the local and
                 // remote slots are filled.
-                PbpBoundary pbpBoundary = new PbpBoundary();
-                pbpBoundary.InitLayout(pbpLayout, monitorRotation);
-                pbpBoundary.LayoutWorkaround(pbpLayout, monitorRotation, clusterData);
+                GridScreenMapper pbpBoundary = new GridScreenMapper();
+                pbpBoundary.SetupRotatedGrid(pbpLayout, monitorRotation);
+                pbpBoundary.UpdateRotatedGrid(pbpLayout, monitorRotation, clusterData);
                 pbpBoundary.ClearClients();
                 // Only the first monitor window is used as the local slot; with none, the local
                 // slot stays unset but remotes are still added.
                 if (clusterData.Local.MonitorWindows.Count > 0)
                 {
                     Logger.LogDebug($"Set PBP boundary(local): position={clusterData.Local.MonitorWindows[0]} rect={monitorBounds.Location},{monitorBounds.Size}");
-                    pbpBoundary.SetLocal(clusterData.Local.MonitorWindows[0], clusterData.Local.ClientId, monitorBounds);
+                    pbpBoundary.SetLocalScreen(clusterData.Local.MonitorWindows[0], clusterData.Local.ClientId, monitorBounds);
                 }
                 else
                 {
@@ -130,7 +131,7 @@ namespace VelbeBex.Mouse.Boundary
                             && remoteInfo.MonitorWindows[0] >= 0)
                         {
                             Logger.LogDebug($"PBP boundary add: {remoteInfo.MonitorWindows[0]} -> {Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClientID, remoteInfo.ClientId))}");
-                            pbpBoundary.AddClient(remoteInfo.MonitorWindows[0], remoteInfo.ClientId);
+                            pbpBoundary.SetClientAt(remoteInfo.MonitorWindows[0], remoteInfo.ClientId);
                         }
                         else
                         {
@@ -146,13 +147,13 @@ namespace VelbeBex.Mouse.Boundary
             catch (Exception e)
             {
                 Logger.LogError(e, $"Set up PBP layout(0x{pbpLayout:X}) failed");
-                _boundary = new NoneBoundary();
+                _boundary = new NullScreenBoundary();
             }
         }
         private void SetupMultipleDisplays(ClusterDataForBoundary clusterData)
         {
-            MultipleDisplaysBoundary multipleDisplaysBoundary = new();
-            multipleDisplaysBoundary.InitLayout(clusterData);
+            ScreenEdgeTracker multipleDisplaysBoundary = new();
+            multipleDisplaysBoundary.RefreshScreenBounds(clusterData);
             _boundary = multipleDisplaysBoundary;
         }
         private void SetupSingleDisplays(ClusterDataForBoundary clusterData)
@@ -165,21 +166,21 @@ namespace VelbeBex.Mouse.Boundary
         /// <summary>
         /// Holds the lock so a query never sees the model while Setup is replacing it.
         /// </summary>
-        public BoundaryCheckResult Check(int screenX, int screenY)
+        public BoundaryCheckResult GetCell(int screenX, int screenY)
         {
             BoundaryCheckResult result;
             lock (_boundaryLock)
             {
-                result = _boundary.Check(screenX, screenY);
+                result = _boundary.GetCell(screenX, screenY);
             }
             return result;
         }
-        public bool HitBoundary(int screenX, int screenY)
+        public bool IsValid(int screenX, int screenY)
         {
             bool result = false;
             lock (_boundaryLock)
             {
-                result = _boundary.HitBoundary(screenX, screenY);
+                result = _boundary.IsValid(screenX, screenY);
             }
             return result;
         }
