@@ -7,7 +7,8 @@ namespace VelbeBex.Keyboard
 {
     /// <summary>
     /// The low-level keyboard hook (WH_KEYBOARD_LL). The hotkey handler, when there is one, sees
-    /// each key first and swallows what it takes; the rest goes to LocalKeyboardHandler.
+    /// each key first and swallows what it takes; the rest goes to LocalKeyboardHandler. Keys made
+    /// by software (a peer's keys on the active machine, or this program's own) pass by.
     /// </summary>
     class LocalKeyboardHooker : LowLevelHooker
     {
@@ -27,7 +28,11 @@ namespace VelbeBex.Keyboard
 
         protected override bool OnEvent(int message, nint data)
         {
-            // KBDLLHOOKSTRUCT starts with the virtual key code.
+            // KBDLLHOOKSTRUCT: vkCode, scanCode, flags (LLKHF_INJECTED is 0x10), ...
+            if ((Marshal.ReadInt32(data, 8) & 0x10) != 0)
+            {
+                return false;
+            }
             var key = (Keys)Marshal.ReadInt32(data);
             bool? taken = message switch
             {

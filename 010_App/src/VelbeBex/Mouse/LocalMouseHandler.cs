@@ -112,6 +112,13 @@ namespace VelbeBex.Mouse
                 }
                 dragData.SourceClientId = _core.GetLocalClient().ClientId;
             }
+            if (dragData != null)
+            {
+                // Escape ends the drag here, so its drop can't land on this machine; the peer
+                // starts its own drag of the files.
+                InputSimulator.SendKeyDown(27);
+                InputSimulator.SendKeyUp(27);
+            }
             _core.SetClientCursorPosition(result.NewClientId, result.StartPercentX, result.StartPercentY);
             if (dragData != null)
             {
