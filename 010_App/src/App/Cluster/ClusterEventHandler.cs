@@ -94,7 +94,7 @@ internal class ClusterEventHandler
     public void OnArrangementChanged(object sender, VelbeBex.Common.Cluster cluster)
     {
         var arrangement = cluster.GetArrangement().ConvertAll((string clientId) => Logger.BuildPrivacyText(new PrivacyValue[] { new PrivacyValue(VelbeBex.PrivacyType.ClientID, clientId) }));
-        Logger.LogDebug(StringResources.GetString291() + $"{arrangement}");
+        Logger.LogDebug(StringResources.GetString291() + string.Join(", ", arrangement));
 
         if (cluster.IsActive())
         {
