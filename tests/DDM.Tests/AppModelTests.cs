@@ -8,7 +8,6 @@ using Xunit;
 public class AppModelTests
 {
     private const int Port = 5567;
-    private const string KeyType = "rsa-sha2-256";
 
     private static Cluster NewCluster(string clientId) =>
         new Cluster(new LocalClient(clientId, null, null, clientId + "-sys", false), null, false);
@@ -158,7 +157,7 @@ public class AppModelTests
         using var rsa = new RSACryptoServiceProvider(2048);
         var keyPair = new Microsoft.DevTunnels.Ssh.Algorithms.Rsa.KeyPair();
         keyPair.ImportParameters(rsa.ExportParameters(false));
-        return (Convert.ToBase64String(rsa.ExportCspBlob(true)), keyPair.GetPublicKeyBytes(KeyType).ToBase64());
+        return (Convert.ToBase64String(rsa.ExportCspBlob(true)), keyPair.GetPublicKeyBytes(KeyParameterSets.RSA_KEY_TYPE).ToBase64());
     }
 
     // J2: a peer's identity, sent as a private key's public half, authorizes the key the SSH
@@ -168,12 +167,12 @@ public class AppModelTests
     {
         var (privateBlob, publicKey) = NewIdentity();
         var store = new AuthorizedKeysStore();
-        store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> { new IdentityKeyFile(KeyType, privateBlob, "B") });
+        store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> { new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, privateBlob, "B") });
 
         string clientId = string.Empty;
-        Assert.True(store.TryGetIdentity(KeyType, publicKey, ref clientId));
+        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, publicKey, ref clientId));
         Assert.Equal("B", clientId);
-        Assert.False(store.TryGetIdentity(KeyType, NewIdentity().publicKey, ref clientId));
+        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, NewIdentity().publicKey, ref clientId));
     }
 
     [Fact]
@@ -184,19 +183,19 @@ public class AppModelTests
         var (otherBlob, otherKey) = NewIdentity();
         var store = new AuthorizedKeysStore();
         store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> {
-            new IdentityKeyFile(KeyType, oldBlob, "B"),
-            new IdentityKeyFile(KeyType, otherBlob, "C"),
-            new IdentityKeyFile(KeyType, "not a key", "D") });
+            new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, oldBlob, "B"),
+            new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, otherBlob, "C"),
+            new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, "not a key", "D") });
 
-        store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> { new IdentityKeyFile(KeyType, newBlob, "B") });
+        store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> { new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, newBlob, "B") });
         string clientId = null;
-        Assert.False(store.TryGetIdentity(KeyType, oldKey, ref clientId));
-        Assert.True(store.TryGetIdentity(KeyType, newKey, ref clientId));
-        Assert.True(store.TryGetIdentity(KeyType, otherKey, ref clientId));
-        Assert.False(store.TryGetIdentity(KeyType, string.Empty, ref clientId));
+        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, oldKey, ref clientId));
+        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, newKey, ref clientId));
+        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, otherKey, ref clientId));
+        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, string.Empty, ref clientId));
 
         store.OnRemoteClientIds(new List<string> { "C" });
-        Assert.False(store.TryGetIdentity(KeyType, otherKey, ref clientId));
-        Assert.True(store.TryGetIdentity(KeyType, newKey, ref clientId));
+        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, otherKey, ref clientId));
+        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, newKey, ref clientId));
     }
 }

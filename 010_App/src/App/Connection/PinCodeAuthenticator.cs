@@ -133,9 +133,10 @@ namespace App.Connection
             }
         }
 
-        public void RegenerateKeys()
+        public override void RegenerateKeys()
         {
             Logger.LogDebug(StringResources.GetString1465());
+            base.RegenerateKeys();
             _knownHostsStore.Clear();
             _authorizedKeysStore.Build();
             _knownHostsStore.SaveToFile(KeyPathManager.GetKnownHostsFilePath());
