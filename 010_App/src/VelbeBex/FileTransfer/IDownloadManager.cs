@@ -9,7 +9,6 @@ using Google.Protobuf;
 
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
-using VelbeBex.SocketUtils;
 
 namespace VelbeBex.FileTransfer
 {

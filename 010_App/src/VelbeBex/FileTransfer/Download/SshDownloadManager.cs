@@ -262,7 +262,7 @@ namespace VelbeBex.FileTransfer.Download
                     });
                     sftp.DownloadFileAsync(src, output, progress, cts.Token).GetAwaiter().GetResult();
                 }
-                Report(request.Id, request.Host, src, dst, DownloadStatus.Downloading, total, total);
+                Report(request.Id, request.Host, src, dst, DownloadStatus.Completed, total, total);
                 FileHelper.OnFileSaved(dst);
             }
             catch (Exception e)
