@@ -1,13 +1,20 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using App.Connection;
+using Renci.SshNet;
+using Renci.SshNet.Security;
+using Renci.SshNet.Security.Cryptography;
+using VelbeBex.Common;
 using VelbeBex.Common.Proto;
 using VelbeBex.Net;
+using VelbeBex.Net.Ssh;
 using Xunit;
 
 /// <summary>
 /// 010's cluster link (J4): framing and RemoteConnection over two loopback TCP connections that
-/// stand for the link's two SSH channels.
+/// stand for the link's two SSH channels, then the SSH channels themselves (SSH.NET dialing,
+/// DevTunnels listening) on 127.0.0.1.
 /// </summary>
 public class AppTransportTests
 {
@@ -168,5 +175,127 @@ public class AppTransportTests
         dialer.Close();
         Assert.Equal(new IRemoteConnection[] { dialer }, closed);
         Assert.False(dialer.IsDisconnect);
+    }
+
+    /// <summary>
+    /// SecurityBase as the SSH classes ask it: this side's key, user and password, what it
+    /// trusts, and the answers of a listener's sign-in checks (the real authenticators need the
+    /// hidden string table).
+    /// </summary>
+    private class Security : SecurityBase
+    {
+        private readonly RsaKey _key = new RsaKey(RSA.Create(2048).ExportRSAPrivateKey());
+        private readonly RSA _hostKey = RSA.Create(2048);
+        public string Password = "pin-hash";
+        public bool KnowsClientKey;
+        public bool KnowsHost = true;
+        public readonly List<string> Asked = new();
+
+        public Security() : base(null, null, null, Array.Empty<KeyGenerationRequest>()) { }
+
+        public override Tuple<string, string> GetKeyPair() => Tuple.Create("md", Password);
+        public override IPrivateKeySource GetPrivateKeySource() =>
+            new RsaPrivateKeySource(_key, KeyParameterSets.RSA_KEY_TYPE, new RsaDigitalSignature(_key, HashAlgorithmName.SHA256));
+        public override RSAParameters GetRsaParameters() => _hostKey.ExportParameters(true);
+        public override bool TrustHostKey(string host, int port, string keyName, byte[] key) => KnowsHost;
+        public override bool TryVerifyKey(string user, string password) { Asked.Add("password " + user); return password == "pin-hash"; }
+        public override bool VerifyHostKey(string userAndIp, string type, string key) { Asked.Add("key query"); return KnowsClientKey; }
+        public override bool ValidateHostKey(string userAndIp, string type, string key) { Asked.Add("key " + userAndIp + " " + type); return KnowsClientKey; }
+
+        public override void ApplySetup(SetupType setup) => throw new NotSupportedException();
+        public override void SaveKeyPair(string publicKey, string username) => throw new NotSupportedException();
+        public override void SetFeatureEnabled(string username, bool hasAccess) => throw new NotSupportedException();
+        public override BaseClusterCommand CreateCommand(ulong checkSum, string username) => throw new NotSupportedException();
+        public override void SendCommand(string username, string filepath, BaseClusterCommand payload) => throw new NotSupportedException();
+        public override void SetClusterEnabled(string username, bool isShared) => throw new NotSupportedException();
+        public override BaseClusterCommand CreateKeyScanCommand(ulong checkSum, CommandSshKeyScan payload) => throw new NotSupportedException();
+    }
+
+    private static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
+
+    [Fact]
+    public void TwoSshChannelsCarryTheLinkAndItsEnd()
+    {
+        var server = new Security { KnowsClientKey = true };
+        var client = new Security();
+        int port = FreePort(), writePort = FreePort();
+        var rx = new DevTunnelsSshListener(IPAddress.Loopback, port, server, null);
+        var tx = new DevTunnelsSshListener(IPAddress.Loopback, writePort, server, null);
+        rx.Start();
+        tx.Start();
+        try
+        {
+            // As SshConnectionBuilder.OpenStreams: first the peer's write port, then its port.
+            var writeClient = new SshNetClient(new IPEndPoint(IPAddress.Loopback, writePort), client);
+            Assert.True(writeClient.Connect(Timeout, true));
+            var serverRead = new SshNetStream(writeClient);
+            var readClient = new SshNetClient(new IPEndPoint(IPAddress.Loopback, port), client);
+            Assert.True(readClient.Connect(Timeout, true));
+            var clientRead = new SshNetStream(readClient);
+            var listenerServerRead = tx.AcceptSocket();
+            var listenerClientRead = rx.AcceptSocket();
+            Assert.Equal(writeClient.GetLocalIPEndpoint(), listenerServerRead.RemoteEp);
+            Assert.Equal(readClient.GetLocalIPEndpoint(), listenerClientRead.RemoteEp);
+
+            var ep = new IPEndPoint(IPAddress.Loopback, 0);
+            var dialer = new RemoteConnection(ep, clientRead, serverRead, false);
+            var listener = new RemoteConnection(ep, listenerClientRead, listenerServerRead, true);
+            listener.OnRequestReceived += (cmd, local, remote) => AnswerHello(cmd, "L");
+            var channelClosed = new ManualResetEventSlim();
+            var linkClosed = new ManualResetEventSlim();
+            listenerServerRead.CloseReceived += (sender, e) => channelClosed.Set();
+            listener.OnClosed += c => linkClosed.Set();
+            dialer.Start();
+            listener.Start();
+
+            Assert.True(dialer.Send(BaseCommandFactory.BuildSshCopyId(new string('k', 100000), "D", false)));
+            Assert.Equal("L", dialer.SendAndWaitResponse(Hello("D"))?.HelloResponse.ClientId);
+            Assert.Equal(new[] { "key md@127.0.0.1 ssh-rsa", "key md@127.0.0.1 ssh-rsa" }, server.Asked);
+
+            dialer.Close();
+            Assert.True(channelClosed.Wait(5000));
+            Assert.True(linkClosed.Wait(5000));
+        }
+        finally
+        {
+            rx.Stop();
+            tx.Stop();
+        }
+    }
+
+    [Fact]
+    public void SignInTriesTheKeyFirstRefusesAWrongPasswordAndHonoursKnownHosts()
+    {
+        var server = new Security();
+        var ep = new IPEndPoint(IPAddress.Loopback, FreePort());
+        var listener = new DevTunnelsSshListener(ep.Address, ep.Port, server, null);
+        listener.Start();
+        try
+        {
+            var client = new Security();
+            Assert.True(new SshNetClient(ep, client).Connect(Timeout, true));
+            Assert.Equal(new[] { "key md@127.0.0.1 ssh-rsa", "password md" }, server.Asked);
+
+            client.Password = "wrong";
+            Assert.Throws<SKvmException.ConnectAuthFailedException>(() => new SshNetClient(ep, client).Connect(Timeout, true));
+
+            client.Password = "pin-hash";
+            client.KnowsHost = false;
+            Assert.False(new SshNetClient(ep, client).Connect(Timeout, true));
+            Assert.True(new SshNetClient(ep, client).Connect(Timeout, false));
+        }
+        finally
+        {
+            listener.Stop();
+        }
     }
 }
