@@ -158,7 +158,8 @@ public class AppTransportTests
     {
         var (dialer, listener) = Link();
         var closed = new List<IRemoteConnection>();
-        dialer.OnClosed += c => { lock (closed) closed.Add(c); };
+        var closedOnce = new ManualResetEventSlim();
+        dialer.OnClosed += c => { lock (closed) closed.Add(c); closedOnce.Set(); };
         var heard = new ManualResetEventSlim();
         listener.OnRequestReceived += (cmd, local, remote) => { heard.Set(); return null; };
         dialer.Start();
@@ -173,6 +174,7 @@ public class AppTransportTests
         Assert.True(dialer.IsClose());
         Assert.False(dialer.Send(Hello("D")));
         dialer.Close();
+        Assert.True(closedOnce.Wait(5000));
         Assert.Equal(new IRemoteConnection[] { dialer }, closed);
         Assert.False(dialer.IsDisconnect);
     }
