@@ -13,7 +13,6 @@ using Microsoft.DevTunnels.Ssh;
 
 using VelbeBex.Common;
 using VelbeBex.Utils;
-using VelbeBex.FileTransfer.Upload;
 using VelbeBex.Common.Proto;
 using VelbeBex.Timestamp;
 
