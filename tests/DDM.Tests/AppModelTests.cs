@@ -152,12 +152,19 @@ public class AppModelTests
         Assert.Empty(ping.Ping.ClientIds);
     }
 
-    private static (string privateBlob, string publicKey) NewIdentity()
+    /// <summary>
+    /// A key pair: the private key as the pairing side sends it (a CSP blob), and the key as the
+    /// SSH server is shown it at sign-in: offered by SSH.NET through RsaPrivateKeySource, read
+    /// by DevTunnels, as DevTunnelsSshListener hands it to the authenticator.
+    /// </summary>
+    private static (string privateBlob, string keyType, string publicKey) NewIdentity()
     {
         using var rsa = new RSACryptoServiceProvider(2048);
-        var keyPair = new Microsoft.DevTunnels.Ssh.Algorithms.Rsa.KeyPair();
-        keyPair.ImportParameters(rsa.ExportParameters(false));
-        return (Convert.ToBase64String(rsa.ExportCspBlob(true)), keyPair.GetPublicKeyBytes(KeyParameterSets.RSA_KEY_TYPE).ToBase64());
+        var rsaKey = new Renci.SshNet.Security.RsaKey(rsa.ExportRSAPrivateKey());
+        var offered = new RsaPrivateKeySource(rsaKey, "rsa-sha2-256", new Renci.SshNet.Security.Cryptography.RsaDigitalSignature(rsaKey, HashAlgorithmName.SHA256));
+        var seen = new Microsoft.DevTunnels.Ssh.Algorithms.Rsa.KeyPair();
+        seen.SetPublicKeyBytes(Microsoft.DevTunnels.Ssh.Buffer.From(offered.HostKeyAlgorithms.First().Data));
+        return (Convert.ToBase64String(rsa.ExportCspBlob(true)), seen.KeyAlgorithmName, seen.GetPublicKeyBytes(seen.KeyAlgorithmName).ToBase64());
     }
 
     // J2: a peer's identity, sent as a private key's public half, authorizes the key the SSH
@@ -165,22 +172,22 @@ public class AppModelTests
     [Fact]
     public void CopiedIdentityAuthorizesTheKeyAndNamesItsClient()
     {
-        var (privateBlob, publicKey) = NewIdentity();
+        var (privateBlob, keyType, publicKey) = NewIdentity();
         var store = new AuthorizedKeysStore();
         store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> { new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, privateBlob, "B") });
 
         string clientId = string.Empty;
-        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, publicKey, ref clientId));
+        Assert.True(store.TryGetIdentity(keyType, publicKey, ref clientId));
         Assert.Equal("B", clientId);
-        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, NewIdentity().publicKey, ref clientId));
+        Assert.False(store.TryGetIdentity(keyType, NewIdentity().publicKey, ref clientId));
     }
 
     [Fact]
     public void PairingAgainReplacesTheClientsKeysAndRemovingTheClientRevokesThem()
     {
-        var (oldBlob, oldKey) = NewIdentity();
-        var (newBlob, newKey) = NewIdentity();
-        var (otherBlob, otherKey) = NewIdentity();
+        var (oldBlob, keyType, oldKey) = NewIdentity();
+        var (newBlob, _, newKey) = NewIdentity();
+        var (otherBlob, _, otherKey) = NewIdentity();
         var store = new AuthorizedKeysStore();
         store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> {
             new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, oldBlob, "B"),
@@ -189,13 +196,13 @@ public class AppModelTests
 
         store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> { new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, newBlob, "B") });
         string clientId = null;
-        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, oldKey, ref clientId));
-        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, newKey, ref clientId));
-        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, otherKey, ref clientId));
-        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, string.Empty, ref clientId));
+        Assert.False(store.TryGetIdentity(keyType, oldKey, ref clientId));
+        Assert.True(store.TryGetIdentity(keyType, newKey, ref clientId));
+        Assert.True(store.TryGetIdentity(keyType, otherKey, ref clientId));
+        Assert.False(store.TryGetIdentity(keyType, string.Empty, ref clientId));
 
         store.OnRemoteClientIds(new List<string> { "C" });
-        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, otherKey, ref clientId));
-        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, newKey, ref clientId));
+        Assert.False(store.TryGetIdentity(keyType, otherKey, ref clientId));
+        Assert.True(store.TryGetIdentity(keyType, newKey, ref clientId));
     }
 }
