@@ -120,6 +120,50 @@ public class AppModelTests
         Assert.Equal((major, minor + 3), cluster.GetLatestProtocolVersion());
     }
 
+    // J9: the PbP windows' input sources sent by a peer place every member in the windows that
+    // show its own source; a monitor-window answer moves one member.
+    [Fact]
+    public void PbpSourcesPlaceEachMemberInTheWindowsShowingItsSource()
+    {
+        var cluster = NewCluster("A");
+        cluster.AddRemoteClient(RemoteClient.From(new ClientInfo { ClientId = "B", MonitorSource = 17 }, Port));
+        cluster.AddRemoteClient(RemoteClient.From(new ClientInfo { ClientId = "C", MonitorSource = 15 }, Port));
+
+        cluster.SetSingleDisplayPositions(new[] { 15, 17, 0, 17 });
+        var (state, _) = cluster.GetClusterAll();
+        Assert.Equal(new[] { 1, 3 }, state.Clients.Single(c => c.ClientId == "B").MonitorWindows);
+        Assert.Equal(new[] { 0 }, state.Clients.Single(c => c.ClientId == "C").MonitorWindows);
+
+        cluster.UpdateSingleDisplayClientPosition("C", 2);
+        cluster.UpdateSingleDisplayClientPosition("A", 3);
+        (state, _) = cluster.GetClusterAll();
+        Assert.Equal(new[] { 2 }, state.Clients.Single(c => c.ClientId == "C").MonitorWindows);
+        Assert.Equal(new[] { 3 }, state.Clients.Single(c => c.ClientId == "A").MonitorWindows);
+    }
+
+    // J14: the status the UI is given lists every member with its positions; only the local
+    // client is online until the core marks the connected ones, and a PbP cluster shows as a
+    // single display.
+    [Fact]
+    public void UiStatusListsTheMembersWithTheirPositions()
+    {
+        var cluster = NewCluster("A");
+        cluster.InitCluster("cluster-1", "KVM_1", SetupType.Pbp, null);
+        cluster.AddRemoteClient(Remote("B"));
+        cluster.UpdateSingleDisplayClientPosition("B", 1);
+
+        var status = cluster.GetUiStatus();
+
+        Assert.Equal(SKvmSetup.SingleDisplay, status.Setup);
+        Assert.Equal("KVM_1", status.ClusterName);
+        Assert.Equal("A", status.ActiveClientId);
+        var local = status.Clients.Single(c => c.IsLocal);
+        var remote = status.Clients.Single(c => !c.IsLocal);
+        Assert.True(local.IsOnline);
+        Assert.Equal(("B", false, 1, "10.0.0.9"), (remote.Id, remote.IsOnline, remote.MultipleDisplaysPosition, remote.Ip));
+        Assert.Equal(new List<int> { 1 }, remote.SingleDisplayPositions);
+    }
+
     // J1: a scan's ping and the answering pong go through the discovery framing, and the pong
     // lands in the report of its tag.
     [Fact]
