@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using App.Connection;
 using Resources;
 
 namespace App.Cluster {
@@ -138,6 +139,10 @@ namespace App.Cluster {
 		[DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
 		public static extern bool SetCursorPos(int x, int y);
 
+		[DllImport("user32.dll", ExactSpelling = true)]
+		[DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
+		private static extern bool GetCursorPos(out Point2 point);
+
 		[DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
 		[DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
 		private static extern bool SetSystemCursor(nint cursor, uint id);
@@ -233,6 +238,15 @@ namespace App.Cluster {
 			input.Data.Mouse.dwFlags = 2048u;
 			input.Data.Mouse.dwExtraInfo = GetMessageExtraInfo();
 			SendInput(1u, ref input, Marshal.SizeOf(typeof(InputEvent)));
+		}
+
+		/// <summary>
+		/// The cursor's position in screen coordinates (Point2 has the layout of the Win32 POINT).
+		/// </summary>
+		public static Point2 GetCursorLocation()
+		{
+			GetCursorPos(out Point2 point);
+			return point;
 		}
 
 		/// <summary>
