@@ -31,6 +31,9 @@ namespace App.Cluster
             PlaceCursor(deviceName, null, 0.5f, 0.5f, service);
         }
 
+        /// <summary>
+        /// The single display is the whole monitor, so the cluster the callers hand in adds nothing.
+        /// </summary>
         public static void PlaceCursor(string deviceName, VelbeBex.Common.Cluster cluster, float percentX, float percentY, IShareMouseServiceConnection service)
         {
             Place(PositionManager.GetInstance().GetDpiInfos().FirstOrDefault(i => i.DeviceName == deviceName)?.GetRealCoordinate(), percentX, percentY, service);
