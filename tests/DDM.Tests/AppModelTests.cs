@@ -120,6 +120,50 @@ public class AppModelTests
         Assert.Equal((major, minor + 3), cluster.GetLatestProtocolVersion());
     }
 
+    // J9: the PbP windows' input sources sent by a peer place every member in the windows that
+    // show its own source; a monitor-window answer moves one member.
+    [Fact]
+    public void PbpSourcesPlaceEachMemberInTheWindowsShowingItsSource()
+    {
+        var cluster = NewCluster("A");
+        cluster.AddRemoteClient(RemoteClient.From(new ClientInfo { ClientId = "B", MonitorSource = 17 }, Port));
+        cluster.AddRemoteClient(RemoteClient.From(new ClientInfo { ClientId = "C", MonitorSource = 15 }, Port));
+
+        cluster.SetSingleDisplayPositions(new[] { 15, 17, 0, 17 });
+        var (state, _) = cluster.GetClusterAll();
+        Assert.Equal(new[] { 1, 3 }, state.Clients.Single(c => c.ClientId == "B").MonitorWindows);
+        Assert.Equal(new[] { 0 }, state.Clients.Single(c => c.ClientId == "C").MonitorWindows);
+
+        cluster.UpdateSingleDisplayClientPosition("C", 2);
+        cluster.UpdateSingleDisplayClientPosition("A", 3);
+        (state, _) = cluster.GetClusterAll();
+        Assert.Equal(new[] { 2 }, state.Clients.Single(c => c.ClientId == "C").MonitorWindows);
+        Assert.Equal(new[] { 3 }, state.Clients.Single(c => c.ClientId == "A").MonitorWindows);
+    }
+
+    // J14: the status the UI is given lists every member with its positions; only the local
+    // client is online until the core marks the connected ones, and a PbP cluster shows as a
+    // single display.
+    [Fact]
+    public void UiStatusListsTheMembersWithTheirPositions()
+    {
+        var cluster = NewCluster("A");
+        cluster.InitCluster("cluster-1", "KVM_1", SetupType.Pbp, null);
+        cluster.AddRemoteClient(Remote("B"));
+        cluster.UpdateSingleDisplayClientPosition("B", 1);
+
+        var status = cluster.GetUiStatus();
+
+        Assert.Equal(SKvmSetup.SingleDisplay, status.Setup);
+        Assert.Equal("KVM_1", status.ClusterName);
+        Assert.Equal("A", status.ActiveClientId);
+        var local = status.Clients.Single(c => c.IsLocal);
+        var remote = status.Clients.Single(c => !c.IsLocal);
+        Assert.True(local.IsOnline);
+        Assert.Equal(("B", false, 1, "10.0.0.9"), (remote.Id, remote.IsOnline, remote.MultipleDisplaysPosition, remote.Ip));
+        Assert.Equal(new List<int> { 1 }, remote.SingleDisplayPositions);
+    }
+
     // J1: a scan's ping and the answering pong go through the discovery framing, and the pong
     // lands in the report of its tag.
     [Fact]
@@ -152,12 +196,19 @@ public class AppModelTests
         Assert.Empty(ping.Ping.ClientIds);
     }
 
-    private static (string privateBlob, string publicKey) NewIdentity()
+    /// <summary>
+    /// A key pair: the private key as the pairing side sends it (a CSP blob), and the key as the
+    /// SSH server is shown it at sign-in: offered by SSH.NET through RsaPrivateKeySource, read
+    /// by DevTunnels, as DevTunnelsSshListener hands it to the authenticator.
+    /// </summary>
+    private static (string privateBlob, string keyType, string publicKey) NewIdentity()
     {
         using var rsa = new RSACryptoServiceProvider(2048);
-        var keyPair = new Microsoft.DevTunnels.Ssh.Algorithms.Rsa.KeyPair();
-        keyPair.ImportParameters(rsa.ExportParameters(false));
-        return (Convert.ToBase64String(rsa.ExportCspBlob(true)), keyPair.GetPublicKeyBytes(KeyParameterSets.RSA_KEY_TYPE).ToBase64());
+        var rsaKey = new Renci.SshNet.Security.RsaKey(rsa.ExportRSAPrivateKey());
+        var offered = new RsaPrivateKeySource(rsaKey, "rsa-sha2-256", new Renci.SshNet.Security.Cryptography.RsaDigitalSignature(rsaKey, HashAlgorithmName.SHA256));
+        var seen = new Microsoft.DevTunnels.Ssh.Algorithms.Rsa.KeyPair();
+        seen.SetPublicKeyBytes(Microsoft.DevTunnels.Ssh.Buffer.From(offered.HostKeyAlgorithms.First().Data));
+        return (Convert.ToBase64String(rsa.ExportCspBlob(true)), seen.KeyAlgorithmName, seen.GetPublicKeyBytes(seen.KeyAlgorithmName).ToBase64());
     }
 
     // J2: a peer's identity, sent as a private key's public half, authorizes the key the SSH
@@ -165,22 +216,22 @@ public class AppModelTests
     [Fact]
     public void CopiedIdentityAuthorizesTheKeyAndNamesItsClient()
     {
-        var (privateBlob, publicKey) = NewIdentity();
+        var (privateBlob, keyType, publicKey) = NewIdentity();
         var store = new AuthorizedKeysStore();
         store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> { new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, privateBlob, "B") });
 
         string clientId = string.Empty;
-        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, publicKey, ref clientId));
+        Assert.True(store.TryGetIdentity(keyType, publicKey, ref clientId));
         Assert.Equal("B", clientId);
-        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, NewIdentity().publicKey, ref clientId));
+        Assert.False(store.TryGetIdentity(keyType, NewIdentity().publicKey, ref clientId));
     }
 
     [Fact]
     public void PairingAgainReplacesTheClientsKeysAndRemovingTheClientRevokesThem()
     {
-        var (oldBlob, oldKey) = NewIdentity();
-        var (newBlob, newKey) = NewIdentity();
-        var (otherBlob, otherKey) = NewIdentity();
+        var (oldBlob, keyType, oldKey) = NewIdentity();
+        var (newBlob, _, newKey) = NewIdentity();
+        var (otherBlob, _, otherKey) = NewIdentity();
         var store = new AuthorizedKeysStore();
         store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> {
             new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, oldBlob, "B"),
@@ -189,13 +240,13 @@ public class AppModelTests
 
         store.BuildFromIdentityKeyFiles(new List<IdentityKeyFile> { new IdentityKeyFile(KeyParameterSets.RSA_KEY_TYPE, newBlob, "B") });
         string clientId = null;
-        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, oldKey, ref clientId));
-        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, newKey, ref clientId));
-        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, otherKey, ref clientId));
-        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, string.Empty, ref clientId));
+        Assert.False(store.TryGetIdentity(keyType, oldKey, ref clientId));
+        Assert.True(store.TryGetIdentity(keyType, newKey, ref clientId));
+        Assert.True(store.TryGetIdentity(keyType, otherKey, ref clientId));
+        Assert.False(store.TryGetIdentity(keyType, string.Empty, ref clientId));
 
         store.OnRemoteClientIds(new List<string> { "C" });
-        Assert.False(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, otherKey, ref clientId));
-        Assert.True(store.TryGetIdentity(KeyParameterSets.RSA_KEY_TYPE, newKey, ref clientId));
+        Assert.False(store.TryGetIdentity(keyType, otherKey, ref clientId));
+        Assert.True(store.TryGetIdentity(keyType, newKey, ref clientId));
     }
 }
