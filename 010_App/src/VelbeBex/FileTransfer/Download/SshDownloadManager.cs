@@ -262,19 +262,20 @@ namespace VelbeBex.FileTransfer.Download
                     });
                     sftp.DownloadFileAsync(src, output, progress, cts.Token).GetAwaiter().GetResult();
                 }
-                Report(request.Id, request.Host, src, dst, DownloadStatus.Completed, total, total);
-                FileHelper.OnFileSaved(dst);
             }
             catch (Exception e)
             {
                 Log.Debug(e, "Download of a file from {Host} ended early", request.Host);
                 File.Delete(dst);
                 Report(request.Id, request.Host, src, dst, cts.IsCancellationRequested ? DownloadStatus.Canceled : DownloadStatus.Failed, 0, total);
+                return;
             }
             finally
             {
                 _files.TryRemove(key, out _);
             }
+            Report(request.Id, request.Host, src, dst, DownloadStatus.Completed, total, total);
+            FileHelper.OnFileSaved(dst);
         }
 
         /// <summary>
