@@ -5,7 +5,6 @@ using VelbeBex;
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
 using static VelbeBex.Common.SKvmException;
-using VelbeBex.Management;
 using VelbeBex.Net;
 using VelbeBex.Net.Ssh;
 using System;
