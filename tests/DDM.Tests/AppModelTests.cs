@@ -89,6 +89,23 @@ public class AppModelTests
     }
 
     [Fact]
+    public void StateWithAnOlderTermLeavesTheActiveClient()
+    {
+        var host = NewCluster("A");
+        host.AddRemoteClient(Remote("B"));
+        var peer = NewCluster("B");
+        var (stale, data) = host.GetClusterAll();
+        host.SetActive(5, "B");
+        var (current, _) = host.GetClusterAll();
+        peer.SetClusterAll(current, data, Port);
+
+        peer.SetClusterState(stale, Port);
+
+        Assert.True(peer.IsActive());
+        Assert.Equal(5UL, peer.ActiveTerm);
+    }
+
+    [Fact]
     public void ActiveChangeIsAnnouncedEvenForTheSameClientAndClearStartsOver()
     {
         var cluster = NewCluster("A");

@@ -307,9 +307,9 @@ namespace VelbeBex.Common
         }
 
         /// <summary>
-        /// Takes the setup, the members, the active client and the hotkeys of the state. The local
-        /// entry is not copied (this machine knows itself best); members missing from the state
-        /// are removed with OnRemoteClientRemoved.
+        /// Takes the setup, the members, the hotkeys and (unless its term is older) the active
+        /// client of the state. The local entry is not copied (this machine knows itself best);
+        /// members missing from the state are removed with OnRemoteClientRemoved.
         /// </summary>
         public void SetClusterState(ClusterState state, int port)
         {
@@ -343,6 +343,11 @@ namespace VelbeBex.Common
                 Hotkeys[hotkey.HotkeyFunc] = hotkey.Clone();
             }
 
+            // An older term is a state sent before a SetActive this machine already has.
+            if (state.ActiveTerm < ActiveTerm)
+            {
+                return;
+            }
             bool changed = !compare(ActiveClientId, state.ActiveClientId);
             ActiveTerm = state.ActiveTerm;
             ActiveClientId = state.ActiveClientId;
