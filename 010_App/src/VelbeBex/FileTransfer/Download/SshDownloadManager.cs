@@ -132,7 +132,13 @@ namespace VelbeBex.FileTransfer.Download
             [nameof(OverwritePrompt)] = OverwritePrompt?.GetInvocationList().Length ?? 0,
         };
 
-        private string HostOf(string clientId) => _core.GetCluster()?.GetRemote(clientId)?.Ep?.Address?.ToString();
+        private string HostOf(string clientId)
+        {
+            lock (SyncLocks.CLUSTER)
+            {
+                return _core.GetCluster()?.GetRemote(clientId)?.Ep?.Address?.ToString();
+            }
+        }
 
         private static string NameOf(string path)
         {
