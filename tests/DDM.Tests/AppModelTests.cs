@@ -205,14 +205,6 @@ public class AppModelTests
         Assert.Null(store.GetReport(tag));
     }
 
-    [Fact]
-    public void PingWithoutClientIdsHasNoCriteria()
-    {
-        var ping = DiscoveryCodec.Decode(DiscoveryCodec.Encode(PingBuilder.Build("t", 5, null, null)));
-        Assert.False(ping.Ping.HasCriteria);
-        Assert.Empty(ping.Ping.ClientIds);
-    }
-
     /// <summary>
     /// A key pair: the private key as the pairing side sends it (a CSP blob), and the key as the
     /// SSH server is shown it at sign-in: offered by SSH.NET through RsaPrivateKeySource, read

@@ -14,25 +14,27 @@ namespace App.Connection
     internal class KeyParameterSets
     {
         public const string RSA_KEY_TYPE = "rsa-sha2-256";
-        public const int RSA_KEY_LENGTH = 2048;
+        public const int RSA_KEY_LENGTH = 4096;
         /// <summary>
         /// Renewal moves the key expiry this far ahead.
         /// </summary>
         public const int KEY_VALID_DAYS = 365;
         /// <summary>
-        /// The container of the file-transfer server's host key; the other containers are named
-        /// after it.
+        /// The container of the user's key, which the file-transfer server also signs with, so
+        /// that peers find it in the known_hosts that pairing gave them. The machine key has a
+        /// container of the same name in the machine store. 003's command line deletes these
+        /// containers to reset the keys.
         /// </summary>
-        public const string HostGuid = "5b1f0f84-3c52-4d0e-9a4e-7f3d2c61a8b9";
+        public const string HostGuid = "{F4A7452D-5694-4036-857B-390501B2BC1B}";
 
         public static readonly KeyGenerationRequest[] UsersKeyParameters =
         {
-            new KeyGenerationRequest(RSA_KEY_TYPE, RSA_KEY_LENGTH, HostGuid + "-user"),
+            new KeyGenerationRequest(RSA_KEY_TYPE, RSA_KEY_LENGTH, HostGuid),
         };
 
         public static readonly KeyGenerationRequest[] MachineLevelKeyParameters =
         {
-            new KeyGenerationRequest(RSA_KEY_TYPE, RSA_KEY_LENGTH, HostGuid + "-machine") { MachineKeyStore = true },
+            new KeyGenerationRequest(RSA_KEY_TYPE, RSA_KEY_LENGTH, HostGuid) { MachineKeyStore = true },
         };
 
         private readonly ISKvmSettings _settings;
