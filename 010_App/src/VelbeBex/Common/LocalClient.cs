@@ -47,6 +47,17 @@ namespace VelbeBex.Common
         public int MonitorSource => _systemManager?.PcInputSource ?? -1;
         public uint SupportMoniterCount => _systemManager?.SupportMoniterCount ?? 0;
 
+        /// <summary>
+        /// The orientation Windows shows the screen in, which the PbP boundary turns its windows
+        /// by; Windows' orientations (0, 90, 180, 270 degrees) come in the order of its values.
+        /// Like the other monitor values, there is none without a system manager.
+        /// </summary>
+        public ClientInfo.Types.ScreenRotation ScreenRotation => _systemManager == null ? default : ReadScreenOrientation();
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static ClientInfo.Types.ScreenRotation ReadScreenOrientation() =>
+            (ClientInfo.Types.ScreenRotation)System.Windows.Forms.SystemInformation.ScreenOrientation;
+
         public ClientInfo GetClientInfo()
         {
             var info = new ClientInfo
@@ -63,6 +74,7 @@ namespace VelbeBex.Common
                 MonitorSource = MonitorSource,
                 ClientFlag = new ClientFlag { IsSystemMode = IsSystemMode },
                 MonitorId = MonitorId,
+                ScreenRotation = ScreenRotation,
                 // This client's own feature switches, on only when the setting is exactly "on".
                 AutoConnectFeature = string.Equals(_settings?.AutoConnectFunctionEnable, "on"),
                 ContentTransferFeature = string.Equals(_settings?.ContentTransferFunctionEnable, "on"),
