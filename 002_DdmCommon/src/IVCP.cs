@@ -3,6 +3,7 @@ using System.Linq;
 using DdmCommon.VCP;
 
 using static DdmCommon.VCP.Enums;
+using static DorreTia.Utility.InputSelectStructure;
 
 namespace DdmCommon
 {

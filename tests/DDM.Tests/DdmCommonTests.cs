@@ -3,6 +3,7 @@ using DdmCommon.VCP;
 using DorreTia.Utility;
 using Xunit;
 using static DdmCommon.VCP.Enums;
+using static DorreTia.Utility.InputSelectStructure;
 
 namespace DDM.Tests
 {

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 
 using static DdmCommon.VCP.Enums;
+using static DorreTia.Utility.InputSelectStructure;
 using static DdmCommon.VCP.VcpHelperMethods;
 
 namespace DdmCommon.VCP

@@ -1,6 +1,7 @@
 using System.Text;
 
 using static DdmCommon.VCP.Enums;
+using static DorreTia.Utility.InputSelectStructure;
 using static DdmCommon.VCP.VcpHelperMethods;
 
 namespace DdmCommon.VCP

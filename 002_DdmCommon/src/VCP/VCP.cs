@@ -2,6 +2,7 @@ using System;
 
 using DdmCommon;
 using static DdmCommon.VCP.Enums;
+using static DorreTia.Utility.InputSelectStructure;
 using static DdmCommon.VCP.VcpHelperMethods;
 using DorreTia;
 

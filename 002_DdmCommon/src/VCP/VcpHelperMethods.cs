@@ -2,6 +2,7 @@ using System;
 using DorreTia;
 
 using static DdmCommon.VCP.Enums;
+using static DorreTia.Utility.InputSelectStructure;
 
 namespace DdmCommon.VCP
 {

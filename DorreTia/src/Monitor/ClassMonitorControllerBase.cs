@@ -1,0 +1,97 @@
+namespace DorreTia.Monitor
+{
+    /// <summary>
+    /// The engine's list of monitors and the one selected now, and the VCP commands on them.
+    /// The engine's scan sets MonitorInfos; null means no scan has finished.
+    /// </summary>
+    public class ClassMonitorControllerBase
+    {
+        private static readonly ClassMonitorControllerBase INSTANCE = new ClassMonitorControllerBase();
+
+        public static ClassMonitorControllerBase GetInstance()
+        {
+            return INSTANCE;
+        }
+
+        public MonitorInfo[] MonitorInfos { get; set; }
+
+        public int CurrentMonitorIdx { get; set; }
+
+        /// <summary>
+        /// The monitors' rectangles on the desktop, one per display, as Windows reports them.
+        /// </summary>
+        public List<MonitorInfoEx> MonitorHandle_info { get; set; } = new List<MonitorInfoEx>();
+
+        public MonitorInfo[] GetMonitorInfoArray()
+        {
+            return MonitorInfos;
+        }
+
+        public MonitorInfo GetCurrMonitorInfo()
+        {
+            MonitorInfo[] infos = MonitorInfos;
+            return infos != null && CurrentMonitorIdx >= 0 && CurrentMonitorIdx < infos.Length ? infos[CurrentMonitorIdx] : null;
+        }
+
+        /// <summary>
+        /// Reads (VcpGet) or writes (VcpSet, FORCESET) a VCP code of monitor idx over DDC/CI, trying
+        /// retry more times when the monitor does not answer. A read fills now and max; a write
+        /// sends value and leaves now at it. With updateCache the result is kept in the monitor's
+        /// VCP values. False when the index is out of range or the monitor does not answer.
+        /// </summary>
+        public bool VcpSetCmd(int idx, GetSetMode mode, VcpTypes vcptype, ref int now, ref int max, int value, int retry, bool updateCache)
+        {
+            MonitorInfo[] infos = MonitorInfos;
+            if (infos == null || idx < 0 || idx >= infos.Length || infos[idx] == null)
+                return false;
+            MonitorInfo info = infos[idx];
+            for (int attempt = 0; attempt <= Math.Max(0, retry); attempt++)
+            {
+                bool ok;
+                if (mode == GetSetMode.VcpGet)
+                {
+                    ok = ClassVcpEngine.GetVCP(info, (byte)vcptype, out int current, out int maximum);
+                    if (ok)
+                    {
+                        now = current;
+                        max = maximum;
+                    }
+                }
+                else
+                {
+                    ok = ClassVcpEngine.SetVCP(info, (byte)vcptype, value);
+                    if (ok)
+                    {
+                        now = value;
+                        max = info.vcpValues.GetVCPValue(vcptype).Max;
+                    }
+                }
+                Logger.LogLine(LogLevel.DDCCI_RW, $"[VcpSetCmd] {idx} {mode} {(byte)vcptype:X2} now={now} max={max} ok={ok}");
+                if (ok)
+                {
+                    if (updateCache)
+                        info.vcpValues.SetVCPValue(vcptype, now, max);
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// A display's GDI name and its rectangle on the desktop.
+        /// </summary>
+        public class MonitorInfoEx
+        {
+            public char[] szDevice = new char[32];
+            public Rect rcMonitor;
+        }
+
+        public struct Rect
+        {
+            public int left;
+            public int top;
+            public int right;
+            public int bottom;
+        }
+    }
+}

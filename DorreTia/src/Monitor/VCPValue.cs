@@ -1,0 +1,31 @@
+namespace DorreTia.Monitor
+{
+    /// <summary>
+    /// A VCP code's value as the monitor last reported it: the current value and the maximum.
+    /// </summary>
+    public class VCPValue
+    {
+        public int Now { get; set; }
+        public int Max { get; set; }
+    }
+
+    /// <summary>
+    /// The VCP values read from one monitor, by code. A code never read gives a zero value.
+    /// </summary>
+    public class VCPValues
+    {
+        private readonly Dictionary<VcpTypes, VCPValue> values = new Dictionary<VcpTypes, VCPValue>();
+
+        public VCPValue GetVCPValue(VcpTypes code)
+        {
+            lock (values)
+                return values.TryGetValue(code, out VCPValue value) ? new VCPValue { Now = value.Now, Max = value.Max } : new VCPValue();
+        }
+
+        public void SetVCPValue(VcpTypes code, int now, int max)
+        {
+            lock (values)
+                values[code] = new VCPValue { Now = now, Max = max };
+        }
+    }
+}

@@ -1,0 +1,1 @@
+namespace DorreTia.Monitor { public enum VcpTypes : byte { VcpContrast = 0x12 } }

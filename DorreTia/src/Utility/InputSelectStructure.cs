@@ -1,0 +1,123 @@
+namespace DorreTia.Utility
+{
+    /// <summary>
+    /// The monitor's input sources and picture-in-picture / picture-by-picture (PxP) layouts, as
+    /// the VCP codes for input select (0x60) and PxP mode (0xE9) carry them.
+    /// </summary>
+    public static class InputSelectStructure
+    {
+        /// <summary>
+        /// PxPInputSourceNames
+        /// </summary>
+        public enum InputSelectName
+        {
+            /// <summary>
+            /// No source, or the source is unknown.
+            /// </summary>
+            NONE = 0,
+            VGA1 = 1,
+            VGA2 = 2,
+            DVI1 = 3,
+            DVI2 = 4,
+            AV1 = 5,
+            AV2 = 6,
+            Svideo1 = 7,
+            Svideo2 = 8,
+            Tuner1 = 9,
+            Tuner2 = 10,
+            Tuner3 = 11,
+            Component1 = 12,
+            Component2 = 13,
+            Component3 = 14,
+            DP1 = 15,
+            mDP1 = 16,
+            HDMI1 = 17,
+            HDMI2 = 18,
+            DP2 = 19,
+            mDP2 = 20,
+            HDMI3 = 21,
+            HDMI4 = 22,
+            DP3 = 23,
+            mDP3 = 24,
+            Thunderbolt1 = 25,
+            Thunderbolt2 = 26,
+            USBC1 = 27,
+            USBC2 = 28,
+            USBC3 = 29,
+            USBC4 = 30,
+        }
+
+
+        /// <summary>
+        /// PxPScreenSwapArgs
+        /// </summary>
+        public enum PxPModeNames
+        {
+            /// <summary>
+            /// Values for the PIP/PBP mode code; the numeric values, not the order, have to match
+            /// what the monitor expects.
+            /// </summary>
+            PXP_OFF = 0x00, // Off
+            PIP_SIZE_TOGGLE = 0x01, // Toggle
+            PIP_POSITION_TOGGLE = 0x02, // Toggle
+            PIP_SMALL = 0x21, // PIP Small
+            PIP_LARGE = 0x22, // PIP Large
+            PBP_2H = 0x23, //2H PBP
+            PBP_2H_FILL = 0x24, // 2H, Fill
+            PBP_2H_37 = 0x25, // 2H, 3/7
+            PBP_2H_73 = 0x26, // 2H, 7/3
+            PBP_2H_28 = 0x27, // 2H, 2/8
+            PBP_2H_82 = 0x28, // 2H, 8/2
+            PBP_2H_2575 = 0x29, // 2H, 25/75
+            PBP_2H_7527 = 0x2A, // 2H, 75/25
+            PBP_2H_2674 = 0x2B, // 2H, 26/74
+            PBP_2H_7426 = 0x2C, // 2H, 74/26
+            PBP_2H_3367 = 0x2D, // 2H, 33/67
+            PBP_2H_6733 = 0x2E, // 2H, 67/33
+            PBP_2V = 0x2F, // 2V PBP
+            PBP_3WIN_L1R2 = 0x31, // 3WIN, L1+R2
+            PBP_3WIN_L2R1 = 0x32, // 3WIN, L2+R1
+            PBP_3WIN_T1B2 = 0x33, // 3WIN, T1 + B2
+            PBP_3WIN_3C = 0x34, // 3WIN, 3C
+            PBP_3WIN_T2B1 = 0x35, // 3WIN, T2 + B1
+            PBP_4WIN_QR = 0x41, // 4WIN, QR
+            PBP_4WIN_4C = 0x42, // 4WIN, 4C
+        }
+
+        /// <summary>
+        /// The windows of a PxP layout, numbered as the monitor's PxP active-window values are.
+        /// </summary>
+        public enum PxPSplit
+        {
+            _1 = 1,
+            _2 = 2,
+            _3 = 3,
+            _4 = 4,
+        }
+
+        /// <summary>
+        /// Each PxP mode (the PxP mode code) with the number of windows it shows.
+        /// </summary>
+        public static readonly Dictionary<int, PIPPBPStructure> PIPPBPMode = Enum.GetValues<PxPModeNames>()
+            .Where(mode => mode != PxPModeNames.PIP_SIZE_TOGGLE && mode != PxPModeNames.PIP_POSITION_TOGGLE)
+            .ToDictionary(mode => (int)mode, mode => new PIPPBPStructure { mode = (int)mode, windowCount = WindowCount(mode) });
+
+        /// <summary>
+        /// Off shows one window; the mode code's high digit gives the others' count (0x2X: two,
+        /// 0x3X: three, 0x4X: four).
+        /// </summary>
+        private static int WindowCount(PxPModeNames mode)
+        {
+            return mode == PxPModeNames.PXP_OFF ? 1 : (int)mode >> 4;
+        }
+    }
+
+    /// <summary>
+    /// A PxP mode and the number of windows it shows.
+    /// </summary>
+    public class PIPPBPStructure
+    {
+        public int windowCount { get; set; }
+        public int mode { get; set; }
+    }
+}
