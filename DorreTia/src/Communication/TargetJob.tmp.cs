@@ -1,0 +1,1 @@
+namespace DorreTia.Communication { public enum TargetJob : byte { UpdateOSD = 200 } }

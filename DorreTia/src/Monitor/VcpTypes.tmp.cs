@@ -1,1 +1,0 @@
-namespace DorreTia.Monitor { public enum VcpTypes : byte { VcpContrast = 0x12 } }
