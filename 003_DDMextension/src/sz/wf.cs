@@ -550,5 +550,22 @@ namespace sz
         /// contiguously.
         /// </summary>
         public static string iJ() => amr[902] ?? ams(902, 25119, 40);
+        /// <summary>
+        /// The table's cache, one slot per accessor. Its text is hidden data this source does not
+        /// hold, so no slot is ever filled.
+        /// </summary>
+        private static readonly string[] amr = new string[906];
+        /// <summary>
+        /// The table's load of a slot. The encoded text is not in this source, so nothing is
+        /// decoded: it returns the slot, which stays empty.
+        /// </summary>
+        private static string ams(int slot, int offset, int length) => amr[slot];
+        /// <summary>
+        /// Accessors the engine calls that the part of the table in this source lacks; their
+        /// offsets are unknown, so each returns its own slot.
+        /// </summary>
+        public static string b() => amr[903];
+        public static string bY() => amr[904];
+        public static string Cl() => amr[905];
     }
 }

@@ -1,6 +1,4 @@
-using Platinum_DirectApi;
 using DorreTia;
-using DorreTia.Profiles;
 using Microsoft.Win32;
 using DorreTia.Utility;
 using System.Text.Json;

@@ -4,6 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using MISC = DDMextension.BriConScheduleHandler.MISC;
+using MonitorSchedule = DDMextension.BriConScheduleHandler.MonitorSchedule;
+using ScheduledProfile = App.Config.BriConSnapshot;
+using BriConAdjustWorker = DDMextension.BriConScheduleHandler.AdjustWorker;
 
 internal class BriConScheduleGroup
 {

@@ -5,7 +5,6 @@ using DorreTia;
 using DorreTia.Monitor;
 using DorreTia.Utility;
 using DorreTia.Communication;
-using DDMExtension.WindowsProperties.Messages;
 using System.Timers;
 using DorreTia.UISetting;
 using DDMextension.BriConScheduleHandler;

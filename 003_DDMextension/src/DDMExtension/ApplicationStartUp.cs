@@ -1,0 +1,29 @@
+using DDMextension.Utility;
+using DorreTia;
+
+namespace DDMExtension
+{
+    /// <summary>
+    /// The engine's services, started by DDMHandler.CreateWndInstance.
+    /// </summary>
+    public class ApplicationStartUp
+    {
+        /// <summary>Passes VCP changes on to the UI and to the other monitors that follow them.</summary>
+        internal static VCPStatusChangeHandler worker { get; } = new VCPStatusChangeHandler();
+
+        /// <summary>Easy Arrange takes windows dropped on its zones (snap off).</summary>
+        public static bool eaMode;
+
+        /// <summary>The program's own window is in the foreground.</summary>
+        public static bool bDDMforegroundApp;
+
+        /// <summary>The low-level mouse hook the services listen to.</summary>
+        public MouseEngine mMouseEngine { get; } = new MouseEngine();
+
+        internal void Start()
+        {
+            Logger.LogLine(LogLevel.Log_Always, "[ApplicationStartUp] start");
+            ClassMainBackground.GetInstance().Start(this);
+        }
+    }
+}

@@ -1,0 +1,168 @@
+using DorreTia;
+using DorreTia.Communication;
+using DorreTia.Monitor;
+
+namespace DDMExtension.DDMHandler
+{
+    /// <summary>
+    /// The program's background engine, in the program's own process. The UI asks it for monitor
+    /// work with SendRequest2DLL, which answers at once; the engine's messages for the UI come out
+    /// of RecieveEvent. CreateWndInstance starts it.
+    /// </summary>
+    public class DDMHandler
+    {
+        private static readonly object instanceLock = new object();
+        private static DDMHandler INSTANCE;
+
+        /// <summary>The program was started by Windows at sign-in.</summary>
+        public static bool runStartUp;
+
+        /// <summary>The engine's start (the first scan) has finished.</summary>
+        public static bool runFinished;
+
+        private static bool contentDialogShow;
+
+        /// <summary>The engine's services; set by CreateWndInstance.</summary>
+        public static ApplicationStartUp AppStartUp { get; private set; }
+
+        public delegate void DDMRecvDataHandler(CommunityDataStruct args);
+        public event DDMRecvDataHandler RecieveEvent;
+
+        public TelemetryHandler TelemetryHandler { get; } = new TelemetryHandler();
+
+        private DDMHandler()
+        {
+            MessageBroker.RecieveRequestEvent += Engine_RecieveRequest;
+            MessageBroker.RecieveNotifyEvent += Clinet_RecieveEvent;
+        }
+
+        public static DDMHandler GetInstance()
+        {
+            lock (instanceLock)
+                return INSTANCE ??= new DDMHandler();
+        }
+
+        /// <summary>The monitors the engine found; null before the first scan or when none is left.</summary>
+        public MonitorInfo[] monitorInfos
+        {
+            get => ClassMonitorControllerBase.GetInstance().MonitorInfos;
+            set => ClassMonitorControllerBase.GetInstance().MonitorInfos = value;
+        }
+
+        /// <summary>The monitor the UI works on.</summary>
+        public int iCurrMonitorIndex
+        {
+            get => ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx;
+            set => ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx = value;
+        }
+
+        /// <summary>The device id of that monitor.</summary>
+        public string sCurrMonitorKey { get; set; } = "";
+
+        public static void setContentDialogShow(bool show)
+        {
+            contentDialogShow = show;
+        }
+
+        public static bool getContentDialogShow()
+        {
+            return contentDialogShow;
+        }
+
+        /// <summary>
+        /// Starts the engine once: its services and the first monitor scan.
+        /// </summary>
+        public static void CreateWndInstance()
+        {
+            GetInstance();
+            lock (instanceLock)
+            {
+                if (AppStartUp != null)
+                    return;
+                AppStartUp = new ApplicationStartUp();
+            }
+            AppStartUp.Start();
+        }
+
+        /// <summary>
+        /// A request to the engine; the reply is filled by the job's handler (empty when none).
+        /// </summary>
+        public CommunityDataStruct SendRequest2DLL(CommunityDataStruct data)
+        {
+            return MessageBroker.Request(data);
+        }
+
+        /// <summary>
+        /// Hands a message to the UI's receivers, as the engine's own messages are.
+        /// </summary>
+        public static void Clinet_RecieveEvent(CommunityDataStruct data)
+        {
+            DDMRecvDataHandler receivers = GetInstance().RecieveEvent;
+            if (receivers == null)
+                return;
+            foreach (DDMRecvDataHandler receiver in receivers.GetInvocationList())
+            {
+                try
+                {
+                    receiver(data);
+                }
+                catch (Exception ex)
+                {
+                    Logger.LogLine(LogLevel.ERROR, "[DDMHandler] receiver: " + ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The engine's own jobs.
+        /// </summary>
+        private void Engine_RecieveRequest(CommunityDataStruct request, ref CommunityDataStruct reply)
+        {
+            Dictionary<string, object> values = request?.Value;
+            if (values == null || !values.TryGetValue("Job", out object jobValue))
+                return;
+            TargetJob job = (TargetJob)Convert.ToByte(jobValue);
+            switch ((byte)job)
+            {
+                case 4:
+                    VcpRequest(values, reply);
+                    break;
+                case 14:
+                    if (values.TryGetValue("MonitorID", out object id))
+                    {
+                        iCurrMonitorIndex = Convert.ToInt32(id);
+                        sCurrMonitorKey = ClassMonitorControllerBase.GetInstance().GetCurrMonitorInfo()?.DeviceID ?? "";
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Job 4: reads (GETSET 0) or writes (GETSET 1) the code VCPTYPE of monitor MonitorID, or
+        /// of each monitor of MatrixControl, trying Retry more times; a read answers NOW, MAX and
+        /// IsSuccess.
+        /// </summary>
+        private static void VcpRequest(Dictionary<string, object> values, CommunityDataStruct reply)
+        {
+            VcpTypes vcptype = (VcpTypes)Convert.ToByte(values["VCPTYPE"]);
+            bool set = Convert.ToByte(values["GETSET"]) == 1;
+            int monitor = values.TryGetValue("MonitorID", out object id) ? Convert.ToInt32(id) : -1;
+            int retry = values.TryGetValue("Retry", out object r) ? Convert.ToInt32(r) : 0;
+            ClassMonitorControllerBase controller = ClassMonitorControllerBase.GetInstance();
+            int now = 0, max = 0;
+            if (!set)
+            {
+                bool ok = controller.VcpSetCmd(monitor, GetSetMode.VcpGet, vcptype, ref now, ref max, 0, retry, true);
+                reply.AddVal("NOW", now);
+                reply.AddVal("MAX", max);
+                reply.AddVal("IsSuccess", ok);
+                return;
+            }
+            int value = values.TryGetValue("SetVal", out object v) ? Convert.ToInt32(v) : 0;
+            List<int> targets = values.TryGetValue("MatrixControl", out object m) && m is List<int> matrix && matrix.Count > 0
+                ? matrix : new List<int> { monitor };
+            foreach (int target in targets)
+                controller.VcpSetCmd(target, GetSetMode.VcpSet, vcptype, ref now, ref max, value, retry, true);
+        }
+    }
+}

@@ -1,1 +1,0 @@
-namespace DorreTia.Communication { public enum TargetJob : byte { UpdateOSD = 200 } }
