@@ -1,12 +1,13 @@
 namespace DorreTia.Communication
 {
     /// <summary>
-    /// A message of one job and its parameters, as ClassMessage sends it: "Job", "Param1",
-    /// "Param2" and "Object" entries of a CommunityDataStruct.
+    /// A message of one job and its parameters, as ClassMessage sends it: a CommunityDataStruct
+    /// whose "Job" is TargetJob.Message and whose "MsgJob", "Param1", "Param2" and "Object" hold
+    /// the message's own job and parameters.
     /// </summary>
     public class MessageObject
     {
-        public const string JobKey = "Job", Param1Key = "Param1", Param2Key = "Param2", ObjectKey = "Object";
+        public const string JobKey = "MsgJob", Param1Key = "Param1", Param2Key = "Param2", ObjectKey = "Object";
 
         public TargetJob job;
         public int param1;
@@ -14,7 +15,7 @@ namespace DorreTia.Communication
         public object obj;
 
         /// <summary>
-        /// Reads a message; false when it carries no job. Missing parameters read as 0 and null.
+        /// Reads a message; false when it carries no message job. Missing parameters read as 0 and null.
         /// </summary>
         public static bool parseMessage(CommunityDataStruct data, out MessageObject message)
         {
@@ -43,6 +44,7 @@ namespace DorreTia.Communication
         internal CommunityDataStruct ToData()
         {
             CommunityDataStruct data = new CommunityDataStruct();
+            data.AddVal("Job", TargetJob.Message);
             data.AddVal(JobKey, job);
             data.AddVal(Param1Key, param1);
             data.AddVal(Param2Key, param2);

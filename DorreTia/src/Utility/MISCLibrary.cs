@@ -3,7 +3,7 @@ using DorreTia.Monitor;
 
 namespace DorreTia.Utility
 {
-    public static class MISCLibrary
+    public static partial class MISCLibrary
     {
         /// <summary>
         /// Model names (upper case, no maker prefix) supported by the network KVM beside the

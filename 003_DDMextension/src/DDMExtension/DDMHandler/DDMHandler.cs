@@ -122,12 +122,12 @@ namespace DDMExtension.DDMHandler
             if (values == null || !values.TryGetValue("Job", out object jobValue))
                 return;
             TargetJob job = (TargetJob)Convert.ToByte(jobValue);
-            switch ((byte)job)
+            switch (job)
             {
-                case 4:
+                case TargetJob.GetVcp:
                     VcpRequest(values, reply);
                     break;
-                case 14:
+                case TargetJob.ChangeMonitor:
                     if (values.TryGetValue("MonitorID", out object id))
                     {
                         iCurrMonitorIndex = Convert.ToInt32(id);
@@ -138,7 +138,7 @@ namespace DDMExtension.DDMHandler
         }
 
         /// <summary>
-        /// Job 4: reads (GETSET 0) or writes (GETSET 1) the code VCPTYPE of monitor MonitorID, or
+        /// GetVcp (job 4): reads (GETSET 0) or writes (GETSET 1) the code VCPTYPE of monitor MonitorID, or
         /// of each monitor of MatrixControl, trying Retry more times; a read answers NOW, MAX and
         /// IsSuccess.
         /// </summary>
