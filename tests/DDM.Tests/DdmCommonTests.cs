@@ -7,6 +7,7 @@ using static DorreTia.Utility.InputSelectStructure;
 
 namespace DDM.Tests
 {
+    [Collection(nameof(ProgramDataHandler))]
     public class DdmCommonTests : IDisposable
     {
         private const string Caps =

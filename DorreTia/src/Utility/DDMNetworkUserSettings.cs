@@ -11,6 +11,8 @@ namespace DorreTia.Utility
         private class Settings
         {
             public List<string> NetworkKVMMonitorList { get; set; } = new List<string>();
+            /// <summary>The network KVM runs: the user has it on and the feature is enabled.</summary>
+            public bool NetworkKVMOn { get; set; }
         }
 
         private static readonly object _lock = new object();
@@ -46,6 +48,16 @@ namespace DorreTia.Utility
             {
                 Settings settings = Load();
                 settings.NetworkKVMMonitorList.Add(modelName);
+                Save(settings);
+            }
+        }
+
+        public static void setNetworkKVMOn(bool on)
+        {
+            lock (_lock)
+            {
+                Settings settings = Load();
+                settings.NetworkKVMOn = on;
                 Save(settings);
             }
         }

@@ -1,0 +1,107 @@
+namespace DorreTia.Utility
+{
+    /// <summary>
+    /// The network KVM's settings, kept as JSON in "DDMNetworkKVMSettings.json" under
+    /// ProgramDataHandler.UserProfilePth. Each read goes to the file, each change is saved at once.
+    /// The ports are kept as the text the command line gives; their defaults are the ports peers
+    /// use (those of the logon-screen program's settings).
+    /// </summary>
+    public static class DDMNetworkKVMSettings
+    {
+        private class Settings
+        {
+            /// <summary>The network KVM feature is there; nothing starts without it.</summary>
+            public bool NetworkKVMEnable { get; set; }
+            /// <summary>The feature is switched off.</summary>
+            public bool NetworkKVMDisable { get; set; }
+            /// <summary>The user has turned the network KVM on.</summary>
+            public bool NetworkKVMOn { get; set; }
+            /// <summary>The network KVM is held while the USB KVM is in use.</summary>
+            public bool NetworkKVMSuspendForUSBKVM { get; set; }
+            /// <summary>The "add PC" hint is still to be shown; the first click clears it.</summary>
+            public bool NetworkKVMHintShowed { get; set; } = true;
+            public string NetworkKVMAutoConnect { get; set; } = "on";
+            public string NetworkKVMContentTransfer { get; set; } = "on";
+            public string NetworkKVMPort { get; set; } = "5567";
+            public string NetworkKVMOutgoingPort { get; set; } = "5566";
+            public string ContentTransferPort { get; set; } = "5568";
+            /// <summary>When the user's pairing keys expire; empty when unknown.</summary>
+            public string AuthenticationKeyExpiryDate { get; set; } = "";
+        }
+
+        private const string FileName = "DDMNetworkKVMSettings.json";
+        private static readonly object _lock = new object();
+
+        public static string NetworkKVMPort => Read(s => s.NetworkKVMPort);
+        public static string NetworkKVMOutgoingPort => Read(s => s.NetworkKVMOutgoingPort);
+        public static string ContentTransferPort => Read(s => s.ContentTransferPort);
+
+        public static bool isNetworkKVMEnable()
+        {
+            return Read(s => s.NetworkKVMEnable);
+        }
+
+        public static bool isNetworkKVMDisable()
+        {
+            return Read(s => s.NetworkKVMDisable);
+        }
+
+        public static bool isNetowrkKVMOn()
+        {
+            return Read(s => s.NetworkKVMOn);
+        }
+
+        public static void setNetowrkKVMOn(bool on)
+        {
+            Change(s => s.NetworkKVMOn = on);
+        }
+
+        public static void setNetowrkKVMSuspendForUSBKVM(bool suspend)
+        {
+            Change(s => s.NetworkKVMSuspendForUSBKVM = suspend);
+        }
+
+        public static bool isNetworkKVMHintShowed()
+        {
+            return Read(s => s.NetworkKVMHintShowed);
+        }
+
+        public static void setNetworkKVMHintShowed(bool value)
+        {
+            Change(s => s.NetworkKVMHintShowed = value);
+        }
+
+        /// <summary>The command line's On/Off text.</summary>
+        public static void setNetworkKVMAutoConnect(string enable)
+        {
+            Change(s => s.NetworkKVMAutoConnect = enable);
+        }
+
+        /// <summary>The command line's On/Off text.</summary>
+        public static void setNetworkKVMContentTransfer(string enable)
+        {
+            Change(s => s.NetworkKVMContentTransfer = enable);
+        }
+
+        public static void setAuthenticationKeyExpiryDate(string date)
+        {
+            Change(s => s.AuthenticationKeyExpiryDate = date);
+        }
+
+        private static T Read<T>(Func<Settings, T> get)
+        {
+            lock (_lock)
+                return get(SettingsFile.Load<Settings>(FileName));
+        }
+
+        private static void Change(Action<Settings> change)
+        {
+            lock (_lock)
+            {
+                Settings settings = SettingsFile.Load<Settings>(FileName);
+                change(settings);
+                SettingsFile.Save(FileName, settings);
+            }
+        }
+    }
+}
