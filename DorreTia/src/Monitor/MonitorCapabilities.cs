@@ -15,5 +15,7 @@ namespace DorreTia.Monitor
         {
             return info != null && info.CapsDataMap.ContainsKey(((byte)VcpTypes.USBSelect).ToString("X2"));
         }
+
+        public static bool IsCurrentSplitInAAMode(MonitorInfo info, InputSelectStructure.PxPSplit split) => throw new NotImplementedException("pxp");
     }
 }

@@ -27,5 +27,7 @@ namespace DorreTia.Utility
             Match match = ModelName.Match(modelName ?? "");
             return match.Success ? int.Parse(match.Groups[3].Value) : 0;
         }
+
+        public static bool IsUPSeries(string modelName) => throw new NotImplementedException("series");
     }
 }

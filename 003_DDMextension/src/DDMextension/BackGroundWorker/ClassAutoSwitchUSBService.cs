@@ -16,7 +16,7 @@ namespace DDMextension.BackGroundWorker
             if (INSTANCE == null)
             {
                 INSTANCE = new AutoSwitchUSBService();
-                INSTANCE.CreateTimer();
+                INSTANCE.Init();
             }
             return INSTANCE;
         }
