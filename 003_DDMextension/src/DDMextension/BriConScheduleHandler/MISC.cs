@@ -1,5 +1,5 @@
 using App.Config;
-using App.Strings;
+using StringTable = sz.wf;
 using DorreTia;
 using DorreTia.Monitor;
 using DorreTia.Utility;
