@@ -1,4 +1,5 @@
 using DorreTia.Monitor;
+using DorreTia.Utility;
 
 namespace DorreTia
 {
@@ -24,6 +25,15 @@ namespace DorreTia
                 return false;
             mi.vcpValues.SetVCPValue(vcptype, value, mi.vcpValues.GetVCPValue(vcptype).Max);
             return true;
+        }
+
+        /// <summary>
+        /// Turns the monitor's auto brightness (a bit of its ALS value) on or off; with sync the
+        /// other ALS monitors take the same ALS value.
+        /// </summary>
+        public static bool SetAutoBrightness(MonitorInfo mi, bool on, bool sync = false)
+        {
+            return MISCLibrary.ChangeALS(mi, als => on ? als | ALSStructure.AutoBrightness : als & ~ALSStructure.AutoBrightness, sync, out _, out _);
         }
 
         /// <summary>

@@ -134,6 +134,20 @@ namespace DDMExtension.DDMHandler
                         sCurrMonitorKey = ClassMonitorControllerBase.GetInstance().GetCurrMonitorInfo()?.DeviceID ?? "";
                     }
                     break;
+                case TargetJob.GetForeGroundApp:
+                    reply.AddVal("ForeGroundApp", EngineJobs.ForeGroundApp());
+                    break;
+                case TargetJob.GetNightLightState:
+                    EngineJobs.NightLightState(reply);
+                    break;
+                case TargetJob.RefreshF2Indicator:
+                    if (values.TryGetValue("nowMonitorId", out object f2Monitor))
+                        EngineJobs.RefreshF2(Convert.ToInt32(f2Monitor));
+                    break;
+                case TargetJob.Message:
+                    if (MessageObject.parseMessage(request, out MessageObject message))
+                        EngineJobs.Message(message);
+                    break;
             }
         }
 
@@ -162,7 +176,11 @@ namespace DDMExtension.DDMHandler
             List<int> targets = values.TryGetValue("MatrixControl", out object m) && m is List<int> matrix && matrix.Count > 0
                 ? matrix : new List<int> { monitor };
             foreach (int target in targets)
-                controller.VcpSetCmd(target, GetSetMode.VcpSet, vcptype, ref now, ref max, value, retry, true);
+            {
+                // The monitors that follow this one (ALS sync) and the UI hear of the new value.
+                if (controller.VcpSetCmd(target, GetSetMode.VcpSet, vcptype, ref now, ref max, value, retry, true))
+                    ApplicationStartUp.worker.OnVcpStatusChange(target, TargetJob.TargetAll, vcptype, now, max);
+            }
         }
     }
 }

@@ -27,6 +27,15 @@ namespace DDMextension.Utility.Cli
         /// <summary>已知原因的其他錯誤</summary>
         OtherFailure = 5,
         /// <summary>執行</summary>
-        Failed = 6
+        Failed = 6,
+
+        // The names the command line (001 CmdBackground.cs) gives the same codes.
+        ECG2_Occur_No_Error = Success,
+        ECG2_InvalidParameter = InvalidParameter,
+        INVALID_MONITOR_OR_INDEX = InvalidPreIndex,
+        /// <summary>No monitor has the service tag asked for (also a rescan that failed, CmdBackground.cs:1528).</summary>
+        ECG2_InvalidServicetag = 7,
+        /// <summary>The program's window could not take the command in time (CmdBackground.cs:518).</summary>
+        ECG2_DDMFormatIsBusy = 8,
     }
 }
