@@ -16,6 +16,12 @@ namespace DorreTia
             ref int modeInfoArrayElements, [Out] DisplayConfigModeInfo[] modeInfoArray, out DisplayConfigTopologyId currentTopologyId);
 
         [DllImport("user32.dll")]
+        public static extern StatusCode DisplayConfigGetDeviceInfo(ref DISPLAYCONFIG_TARGET_DEVICE_NAME requestPacket);
+
+        [DllImport("user32.dll")]
+        public static extern StatusCode DisplayConfigGetDeviceInfo(ref DISPLAYCONFIG_GET_ADVANCED_COLOR_INFO requestPacket);
+
+        [DllImport("user32.dll")]
         public static extern bool GetCursorPos(out System.Drawing.Point point);
     }
 }

@@ -16,6 +16,24 @@ namespace DorreTia.Monitor
             return info != null && info.CapsDataMap.ContainsKey(((byte)VcpTypes.USBSelect).ToString("X2"));
         }
 
-        public static bool IsCurrentSplitInAAMode(MonitorInfo info, InputSelectStructure.PxPSplit split) => throw new NotImplementedException("pxp");
+        /// <summary>
+        /// The window's input is shown in another window of the PxP layout too (the same input
+        /// twice, "A A"), so the window that has the USB can't be told from the inputs. Reads the
+        /// input select, PxP input and PxP mode values last read from the monitor.
+        /// </summary>
+        public static bool IsCurrentSplitInAAMode(MonitorInfo info, InputSelectStructure.PxPSplit split)
+        {
+            if (info == null)
+                return false;
+            int[] windows = MISCLibrary.PxPWindowInputs(info.GetVCPValue(VcpTypes.InputSelect).Now, info.GetVCPValue(VcpTypes.InputPipPbpSource).Now);
+            int count = InputSelectStructure.PIPPBPMode.TryGetValue(info.GetVCPValue(VcpTypes.PIPPBPMode).Now & 0xFF, out PIPPBPStructure mode) ? mode.windowCount : 1;
+            int window = (int)split - 1;
+            if (window < 0 || window >= count || windows[window] == 0)
+                return false;
+            for (int other = 0; other < count; other++)
+                if (other != window && windows[other] == windows[window])
+                    return true;
+            return false;
+        }
     }
 }

@@ -95,5 +95,60 @@ namespace DorreTia.Utility
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 48)]
             public byte[] modeInfo;
         }
+
+        public enum DisplayConfigDeviceInfoType : uint
+        {
+            GetTargetName = 2,
+            GetAdvancedColorInfo = 9,
+        }
+
+        /// <summary>
+        /// The head of a DisplayConfigGetDeviceInfo request: what is asked, the request's size and
+        /// the path's adapter and target.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct DISPLAYCONFIG_DEVICE_INFO_HEADER
+        {
+            public DisplayConfigDeviceInfoType type;
+            public uint size;
+            public LUID adapterId;
+            public uint id;
+        }
+
+        /// <summary>
+        /// A path target's monitor: its names and its device path (as EnumDisplayDevices gives
+        /// the device id).
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        public struct DISPLAYCONFIG_TARGET_DEVICE_NAME
+        {
+            public DISPLAYCONFIG_DEVICE_INFO_HEADER header;
+            public uint flags;
+            public uint outputTechnology;
+            public ushort edidManufactureId;
+            public ushort edidProductCodeId;
+            public uint connectorInstance;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
+            public string monitorFriendlyDeviceName;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
+            public string monitorDevicePath;
+        }
+
+        /// <summary>
+        /// A path target's advanced colour (HDR) state; value holds its flags.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct DISPLAYCONFIG_GET_ADVANCED_COLOR_INFO
+        {
+            public DISPLAYCONFIG_DEVICE_INFO_HEADER header;
+            public uint value;
+            public uint colorEncoding;
+            public uint bitsPerColorChannel;
+
+            public bool advancedColorSupported => (value & 0x1) != 0;
+            public bool advancedColorEnabled => (value & 0x2) != 0;
+            public bool wideColorEnforced => (value & 0x4) != 0;
+            public bool advancedColorForceDisabled => (value & 0x8) != 0;
+        }
     }
 }

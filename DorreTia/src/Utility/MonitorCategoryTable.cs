@@ -28,6 +28,12 @@ namespace DorreTia.Utility
             return match.Success ? int.Parse(match.Groups[3].Value) : 0;
         }
 
-        public static bool IsUPSeries(string modelName) => throw new NotImplementedException("series");
+        /// <summary>
+        /// The model is of the UP series (brightness in nits, no contrast).
+        /// </summary>
+        public static bool IsUPSeries(string modelName)
+        {
+            return GetModelSeires(modelName).Equals("UP", StringComparison.OrdinalIgnoreCase);
+        }
     }
 }

@@ -16,6 +16,23 @@ namespace DDMextension.Utility
     internal class VCPStatusChangeHandler
     {
         /// <summary>
+        /// Scans the monitors again now (the command line's Rescan); true when one was found.
+        /// </summary>
+        internal bool ForceRescan()
+        {
+            return DDMExtension.ClassMainBackground.GetInstance().ForceRescan();
+        }
+
+        /// <summary>
+        /// The engine is in the middle of monitor work that exit, restart and test mode must not
+        /// cut: a scan, or an automatic USB switch.
+        /// </summary>
+        internal bool IsDDMLocked()
+        {
+            return DDMExtension.ClassMainBackground.GetInstance().IsScanning || MISCLibrary.IgnoreAutoSwitchUSB;
+        }
+
+        /// <summary>
         /// monitorIndex indexes the array from MISCEX.GetMonitorInfos(); a null array or an
         /// out-of-range index returns without doing anything.
         /// </summary>
