@@ -144,6 +144,9 @@ namespace DDMExtension.DDMHandler
                     if (values.TryGetValue("nowMonitorId", out object f2Monitor))
                         EngineJobs.RefreshF2(Convert.ToInt32(f2Monitor));
                     break;
+                case (TargetJob)51: // the tray's Refresh
+                    ApplicationStartUp.worker.ForceRescan();
+                    break;
                 case TargetJob.Message:
                     if (MessageObject.parseMessage(request, out MessageObject message))
                         EngineJobs.Message(message);
