@@ -24,6 +24,8 @@ namespace DDMExtension
         {
             Logger.LogLine(LogLevel.Log_Always, "[ApplicationStartUp] start");
             ClassMainBackground.GetInstance().Start(this);
+            // The colour profiles' weekly refresh: a run now when a week has passed, then its timer.
+            DDMextension.BackGroundWorker.ClassColorManagementService.StartBackgroundWorker();
         }
     }
 }

@@ -97,8 +97,9 @@ namespace DDMextension.BackGroundWorker
 		public void StartBackgroundWorker(int interval = int.MinValue)
 		{
 			this.bStop = false;
-			// Zero or negative leaves the current interval, so int.MinValue means keep it.
-			if(interval > 0)
+			// Zero or negative leaves the current interval, so int.MinValue means keep it; with no
+			// timer (after UnregisterTimer) there is none to set.
+			if(interval > 0 && this.timer != null)
 				this.timer.Interval = interval;
 			if(this.bw.IsBusy)
 				return;
@@ -119,7 +120,7 @@ namespace DDMextension.BackGroundWorker
 			if (this.bw.IsBusy)
 				return;
 			this.timer?.Stop();
-			if (interval > 0)
+			if (interval > 0 && this.timer != null)
 				this.timer.Interval = interval;
 			this.bw_StartWorker();
 		}

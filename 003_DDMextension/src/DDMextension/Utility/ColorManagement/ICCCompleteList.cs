@@ -18,7 +18,7 @@ namespace DDMextension.Utility.ColorManagement
     public class ICCCompleteList
     {
         #region Constants
-        private const String LIST_FILE_NAME = "iccCompleteList";
+        internal const String LIST_FILE_NAME = "iccCompleteList";
         private const String SEPARATOR = "***";
         #endregion
         /// <summary>
@@ -61,14 +61,10 @@ namespace DDMextension.Utility.ColorManagement
 
                             String asciisv = Encoding.ASCII.GetString(onlyServices);
 
-                            // Each ID itself contains "***", so splitting breaks one ID into its
-                            // name, service tag and MVID pieces rather than whole IDs.
-                            string[] monitorList = asciisv.Split(SEPARATOR, StringSplitOptions.RemoveEmptyEntries);
+                            var monitorList = SplitMonitorIDs(asciisv);
 
                             String monitorID = this.GetMonitorListID(info);
 
-                            // The whole joined ID is compared against those pieces, so it can only
-                            // match an element that holds no separator.
                             if (monitorList.Contains(monitorID) == true)
                             {
                                 return true;
@@ -101,6 +97,15 @@ namespace DDMextension.Utility.ColorManagement
             // "A***B***1".
             String monitorID = String.Format("{0}***{1}***{2}", info.name, servicetag, info.MVID);
             return monitorID;
+        }
+
+        /// <summary>
+        /// The IDs of the list's text: each ID holds the separator twice itself, so the pieces
+        /// between separators are put back together three at a time.
+        /// </summary>
+        private static List<String> SplitMonitorIDs( String text )
+        {
+            return text.Length == 0 ? new List<String>() : text.Split(SEPARATOR).Chunk(3).Select(id => String.Join(SEPARATOR, id)).ToList();
         }
 
         /// <summary>
@@ -139,7 +144,7 @@ namespace DDMextension.Utility.ColorManagement
 
                             String asciisv = Encoding.ASCII.GetString(onlyServices);
 
-                            var monitorList = asciisv.Split(SEPARATOR, StringSplitOptions.RemoveEmptyEntries).ToList();
+                            var monitorList = SplitMonitorIDs(asciisv);
 
                             String monitorID = this.GetMonitorListID(info);
                             // Remove deletes only the first element equal to the full ID.
@@ -206,7 +211,7 @@ namespace DDMextension.Utility.ColorManagement
 
                             String asciisv = Encoding.ASCII.GetString(onlyServices);
 
-                            List<String> monitorList = asciisv.Split(SEPARATOR, StringSplitOptions.RemoveEmptyEntries).ToList();
+                            List<String> monitorList = SplitMonitorIDs(asciisv);
 
                             String monitorID = this.GetMonitorListID(info);
 
