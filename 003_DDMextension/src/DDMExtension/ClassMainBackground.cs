@@ -118,6 +118,8 @@ namespace DDMExtension
             {
                 Logger.LogLine(LogLevel.ERROR, "[ClassMainBackground] auto switch USB: " + ex.Message);
             }
+            // Monitors found for the first time get their colour profile (when network data access is allowed).
+            DDMextension.Utility.ColorManagement.ClassColorManagement.GetInstance().MonitorDetectFinish();
             Logger.LogLine(LogLevel.Log_Always, $"[ClassMainBackground] scan found {infos.Length}: {string.Join(", ", infos.Select(info => info.name))}");
 
             if (infos.Length > 0)
