@@ -24,6 +24,8 @@ namespace DDMExtension
         {
             Logger.LogLine(LogLevel.Log_Always, "[ApplicationStartUp] start");
             ClassMainBackground.GetInstance().Start(this);
+            DDMextension.BriConScheduleHandler.BriConScheduleHandler.GetInstance().Start();
+            DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().Start();
         }
     }
 }

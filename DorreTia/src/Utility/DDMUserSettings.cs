@@ -86,6 +86,20 @@ namespace DorreTia.Utility
             return Read(s => s.Hotkeys?.Find(h => h != null && h.Function == function)?.Keys) ?? new List<int>();
         }
 
+        /// <summary>
+        /// The keys of the hotkey of a function, in place of its earlier keys (the engine stores
+        /// what it registered).
+        /// </summary>
+        public static void setHotKey(int function, List<int> keys)
+        {
+            Change(s =>
+            {
+                s.Hotkeys ??= new List<Hotkey>();
+                s.Hotkeys.RemoveAll(h => h == null || h.Function == function);
+                s.Hotkeys.Add(new Hotkey { Function = function, Keys = keys });
+            });
+        }
+
         public static LocalizationEnum getLanguage()
         {
             return Read(s => s.Language);

@@ -28,6 +28,9 @@ namespace DorreTia.Utility
             return match.Success ? int.Parse(match.Groups[3].Value) : 0;
         }
 
-        public static bool IsUPSeries(string modelName) => throw new NotImplementedException("series");
+        /// <summary>
+        /// The UP series (e.g. "UP2720Q"): brightness set as luminance in nits, no contrast.
+        /// </summary>
+        public static bool IsUPSeries(string modelName) => GetModelSeires(modelName) == "UP";
     }
 }

@@ -134,6 +134,14 @@ namespace DDMExtension.DDMHandler
                         sCurrMonitorKey = ClassMonitorControllerBase.GetInstance().GetCurrMonitorInfo()?.DeviceID ?? "";
                     }
                     break;
+                case TargetJob.MonitorSettingsChangedMessage:
+                    if (values.TryGetValue("Parameters", out object parameters) && parameters is object[] scheduleJob)
+                        DDMextension.BriConScheduleHandler.BriConScheduleHandler.GetInstance().DoJob(scheduleJob);
+                    break;
+                case TargetJob.Message:
+                    if (MessageObject.parseMessage(request, out MessageObject message) && message.job == TargetJob.hotkeyCommunicate)
+                        DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
+                    break;
             }
         }
 

@@ -20,7 +20,11 @@ namespace DDMextension.BriConScheduleHandler
         public delegate void UpdateSchTimerPeriodEventHandler(ushort period);
         public event UpdateSchTimerPeriodEventHandler RaiseUpdateSchTimerPeriod;
 
-        public delegate void ApplyToMonitorEventHandler(ushort targetValue, TargetType targetType, bool isFirstApply);
+        /// <summary>
+        /// A value for the monitors: includeValue also writes targetCon (the profile's contrast when
+        /// 0) with brightness, checkLastSet reads the write back and repeats it until it holds.
+        /// </summary>
+        public delegate void ApplyToMonitorEventHandler(ushort targetValue, TargetType targetType, bool includeValue, ushort targetCon, bool checkLastSet);
         public event ApplyToMonitorEventHandler RaiseApplyToMonitor;
 
         string model, serviceTag;
@@ -123,6 +127,31 @@ namespace DDMextension.BriConScheduleHandler
         public bool IsSchTimerNotNULL()
         { return schTimer != null ? true : false; }
 
+        /// <summary>
+        /// The current schedule is set and has not begun: its timer waits for the start.
+        /// </summary>
+        public bool GetCurrentSchIsDone()
+        { return IsSchTimerNotNULL() && !IsSchTimerActive(); }
+
+        /// <summary>
+        /// The worker is stepping the monitor toward the target now.
+        /// </summary>
+        public bool CheckIfRunning()
+        { return IsSchTimerActive(); }
+
+        /// <summary>
+        /// Ends the current schedule at once: with includeApply the target value is written now,
+        /// as the last step would; the timer is disposed without going on to the next profile.
+        /// </summary>
+        public void ChangeSchImmediately(bool includeApply)
+        {
+            if (!IsSchTimerNotNULL())
+                return;
+            if (includeApply)
+                RaiseApplyToMonitor?.Invoke(targetValue, targetType, false, 0, false);
+            DisposeTimer(false);
+        }
+
         public void DisposeTimer( bool isRunNextProfile = true)
         {
             try
@@ -211,10 +240,9 @@ namespace DDMextension.BriConScheduleHandler
                             }
                         }
 
-                        // The first apply is flagged isFirstApply so the receiver can tell the
-                        // starting step from later ones.
+                        // Each step writes only this worker's value: contrast has a worker of its own.
                         if (IsSchTimerActive())
-                            RaiseApplyToMonitor?.Invoke(expectedValueDic[key], targetType, adjustedCount == 1);
+                            RaiseApplyToMonitor?.Invoke(expectedValueDic[key], targetType, false, 0, false);
                     }
                     else
                     {
@@ -227,10 +255,10 @@ namespace DDMextension.BriConScheduleHandler
                     Logger.LogLine((DorreTia.LogLevel)LogLevel.INFO, $"BCSch ScheduleTimerCallback() {model}_{serviceTag} type={targetType} : Adjust directly to the target value because Duration is 0. ");
                     isScheduleFinish = true;
 
-                    // With zero duration no expected values are built. The target is sent once as
-                    // a first apply, then the timer is disposed.
+                    // With zero duration no expected values are built. The target is sent once,
+                    // then the timer is disposed.
                     if (IsSchTimerActive())
-                        RaiseApplyToMonitor?.Invoke(targetValue, targetType, true);
+                        RaiseApplyToMonitor?.Invoke(targetValue, targetType, false, 0, false);
                 }
 
                 if (isScheduleFinish)

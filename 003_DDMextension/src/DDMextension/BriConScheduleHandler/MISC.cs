@@ -102,6 +102,7 @@ namespace DDMextension.BriConScheduleHandler
             TimeSpan p2 = MISC.GetTimeSpan(bcs.Profile2.Time) - TimeSpan.FromMinutes((int)bcs.Profile2.Duration);
         
             p1 = CorrectIfCrossDay(p1);
+            p2 = CorrectIfCrossDay(p2);
 
             TimeSpan now = DateTime.Now.TimeOfDay;
 

@@ -7,6 +7,10 @@ namespace DDMextension.BriConScheduleHandler
     {
         NonUP,
         UPmax250,
-        UPmax350,        
+        UPmax350,
+        // The schedule group's names for the two UP kinds above: it treats both alike (brightness
+        // in nits, no contrast worker).
+        UP = UPmax250,
+        DP = UPmax350,
     }
 }

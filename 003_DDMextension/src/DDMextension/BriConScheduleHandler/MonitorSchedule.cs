@@ -74,6 +74,25 @@ namespace DDMextension.BriConScheduleHandler
         public bool GetIsHDREnabled()
         { return isHDREnabled; }
 
+        /// <summary>
+        /// The schedule can drive this monitor's brightness: it reports brightness (VCP 10) and the
+        /// F2 state leaves brightness enabled.
+        /// </summary>
+        public bool CheckIfPlatinumArchitectureWorks()
+        { return GetIsSupportSchedule() && GetIsBriEnabled(); }
+
+        /// <summary>
+        /// The schedule can drive this monitor's contrast: the F2 state leaves contrast unlocked.
+        /// </summary>
+        public bool CheckIfF2IsConnected()
+        { return GetIsSupportSchedule() && GetIsConEnabled(); }
+
+        /// <summary>
+        /// Windows' advanced colour (HDR) is on for the monitor, so no schedule value is written.
+        /// </summary>
+        public bool CheckIfDitheringOn()
+        { return GetIsHDREnabled(); }
+
 
     }
 }

@@ -96,9 +96,9 @@ internal class BriConScheduleGroup
         // Time minus Duration; e.g. Time 08:00 with Duration 30 gives a start of 07:30.
         var p1StartTime = MISC.GetTimeSpan(BriConSchedule.Profile1.Time) - TimeSpan.FromMinutes(BriConSchedule.Profile1.Duration);
         var p2StartTime = MISC.GetTimeSpan(BriConSchedule.Profile2.Time) - TimeSpan.FromMinutes(BriConSchedule.Profile2.Duration);
-        // Only profile 1's start is wrapped here; profile 2's start is used as computed, so a Time
-        // earlier than its Duration stays a negative TimeSpan in p2StartTime.
+        // A Time earlier than its Duration starts the evening before, e.g. 00:10 with 30 gives 23:40.
         p1StartTime = MISC.CorrectIfCrossDay(p1StartTime);
+        p2StartTime = MISC.CorrectIfCrossDay(p2StartTime);
         var now = DateTime.Now.TimeOfDay;
         var timeToP1 = p1StartTime - now;
         var timeToP2 = p2StartTime - now;
@@ -107,10 +107,8 @@ internal class BriConScheduleGroup
         // than -1:30.
         timeToP1 = MISC.CorrectIfCrossDay(timeToP1);
         timeToP2 = MISC.CorrectIfCrossDay(timeToP2);
-        // The labels here are crossed: the first line prints the time to profile 1 and the second
-        // the time to profile 2.
-        DorreTia.Logger.LogLine(DorreTia.LogLevel.Verbose, $"({model}_{serviceTag}) next p2: {MISC.ToMyTimeFormat(timeToP1)}");
-        DorreTia.Logger.LogLine(DorreTia.LogLevel.Verbose, $"({model}_{serviceTag}) next p1: {MISC.ToMyTimeFormat(timeToP2)}");
+        DorreTia.Logger.LogLine(DorreTia.LogLevel.Verbose, $"({model}_{serviceTag}) next p1: {MISC.ToMyTimeFormat(timeToP1)}");
+        DorreTia.Logger.LogLine(DorreTia.LogLevel.Verbose, $"({model}_{serviceTag}) next p2: {MISC.ToMyTimeFormat(timeToP2)}");
         TimeSpan timeToNext;
         // The profile whose start comes first becomes the executing one, and the other is queued
         // as next; on a tie profile 2 executes.
@@ -143,8 +141,6 @@ internal class BriConScheduleGroup
             };
         }
 
-        // Only a brightness worker is started; InitConSchTimer is never called, so the contrast
-        // flag in initSchTimerType stays false and conAdjustWorker stays null.
         InitSchTimer(timeToNext);
     }
 
@@ -223,8 +219,7 @@ internal class BriConScheduleGroup
             case BriConScheduleHandler.TargetType.Brightness:
                 InitBriSchTimer(remainingTime);
                 break;
-            // Contrast has no timer of its own; its value is written alongside brightness when
-            // includeValue is set.
+            // Contrast is re-armed only with brightness, by InitSchTimer.
             case BriConScheduleHandler.TargetType.Contrast:
                 break;
         }
@@ -278,6 +273,7 @@ internal class BriConScheduleGroup
     private void InitSchTimer(TimeSpan timeToNext)
     {
         InitBriSchTimer(timeToNext);
+        InitConSchTimer(timeToNext);
         DorreTia.Logger.LogLine(DorreTia.LogLevel.Verbose, $"{model}_{serviceTag} InitSchTimer: {MISC.ToMyTimeFormat(timeToNext)}");
     }
 
@@ -433,13 +429,12 @@ internal class BriConScheduleGroup
                         switch (targetType)
                         {
                             case BriConScheduleHandler.TargetType.Brightness:
-                                // Without the waitAD flag the method returns instead of
-                                // continuing, so every later monitor in the list is skipped for
-                                // this call.
+                                // Without the waitAD flag this monitor is skipped; the later ones
+                                // still get the value.
                                 if (!waitAD)
                                     {
                                         DorreTia.Logger.LogLine(DorreTia.LogLevel.Verbose, $"{item.Model}_{item.ServiceTag} {targetType} is {(waitAD ? 0 : 1)}");
-                                        return;
+                                        continue;
                                     }
 
                                 // Brightness goes through SetVCP directly, while contrast uses
@@ -574,8 +569,8 @@ internal class BriConScheduleGroup
         // spawn the next one
         TimeSpan timeSpan;
         // When the executing profile's Time equals the next profile's start, the next adjustment
-        // begins with no gap; Time must be "HH:mm" or ParseExact throws.
-        if (DateTime.ParseExact(executingProfile!.BriConProfile.Time, "HH:mm", System.Globalization.CultureInfo.InvariantCulture).TimeOfDay == nextProfile!.StartTime)
+        // begins with no gap; Time is stored as "hh:mm tt" (BriConProfile.Time).
+        if (DateTime.ParseExact(executingProfile!.BriConProfile.Time, "hh:mm tt", System.Globalization.CultureInfo.InvariantCulture).TimeOfDay == nextProfile!.StartTime)
         {
             timeSpan = TimeSpan.Zero;
             DorreTia.Logger.LogLine(DorreTia.LogLevel.Verbose, $"{model}_{serviceTag} does not need to switch time.");

@@ -240,12 +240,14 @@ namespace DDMextension.BrightContrastHotkey
                 .name.Contains(wf.GM()))
                 return;
 
-            ClassMonitorControllerBase.GetInstance().VcpSetCmd(curMonitorIdx, DorreTia.Monitor.GetSetMode.VcpGet,
-                VcpTypes.NVContrast, ref nowCon, ref maxCon, 0, 0, true);
-            // The value read by the call above is immediately replaced by the cached value, so the
-            // step is computed from this handler's own state.
-            nowCon = this.nowCon[curMonitorIdx];
-            maxCon = this.maxCon[curMonitorIdx];
+            // The step starts from the monitor's contrast; the cached value stands in when it does
+            // not answer.
+            if (!ClassMonitorControllerBase.GetInstance().VcpSetCmd(curMonitorIdx, DorreTia.Monitor.GetSetMode.VcpGet,
+                VcpTypes.NVContrast, ref nowCon, ref maxCon, 0, 0, true))
+            {
+                nowCon = this.nowCon[curMonitorIdx];
+                maxCon = this.maxCon[curMonitorIdx];
+            }
 
             int nPerKey = 5;
             // The contrast floor is fixed at 25 whatever the monitor's range, with 5 per key
@@ -351,7 +353,7 @@ namespace DDMextension.BrightContrastHotkey
                 {
                     DDMExtension.DDMHandler.DDMHandler handle =
                         DDMExtension.DDMHandler.DDMHandler.GetInstance();
-                    string name = handle.monitorInfos[handle.iCurrMonitorIndex].name;
+                    string name = handle.monitorInfos[idx].name;
                     BrightNessContrastSetting.BrightnessVal = value;
                    
                     if (MonitorCategoryTable.IsUPSeries(name))
