@@ -26,6 +26,8 @@ namespace DDMExtension
             ClassMainBackground.GetInstance().Start(this);
             // The colour profiles' weekly refresh: a run now when a week has passed, then its timer.
             DDMextension.BackGroundWorker.ClassColorManagementService.StartBackgroundWorker();
+            DDMextension.BriConScheduleHandler.BriConScheduleHandler.GetInstance().Start();
+            DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().Start();
         }
     }
 }

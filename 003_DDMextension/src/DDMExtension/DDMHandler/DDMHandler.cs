@@ -147,8 +147,16 @@ namespace DDMExtension.DDMHandler
                 case (TargetJob)51: // the tray's Refresh
                     ApplicationStartUp.worker.ForceRescan();
                     break;
+                case TargetJob.MonitorSettingsChangedMessage:
+                    if (values.TryGetValue("Parameters", out object parameters) && parameters is object[] scheduleJob)
+                        DDMextension.BriConScheduleHandler.BriConScheduleHandler.GetInstance().DoJob(scheduleJob);
+                    break;
                 case TargetJob.Message:
-                    if (MessageObject.parseMessage(request, out MessageObject message))
+                    if (!MessageObject.parseMessage(request, out MessageObject message))
+                        break;
+                    if (message.job == TargetJob.hotkeyCommunicate)
+                        DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
+                    else
                         EngineJobs.Message(message);
                     break;
             }
