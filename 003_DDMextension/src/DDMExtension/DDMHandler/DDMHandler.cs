@@ -149,17 +149,31 @@ namespace DDMExtension.DDMHandler
                     break;
                 case TargetJob.MonitorSettingsChangedMessage:
                     if (values.TryGetValue("Parameters", out object parameters) && parameters is object[] scheduleJob)
-                        DDMextension.BriConScheduleHandler.BriConScheduleHandler.GetInstance().DoJob(scheduleJob);
+                        ScheduleJob(scheduleJob);
                     break;
                 case TargetJob.Message:
                     if (!MessageObject.parseMessage(request, out MessageObject message))
                         break;
                     if (message.job == TargetJob.hotkeyCommunicate)
-                        DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
+                        SetHotkey(message);
                     else
                         EngineJobs.Message(message);
                     break;
             }
+        }
+
+        // The schedule and hotkey classes hold Windows' session and power types: they are reached
+        // through methods of their own, so that a job that needs neither does not load them.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void ScheduleJob(object[] job)
+        {
+            DDMextension.BriConScheduleHandler.BriConScheduleHandler.GetInstance().DoJob(job);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void SetHotkey(MessageObject message)
+        {
+            DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
         }
 
         /// <summary>
