@@ -16,6 +16,15 @@ namespace DorreTia
         public delegate void RecieveNotifyHandler(CommunityDataStruct message);
         public static event RecieveNotifyHandler RecieveNotifyEvent;
 
+        /// <summary>The Easy Arrange layout changed: each zone overlay rebuilds its zones.</summary>
+        public delegate void EAGridHandler();
+        public static event EAGridHandler EAGridEvent;
+
+        public static void UpdateEAGrid()
+        {
+            EAGridEvent?.Invoke();
+        }
+
         /// <summary>
         /// Hands the request to each engine handler in turn and returns the reply they filled; a
         /// handler that throws is logged and the others still run.

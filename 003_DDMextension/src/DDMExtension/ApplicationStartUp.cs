@@ -6,7 +6,7 @@ namespace DDMExtension
     /// <summary>
     /// The engine's services, started by DDMHandler.CreateWndInstance.
     /// </summary>
-    public class ApplicationStartUp
+    public partial class ApplicationStartUp
     {
         /// <summary>Passes VCP changes on to the UI and to the other monitors that follow them.</summary>
         internal static VCPStatusChangeHandler worker { get; } = new VCPStatusChangeHandler();
@@ -24,6 +24,9 @@ namespace DDMExtension
         {
             Logger.LogLine(LogLevel.Log_Always, "[ApplicationStartUp] start");
             ClassMainBackground.GetInstance().Start(this);
+            DDMextension.EasyArrange.EasyMemoryProfileHandler.EasyMemoryProfileHandler.GetInstance();
+            Snaplayout.SnapLayoutHandler.GetInstance().Enable(DorreTia.Utility.DDMUserSettings.isSnapEnable());
+            DDMextension.EasyArrange.EasyArrangeAPI.SetAutoRestoreWindowLayout(DorreTia.Utility.DDMUserSettings.isAutoRestoreWindowLayout());
         }
     }
 }

@@ -554,7 +554,7 @@ namespace sz
         /// The table's cache, one slot per accessor. Its text is hidden data this source does not
         /// hold, so no slot is ever filled.
         /// </summary>
-        private static readonly string[] amr = new string[906];
+        private static readonly string[] amr = new string[917];
         /// <summary>
         /// The table's load of a slot. The encoded text is not in this source, so nothing is
         /// decoded: it returns the slot, which stays empty.
@@ -567,5 +567,16 @@ namespace sz
         public static string b() => amr[903];
         public static string bY() => amr[904];
         public static string Cl() => amr[905];
+        public static string GetString1371() => amr[906];
+        public static string GetString1638() => amr[907];
+        public static string GetString1645() => amr[908];
+        public static string GetString1648() => amr[909];
+        public static string GetString1649() => amr[910];
+        public static string GetString1650() => amr[911];
+        public static string GetString1653() => amr[912];
+        public static string GetGridButtonPrefix() => amr[913];
+        public static string GetCultureName() => amr[914];
+        public static string GetHorizontalKey() => amr[915];
+        public static string GetDataSeparator() => amr[916];
     }
 }

@@ -1,3 +1,5 @@
+using System.Runtime.InteropServices;
+
 namespace DorreTia.Monitor
 {
     /// <summary>
@@ -18,9 +20,56 @@ namespace DorreTia.Monitor
         public int CurrentMonitorIdx { get; set; }
 
         /// <summary>
-        /// The monitors' rectangles on the desktop, one per display, as Windows reports them.
+        /// The monitors' rectangles on the desktop, one per display, as Windows reports them
+        /// (GetMonitors fills it).
         /// </summary>
         public List<MonitorInfoEx> MonitorHandle_info { get; set; } = new List<MonitorInfoEx>();
+
+        /// <summary>
+        /// The current mode of each display attached to the desktop, as Windows reports them.
+        /// </summary>
+        public static IEnumerable<NativeStructures.DEVMODE> ALLScreens
+        {
+            get
+            {
+                List<NativeStructures.DEVMODE> modes = new List<NativeStructures.DEVMODE>();
+                NativeStructures.DISPLAY_DEVICE device = new NativeStructures.DISPLAY_DEVICE { cb = Marshal.SizeOf<NativeStructures.DISPLAY_DEVICE>() };
+                for (uint i = 0; NativeMethods.EnumDisplayDevices(null, i, ref device, 0); i++)
+                {
+                    NativeStructures.DEVMODE mode = new NativeStructures.DEVMODE { dmSize = (ushort)Marshal.SizeOf<NativeStructures.DEVMODE>() };
+                    // DISPLAY_DEVICE_ATTACHED_TO_DESKTOP; ENUM_CURRENT_SETTINGS (-1)
+                    if ((device.StateFlags & 1) != 0 && NativeMethods.EnumDisplaySettings(device.DeviceName, -1, ref mode))
+                        modes.Add(mode);
+                    device.cb = Marshal.SizeOf<NativeStructures.DISPLAY_DEVICE>();
+                }
+                return modes;
+            }
+        }
+
+        /// <summary>
+        /// The displays of the desktop (EnumDisplayMonitors) with their handles and rectangles;
+        /// MonitorHandle_info is set to their rectangles.
+        /// </summary>
+        public MonitorInfoWithHandle[] GetMonitors()
+        {
+            List<MonitorInfoWithHandle> monitors = new List<MonitorInfoWithHandle>();
+            NativeMethods.EnumDisplayMonitors(IntPtr.Zero, IntPtr.Zero, (IntPtr hMonitor, IntPtr hdc, ref NativeStructures.RECT rect, IntPtr data) =>
+            {
+                NativeStructures.MONITORINFOEX info = new NativeStructures.MONITORINFOEX { cbSize = Marshal.SizeOf<NativeStructures.MONITORINFOEX>() };
+                if (NativeMethods.GetMonitorInfo(hMonitor, ref info))
+                {
+                    MonitorInfoEx monitor = new MonitorInfoEx
+                    {
+                        rcMonitor = new Rect { left = info.rcMonitor.left, top = info.rcMonitor.top, right = info.rcMonitor.right, bottom = info.rcMonitor.bottom },
+                    };
+                    (info.szDevice ?? "").CopyTo(0, monitor.szDevice, 0, Math.Min(monitor.szDevice.Length, (info.szDevice ?? "").Length));
+                    monitors.Add(new MonitorInfoWithHandle { MonitorHandle = hMonitor, MonitorInfo = monitor });
+                }
+                return true;
+            }, IntPtr.Zero);
+            MonitorHandle_info = monitors.ConvertAll(m => m.MonitorInfo);
+            return monitors.ToArray();
+        }
 
         public MonitorInfo[] GetMonitorInfoArray()
         {
@@ -93,5 +142,14 @@ namespace DorreTia.Monitor
             public int right;
             public int bottom;
         }
+    }
+
+    /// <summary>
+    /// A display of the desktop: its handle (HMONITOR) and its name and rectangle.
+    /// </summary>
+    public class MonitorInfoWithHandle
+    {
+        public IntPtr MonitorHandle { get; set; }
+        public ClassMonitorControllerBase.MonitorInfoEx MonitorInfo { get; set; }
     }
 }

@@ -19,6 +19,9 @@ namespace DorreTia.Utility
         /// <summary>The input ids of the PCs on the monitor's USB KVM.</summary>
         [JsonInclude]
         private List<int> USBKVMPCs { get; set; } = new List<int>();
+        /// <summary>The monitor's Easy Memory profiles.</summary>
+        [JsonInclude]
+        private List<ClassEAProfileInfo> EAProfiles { get; set; } = new List<ClassEAProfileInfo>();
 
         private const string FileName = "DDMMonitorSettings.json";
         private static readonly object _lock = new object();
@@ -45,6 +48,11 @@ namespace DorreTia.Utility
         public static List<int> getUSBKVMPCs(string model, string serviceTag)
         {
             return Read(model, serviceTag, m => m.USBKVMPCs) ?? new List<int>();
+        }
+
+        public static List<ClassEAProfileInfo> getEAProfiles(string model, string serviceTag)
+        {
+            return Read(model, serviceTag, m => m.EAProfiles) ?? new List<ClassEAProfileInfo>();
         }
 
         private static T Read<T>(string model, string serviceTag, Func<DDMMonitorSettings, T> get)

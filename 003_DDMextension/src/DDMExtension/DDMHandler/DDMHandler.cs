@@ -1,6 +1,9 @@
 using DorreTia;
 using DorreTia.Communication;
 using DorreTia.Monitor;
+using DorreTia.Utility;
+using DDMExtension.Snaplayout;
+using DDMextension.EasyArrange;
 
 namespace DDMExtension.DDMHandler
 {
@@ -132,6 +135,25 @@ namespace DDMExtension.DDMHandler
                     {
                         iCurrMonitorIndex = Convert.ToInt32(id);
                         sCurrMonitorKey = ClassMonitorControllerBase.GetInstance().GetCurrMonitorInfo()?.DeviceID ?? "";
+                    }
+                    break;
+                case (TargetJob)71: // the tray's save current window layout
+                    EasyArrangeAPI.SaveWindowLayout();
+                    break;
+                case (TargetJob)72: // the tray's restore saved window layout
+                    EasyArrangeAPI.RestoreWindowLayout();
+                    break;
+                case (TargetJob)93: // the tray's snap toggle
+                    SnapLayoutHandler.GetInstance().Enable(Convert.ToBoolean(values["Enable"]));
+                    break;
+                case (TargetJob)120: // the tray's auto restore window layout
+                    EasyArrangeAPI.SetAutoRestoreWindowLayout(Convert.ToBoolean(values["Enabled"]));
+                    break;
+                case TargetJob.UpdateEAMPreview:
+                    if (values.TryGetValue("Preview", out object preview) && preview is ClassEAProfileInfo profile)
+                    {
+                        int monitor = values.TryGetValue("MonitorIndex", out object index) ? Convert.ToInt32(index) : iCurrMonitorIndex;
+                        Task.Run(() => AppStartUp?.EAMPreivew(profile, monitor));
                     }
                     break;
             }

@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Linq;
 using DorreTia;
 using DorreTia.Utility;
-using App.Strings;
+using StringTable = sz.wf;
 
 namespace DDMExtension.EasyArrange
 {
@@ -40,7 +40,7 @@ namespace DDMExtension.EasyArrange
             MessageBroker.EAGridEvent += RefreshGrid;
 
             CalMonitorLocation calMonitorLocation = new CalMonitorLocation();
-            int[] monitorInfo = calMonitorLocation.GetSpecificMonitorInfo(index);
+            int[] monitorInfo = calMonitorLocation.SpecMonitorInfo(index);
             // MoveWindow takes x, y, width, height, so entries 2 and 3 are the monitor origin and
             // entries 0 and 1 are its size.
             NativeMethods.MoveWindow(Handle, monitorInfo[2], monitorInfo[3], monitorInfo[0], monitorInfo[1], true);

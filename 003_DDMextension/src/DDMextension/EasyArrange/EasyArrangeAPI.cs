@@ -1,17 +1,27 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Text;
 using DorreTia;
 using DorreTia.Utility;
+using Microsoft.Win32;
 
 namespace DDMextension.EasyArrange;
 
 public class EasyArrangeAPI
 {
 	/// <summary>
-	/// Assigned elsewhere; SaveWindows needs an entry already present at each ZoneIndex it
+	/// The windows in the zones of the layout last applied, one entry a zone (the engine's
+	/// EAMPreivew sets it); SaveWindows needs an entry already present at each ZoneIndex it
 	/// receives.
 	/// </summary>
 	public static List<TESTSaveCurrentWindows> AppRecordsList;
+
+	/// <summary>
+	/// The windows of the tray's saved window layout (job 71), which RestoreWindowLayout puts back.
+	/// </summary>
+	private static List<TESTSaveCurrentWindows> savedWindowLayout = new List<TESTSaveCurrentWindows>();
 
 	public static void SetPosition(MoveType type)
 	{
@@ -147,5 +157,69 @@ public class EasyArrangeAPI
 		// Replaces in place, so the list length never changes; an index at or past Count throws.
 		AppRecordsList.RemoveAt(mCurrentWindows.ZoneIndex);
 		AppRecordsList.Insert(mCurrentWindows.ZoneIndex, mCurrentWindows);
+	}
+
+	/// <summary>
+	/// Keeps the place and size of each visible, titled, not minimized top-level window (the
+	/// tray's "save current window layout", job 71).
+	/// </summary>
+	public static void SaveWindowLayout()
+	{
+		List<TESTSaveCurrentWindows> windows = new List<TESTSaveCurrentWindows>();
+		NativeMethods.EnumWindows(delegate (IntPtr hWnd, IntPtr lParam)
+		{
+			StringBuilder title = new StringBuilder(256);
+			NativeStructures.WINDOWINFO info = new NativeStructures.WINDOWINFO { cbSize = (uint)Marshal.SizeOf<NativeStructures.WINDOWINFO>() };
+			// A minimized window sits at -32000.
+			if (NativeMethods.IsWindowVisible(hWnd) && NativeMethods.GetWindowText(hWnd, title, title.Capacity) > 0 && NativeMethods.GetWindowInfo(hWnd, ref info) && info.rcWindow.left > -32000)
+			{
+				windows.Add(new TESTSaveCurrentWindows
+				{
+					ZoneIndex = windows.Count,
+					Handle = hWnd,
+					Name = title.ToString(),
+					Size = Rectangle.FromLTRB(info.rcWindow.left, info.rcWindow.top, info.rcWindow.right, info.rcWindow.bottom),
+					Resize = (info.dwStyle & 0x40000) != 0
+				});
+			}
+			return true;
+		}, IntPtr.Zero);
+		savedWindowLayout = windows;
+		Logger.LogLine(LogLevel.Verbose, $"[EasyArrange] window layout saved: {windows.Count} windows");
+	}
+
+	/// <summary>
+	/// Puts each window of the saved layout that is still open back at its place and size (the
+	/// tray's "restore saved window layout", job 72).
+	/// </summary>
+	public static void RestoreWindowLayout()
+	{
+		foreach (TESTSaveCurrentWindows window in savedWindowLayout)
+		{
+			if (!NativeMethods.IsWindowVisible(window.Handle))
+			{
+				continue;
+			}
+			NativeMethods.ShowWindow(window.Handle, 1);
+			NativeMethods.MoveWindow(window.Handle, window.Size.X, window.Size.Y, window.Size.Width, window.Size.Height, bRepaint: true);
+		}
+	}
+
+	/// <summary>
+	/// While on (the tray's "auto restore window layout", job 120, and the user's setting at
+	/// start), the saved layout is restored after each change of the displays.
+	/// </summary>
+	public static void SetAutoRestoreWindowLayout(bool enable)
+	{
+		SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
+		if (enable)
+		{
+			SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
+		}
+	}
+
+	private static void OnDisplaySettingsChanged(object sender, EventArgs e)
+	{
+		RestoreWindowLayout();
 	}
 }

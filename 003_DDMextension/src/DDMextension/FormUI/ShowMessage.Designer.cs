@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using App.Strings;
+using StringTable = sz.wf;
 
 namespace DDMExtension.FormUI
 {

@@ -4,15 +4,13 @@ using System.Drawing;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 
-using App.Strings;
+using StringTable = sz.wf;
 using DorreTia.Utility;
 using DorreTia.Monitor;
 using DorreTia;
 
 
 using System.Windows.Automation;
-using UiExtension.DdcMtSettingL.Common;
-using CommonControl.Controls;
 
 namespace DDMExtension.FormUI
 {

@@ -1,4 +1,4 @@
-using App.Strings;
+using StringTable = sz.wf;
 
 namespace DDMExtension.FormUI
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using App.Strings;
+using StringTable = sz.wf;
 using DorreTia.Utility;
 using DorreTia.Monitor;
 using System.Drawing;
@@ -38,8 +38,9 @@ namespace DDMExtension.FormUI
                 winSettings = mCalMonitorLocation.SpecMonitorInfo(monitorIdx);
             }
                 
-            // Replaces the default "Unknown" with the name stored for monitorIdx.
-            modelName = ClassMonitorControllerBase.GetInstance().MonitorInfos[monitorIdx].name;
+            // Replaces the default "Unknown" with the name stored for monitorIdx (-1: the monitor
+            // under the pointer), when the engine's list has that monitor.
+            modelName = DDMExtension.Utility.MISCEX.GetMonitorInfo(monitorIdx == -1 ? CalMonitorLocation.FindMonitorIdxByMousePoint() : monitorIdx)?.name ?? modelName;
             mWorkingArea_W = winSettings[0];
             mWorkingArea_H = winSettings[1];
 

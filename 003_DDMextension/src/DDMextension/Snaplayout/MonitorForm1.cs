@@ -1,5 +1,6 @@
 using DorreTia;
 using DorreTia.Monitor;
+using static DorreTia.NativeStructures;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using App.Strings;
+using StringTable = sz.wf;
 
 namespace DDMExtension.Snaplayout
 {

@@ -4,12 +4,10 @@ using System.Drawing;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using CommonControl;
-using CommonControl.Controls;
 
-using App.Strings;
+using StringTable = sz.wf;
 using DorreTia;
-using DDMExtension.Properties;
+using DDMextension.Properties;
 
 namespace DDMExtension.Snaplayout
 {

@@ -9,19 +9,11 @@ using static DorreTia.Utility.ClassEAProfileInfo;
 using Microsoft.Win32;
 using System.Text.Json;
 using System.Threading;
-using Platinum;
 using DorreTia.Utility;
-using DorreTia.ModelNameControlTable;
-using static DorreTia.CommonData.CommonData;
 using DorreTia.Monitor;
-using static DorreTia.Communication.ClassCommunicationHandler;
 using static DorreTia.MessageBroker;
-using static DorreTia.Communication.DataNameVal;
 using static DorreTia.Communication.CommunityDataStruct;
 using DorreTia.Communication;
-using DorreTia.Utility.Json;
-using static DorreTia.ADB.ClassADBHandler;
-using static DorreTia.StaticStrings.StaticStrings;
 using static DorreTia.Logger;
 using static System.Reflection.MethodBase;
 using System.Windows.Media.Effects;
@@ -31,6 +23,8 @@ using DDMextension.EasyArrange;
 using System.Collections.Concurrent;
 using System.Windows.Media.Animation;
 using System.Windows.Documents;
+using Bv = DDMextension.EasyArrange.EasyMemoryProfileHandler.EasyMemoryProfileWorker;
+using ScheduledProfileEntry = DDMextension.EasyArrange.EasyMemoryProfileHandler.AutolaunchInfos;
 
 
 namespace DDMextension.EasyArrange.EasyMemoryProfileHandler
@@ -114,14 +108,15 @@ namespace DDMextension.EasyArrange.EasyMemoryProfileHandler
             {
                 // The request value must be a dictionary holding a TargetJob entry. A missing key
                 // or a wrong cast throws and is only logged.
-                TargetJob targetJob = (TargetJob)((Dictionary<string, object>)request.Value)[TargetJob];
+                TargetJob targetJob = (TargetJob)((Dictionary<string, object>)request.Value)[DataNameVal.TargetJob];
 
                 // Until monitors are known, every job except INIT_EASYARRANGE_PROFILE is dropped.
-                // Even that one falls into the default branch and does nothing.
+                // That one arms the profiles as a profile change does.
                 if (ClassMonitorControllerBase.GetInstance().MonitorInfos == null && targetJob != TargetJob.INIT_EASYARRANGE_PROFILE) return;
 
                 switch (targetJob)
                 {
+                    case TargetJob.INIT_EASYARRANGE_PROFILE:
                     case TargetJob.CHANGE_EASYARRANGE_PROFILE:
                         LogLine(LogLevel.Verbose, "Job >> Profile Change ");
                         ProfileChange();
@@ -185,7 +180,7 @@ namespace DDMextension.EasyArrange.EasyMemoryProfileHandler
             {
                 if (bv != null)
                 {
-                    bv.deinitializeScheduleTimer();
+                    bv.DisposeTimer();
                 }
             }
             scheduleWorkers.Clear();
@@ -250,39 +245,16 @@ namespace DDMextension.EasyArrange.EasyMemoryProfileHandler
         /// <summary>
         /// Unsubscribing matters because SystemEvents and the message broker hold references to
         /// this handler; clearing INSTANCE lets the next GetInstance build a fresh one. The
-        /// schedule timers in scheduleWorkers are not stopped here.
+        /// schedule timers in scheduleWorkers are stopped too.
         /// </summary>
         public void Dispose()
         {
+            DeinitializeReserveProfile();
             // unregister event
             RecieveRequestEvent -= new RecieveRequestHandler(MessageBroker_RecieveRequestEvent);
             SystemEvents.SessionSwitch -= new SessionSwitchEventHandler(SystemEvents_SessionSwitch);
             INSTANCE = null;
             LogLine(LogLevel.Verbose, $"{GetCurrentMethod().Name} Success :: Model Name Class Handler resource is disposed.");
         }
-    }
-}
-namespace B
-{
-    //{ profile,bv} 에 들어갈 Value
-    internal class ScheduledProfileEntry
-    {
-        private MonitorInfo _monitorInfo;
-        private ClassEAProfileInfo _profileInfo;
-        public MonitorInfo monitorInfo
-        {
-            get => _monitorInfo;
-            set { _monitorInfo = value; }
-        }
-        public ClassEAProfileInfo ProfileInfo
-        {
-            get { return _profileInfo; }
-            set { _profileInfo = value; }
-        }
-        public ScheduledProfileEntry(MonitorInfo monitorInfo, ClassEAProfileInfo classEAProfileInfo) {
-            this.monitorInfo = monitorInfo;
-            this.ProfileInfo = classEAProfileInfo;
-        }
-
     }
 }

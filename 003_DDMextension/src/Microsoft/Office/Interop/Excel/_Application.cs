@@ -13,6 +13,7 @@ namespace Microsoft.Office.Interop.Excel
     [TypeIdentifier]
     [DefaultMember("_Default")]
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface _Application
     {
         [DispId(430)]

@@ -12,6 +12,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     [TypeIdentifier]
     [DefaultMember("Caption")]
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface DocumentWindow
     {
         [DispId(2005)]

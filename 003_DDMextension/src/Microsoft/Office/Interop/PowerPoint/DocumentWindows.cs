@@ -14,6 +14,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     [TypeIdentifier]
     [DefaultMember("Item")]
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface DocumentWindows : Collection
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(-4)]

@@ -12,6 +12,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     [TypeIdentifier]
     [DefaultMember("Name")]
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface _Application
     {
         [DispId(2002)]

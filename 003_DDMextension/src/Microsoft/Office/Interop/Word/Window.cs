@@ -12,6 +12,7 @@ namespace Microsoft.Office.Interop.Word
     [TypeIdentifier]
     [DefaultMember("Caption")]
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Window
     {
         [DispId(2)]

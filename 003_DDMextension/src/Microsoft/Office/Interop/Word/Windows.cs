@@ -13,6 +13,7 @@ namespace Microsoft.Office.Interop.Word
     [TypeIdentifier]
     [DefaultMember("Item")]
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Windows : IEnumerable
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(-4)]

@@ -8,6 +8,7 @@ namespace Microsoft.Office.Interop.Word
     [TypeIdentifier]
     [DefaultMember("Name")]
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface _Application
     {
         /// <summary>
