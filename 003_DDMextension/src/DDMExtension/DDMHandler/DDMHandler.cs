@@ -1,6 +1,7 @@
 using DorreTia;
 using DorreTia.Communication;
 using DorreTia.Monitor;
+using DorreTia.Utility;
 
 namespace DDMExtension.DDMHandler
 {
@@ -149,31 +150,26 @@ namespace DDMExtension.DDMHandler
                     break;
                 case TargetJob.MonitorSettingsChangedMessage:
                     if (values.TryGetValue("Parameters", out object parameters) && parameters is object[] scheduleJob)
-                        ScheduleJob(scheduleJob);
+                        EngineJobs.Schedule(scheduleJob);
                     break;
                 case TargetJob.Message:
-                    if (!MessageObject.parseMessage(request, out MessageObject message))
-                        break;
-                    if (message.job == TargetJob.hotkeyCommunicate)
-                        SetHotkey(message);
-                    else
+                    if (MessageObject.parseMessage(request, out MessageObject message))
                         EngineJobs.Message(message);
                     break;
+                case (TargetJob)71: // the tray's save current window layout
+                case (TargetJob)72: // the tray's restore saved window layout
+                case (TargetJob)93: // the tray's snap toggle
+                case (TargetJob)120: // the tray's auto restore window layout
+                    EngineJobs.WindowLayout(job, values);
+                    break;
+                case TargetJob.UpdateEAMPreview:
+                    if (values.TryGetValue("Preview", out object preview) && preview is ClassEAProfileInfo profile)
+                    {
+                        int monitor = values.TryGetValue("MonitorIndex", out object index) ? Convert.ToInt32(index) : iCurrMonitorIndex;
+                        Task.Run(() => AppStartUp?.EAMPreivew(profile, monitor));
+                    }
+                    break;
             }
-        }
-
-        // The schedule and hotkey classes hold Windows' session and power types: they are reached
-        // through methods of their own, so that a job that needs neither does not load them.
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static void ScheduleJob(object[] job)
-        {
-            DDMextension.BriConScheduleHandler.BriConScheduleHandler.GetInstance().DoJob(job);
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static void SetHotkey(MessageObject message)
-        {
-            DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
         }
 
         /// <summary>

@@ -105,6 +105,40 @@ namespace DDMExtension.DDMHandler
                 case TargetJob.ALWAYS_PROJECTS_EXTEND:
                     AlwaysProjectsExtend(message.obj is bool on && on);
                     break;
+                case TargetJob.hotkeyCommunicate:
+                    DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The schedule page's job for the brightness/contrast schedules.
+        /// </summary>
+        internal static void Schedule(object[] job)
+        {
+            DDMextension.BriConScheduleHandler.BriConScheduleHandler.GetInstance().DoJob(job);
+        }
+
+        /// <summary>
+        /// The tray's window-layout jobs: save (71) and restore (72) the layout, snap on or off
+        /// (93, "Enable") and restore after each display change (120, "Enabled").
+        /// </summary>
+        internal static void WindowLayout(TargetJob job, Dictionary<string, object> values)
+        {
+            switch ((byte)job)
+            {
+                case 71:
+                    DDMextension.EasyArrange.EasyArrangeAPI.SaveWindowLayout();
+                    break;
+                case 72:
+                    DDMextension.EasyArrange.EasyArrangeAPI.RestoreWindowLayout();
+                    break;
+                case 93:
+                    DDMExtension.Snaplayout.SnapLayoutHandler.GetInstance().Enable(Convert.ToBoolean(values["Enable"]));
+                    break;
+                case 120:
+                    DDMextension.EasyArrange.EasyArrangeAPI.SetAutoRestoreWindowLayout(Convert.ToBoolean(values["Enabled"]));
+                    break;
             }
         }
 
