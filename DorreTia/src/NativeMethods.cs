@@ -64,6 +64,9 @@ namespace DorreTia
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
         public static extern bool EnumDisplaySettings(string deviceName, int modeNum, ref NativeStructures.DEVMODE devMode);
 
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        public static extern int ChangeDisplaySettingsEx(string deviceName, ref NativeStructures.DEVMODE devMode, IntPtr hwnd, int flags, IntPtr lParam);
+
         public delegate void WinEventProc(IntPtr hWinEventHook, uint eventType, IntPtr hwnd, int idObject, int idChild, uint dwEventThread, uint dwmsEventTime);
 
         [DllImport("user32.dll")]

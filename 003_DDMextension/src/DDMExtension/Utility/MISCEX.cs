@@ -129,10 +129,10 @@ namespace DDMExtension.Utility
                 return;
             try
             {
-                DEVMODE mode = new DEVMODE { dmSize = (short)Marshal.SizeOf<DEVMODE>() };
-                if (!EnumDisplaySettings(info.deviceName, ENUM_CURRENT_SETTINGS, ref mode))
+                NativeStructures.DEVMODE mode = new NativeStructures.DEVMODE { dmSize = (ushort)Marshal.SizeOf<NativeStructures.DEVMODE>() };
+                if (!NativeMethods.EnumDisplaySettings(info.deviceName, ENUM_CURRENT_SETTINGS, ref mode))
                     return;
-                int orientation = rotation - 1;
+                uint orientation = (uint)(rotation - 1);
                 if (mode.dmDisplayOrientation == orientation)
                     return;
                 // A quarter turn swaps the width and the height.
@@ -140,7 +140,7 @@ namespace DDMExtension.Utility
                     (mode.dmPelsWidth, mode.dmPelsHeight) = (mode.dmPelsHeight, mode.dmPelsWidth);
                 mode.dmDisplayOrientation = orientation;
                 mode.dmFields = DM_DISPLAYORIENTATION | DM_PELSWIDTH | DM_PELSHEIGHT;
-                int result = ChangeDisplaySettingsEx(info.deviceName, ref mode, IntPtr.Zero, CDS_UPDATEREGISTRY, IntPtr.Zero);
+                int result = NativeMethods.ChangeDisplaySettingsEx(info.deviceName, ref mode, IntPtr.Zero, CDS_UPDATEREGISTRY, IntPtr.Zero);
                 Logger.LogLine(LogLevel.Info, $"[onOSDRotated] {info.deviceName} orientation {orientation}: {result}");
             }
             catch (Exception ex)
@@ -153,46 +153,5 @@ namespace DDMExtension.Utility
         private const int CDS_UPDATEREGISTRY = 0x01;
         private const int DM_DISPLAYORIENTATION = 0x80, DM_PELSWIDTH = 0x80000, DM_PELSHEIGHT = 0x100000;
 
-        /// <summary>Windows' DEVMODE, display fields.</summary>
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-        private struct DEVMODE
-        {
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] public string dmDeviceName;
-            public short dmSpecVersion;
-            public short dmDriverVersion;
-            public short dmSize;
-            public short dmDriverExtra;
-            public int dmFields;
-            public int dmPositionX;
-            public int dmPositionY;
-            public int dmDisplayOrientation;
-            public int dmDisplayFixedOutput;
-            public short dmColor;
-            public short dmDuplex;
-            public short dmYResolution;
-            public short dmTTOption;
-            public short dmCollate;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)] public string dmFormName;
-            public short dmLogPixels;
-            public int dmBitsPerPel;
-            public int dmPelsWidth;
-            public int dmPelsHeight;
-            public int dmDisplayFlags;
-            public int dmDisplayFrequency;
-            public int dmICMMethod;
-            public int dmICMIntent;
-            public int dmMediaType;
-            public int dmDitherType;
-            public int dmReserved1;
-            public int dmReserved2;
-            public int dmPanningWidth;
-            public int dmPanningHeight;
-        }
-
-        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern bool EnumDisplaySettings(string deviceName, int modeNum, ref DEVMODE devMode);
-
-        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern int ChangeDisplaySettingsEx(string deviceName, ref DEVMODE devMode, IntPtr hwnd, int flags, IntPtr lParam);
     }
 }
