@@ -189,7 +189,7 @@ namespace DdmCommon
             }
         }
 
-        private bool IsSupportedModelSeries(string modelName) 
+        public static bool IsSupportedModelSeries(string modelName) 
         {
             // Check model year
             int year = MonitorCategoryTable.GetModelYear(modelName);

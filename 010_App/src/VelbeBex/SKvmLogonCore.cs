@@ -12,6 +12,7 @@ using VelbeBex.Clipboard;
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
 using VelbeBex.DragDrop;
+using VelbeBex.FileTransfer;
 using VelbeBex.Keyboard;
 using VelbeBex.Mouse;
 using VelbeBex.Net;
@@ -99,7 +100,12 @@ namespace VelbeBex
         private string scanNetworkInterfaceId = null;
         private readonly SKvmSystemManager _systemManager;
         private readonly ISKvmSettings _settings;
-        private readonly MachineLevelAuthenticator _securityManager;
+        private readonly SecurityBase _securityManager;
+        /// <summary>
+        /// The file transfer of the desktop core; the logon core has none (null).
+        /// </summary>
+        protected readonly IDownloadManager DownloadManager;
+        protected readonly IDownloadServer DownloadServer;
 
 
         /// <summary>
@@ -150,10 +156,12 @@ namespace VelbeBex
 
             // The security and connection managers are created once here and reused by every Start
             // and Stop, unlike the cluster and request handlers.
-            _securityManager = new MachineLevelAuthenticator(this, _systemManager, _settings);
+            _securityManager = CreateSecurityManager(_systemManager, _settings);
+            DownloadManager = CreateDownloadManager();
+            DownloadServer = CreateDownloadServer();
             _remoteConnectionManager = new RemoteConnectionManager(this, new RemoteConnectionManager.SshConnectionBuilder(), new JoinCommandHandler());
 
-            _dragHandler = new RemoteDragIndicator(this, null, null)
+            _dragHandler = new RemoteDragIndicator(this, DownloadManager, DownloadServer)
             {
                 Enable = false
             };
@@ -208,7 +216,7 @@ namespace VelbeBex
 
             // Both handlers receive the new cluster, so they must be created after it and again on
             // every Start.
-            _remoteRequestHandler = new ClusterCommandHandler(this, _cluster, _remoteConnectionManager, _dragHandler, null, null, _securityManager, null, _systemManager);
+            _remoteRequestHandler = new ClusterCommandHandler(this, _cluster, _remoteConnectionManager, _dragHandler, DownloadManager, DownloadServer, _securityManager, null, _systemManager);
             _internalEventsHandler = new ClusterEventHandler(this, _cluster, _remoteConnectionManager, _remoteRequestHandler, _localKeyboardHandler, _systemMouseHandler, _systemManager, null);
 
             // From here on, changes to the active client, removed remotes and arrangement reach
@@ -250,6 +258,7 @@ namespace VelbeBex
                 {
                     _discoveryManager.Start(_networkPort);
                 }
+                OnStarting();
             }
             catch (Exception e)
             {
@@ -519,6 +528,7 @@ namespace VelbeBex
             _remoteConnectionManager.StopListen();
             _securityManager.StopAndClearKeys();
             _discoveryManager.Stop();
+            OnCleanup();
             _cluster.Clear();
 
             InputSimulator.ShowCursor();
@@ -701,7 +711,7 @@ namespace VelbeBex
         /// Builds a fresh status and raises StatusUpdated with it. Nothing is raised when GetStatus
         /// returns null.
         /// </summary>
-        public void UpdateUI()
+        public virtual void UpdateUI()
         {
 
                 var newStatus = GetStatus();
@@ -713,7 +723,7 @@ namespace VelbeBex
             
         }
 
-        public void DoUpdateUI()
+        public virtual void DoUpdateUI()
         {
         }
 
@@ -1100,6 +1110,38 @@ namespace VelbeBex
             }
 
         }
+
+        /// <summary>
+        /// The logon screen's security: the machine's key, no PIN. The desktop core pairs by PIN.
+        /// </summary>
+        protected virtual SecurityBase CreateSecurityManager(SKvmSystemManager systemManager, ISKvmSettings settings)
+        {
+            return new MachineLevelAuthenticator(this, systemManager, settings);
+        }
+
+        protected virtual IDownloadManager CreateDownloadManager() => null;
+
+        protected virtual IDownloadServer CreateDownloadServer() => null;
+
+        /// <summary>
+        /// The end of a Start, before Running: the desktop core starts what it adds here.
+        /// </summary>
+        protected virtual void OnStarting()
+        {
+        }
+
+        /// <summary>
+        /// Part of Cleanup (Stop or a failed Start): the desktop core stops what it added.
+        /// </summary>
+        protected virtual void OnCleanup()
+        {
+        }
+
+        protected ISKvmSettings Settings => _settings;
+        protected SKvmSystemManager SystemManager => _systemManager;
+        protected Net.IRemoteConnectionManager RemoteConnectionManager => _remoteConnectionManager;
+        protected DiscoveryManager Discovery => _discoveryManager;
+        protected RemoteDragIndicator DragHandler => _dragHandler;
 
         internal ClusterCommandHandler GetClusterCommandHandler()
         {
@@ -1564,12 +1606,12 @@ namespace VelbeBex
             }
 
         }
-        public Exception Reconnect(string clientId, bool IsUserActive = false, bool InviteClientFlag = false)
+        public virtual Exception Reconnect(string clientId, bool IsUserActive = false, bool InviteClientFlag = false)
         {
             return null;
         }
 
-        public void TryToUpdateHotkeys(List<HotkeyInfo> hotkeyInfos)
+        public virtual void TryToUpdateHotkeys(List<HotkeyInfo> hotkeyInfos)
         {
             return;
         }
@@ -1605,7 +1647,7 @@ namespace VelbeBex
         }
 
 
-        public void CancelResume()
+        public virtual void CancelResume()
         {
         }
 
@@ -1633,7 +1675,7 @@ namespace VelbeBex
         }
 
 
-        public Exception NewConnect(IPAddress address, SetupType setup, bool IsUserActive = false, bool InviteClientFlag = false, CancellationTokenSource cts = null, bool IsResume = false)
+        public virtual Exception NewConnect(IPAddress address, SetupType setup, bool IsUserActive = false, bool InviteClientFlag = false, CancellationTokenSource cts = null, bool IsResume = false)
         {
             return null;
         }

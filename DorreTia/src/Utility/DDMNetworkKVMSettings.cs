@@ -27,6 +27,14 @@ namespace DorreTia.Utility
             public string ContentTransferPort { get; set; } = "5568";
             /// <summary>When the user's pairing keys expire; empty when unknown.</summary>
             public string AuthenticationKeyExpiryDate { get; set; } = "";
+            /// <summary>This PC's ids in the network KVM's clusters, made once.</summary>
+            public string LocalClientId { get; set; } = "";
+            public string LocalSystemClientId { get; set; } = "";
+            public bool NetworkWizardRuned { get; set; }
+            /// <summary>1: single display (PbP), 2: multiple displays.</summary>
+            public int SetupType { get; set; }
+            /// <summary>The recent clusters, as the network KVM writes them (JSON).</summary>
+            public string RecentClusters { get; set; } = "";
         }
 
         private const string FileName = "DDMNetworkKVMSettings.json";
@@ -35,6 +43,22 @@ namespace DorreTia.Utility
         public static string NetworkKVMPort => Read(s => s.NetworkKVMPort);
         public static string NetworkKVMOutgoingPort => Read(s => s.NetworkKVMOutgoingPort);
         public static string ContentTransferPort => Read(s => s.ContentTransferPort);
+
+        public static string AuthenticationKeyExpiryDate => Read(s => s.AuthenticationKeyExpiryDate);
+        public static string RecentClusters => Read(s => s.RecentClusters);
+        public static string NetworkKVMAutoConnect => Read(s => s.NetworkKVMAutoConnect);
+        public static string NetworkKVMContentTransfer => Read(s => s.NetworkKVMContentTransfer);
+
+        /// <summary>A new id (a GUID) is made and kept the first time.</summary>
+        public static string LocalClientId => ReadId(s => s.LocalClientId, (s, id) => s.LocalClientId = id);
+        public static string LocalSystemClientId => ReadId(s => s.LocalSystemClientId, (s, id) => s.LocalSystemClientId = id);
+
+        public static void setNetworkKVMPort(string port) => Change(s => s.NetworkKVMPort = port);
+        public static void setNetworkKVMOutgoingPort(string port) => Change(s => s.NetworkKVMOutgoingPort = port);
+        public static void setContentTransferPort(string port) => Change(s => s.ContentTransferPort = port);
+        public static void setNetworkWizardRuned(bool runed) => Change(s => s.NetworkWizardRuned = runed);
+        public static void setSetupType(int setupType) => Change(s => s.SetupType = setupType);
+        public static void setRecentClusters(string recentClusters) => Change(s => s.RecentClusters = recentClusters);
 
         public static bool isNetworkKVMEnable()
         {
@@ -92,6 +116,20 @@ namespace DorreTia.Utility
         {
             lock (_lock)
                 return get(SettingsFile.Load<Settings>(FileName));
+        }
+
+        private static string ReadId(Func<Settings, string> get, Action<Settings, string> set)
+        {
+            lock (_lock)
+            {
+                Settings settings = SettingsFile.Load<Settings>(FileName);
+                if (string.IsNullOrWhiteSpace(get(settings)))
+                {
+                    set(settings, Guid.NewGuid().ToString());
+                    SettingsFile.Save(FileName, settings);
+                }
+                return get(settings);
+            }
         }
 
         private static void Change(Action<Settings> change)

@@ -58,6 +58,7 @@ namespace DorreTia.Utility
             /// what the monitor expects.
             /// </summary>
             PXP_OFF = 0x00, // Off
+            None = PXP_OFF, // the network KVM's name for Off (VcpDataState)
             PIP_SIZE_TOGGLE = 0x01, // Toggle
             PIP_POSITION_TOGGLE = 0x02, // Toggle
             PIP_SMALL = 0x21, // PIP Small
@@ -98,7 +99,7 @@ namespace DorreTia.Utility
         /// <summary>
         /// Each PxP mode (the PxP mode code) with the number of windows it shows.
         /// </summary>
-        public static readonly Dictionary<int, PIPPBPStructure> PIPPBPMode = Enum.GetValues<PxPModeNames>()
+        public static readonly Dictionary<int, PIPPBPStructure> PIPPBPMode = Enum.GetValues<PxPModeNames>().Distinct()
             .Where(mode => mode != PxPModeNames.PIP_SIZE_TOGGLE && mode != PxPModeNames.PIP_POSITION_TOGGLE)
             .ToDictionary(mode => (int)mode, mode => new PIPPBPStructure { mode = (int)mode, windowCount = WindowCount(mode) });
 

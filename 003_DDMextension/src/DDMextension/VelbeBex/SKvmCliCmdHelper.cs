@@ -3,7 +3,6 @@ using DorreTia.Utility;
 using System;
 using System.Security.Cryptography;
 using System.ServiceProcess;
-using DorreTia.UIService;
 
 namespace DDMextension.VelbeBex
 {
@@ -141,8 +140,9 @@ namespace DDMextension.VelbeBex
                 {
                     try
                     {
-                        // Restart the session; failures are ignored so the port checks below still
-                        // run.
+                        // The port is stored, then the session restarts on it; failures are
+                        // ignored so the port checks below still run.
+                        DDMNetworkKVMSettings.setNetworkKVMPort(port);
                         StopSKVMIfNecessary();
                         DDMSKvmSystemManager.GetInstance().TryToStartSKVM();
                     }
@@ -206,6 +206,7 @@ namespace DDMextension.VelbeBex
                 {
                     try
                     {
+                        DDMNetworkKVMSettings.setNetworkKVMOutgoingPort(port);
                         StopSKVMIfNecessary();
                         DDMSKvmSystemManager.GetInstance().TryToStartSKVM();
                     }
@@ -263,6 +264,7 @@ namespace DDMextension.VelbeBex
                 {
                     try
                     {
+                        DDMNetworkKVMSettings.setContentTransferPort(port);
                         StopSKVMIfNecessary();
                         DDMSKvmSystemManager.GetInstance().TryToStartSKVM();
                     }

@@ -6,7 +6,7 @@ namespace DDMextension.VelbeBex
     using global::VelbeBex;
     using global::VelbeBex.Common;
     using global::VelbeBex.Net;
-    using global::VelbeBex.Common.SKvmException;
+    using static global::VelbeBex.Common.SKvmException;
 
     /// <summary>
     /// Pauses and restores network KVM connections around session switches and sleep.

@@ -13,6 +13,11 @@ namespace DDMextension.VelbeBex
         //Main
         DDMLaunchReady = 1,
         /// <summary>
+        /// The logon-screen program's name for the launch: its monitors have been read, the
+        /// display is configured.
+        /// </summary>
+        ConfDisplay = DDMLaunchReady,
+        /// <summary>
         /// Each _after member pairs with a base transition but has its own later number, 22 here
         /// against 1.
         /// </summary>

@@ -219,6 +219,22 @@ namespace VelbeBex.Common
 
         public List<string> GetJoinedSequence() => new(_joinedSequence);
 
+        /// <summary>
+        /// Two members change their places in the arrangement (the UI's swap of two screens).
+        /// </summary>
+        public void SwapArrangement(string clientId1, string clientId2)
+        {
+            int i = _arrangement.FindIndex(id => compare(id, clientId1));
+            int j = _arrangement.FindIndex(id => compare(id, clientId2));
+            if (i < 0 || j < 0 || i == j)
+            {
+                return;
+            }
+            (_arrangement[i], _arrangement[j]) = (_arrangement[j], _arrangement[i]);
+            Touch();
+            OnArrangementChanged?.Invoke(this, this);
+        }
+
         public string GetClientIdByMultipleDisplaysPosition(int position) =>
             position >= 0 && position < _arrangement.Count ? _arrangement[position] : null;
 

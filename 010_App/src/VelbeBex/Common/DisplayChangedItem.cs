@@ -3,7 +3,8 @@ using System;
 namespace VelbeBex.Common
 {
     /// <summary>
-    /// Flags are combined with OR; All is the union of the four single bits, 0x0F.
+    /// Flags are combined with OR; All is the union of the single bits, 0x3F. NotifyIcon and OsdUI
+    /// tell the desktop's tray icon and on-screen panel to follow.
     /// </summary>
     [Flags]
     public enum DisplayChangedItem : uint
@@ -13,6 +14,8 @@ namespace VelbeBex.Common
         PipPbpModeChanged = 0x02,
         PipPbpSourcesChanged = 0x04,
         MonitorsChanged = 0x08,
-        All = MainSourceChanged | PipPbpModeChanged | PipPbpSourcesChanged | MonitorsChanged
+        NotifyIcon = 0x10,
+        OsdUI = 0x20,
+        All = MainSourceChanged | PipPbpModeChanged | PipPbpSourcesChanged | MonitorsChanged | NotifyIcon | OsdUI
     }
 }

@@ -33,5 +33,15 @@ namespace VelbeBex.Utils
             }
             return networks.OrderBy(n => n.hasGateway ? 0 : 1).Select(n => n.item).ToList();
         }
+
+        /// <summary>
+        /// True when the available networks are no longer those given (by id and address, in order).
+        /// </summary>
+        public bool CheckNetworkChange(List<NetworkItem> networks)
+        {
+            var now = GetAvailableNetworks();
+            return networks == null || now.Count != networks.Count ||
+                now.Where((n, i) => n.Id != networks[i].Id || !Equals(n.IpAddress, networks[i].IpAddress)).Any();
+        }
     }
 }

@@ -1,14 +1,14 @@
-using DDMextension.WSBFeedbackForm;
-using DDMextension.VelbeBex.Extension;
 using DDMextension.VelbeBex.Shared;
 using DorreTia.Data;
+using TelemEventData = DorreTia.Data.TelemEventData;
 using DorreTia.Utility;
 
 namespace DDMextension.VelbeBex.DdmSkvmState
 {
     /// <summary>
-    /// Base of the connection-state machine. Each state maps a Transition to a successor state and
-    /// replays the transition on it. Transitions a state does not list are ignored.
+    /// Base of the connection-state machine. Each state maps a Transition to a successor state,
+    /// hands it to the context and replays the transition on it. Transitions a state does not
+    /// list are ignored.
     /// </summary>
     public abstract class BaseState
     {
@@ -62,6 +62,7 @@ namespace DDMextension.VelbeBex.DdmSkvmState
                 // not recurse. For example, DDMLaunchReady is ignored by
                 // DDMReadyDisplaySettingSet, and NetworkSupportCT_Nto0 starts the offline timer in
                 // DDMDisconnect.
+                context.State = state;
                 state.Handle(transition);
             }
         }
@@ -118,6 +119,7 @@ namespace DDMextension.VelbeBex.DdmSkvmState
 
             if (state != null)
             {
+                context.State = state;
                 state.Handle(transition);
             }
         }
@@ -163,6 +165,7 @@ namespace DDMextension.VelbeBex.DdmSkvmState
                 // Stop the pending offline timer before leaving, so the ten-second telemetry does
                 // not fire after the link has come back.
                 _ddmOfflineTimer?.Stop();
+                context.State = state;
                 state.Handle(transition);
             }
         }
@@ -194,6 +197,7 @@ namespace DDMextension.VelbeBex.DdmSkvmState
 
             if (state != null)
             {
+                context.State = state;
                 state.Handle(transition);
             }
         }
@@ -225,6 +229,7 @@ namespace DDMextension.VelbeBex.DdmSkvmState
 
             if (state != null)
             {
+                context.State = state;
                 state.Handle(transition);
             }
         }
@@ -256,6 +261,7 @@ namespace DDMextension.VelbeBex.DdmSkvmState
 
             if (state != null)
             {
+                context.State = state;
                 state.Handle(transition);
             }
         }

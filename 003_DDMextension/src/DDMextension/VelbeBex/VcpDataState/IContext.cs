@@ -8,5 +8,15 @@ namespace DDMextension.VelbeBex.VcpDataState
         /// Shared lock object for state changes, so callers synchronise on the same instance.
         /// </summary>
         object VcpDataStateLock { get; }
+
+        /// <summary>
+        /// The prefix of the states' log lines.
+        /// </summary>
+        string TP() => "[SKVM][VcpDataState] ";
+
+        /// <summary>
+        /// The prefix of a state's error lines, naming where the error came from.
+        /// </summary>
+        string ME([System.Runtime.CompilerServices.CallerMemberName] string member = "") => $"[SKVM][VcpDataState] {member}: ";
     }
 }

@@ -61,8 +61,8 @@ namespace DDMextension.VelbeBex.VcpDataState
 
                 // Capability codes are checked as two-digit uppercase hex strings; the flags
                 // decide whether the PiP/PBP reads below query the monitor at all.
-                pipPbpModeCap = vcpDataOp.CapabilityContain(VcpTypes.InputPipPbpSelect.ToString("X2"));
-                pipPbpSourceCap = vcpDataOp.CapabilityContain(VcpTypes.InputPipPbpSource.ToString("X2"));
+                pipPbpModeCap = vcpDataOp.CapabilityContain(((byte)VcpTypes.InputPipPbpSelect).ToString("X2"));
+                pipPbpSourceCap = vcpDataOp.CapabilityContain(((byte)VcpTypes.InputPipPbpSource).ToString("X2"));
             }
             catch (Exception ex)
             {
@@ -196,7 +196,7 @@ namespace DDMextension.VelbeBex.VcpDataState
             else
                 this.PcSource = (InputSelectName)originalPcSource;
 
-            var originalMainSource = value & 0x00ff;
+            var originalMainSource = ConvertSource(value & 0x00ff);
             if (!ValidSource(originalMainSource))
                 Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}InputSelect(Sub None):" + $"{originalMainSource:X2}");
             else

@@ -84,7 +84,7 @@ namespace VelbeBex.Net.Ssh
                 Credentials = new SshServerCredentials(new IKeyPair[] { hostKey }),
             };
             session.Authenticating += (sender, e) =>
-                e.AuthenticationTask = Task.FromResult(Authenticate(e, remoteEp) ? new ClaimsPrincipal() : null);
+                e.AuthenticationTask = Task.FromResult(Authenticate(_security, e, remoteEp.Address) ? new ClaimsPrincipal() : null);
             session.ChannelOpening += (sender, e) =>
             {
                 var channel = e.Channel;
@@ -109,18 +109,21 @@ namespace VelbeBex.Net.Ssh
             }
         }
 
-        private bool Authenticate(SshAuthenticatingEventArgs e, IPEndPoint remoteEp)
+        /// <summary>
+        /// Also the sign-in of the file-transfer server (SshDownloadServer's Authenticate).
+        /// </summary>
+        internal static bool Authenticate(SecurityBase security, SshAuthenticatingEventArgs e, IPAddress remote)
         {
-            var usernameAndIp = $"{e.Username}@{remoteEp.Address}";
+            var usernameAndIp = $"{e.Username}@{remote}";
             switch (e.AuthenticationType)
             {
                 case SshAuthenticationType.ClientPassword:
-                    return _security.TryVerifyKey(e.Username, e.Password);
+                    return security.TryVerifyKey(e.Username, e.Password);
                 case SshAuthenticationType.ClientPublicKeyQuery:
-                    return _security.VerifyHostKey(usernameAndIp, e.PublicKey.KeyAlgorithmName,
+                    return security.VerifyHostKey(usernameAndIp, e.PublicKey.KeyAlgorithmName,
                         e.PublicKey.GetPublicKeyBytes(e.PublicKey.KeyAlgorithmName).ToBase64());
                 case SshAuthenticationType.ClientPublicKey:
-                    return _security.ValidateHostKey(usernameAndIp, e.PublicKey.KeyAlgorithmName,
+                    return security.ValidateHostKey(usernameAndIp, e.PublicKey.KeyAlgorithmName,
                         e.PublicKey.GetPublicKeyBytes(e.PublicKey.KeyAlgorithmName).ToBase64());
                 default:
                     return false;
