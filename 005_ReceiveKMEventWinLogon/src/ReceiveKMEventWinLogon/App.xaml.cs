@@ -5,6 +5,7 @@ using DorreTia.Communication;
 using DorreTia.Monitor;
 using DorreTia.Utility;
 using DDMextension.VelbeBex;
+using VcpDataState = DDMextension.VelbeBex.VcpDataState;
 using ShareMouseCore;
 using ShareMouseUtility;
 using ShareMouseUtility.KVM;
@@ -105,7 +106,7 @@ namespace ReceiveKMEventWinLogon
                         writeEventLog("Skvm(logon) ran in network kvm mode.");
                         // This is subscribed before monitor setup so a later display change can
                         // rerun the same setup through BasicRecieveEvent.
-                        DDMHandler.DDMHandler.GetInstance().RecieveEvent+= BasicRecieveEvent;
+                        DDMExtension.DDMHandler.DDMHandler.GetInstance().RecieveEvent+= BasicRecieveEvent;
 
                         VcpDataState.Init init = new VcpDataState.Init(_systemManager, new VcpDataOp());
                         _systemManager.SetVcpDataState(init);

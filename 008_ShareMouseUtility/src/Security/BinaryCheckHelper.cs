@@ -22,6 +22,22 @@ namespace ShareMouseUtility.Security
         }
 
         /// <summary>
+        /// Ends the program unless it runs from the folder subDir of the registered install
+        /// path (compared without case): a copy elsewhere may not act as the program.
+        /// </summary>
+        public static void CheckInstallPath(string subDir)
+        {
+            string installPath = GetRegInstallPath();
+            string expected = installPath.Length == 0 ? string.Empty : System.IO.Path.GetFullPath(System.IO.Path.Combine(installPath, subDir)).TrimEnd('\\');
+            string running = System.IO.Path.GetFullPath(System.AppContext.BaseDirectory).TrimEnd('\\');
+            if (expected.Length == 0 || !string.Equals(expected, running, System.StringComparison.OrdinalIgnoreCase))
+            {
+                Serilog.Log.Error("[BinaryCheckHelper] not run from the install path");
+                System.Environment.Exit(1);
+            }
+        }
+
+        /// <summary>
         /// True when the install key turns on the network-latency analysis (a non-zero
         /// NetLatencyAnalysis value); a missing value is off.
         /// </summary>

@@ -4,7 +4,7 @@ namespace DorreTia.Monitor
     /// The engine's list of monitors and the one selected now, and the VCP commands on them.
     /// The engine's scan sets MonitorInfos; null means no scan has finished.
     /// </summary>
-    public class ClassMonitorControllerBase
+    public partial class ClassMonitorControllerBase
     {
         private static readonly ClassMonitorControllerBase INSTANCE = new ClassMonitorControllerBase();
 
