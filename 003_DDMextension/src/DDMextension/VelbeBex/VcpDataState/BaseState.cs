@@ -36,7 +36,7 @@ namespace DDMextension.VelbeBex.VcpDataState
         /// <summary>Main, left, right and middle window.</summary>
         public InputSelectName[] PipPbpSources { get; protected set; } = new InputSelectName[4];
         /// <summary>The PbP window that shows this PC's source, -1 when none does.</summary>
-        public int PbpPosition => Array.IndexOf(PipPbpSources ?? Array.Empty<InputSelectName>(), PcSource);
+        public int PbpPosition => PcSource == InputSelectName.NONE ? -1 : Array.IndexOf(PipPbpSources ?? Array.Empty<InputSelectName>(), PcSource);
 
         protected BaseState(BaseState preState)
         {
