@@ -35,6 +35,7 @@ namespace DDMExtension.DDMHandler
         {
             MessageBroker.RecieveRequestEvent += Engine_RecieveRequest;
             MessageBroker.RecieveNotifyEvent += Clinet_RecieveEvent;
+            ClassMonitorControllerBase.Scanner = ClassMainBackground.GetInstance().ForceRescan;
         }
 
         public static DDMHandler GetInstance()
