@@ -7,7 +7,7 @@ namespace DorreTia
     /// VCP reads and writes on one monitor over DDC/CI. Each value read or written is kept in the
     /// monitor's VCP values.
     /// </summary>
-    public class CLI
+    public partial class CLI
     {
         public static bool GetVCP(MonitorInfo mi, VcpTypes vcptype, ref int current, ref int max)
         {

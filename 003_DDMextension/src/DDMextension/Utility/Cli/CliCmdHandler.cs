@@ -6,7 +6,7 @@ namespace DDMextension.Utility.Cli
     /// <summary>
     /// The command line's commands, one method a command.
     /// </summary>
-    public static class CliCmdHandler
+    public static partial class CliCmdHandler
     {
         /// <summary>
         /// Moves the monitor's USB to the other PxP window (0xFF00 on its USB code).
