@@ -2,8 +2,9 @@ namespace DorreTia
 {
     /// <summary>
     /// The level a line is logged at, written into the line as the caller spelled it. Every
-    /// level is logged; callers spell the same level several ways (DEBUG and Debug, Info and
-    /// Information, ...), and each spelling is its own member so that the line shows it.
+    /// level is logged at the log's level Full (Logger.Level); callers spell the same level
+    /// several ways (DEBUG and Debug, Info and Information, ...), and each spelling is its own
+    /// member so that the line shows it.
     /// </summary>
     public enum LogLevel
     {

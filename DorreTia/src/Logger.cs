@@ -10,7 +10,7 @@ namespace DorreTia
     /// "Log\&lt;program&gt;.log" under the program's data folder (ProgramDataHandler.UserProfilePth).
     /// Logging never throws; a line that can't be written is lost.
     /// </summary>
-    public static class Logger
+    public static partial class Logger
     {
         private static readonly object _lock = new object();
 
@@ -56,6 +56,8 @@ namespace DorreTia
 
         public static void LogLine(LogLevel level, string message)
         {
+            if (!IsLogged(level))
+                return;
             string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{level}] [{Environment.CurrentManagedThreadId}] {message}{Environment.NewLine}";
             try
             {

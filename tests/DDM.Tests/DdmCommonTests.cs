@@ -37,7 +37,7 @@ namespace DDM.Tests
         /// <summary>
         /// A monitor as seen over DDC/CI: it holds VCP values, gated by its own capability.
         /// </summary>
-        private class FakeMonitor : VCP
+        private class FakeMonitor : DdmCommon.VCP.VCP
         {
             public readonly Dictionary<byte, int> Values = new();
             public int Reads;

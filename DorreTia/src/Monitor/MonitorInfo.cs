@@ -30,6 +30,8 @@ namespace DorreTia.Monitor
         /// </summary>
         public Dictionary<string, List<string>> CapsDataMap { get; set; } = new Dictionary<string, List<string>>();
         public LimitedSWType bLimitedSW { get; set; } = LimitedSWType.FULL;
+        public OSDCloningCapability OSDCloningCapability => bLimitedSW == LimitedSWType.MMS ? OSDCloningCapability.Export
+            : bLimitedSW == LimitedSWType.LimitedSW_OSDControl_Only ? OSDCloningCapability.Import : OSDCloningCapability.NoSupport;
         public VCPValues vcpValues { get; } = new VCPValues();
         public ColorInfo ColorInfos { get; set; } = new ColorInfo();
         /// <summary>Windows shows HDR (advanced colour) on this monitor.</summary>

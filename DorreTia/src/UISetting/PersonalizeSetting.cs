@@ -13,7 +13,7 @@ namespace DorreTia.UISetting
         /// <summary>The user allows telemetry; false until the user says so.</summary>
         public bool bAllowTelemetry { get; set; }
 
-        private const string FileName = "PersonalizeSetting.json";
+        internal const string FileName = "PersonalizeSetting.json";
         private static readonly object _lock = new object();
 
         public PersonalizeSetting()

@@ -7,7 +7,7 @@ namespace DorreTia.Utility
     /// JSON list in "DDMMonitorSettings.json" under ProgramDataHandler.UserProfilePth; each read
     /// goes to the file, each change is saved at once. A monitor with no record reads the defaults.
     /// </summary>
-    public class DDMMonitorSettings
+    public partial class DDMMonitorSettings
     {
         public string Model { get; set; } = "";
         public string ServiceTag { get; set; } = "";

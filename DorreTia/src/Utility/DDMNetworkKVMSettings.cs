@@ -75,6 +75,11 @@ namespace DorreTia.Utility
             return Read(s => s.NetworkKVMOn);
         }
 
+        public static void setNetworkKVMDisable(bool disable)
+        {
+            Change(s => s.NetworkKVMDisable = disable);
+        }
+
         public static void setNetowrkKVMOn(bool on)
         {
             Change(s => s.NetworkKVMOn = on);

@@ -7,7 +7,7 @@ namespace DorreTia.Utility
     /// ProgramDataHandler.UserProfilePth. Each read goes to the file, each change is saved at once;
     /// a missing file reads the defaults.
     /// </summary>
-    public class DDMUserSettings
+    public partial class DDMUserSettings
     {
         /// <summary>
         /// The user's answer about network data access. The prompt writes the NetworkDataAccess*

@@ -5,7 +5,7 @@ namespace DorreTia.Utility
     /// <summary>
     /// The structures of Windows' display configuration API (QueryDisplayConfig).
     /// </summary>
-    public static class DisplayConfigStructure
+    public static partial class DisplayConfigStructure
     {
         public enum StatusCode : uint
         {

@@ -11,7 +11,7 @@ namespace DDM2._0_UX.DorreTia.Utility
     using DDMextension.Utility.Cli;
     using DDMextension.Utility.Controller;
     using global::DorreTia.Utility.Securiry;
-    using global::DorreTia.Utility.DisplayConfigStructure;
+    using static global::DorreTia.Utility.DisplayConfigStructure;
     using Microsoft.Toolkit.Uwp.Notifications;
     using Microsoft.Win32;
     using ModernWpf;
@@ -361,10 +361,6 @@ namespace DDM2._0_UX.DorreTia.Utility
                             // because it goes to CLI output.
                             string msg = LanguageLibrary.GetLocalizationString("MMSImportFileCorrupted", DDMUserSettings.Languages.English);
                             ConsoleWriteLine(msg);
-                            if (!isImportRequirePermission)
-                            {
-                                return;
-                            }
                             TriggerOnImportStatusChangeEvent(ImportStatus.ImportFileIsCorrupt, processInfo, 0, monIDX, null);
                         }
                     }
@@ -683,7 +679,10 @@ namespace DDM2._0_UX.DorreTia.Utility
                 return;
             }
             if ((processInfo == null) || (ass == null))
+            {
                 Loop();
+                return;
+            }
             EDIDParser edidParser = new EDIDParser();
             string serviceTag = edidParser.GetServiceTag(processInfo.edid);
             if (!isYes.HasValue)
@@ -732,7 +731,10 @@ namespace DDM2._0_UX.DorreTia.Utility
                         return;
                     }
                     if (processInfo == null)
+                    {
                         Loop();
+                        return;
+                    }
                     List<VCP> VCPs = ass.MonitorSettings.VCPs;
                     // Codes are split into ordered groups instead of being written in file order.
                     // Plain codes are written at once in the default case. After that come
@@ -1573,14 +1575,17 @@ namespace DDM2._0_UX.DorreTia.Utility
 
         /// <summary>
         /// Asks whether to apply the settings to a unit already seen. With prompts off, the import
-        /// starts at once, and the prompt below is still built afterwards. The answer returns
+        /// starts at once and nothing is asked. The answer returns
         /// through HasNotifiedTheSameServiceTag, from the toast through OnToastActivated or from
         /// the dialog callbacks.
         /// </summary>
         internal void ShowApplicationSettingsImportTheSameServiceTag(Monitor.MonitorInfo info, string msg)
         {
             if(!isImportRequirePermission)
-                HasNotifiedTheSameServiceTag(true);            
+            {
+                HasNotifiedTheSameServiceTag(true);
+                return;
+            }
             if(info == null)
                 info = processInfo;
             string msgFMT = msg?.Replace("xxxx", info.name);
@@ -1608,7 +1613,10 @@ namespace DDM2._0_UX.DorreTia.Utility
         private void ShowApplicationSettingsImportDoYouWantToImportForEaseOfUse(string msg, Monitor.MonitorInfo infoIn = null)
         {
             if(!isImportRequirePermission)
+            {
                 HasNotifiedTheSameServiceTag(true);
+                return;
+            }
             Monitor.MonitorInfo info1 = infoIn ?? processInfo;
             string content = msg?.Replace("xxxx", info1.name);
             string title = "";
@@ -1713,16 +1721,18 @@ namespace DDM2._0_UX.DorreTia.Utility
             }
         }
         /// <summary>
-        /// Failure for one monitor. It clears the running flag, then moves on: immediately when
-        /// prompts are off (the message is still built and shown afterwards), or after the user
-        /// presses OK.
+        /// Failure for one monitor. It clears the running flag, then moves on: immediately and with
+        /// no message when prompts are off, or after the user presses OK.
         /// </summary>
         internal void ShowApplicationSettingsImportToxxxxFails(Monitor.MonitorInfo info, string msg)
         {
             Logger.LogLine(LogLevel.ERROR, string.Format("{0} {1} IN, msg={2}", this.GetType().Name, MethodBase.GetCurrentMethod().Name, msg));
             bIsImportRunning = false;
             if (!isImportRequirePermission)
+            {
                 Loop();
+                return;
+            }
             if(info == null)
                 info = processInfo;            
             string msgFMT = msg?.Replace("xxxx", info?.name);

@@ -92,6 +92,26 @@ namespace DDMextension.VelbeBex
             }
         }
 
+        /// <summary>
+        /// Switches the network KVM feature off (stopping it) or on again (the command line's
+        /// NetworkKVMFeature).
+        /// </summary>
+        public static bool SetNetworkKVMFeature(bool on)
+        {
+            try
+            {
+                if (!on)
+                    StopSKVMIfNecessary();
+                DDMNetworkKVMSettings.setNetworkKVMDisable(!on);
+                return true;
+            }
+            catch (Exception e)
+            {
+                Logger.LogLine(LogLevel.ERROR, "[SKVM] SetNetworkKVMFeature failed, $" + e.Message);
+                return false;
+            }
+        }
+
         public static bool SetNetworkKVMAutoConnect(string NetworkKVMAutoConnectEnable)
         {
             try

@@ -33,7 +33,7 @@ namespace DDMextension.Utility.Cli
         ECG2_Occur_No_Error = Success,
         ECG2_InvalidParameter = InvalidParameter,
         INVALID_MONITOR_OR_INDEX = InvalidPreIndex,
-        /// <summary>No monitor has the service tag asked for (also a rescan that failed, CmdBackground.cs:1528).</summary>
+        /// <summary>No monitor has the service tag asked for.</summary>
         ECG2_InvalidServicetag = 7,
         /// <summary>The program's window could not take the command in time (CmdBackground.cs:518).</summary>
         ECG2_DDMFormatIsBusy = 8,
