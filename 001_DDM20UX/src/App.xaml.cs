@@ -122,7 +122,7 @@ namespace DDM2._0_UX
                             // the same way as an unsigned file.
                             if (!File.Exists(TheDDMDllFile.FullName))
                                 throw new Exception(String.Format("{0} not found!", TheDDMDllFile.Name));
-                            else if (!DDM2._0_UX.DorreTia.Utility.TrustedCaValidator.IsTrusted(TheDDMDllFile.FullName))
+                            else if (!ShareMouseUtility.Security.TrustedCaValidator.IsTrusted(TheDDMDllFile.FullName))
                                 throw new Exception(String.Format("{0} is not signed with trusted CA", TheDDMDllFile.FullName));
                         }
 
@@ -134,7 +134,7 @@ namespace DDM2._0_UX
                         {
                             if (!File.Exists(TheDDMDllFile.FullName))
                                 throw new Exception(String.Format("{0} not found!", TheDDMDllFile.Name));
-                            else if (!DDM2._0_UX.DorreTia.Utility.TrustedCaValidator.IsTrusted(TheDDMDllFile.FullName))
+                            else if (!ShareMouseUtility.Security.TrustedCaValidator.IsTrusted(TheDDMDllFile.FullName))
                                 throw new Exception(String.Format("{0} is not signed with trusted CA", TheDDMDllFile.FullName));
                         }
                     }
@@ -317,6 +317,7 @@ namespace DDM2._0_UX
 
         protected override async void OnStartup(StartupEventArgs e)
         {
+            base.OnStartup(e);
             var args = e?.Args;
             // Starts true so that if creating the mutex throws, startup carries on as the primary
             // instance and only the process-count check below decides.
@@ -360,9 +361,8 @@ namespace DDM2._0_UX
             if (!createdNew)
             {
                 // A duplicate launch forwards its arguments through the pipe to the running
-                // instance, removes its own tray icon, and then terminates itself.
+                // instance and then terminates itself.
                 await CreateClient(args);
-                global::DorreTia.Utility.NotifyIconHandler.GetInstance().dispose();
                 Process.GetCurrentProcess().Kill();
                 Environment.Exit(0);
             }
@@ -1034,7 +1034,8 @@ namespace DDM2._0_UX
         {
             // Asks Windows to cancel logoff or shutdown while an SKVM session is online and no
             // reboot is required.
-            if(SKvmControlHandler.GetInstance(null, null).IsSessionOnline() && !SKvmControlHandler.GetInstance(null, null).IsRebootRequired())
+            if(global::DorreTia.Utility.DDMNetworkKVMSettings.isNetworkKVMEnable() && !global::DorreTia.Utility.DDMNetworkKVMSettings.isNetworkKVMDisable()
+                && SKvmControlHandler.GetInstance(null, null).IsSessionOnline() && !SKvmControlHandler.GetInstance(null, null).IsRebootRequired())
             {
                 Logger.LogLine(LogLevel.Error,"[SKVM ] Cancel session ending as SKVM is still online");
                 e.Cancel = true;

@@ -138,8 +138,10 @@ namespace DDM2._0_UX
                 ClassMessageBroker.OnMonitorChangeEvent += onMonitorChange;
                 ClassMessageBroker.Subscribe_RecvVcpData(VCPEngine_GetDataEvent);
                 ClassMessageBroker.UIEvent += UIEvent;
+#if ISSUE11
                 ApplicationSettings.OnImportStatusChangeEvent += OnApplicationSettingsImportStatusChange;
                 ApplicationSettings.OnExportFinishEvent += OnApplicationSettingsExportFinish;
+#endif
 
                 // Register BasicUI BasicRecieveEvent
                 DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
@@ -280,8 +282,10 @@ namespace DDM2._0_UX
             ClassMessageBroker.OnMonitorChangeEvent -= onMonitorChange;
             ClassMessageBroker.Unsubscribe_RecvVcpData(VCPEngine_GetDataEvent);
             ClassMessageBroker.UIEvent -= UIEvent;
+#if ISSUE11
             ApplicationSettings.OnImportStatusChangeEvent -= OnApplicationSettingsImportStatusChange;
             ApplicationSettings.OnExportFinishEvent -= OnApplicationSettingsExportFinish;
+#endif
 
             //UnRegister BasicUI RecieveEvent
             DDMHandler.GetInstance().RecieveEvent -= BasicRecieveEvent;
@@ -306,7 +310,7 @@ namespace DDM2._0_UX
         {
             personalizeSetting = new PersonalizeSetting();
             Logger.LogLine(LogLevel.Information, "CheckTelemetry bTelemetryinit:" + personalizeSetting.bTelemetryinit.ToString());
-            if (personalizeSetting.bTelemetryinit == true)
+            if (MainMenu && personalizeSetting.bTelemetryinit == true)
             {
                 FormHandler.GetInstance().FullUIForm.FullUIShow(false, "", false, false);
                 ShowTelemetry(MainMenu);
@@ -569,6 +573,7 @@ namespace DDM2._0_UX
             expKVM.linkSetupNow.Click -= hb_Click;
 
             expEA.AddProfile_Hyperlink.Click -= EA_Hyperlink_Click;
+            expEA.AddProfile2_Hyperlink.Click -= EA_Hyperlink_Click;
             expEA.More_Hyperlink.Click -= EA_Hyperlink_Click;
         }
 
@@ -1147,7 +1152,7 @@ namespace DDM2._0_UX
                             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(() =>
                             {
                                 NotifyIconHandler.GetInstance().refreshNotifyIcon();
-                                new MISCEX().showReadyInfo2Notify();
+                                new MISC().showReadyInfo2Notify();
                             }));
 
                             
@@ -1232,15 +1237,15 @@ namespace DDM2._0_UX
                                             {
                                                 if (ToastClick[FWUpdateList[i].ModelName] != FWUpdateList[i].ToVersion)
                                                 {
-                                                    Logger.LogLine(LogLevel.Error, string.Format("[AutoCheckUpdate] Update FW {0}:{1} -> {2}", FWUpdateList[i].ModelName, ToastClick[FWUpdateList[i].ModelName], FWUpdateList[i].ModelName));
-                                                    DDMUserSettings.setOTAPromptInfo(FWUpdateList[i].ModelName, FWUpdateList[i].ModelName);
+                                                    Logger.LogLine(LogLevel.Error, string.Format("[AutoCheckUpdate] Update FW {0}:{1} -> {2}", FWUpdateList[i].ModelName, ToastClick[FWUpdateList[i].ModelName], FWUpdateList[i].ToVersion));
+                                                    DDMUserSettings.setOTAPromptInfo(FWUpdateList[i].ModelName, FWUpdateList[i].ToVersion);
                                                 }
                                             }
                                             else
                                             {
-                                                Logger.LogLine(LogLevel.Error, string.Format("[AutoCheckUpdate] Update FW {0}:{1}", FWUpdateList[i].ModelName, FWUpdateList[i].ModelName));
-                                                ToastClick.Add(FWUpdateList[i].ModelName, FWUpdateList[i].ModelName);
-                                                DDMUserSettings.setOTAPromptInfo(FWUpdateList[i].ModelName, FWUpdateList[i].ModelName);
+                                                Logger.LogLine(LogLevel.Error, string.Format("[AutoCheckUpdate] Update FW {0}:{1}", FWUpdateList[i].ModelName, FWUpdateList[i].ToVersion));
+                                                ToastClick.Add(FWUpdateList[i].ModelName, FWUpdateList[i].ToVersion);
+                                                DDMUserSettings.setOTAPromptInfo(FWUpdateList[i].ModelName, FWUpdateList[i].ToVersion);
                                             }
                                         }
                                         if (ToastClick.ContainsKey("DDMSWNewest"))
@@ -2211,6 +2216,11 @@ namespace DDM2._0_UX
         public void GotoMainMenu(string switchPage = "", int pageTabIndex = 0)
         {
             Logger.LogLine(LogLevel.Information, "GotoMainMenu");
+            if (switchPage != "")
+            {
+                FormHandler.GetInstance().curPageType = switchPage;
+                FormHandler.GetInstance().curSubPage = pageTabIndex;
+            }
             FormHandler.GetInstance().FullUIForm.CheckVirtualDesktop ();
             FormHandler.GetInstance().FullUIForm.FullUIShow(true, "", false, true);
         }
@@ -2314,7 +2324,7 @@ namespace DDM2._0_UX
                         {
                             string str = string.Format("[EasyMemory] Step3 DDMHandler.runFinished: {0}, DDMHandler.runStartUp: {1}", DDMHandler.runFinished, DDMHandler.runStartUp);
                             Logger.LogLine(LogLevel.Error, str);
-                            return;
+                            continue;
                         }
                             
                         for ( int p = 0; p < allPro.Count; p ++ )
@@ -2413,11 +2423,13 @@ namespace DDM2._0_UX
             // past the scroll end.
             e.Handled = true;
         }
+#if ISSUE11
          private void OnApplicationSettingsImportStatusChange(ImportStatus status, MonitorInfo info, int arg1, int arg2, string msg)
         {
             ApplicationSettings hApplicationSettings = ClassApplicationSettings.GetInstance();
             hApplicationSettings?.OnApplicationSettingsImportStatusChange(status, info, arg1, arg2, msg);
         }
+#endif
         private void cbMonitor_KeyDown(object sender, KeyEventArgs e)
         {
             // Enter toggles the drop-down and keeps keyboard focus on the combo.
@@ -2439,11 +2451,13 @@ namespace DDM2._0_UX
         /// <summary>
         /// Forwards the export result to the shared settings instance.
         /// </summary>
+#if ISSUE11
         private void OnApplicationSettingsExportFinish(string errorMsg)
         {
             ApplicationSettings hApplicationSettings = ClassApplicationSettings.GetInstance();
             hApplicationSettings.OnApplicationSettingsExportFinish(errorMsg);
         }
+#endif
         private void CheckEACustomizedLayoutImage()
         {
             try

@@ -33,6 +33,7 @@ namespace DDM2._0_UX
 
         public static event OnUIChangeHandler OnUIChangeEvent;
 
+#if ISSUE12
         public delegate void OnAppListUpdateHandler(Dictionary<string, ColorPreset> SelectedAppList);
 
         public static event OnAppListUpdateHandler OnAppListUpdate;
@@ -40,6 +41,7 @@ namespace DDM2._0_UX
         public delegate void OnDropAppUpdateHandler(string key, Dictionary<string, ColorPreset> SelectedAppList, Dictionary<string, InstalledAppInfo> AppInstallsDic);
 
         public static event OnDropAppUpdateHandler OnDropAppUpdate;
+#endif
 
         public delegate void NightLightChangeHandler(bool isSchedualOn, TimeSpan st, TimeSpan ed);
 
@@ -55,8 +57,10 @@ namespace DDM2._0_UX
         public delegate void OnEAProfileListUpdateHandler();
         public static event OnEAProfileListUpdateHandler OnEAProfileListUpdateEvent;
 
+#if ISSUE12
         public delegate void OnEAMAppListUpdateHandler(string fileName, string filePath, int index, UpdateAppListStatus status, EasyArrangeAppInfo appInfo);
         public static event OnEAMAppListUpdateHandler OnEAMAppListUpdate;
+#endif
 
         public delegate void OnEAExpenderUpdateHandler();
         public static event OnEAExpenderUpdateHandler OnEAExpenderUpdate;
@@ -285,11 +289,10 @@ namespace DDM2._0_UX
             // The new selection is written to both DDMHandler and ClassMonitorInfo, so that the
             // two stay in step.
             DDMHandler.GetInstance().iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex = MonitorIndex;
-            // The device ID is read at MonitorIndex before the non-negative check below.
-            DDMHandler.GetInstance().sCurrMonitorKey = ClassMonitorInfo.GetInstance().monitorInfos[MonitorIndex].DeviceID;
             // The tray process is told about the change only for a non-negative index.
             if (MonitorIndex >= 0)
             {
+                DDMHandler.GetInstance().sCurrMonitorKey = ClassMonitorInfo.GetInstance().monitorInfos[MonitorIndex].DeviceID;
                 CommunityDataStruct win_recv = new CommunityDataStruct();
                 win_recv.AddVal("Job", (byte)TargetJob.ChangeMonitor);
                 win_recv.AddVal("MonitorID", MonitorIndex);
@@ -303,14 +306,12 @@ namespace DDM2._0_UX
         public static void Publish_SetMonitorIndex(int MonitorIndex)
         {
             DDMHandler.GetInstance().iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex = MonitorIndex;
-            DDMHandler.GetInstance().sCurrMonitorKey = ClassMonitorInfo.GetInstance().monitorInfos[MonitorIndex].DeviceID;
             if (MonitorIndex >= 0)
             {
+                DDMHandler.GetInstance().sCurrMonitorKey = ClassMonitorInfo.GetInstance().monitorInfos[MonitorIndex].DeviceID;
                 MonitorAppDataHandler.GetInstance().MonitorKey = ClassMonitorInfo.GetInstance().monitorInfos[MonitorIndex].DeviceID;
                 MonitorAppDataHandler.GetInstance().ModelName = ClassMonitorInfo.GetInstance().monitorInfos[MonitorIndex].name;
-                // This is raised without a null check, so at least one subscriber must be attached
-                // before a non-negative index is published.
-                OnMonitorChangeEvent();
+                OnMonitorChangeEvent?.Invoke();
             }
         }
 
@@ -320,9 +321,9 @@ namespace DDM2._0_UX
         /// </summary>
         public static void Publish_RefreshBriConsVal()
         {
-            int iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex;
-            if (ClassMonitorInfo.GetInstance() != null)
+            if (ClassMonitorInfo.GetInstance()?.monitorInfos != null)
             {
+                int iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex;
                 if (ClassMonitorInfo.GetInstance().monitorInfos[iCurrMonitorIndex].CapsDataMap.ContainsKey("10"))
                 {
                     Publish_GetVcp(VcpTypes.BrightnessSettings);
@@ -336,9 +337,9 @@ namespace DDM2._0_UX
         }
         public static void Publish_RefreshBri(int SendBriID)
         {
-            int iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex;
-            if (ClassMonitorInfo.GetInstance() != null)
+            if (ClassMonitorInfo.GetInstance()?.monitorInfos != null)
             {
+                int iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex;
                 if (ClassMonitorInfo.GetInstance().monitorInfos[iCurrMonitorIndex].CapsDataMap.ContainsKey("10"))
                 {
                     // A retry count of 3 lets this read replace an identical queued read with a
@@ -349,9 +350,9 @@ namespace DDM2._0_UX
         }
         public static void Publish_RefreshCons(int SendBriID)
         {
-            int iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex;
-            if (ClassMonitorInfo.GetInstance() != null)
+            if (ClassMonitorInfo.GetInstance()?.monitorInfos != null)
             {
+                int iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex;
                 if (ClassMonitorInfo.GetInstance().monitorInfos[iCurrMonitorIndex].CapsDataMap.ContainsKey("12"))
                 {
                     // This read is queued with the default retry count of 0, unlike the brightness
@@ -386,9 +387,9 @@ namespace DDM2._0_UX
         /// </summary>
         public static void Publish_RefresAudioVal()
         {
-            int iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex;
-            if (ClassMonitorInfo.GetInstance() != null)
+            if (ClassMonitorInfo.GetInstance()?.monitorInfos != null)
             {
+                int iCurrMonitorIndex = ClassMonitorInfo.GetInstance().iCurrentMonitorSelectIndex;
                 if (ClassMonitorInfo.GetInstance().monitorInfos[iCurrMonitorIndex].CapsDataMap.ContainsKey("62"))
                 {
                     Publish_GetVcp(VcpTypes.AudioSpeakerVolume);
@@ -404,6 +405,7 @@ namespace DDM2._0_UX
             }
         }
 
+#if ISSUE12
         /// <summary>
         /// Sends the dropped app to the tray process and waits for its reply. If the reply carries
         /// "UpdateAppList", the stored preset map is replaced first and listeners are then given
@@ -453,6 +455,7 @@ namespace DDM2._0_UX
             OnAppListUpdate(SelectedApp);
         }
 
+#endif
         /// <summary>
         /// The event fires only when the reply contains "NightLightState". The "stTime" and
         /// "edTime" entries are then read as TimeSpan values.
@@ -473,6 +476,7 @@ namespace DDM2._0_UX
             }
         }
 
+#if ISSUE12
         /// <summary>
         /// The monitor key and the exe name are added only when they are non-empty. "AppData" is
         /// always added, even when it is null.
@@ -488,6 +492,7 @@ namespace DDM2._0_UX
         }
 
 
+#endif
         /// <summary>
         /// These four methods attach or detach handlers directly on the ClassUwpVcpEngine events,
         /// so results from queued reads reach subscribers through those events.
@@ -550,6 +555,7 @@ namespace DDM2._0_UX
             UI2WinformCommunication.GetInstance().Send(win_recv);
         }
 
+#if ISSUE12
         public static void Publish_RegisterHotKey(HotKeyTypes type, int inputID, int keyCode, bool isControl, bool isAlt, bool isShift)
         {
             CommunityDataStruct win_recv = new CommunityDataStruct();
@@ -563,6 +569,7 @@ namespace DDM2._0_UX
             UI2WinformCommunication.GetInstance().Send(win_recv);
         }
 
+#endif
         /// <summary>
         /// Returns an empty string when the reply has no "ForeGroundApp" entry.
         /// </summary>
@@ -588,24 +595,22 @@ namespace DDM2._0_UX
             UI2WinformCommunication.GetInstance().Send(win_recv);
         }
 
-        /// <summary>
-        /// The EA publish methods below raise their events without null checks, so a subscriber
-        /// must be attached first.
-        /// </summary>
         public static void Publish_EAProfileUpdate(ClassEAProfileInfo EAProfileInfo)
         {
-            OnEAProfileUpdate(EAProfileInfo);
+            OnEAProfileUpdate?.Invoke(EAProfileInfo);
         }
         public static void Publish_EAProfileListUpdate()
         {
-            OnEAProfileListUpdateEvent();
+            OnEAProfileListUpdateEvent?.Invoke();
         }
 
+#if ISSUE12
         public static void Publish_EAMAppListUpdate(string fileName, string filePath, int index, UpdateAppListStatus status, EasyArrangeAppInfo appInfo)
         {
             OnEAMAppListUpdate(fileName, filePath, index, status, appInfo);
         }
 
+#endif
         /// <summary>
         /// The same message is delivered to DDMHandler in this process and then sent to the tray
         /// process. Here Job is added as the enum value rather than as a byte.
@@ -620,7 +625,7 @@ namespace DDM2._0_UX
         }
         public static void Publish_EAExpenderUpdate()
         {
-            OnEAExpenderUpdate();
+            OnEAExpenderUpdate?.Invoke();
         }
     }
 }

@@ -11,9 +11,9 @@ namespace DDM2._0_UX
     {
         private static ClassUwpVcpEngine INSTANCE;
 
-        public delegate void GetDataHandler(DorreTia.Monitor.VcpTypes target, int data, int max);
+        public delegate void GetDataHandler(global::DorreTia.Monitor.VcpTypes target, int data, int max);
         public static event GetDataHandler GetVCPDataEvent;
-        public delegate void GetDataWidHandler(DorreTia.Monitor.VcpTypes target, int data, int max, int SendID = 0, int targetMoID=-1);
+        public delegate void GetDataWidHandler(global::DorreTia.Monitor.VcpTypes target, int data, int max, int SendID = 0, int targetMoID=-1);
         public static event GetDataWidHandler GetVCPDataWidEvent;
 
         public static ClassUwpVcpEngine GetInstance()
@@ -27,7 +27,7 @@ namespace DDM2._0_UX
             return INSTANCE;
         }
 
-        public async Task<bool> SetVCP(DorreTia.Monitor.VcpTypes vcptype, double setval, int currMoniIdx)
+        public async Task<bool> SetVCP(global::DorreTia.Monitor.VcpTypes vcptype, double setval, int currMoniIdx)
         {
             bool val = false;
             Logger.LogLine(LogLevel.INFO, string.Format("[SetVCP] currMoniIdx:{0}, vcptype:{1}, SetVal:{2}", currMoniIdx, vcptype, setval));
@@ -48,7 +48,7 @@ namespace DDM2._0_UX
             return val;
         }
 
-        public async Task<bool> SetVCPMatrixControl(DorreTia.Monitor.VcpTypes vcptype, double setval, int currMoniIdx, List<int> MatrixControlID)
+        public async Task<bool> SetVCPMatrixControl(global::DorreTia.Monitor.VcpTypes vcptype, double setval, int currMoniIdx, List<int> MatrixControlID)
         {
             bool val = false;
             Logger.LogLine(LogLevel.INFO, string.Format("[SetVCPMatrixControl] currMoniIdx:{0}, vcptype:{1}, SetVal:{2}", currMoniIdx, vcptype, setval));
@@ -70,7 +70,7 @@ namespace DDM2._0_UX
             return val;
         }
 
-        public async Task<int> GetVCP(DorreTia.Monitor.VcpStruct target, int currMoniIdx, int SendID = -1)
+        public async Task<int> GetVCP(global::DorreTia.Monitor.VcpStruct target, int currMoniIdx, int SendID = -1)
         {
             Logger.LogLine(LogLevel.INFO, string.Format("[GetVCP] currMoniIdx:{0}, vcptype:{1}", currMoniIdx, target.vcptype));
             // A negative index sends nothing and returns -1 at once.
@@ -105,9 +105,7 @@ namespace DDM2._0_UX
                 {
                     if (IsSuccess)
                     {
-                        // Raised without a null check; with no subscriber the call throws and the
-                        // empty catch swallows it, which also skips the SendID event below.
-                        GetVCPDataEvent(target.vcptype, val, max);
+                        GetVCPDataEvent?.Invoke(target.vcptype, val, max);
                         // The SendID event fires only when a caller passed its own SendID, so
                         // listeners can match the value to their request and monitor.
                         if (SendID != -1 && GetVCPDataWidEvent != null)

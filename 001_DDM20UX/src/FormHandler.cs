@@ -16,7 +16,7 @@ namespace DDM2._0_UX
         public BasicUI BasicUIForm { get; private set; }
         public MainMenu FullUIForm { get; private set; }
 
-        public enum SplashUI : byte { Hide, Basic, Full };
+        public enum SplashUI : byte { Hide, None = Hide, Basic, Full };
         public bool BasicShow = false;
         public bool FullShow = false;
         //目前是否再使用雙色Virtual Desktop

@@ -1,7 +1,8 @@
 using System;
 using DorreTia;
 using VelbeBex.Utils;
-using static DorreTia.Utility;
+using DorreTia.Utility;
+using Utility = DorreTia.Utility;
 
 namespace DDM2._0_UX
 {

@@ -1,6 +1,5 @@
 using DorreTia;
 using DorreTia.Data.TelemEventData;
-using DorreTia.Services;
 using DDMextension.VelbeBex;
 using Microsoft.Win32;
 using VelbeBex;
@@ -62,9 +61,10 @@ namespace DDM2._0_UX
             {
                 var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\WindowsUpdate\Auto Update");
                 Logger.LogLine(LogLevel.Info, $"Auto Update check result:{key == null}");
-                key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\WindowsUpdate\Auto Update");
-                // Returns true when the key is missing; any exception yields false.
-                return key == null;
+                key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\WindowsUpdate\Auto Update\RebootRequired");
+                // Windows Update keeps the RebootRequired key while a restart is pending; any
+                // exception yields false.
+                return key != null;
             }
             catch (Exception ex)
             {

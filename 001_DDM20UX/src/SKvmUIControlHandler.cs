@@ -3,24 +3,22 @@ using DorreTia.Utility;
 using DorreTia;
 using DorreTia.Monitor;
 using DDM2._0_UX.UI.UIComponent.NetworkKVM;
-using DDMextension.FormUI;
+using DDMExtension.FormUI;
 using SnapWpfLibrary;
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using System.Windows.Forms;
+using static DorreTia.NativeStructures;
 using static VelbeBex.Common.SKvmSecurityForUi;
 using Microsoft.Win32;
 using VelbeBex.Common;
 using DorreTia.Communication;
 using System.Diagnostics;
-using SnapWpfLibrary.Themes.Windows10;
 using System.Windows.Documents;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Runtime.InteropServices;
-using static DorreTia.WindowHelper;
 using ModernWpf.Controls;
 using System.Timers;
 using Timer = System.Timers.Timer;
@@ -28,7 +26,6 @@ using Application = System.Windows.Application;
 using Rectangle = System.Drawing.Rectangle;
 using DDM2._0_UX.ViewPage.NetworkKVM;
 using DDM2._0_UX.DorreTia.Utility;
-using DDM2._0_UX.DorreTia.Communication;
 using VelbeBex.Common.Proto;
 using Debug = System.Diagnostics.Debug;
 using VelbeBex;
@@ -202,8 +199,8 @@ namespace DDM2._0_UX
                     {
                         ShowMonitorID1.Close();
                     }
-                    ShowMonitorID1 = new ShowNetworkKvmID(identifymonitorid, 0);
-                    ShowMonitorID1.Visible = true;
+                    ShowMonitorID1 = new NetworkKvmShowId(identifymonitorid, 0);
+                    ShowMonitorID1.Visibility = Visibility.Visible;
                     ShowMonitorID1.Show();
                 }
                 if (monitorCnt >= 2)
@@ -212,8 +209,8 @@ namespace DDM2._0_UX
                     {
                         ShowMonitorID2.Close();
                     }
-                    ShowMonitorID2 = new ShowNetworkKvmID(identifymonitorid, 1);
-                    ShowMonitorID2.Visible = true;
+                    ShowMonitorID2 = new NetworkKvmShowId(identifymonitorid, 1);
+                    ShowMonitorID2.Visibility = Visibility.Visible;
                     ShowMonitorID2.Show();
                 }
                 if (monitorCnt >= 3)
@@ -222,8 +219,8 @@ namespace DDM2._0_UX
                     {
                         ShowMonitorID3.Close();
                     }
-                    ShowMonitorID3 = new ShowNetworkKvmID(identifymonitorid, 2);
-                    ShowMonitorID3.Visible = true;
+                    ShowMonitorID3 = new NetworkKvmShowId(identifymonitorid, 2);
+                    ShowMonitorID3.Visibility = Visibility.Visible;
                     ShowMonitorID3.Show();
                 }
                 if (monitorCnt >= 4)
@@ -232,16 +229,16 @@ namespace DDM2._0_UX
                     {
                         ShowMonitorID4.Close();
                     }
-                    ShowMonitorID4 = new ShowNetworkKvmID(identifymonitorid, 3);
-                    ShowMonitorID4.Visible = true;
+                    ShowMonitorID4 = new NetworkKvmShowId(identifymonitorid, 3);
+                    ShowMonitorID4.Visibility = Visibility.Visible;
                     ShowMonitorID4.Show();
                 }
             }));
         }
-        public static Form ShowMonitorID1 = null;
-        public static Form ShowMonitorID2 = null;
-        public static Form ShowMonitorID3 = null;
-        public static Form ShowMonitorID4 = null;
+        public static Window ShowMonitorID1 = null;
+        public static Window ShowMonitorID2 = null;
+        public static Window ShowMonitorID3 = null;
+        public static Window ShowMonitorID4 = null;
 
         private void MonitorShowId()
         {
@@ -521,6 +518,7 @@ namespace DDM2._0_UX
             }
 
             // Check if FullUI is in a valid state to get the DPI
+            FormHandler.GetInstance().CreateMainMenu();
             float currentDpi = FormHandler.GetInstance().FullUIForm.curDPI;
             // -1 means the main form has no DPI yet; showing it once fills the value.
             if (currentDpi == -1)
@@ -617,7 +615,7 @@ namespace DDM2._0_UX
             toastMessage = toastMessage?.Replace("xxx", nextTime.ToString("dd/MM/yyyy"));
             DDM2._0_UX.DorreTia.Utility.ToastHandler.GetInstance().ShowToast(
                 ToastTitle.NetworkKvmForbidEvent,
-                ToastMsg.EmptyMsg,
+                ToastMsg.NetworkKvmKeyExpiredWarning,
                 toastMessage);
         }
 
@@ -685,7 +683,7 @@ namespace DDM2._0_UX
                 foreach (var hotkeyInfo in hotkeyInfos)
                 {
                     Logger.LogLine(LogLevel.Info, $"SKvm_HotkeyChanged unregister {hotkeyInfo.HotkeyFunc}");
-                    int functionIndex = (int)hotkeyInfo.HotkeyFunc;
+                    int functionIndex = (int)HotkeyFormatHelper.ToHotkeyFunTable(hotkeyInfo.HotkeyFunc);
                     var currentHotkey = DDMUserSettings.getHotKey(functionIndex);
                     HotkeyWinform currentHotkeyWinform = new HotkeyWinform();
                     currentHotkeyWinform.setHotkeyBykeyList(currentHotkey);

@@ -189,29 +189,7 @@ namespace DdmCommon
             }
         }
 
-        public static bool IsSupportedModelSeries(string modelName) 
-        {
-            // Check model year
-            int year = MonitorCategoryTable.GetModelYear(modelName);
-            // Model years above 24 are rejected before the whitelist check, so a whitelisted name
-            // with a later year is still unsupported.
-            if (year > 24)
-                return false;
-
-            if (WhiteList.Contains(modelName.Trim().ToUpper()))
-                return true;
-            // Check model seriers
-            string series = MonitorCategoryTable.GetModelSeires(modelName);
-            // Only the UP, U and C series pass; the comparisons are case-sensitive on whatever
-            // GetModelSeires returns.
-            if (series.Equals("UP") || series.Equals("U"))
-                return true;
-
-            if (series.Equals("C"))
-                return true;
-
-            return false;
-        }
+        public static bool IsSupportedModelSeries(string modelName) => MISCLibrary.IsSupportedModelSeries(modelName);
         #endregion
     }
 }

@@ -74,5 +74,47 @@ namespace DorreTia
 
         [DllImport("user32.dll")]
         public static extern bool UnhookWinEvent(IntPtr hWinEventHook);
+    
+        [DllImport("user32.dll")]
+        public static extern int GetSystemMetrics(int nIndex);
+
+        [DllImport("user32.dll")]
+        public static extern void mouse_event(uint dwFlags, int dx, int dy, uint dwData, UIntPtr dwExtraInfo);
+
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern bool GetWindowRect(IntPtr hWnd, out NativeStructures.RECT lpRect);
+
+        [DllImport("kernel32.dll")]
+        public static extern IntPtr GetCurrentProcess();
+
+        [DllImport("kernel32.dll")]
+        public static extern bool SetProcessWorkingSetSize(IntPtr process, int minimumWorkingSetSize, int maximumWorkingSetSize);
+
+        /// <summary>
+        /// Moves a window to a rectangle in screen pixels; the first move, one pixel off and not
+        /// repainted, makes the second always a change, so the window repaints there.
+        /// </summary>
+        public static void MoveThisWindow(System.Drawing.Rectangle rect, IntPtr hWnd)
+        {
+            MoveWindow(hWnd, rect.Left + 1, rect.Top, rect.Width - 1, rect.Height, false);
+            MoveWindow(hWnd, rect.Left, rect.Top, rect.Width, rect.Height, true);
+        }
+    }
+
+    /// <summary>The GetSystemMetrics indexes the program reads.</summary>
+    public enum SystemMetric
+    {
+        SM_CXSCREEN = 0,
+        SM_CYSCREEN = 1,
+    }
+
+    /// <summary>The mouse_event flags the program sends.</summary>
+    [Flags]
+    public enum MKF_MOUSEEVENT : uint
+    {
+        MOUSEEVENTF_MOVE = 0x0001,
+        MOUSEEVENTF_LEFTDOWN = 0x0002,
+        MOUSEEVENTF_LEFTUP = 0x0004,
+        MOUSEEVENTF_ABSOLUTE = 0x8000,
     }
 }

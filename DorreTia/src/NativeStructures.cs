@@ -17,6 +17,8 @@ namespace DorreTia
 
             public int Width => right - left;
             public int Height => bottom - top;
+            public int Left => left;
+            public int Top => top;
         }
 
         [StructLayout(LayoutKind.Sequential)]

@@ -1,5 +1,4 @@
 using DorreTia;
-using DDM2._0_UX.ProtoHandler;
 using ModernWpf;
 using System.Diagnostics;
 using System.Runtime.ConstrainedExecution;
@@ -10,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using DDMExtension;
-using FortifyUtils;
 using static System.Net.Mime.MediaTypeNames;
 using System.Windows.Media.Media3D;
 using static System.Net.WebRequestMethods;
@@ -18,7 +16,6 @@ using DorreTia.Communication;
 using static DorreTia.Communication.ClassApp2AppCommunication;
 using static DDM2._0_UX.FormHandler;
 using System.Printing;
-using static DorreTia.UISetting;
 
 
 

@@ -2,13 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using DDM2._0_UX.CustomParameters;
 using ModernWpf.Controls;
-using static DorreTia.Constant.SMCPResult;
-using DorreTia.Extended;
 using DDM2._0_UX.ViewPage;
 using DorreTia.Utility;
-using DorreTia.Fortify;
 
 namespace DDM2._0_UX.UIComponent
 {
@@ -51,13 +47,17 @@ namespace DDM2._0_UX.UIComponent
 
             // The page events are static and are also subscribed by CustomWindow, so a single
             // "Close" shuts every open window of both types.
+#if ISSUE12
             ApplicationList.onDelegate += new DDM2._0_UX.ViewPage.ApplicationList.onDelegateHandler(onChhildTask);
+#endif
             HelpPage.onDelegate += new DDM2._0_UX.ViewPage.HelpPage.onDelegateHandler(onChhildTask);
             SettingPage.onDelegate += new DDM2._0_UX.ViewPage.SettingPage.onDelegateHandler(onChhildTask);
             AnalyticsPage.onDelegate += new DDM2._0_UX.ViewPage.AnalyticsPage.onDelegateHandler(onChhildTask);
+#if ISSUE12
             ScheduleSettingsPage.onDelegate += new DDM2._0_UX.ViewPage.ScheduleSettingsPage.onDelegateHandler(onChhildTask);
+#endif
 
-            this.Title = DorreTia.Logger.Assemblytitle;
+            this.Title = global::DorreTia.Logger.Assemblytitle;
             // Transparency is only allowed with WindowStyle None, and neither may change once the
             // window has been shown.
             this.AllowsTransparency = true;

@@ -9,7 +9,6 @@ using DDMextension.BackGroundWorker;
 using System.Threading;
 using DorreTia.Communication;
 using System.Windows;
-using static DorreTia.Communication.DDMServiceConstant;
 using WinRT;
 
 namespace DDM2._0_UX.UIComponent

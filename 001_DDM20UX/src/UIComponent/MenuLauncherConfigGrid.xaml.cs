@@ -1,4 +1,3 @@
-using DorreTia.Extensions;
 using DorreTia.Utility;
 using DDM2._0_UX.ViewPage;
 using System;

@@ -4,7 +4,7 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Windows;
 using DorreTia;
-using DorreTia.NativeStructures;
+using static DorreTia.NativeStructures;
 using DorreTia.Communication;
 using DDM2._0_UX.ViewPage;
 using DDM2._0_UX.UI;
@@ -31,6 +31,8 @@ namespace DDM2._0_UX.UIComponent
 
             DDMExtension.DDMHandler.DDMHandler.GetInstance().RecieveEvent += new DDMExtension.DDMHandler.DDMHandler.DDMRecvDataHandler(BasicRecieveEvent);
             this.Closing += new CancelEventHandler(NavigationWindowBase_Closing);
+            Loaded += Window_Loaded;
+            Closed += Window_Closed;
         }
 
         /// <summary>
@@ -159,6 +161,7 @@ namespace DDM2._0_UX.UIComponent
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             FormHandler.GetInstance().NavigationWindowShow = true;
+            DDMConfig.curWnd = new WindowInteropHelper(this).Handle;
             this.LocationChanged += new EventHandler(Window_LocationChanged);
         }
 

@@ -31,6 +31,8 @@ namespace DDM2._0_UX.UIComponent
             ClassMessageBroker.UIEvent += UIEvent;
             DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
             Closing += WindowBase_Closing;
+            Loaded += Window_Loaded;
+            Closed += Window_Closed;
 
             #endregion
         }
@@ -160,6 +162,7 @@ namespace DDM2._0_UX.UIComponent
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             FormHandler.GetInstance().NavigationWindowShow = true;
+            DDMConfig.curWnd = new WindowInteropHelper(this).Handle;
             LocationChanged += WindowBase_LocationChanged;
         }
         private void WindowBase_LocationChanged(object? sender, EventArgs e)

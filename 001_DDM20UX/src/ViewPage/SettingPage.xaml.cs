@@ -24,9 +24,6 @@ using DDMExtension.DDMHandler;
 using DDMExtension.Utility;
 using DorreTia.Data;
 using DorreTia.Data.TelemEventData;
-using DorreTia.Telemetry;
-using DorreTia.ModuleServices;
-using FortifyUtils;
 using static DorreTia.Utility.LanguageLibrary;
 
 

@@ -1,9 +1,6 @@
 using DDM2._0_UX.DorreTia.Utility;
 using DorreTia;
 using DorreTia.Communication;
-using DorreTia.Define;
-using DorreTia.ExceptionManager;
-using DorreTia.Language;
 using DorreTia.Utility;
 using DDM2._0_UX.UI;
 using Microsoft.Win32;
@@ -12,14 +9,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using DDM2._0_UX.DorreTia.Define;
-using DDM2._0_UX.DorreTia.Monitors;
 using DDM2._0_UX.DorreTia.Utility;
-using DDM2._0_UX.DorreTia.DdmControl;
-using DDMExtension.ExConfigManager;
 using DDMExtension.DDMHandler;
-using DDMExtension.Workflow;
-using FortifyUtils;
 using DDMextension.BackGroundWorker;
 using System.Windows.Threading;
 

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using DDMextension.BackGroundWorker;
 
 namespace DDM2._0_UX.ViewPage
 {

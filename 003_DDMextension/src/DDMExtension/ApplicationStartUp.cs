@@ -20,6 +20,18 @@ namespace DDMExtension
         /// <summary>The low-level mouse hook the services listen to.</summary>
         public MouseEngine mMouseEngine { get; } = new MouseEngine();
 
+        /// <summary>
+        /// Asks the UI to show the window of target (the menu launcher or the main menu); BasicUI
+        /// takes it as OpenUI with its OpenTarget.
+        /// </summary>
+        public static void openUI(DorreTia.Utility.HotkeyFunTable target)
+        {
+            DorreTia.Communication.CommunityDataStruct data = new DorreTia.Communication.CommunityDataStruct();
+            data.AddVal("Job", (byte)DorreTia.Communication.TargetJob.OpenUI);
+            data.AddVal("OpenTarget", target);
+            DDMHandler.DDMHandler.Clinet_RecieveEvent(data);
+        }
+
         internal void Start()
         {
             Logger.LogLine(LogLevel.Log_Always, "[ApplicationStartUp] start");

@@ -212,5 +212,7 @@ namespace DorreTia.Communication
         WINFORM_OPERA_TRAY = 145,
         WINFORM_TRAY_UNREGISTE = 146,
         WriteAndUpdateMainUIPage = 147,
+        RunOnce = 148, // UI2DDM.DDM2UI.RunOnce (App.xaml.cs:617)
+        ExCon_Startup = 149, // UI2DDM.DDM2UI.ExCon_Startup (App.xaml.cs:630)
     }
 }

@@ -35,5 +35,23 @@ namespace DorreTia.Monitor
                     return true;
             return false;
         }
-    }
+    
+        /// <summary>
+        /// The colour page applies: the monitor's capabilities list a colour preset code (DC
+        /// display mode, 14 colour preset, E2 or F0 preset).
+        /// </summary>
+        public static bool IsDDMShowColorPage(MonitorInfo info)
+        {
+            return info != null && new[] { "DC", "14", "E2", "F0" }.Any(info.CapsDataMap.ContainsKey);
+        }
+
+        /// <summary>
+        /// The display page (Windows' resolution, scaling and orientation of the monitor) applies:
+        /// the monitor shows a display of the Windows desktop.
+        /// </summary>
+        public static bool IsDDMShowDisplayPage(MonitorInfo info)
+        {
+            return info != null && !string.IsNullOrEmpty(info.deviceName);
+        }
+}
 }

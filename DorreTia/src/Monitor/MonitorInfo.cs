@@ -43,6 +43,16 @@ namespace DorreTia.Monitor
         /// <summary>The monitor's place among the physical monitors of that display.</summary>
         public int PhysicalIndex { get; set; }
 
+        /// <summary>
+        /// The monitor's table of USB upstream ports (the values its capabilities list for EE):
+        /// the USB upstream association (E7) lists places in it. Null when the monitor has none.
+        /// </summary>
+        public List<int> VCPEE => CapsDataMap.TryGetValue("EE", out List<string> values) && values != null
+            ? values.Select(v => Convert.ToInt32(v, 16)).ToList() : null;
+
+        /// <summary>The monitor has speakers the program's audio settings reach (its capabilities list the speaker volume, 62).</summary>
+        public bool IsMonitorSupportAudioProfiles => CapsDataMap.ContainsKey("62");
+
         public VCPValue GetVCPValue(VcpTypes code)
         {
             return vcpValues.GetVCPValue(code);

@@ -22,6 +22,16 @@ namespace DorreTia.Monitor
                 return values.TryGetValue(code, out VCPValue value) ? new VCPValue { Now = value.Now, Max = value.Max } : new VCPValue();
         }
 
+        /// <summary>The codes read so far.</summary>
+        public VcpTypes[] Codes
+        {
+            get
+            {
+                lock (values)
+                    return values.Keys.ToArray();
+            }
+        }
+
         public void SetVCPValue(VcpTypes code, int now, int max)
         {
             lock (values)

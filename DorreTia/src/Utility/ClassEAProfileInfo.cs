@@ -26,6 +26,8 @@ namespace DorreTia.Utility
         public LaunchOption launchOption { get; set; }
         /// <summary>The time of day a scheduled profile is applied.</summary>
         public TimeSpan selTime { get; set; }
+        /// <summary>The profile is applied when the program starts with Windows (BasicUI.LaunchDuringPCStartup).</summary>
+        public bool bLaunchStartUp { get; set; }
         public List<EasyArrangeAppInfo> AppDocLsit { get; set; } = new List<EasyArrangeAppInfo>();
 
         /// <summary>

@@ -86,6 +86,12 @@ namespace DorreTia.Utility
             return Read(s => s.Hotkeys?.Find(h => h != null && h.Function == function)?.Keys) ?? new List<int>();
         }
 
+        /// <summary>Every stored hotkey (function and keys).</summary>
+        public static List<Hotkey> getHotKeys()
+        {
+            return Read(s => s.Hotkeys) ?? new List<Hotkey>();
+        }
+
         /// <summary>
         /// The keys of the hotkey of a function, in place of its earlier keys (the engine stores
         /// what it registered).
@@ -108,6 +114,11 @@ namespace DorreTia.Utility
         public static bool isAutoStart()
         {
             return Read(s => s.AutoStart);
+        }
+
+        public static void setAutoStart(bool autoStart)
+        {
+            Change(s => s.AutoStart = autoStart);
         }
 
         public static bool isSnapEnable()

@@ -9,6 +9,25 @@ namespace DorreTia.Utility
     public class EADataObject
     {
         public Dictionary<string, string> EAData { get; set; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Writes the preset layouts ("H" landscape, "V" portrait, as EADataDictionary holds them)
+        /// to "EA\EALayout.json" under the user's data folder.
+        /// </summary>
+        public static void CreateEALayoutFile()
+        {
+            try
+            {
+                string folder = Path.Combine(ProgramDataHandler.UserProfilePth, "EA");
+                Directory.CreateDirectory(folder);
+                var layouts = new Dictionary<string, Dictionary<string, EADataObject>> { ["H"] = EADataDictionary.EADataDic_H, ["V"] = EADataDictionary.EADataDic_V };
+                File.WriteAllText(Path.Combine(folder, "EALayout.json"), System.Text.Json.JsonSerializer.Serialize(layouts));
+            }
+            catch (Exception ex)
+            {
+                Logger.LogLine(LogLevel.ERROR, "[EADataObject] CreateEALayoutFile: " + ex.Message);
+            }
+        }
     }
 
     /// <summary>

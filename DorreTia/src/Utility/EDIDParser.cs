@@ -5,7 +5,7 @@ namespace DorreTia.Utility
     /// <summary>
     /// Reads a monitor's EDID, given as hex text (two digits a byte).
     /// </summary>
-    public class EDIDParser
+    public partial class EDIDParser
     {
         /// <summary>
         /// The service tag: the text of the EDID's serial number descriptor (tag 0xFF) up to its

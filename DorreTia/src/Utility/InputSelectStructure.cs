@@ -103,6 +103,53 @@ namespace DorreTia.Utility
             .Where(mode => mode != PxPModeNames.PIP_SIZE_TOGGLE && mode != PxPModeNames.PIP_POSITION_TOGGLE)
             .ToDictionary(mode => (int)mode, mode => new PIPPBPStructure { mode = (int)mode, windowCount = WindowCount(mode) });
 
+        private static readonly Dictionary<string, Dictionary<int, string>> inputNamesDefault = new Dictionary<string, Dictionary<int, string>>();
+
+        /// <summary>
+        /// The default names of a monitor's inputs (the InputSelectName of each input its
+        /// capabilities list), made once per monitor until ClearInputSourceNameDefault.
+        /// </summary>
+        public static Dictionary<int, string> GetInputSourceNameDefault(Monitor.MonitorInfo info)
+        {
+            if (info == null)
+                return null;
+            lock (inputNamesDefault)
+            {
+                if (!inputNamesDefault.TryGetValue(info.DeviceID ?? "", out Dictionary<int, string> names))
+                {
+                    names = MISCLibrary.parseSupportInputList(info).Distinct()
+                        .ToDictionary(input => input, input => Enum.IsDefined(typeof(InputSelectName), input) ? ((InputSelectName)input).ToString() : "");
+                    inputNamesDefault[info.DeviceID ?? ""] = names;
+                }
+                return names;
+            }
+        }
+
+        /// <summary>Forgets the default input names, which are made again on the next request.</summary>
+        public static void ClearInputSourceNameDefault()
+        {
+            lock (inputNamesDefault)
+                inputNamesDefault.Clear();
+        }
+
+        /// <summary>
+        /// Inputs grouped by their kind (VGA, DVI, ..., DP, mDP, HDMI, Thunderbolt, USB-C in the
+        /// order of InputSelectName), each group in number order.
+        /// </summary>
+        public static List<int> getSupportInputListSortedByGroup(List<int> inputs)
+        {
+            return (inputs ?? new List<int>()).OrderBy(GroupOf).ThenBy(input => input).ToList();
+        }
+
+        /// <summary>The first value of the input's kind (HDMI3 is in the group of HDMI1); an unknown input last.</summary>
+        private static int GroupOf(int input)
+        {
+            if (!Enum.IsDefined(typeof(InputSelectName), input))
+                return int.MaxValue;
+            string kind = ((InputSelectName)input).ToString().TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
+            return Enum.GetValues<InputSelectName>().Where(name => name.ToString().TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9') == kind).Min(name => (int)name);
+        }
+
         /// <summary>
         /// Off shows one window; the mode code's high digit gives the others' count (0x2X: two,
         /// 0x3X: three, 0x4X: four).

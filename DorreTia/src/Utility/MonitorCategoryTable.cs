@@ -11,6 +11,37 @@ namespace DorreTia.Utility
         private static readonly Regex ModelName = new Regex(@"^\s*([A-Za-z]+)(\d{2})(\d{2})");
 
         /// <summary>
+        /// The functions of the menu launcher, by the name of each one's label (BasicUI's
+        /// expanders: brightness/contrast, colour, display, Easy Arrange, gaming, KVM, audio).
+        /// </summary>
+        public static readonly string[] totalFuncs = { "lbBrightnessAndContrast", "Color", "Display", "EasyArrange", "Gaming", "KVM", "Audio" };
+
+        /// <summary>
+        /// The name the UI shows for a model: the maker's brand and the model ("Torritix U2723QE";
+        /// MISC.GetNarratorModelName reads the model as the second word).
+        /// </summary>
+        public static string Getprefix(string modelName)
+        {
+            const string brand = "Torritix";
+            modelName = (modelName ?? "").Trim();
+            return modelName.StartsWith(brand + " ", StringComparison.OrdinalIgnoreCase) ? modelName : brand + " " + modelName;
+        }
+
+        /// <summary>The screen size in inches (the two digits after the series), 0 when the name has none.</summary>
+        public static int GetScreenSize(string modelName)
+        {
+            Match match = ModelName.Match(modelName ?? "");
+            return match.Success ? int.Parse(match.Groups[2].Value) : 0;
+        }
+
+        /// <summary>The letters after the size and year ("QE" of "U2723QE"), "" when the name has none.</summary>
+        public static string GetModelType(string modelName)
+        {
+            Match match = ModelName.Match(modelName ?? "");
+            return match.Success ? Regex.Match(modelName.Substring(match.Length), "^[A-Za-z]*").Value : "";
+        }
+
+        /// <summary>
         /// The series letters, or "" when the name has no series.
         /// </summary>
         public static string GetModelSeires(string modelName)

@@ -17,7 +17,6 @@ namespace DorreTia.Communication
     {
         private static UI2WinformCommunication INSTANCE;
         public bool ConnectStatus { get; private set; } = false;
-        private SocketClient clinet = null;
 
         public UI2WinformCommunication()
         {

@@ -39,14 +39,14 @@ namespace DDM2._0_UX.DorreTia.Utility
         private static System.Windows.Forms.OpenFileDialog ofd { get; set; }
         public static void sendHotkeyFocusChanged2Winform(bool bFocus, HotkeyFunTable type = HotkeyFunTable.none)
         {
-            Communication.ClassMessage.sendMessage2Winform(TargetJob.WINFORM_OPERA_TRAY, 0, bFocus ? 1 : 0, type);
+            global::DorreTia.Communication.ClassMessage.sendMessage2Winform(TargetJob.WINFORM_OPERA_TRAY, 0, bFocus ? 1 : 0, type);
         }
 
         public static void sendHotkeyUnregistry2Winform(global::DorreTia.UISetting.HotkeyWinform WinHK, int param2 = 0)
         {
             int ID = RegisterDDMHotkey.GetWin32ID(WinHK);
             if (ID != 0)
-                Communication.ClassMessage.sendMessage2Winform(TargetJob.WINFORM_TRAY_UNREGISTE, ID, param2);
+                global::DorreTia.Communication.ClassMessage.sendMessage2Winform(TargetJob.WINFORM_TRAY_UNREGISTE, ID, param2);
         }
 
 
@@ -351,6 +351,7 @@ namespace DDM2._0_UX.DorreTia.Utility
                                 {
                                     LocalizationString = " - " + MISCEX.getLocalizationStr("Busy");
                                 }
+#if ISSUE11
                                 else if (handler.monitorInfos[i].bLimitedSW == LimitedSWType.FULL)
                                 {
                                     // Without HDR support or with HDR off, the name comes from the
@@ -370,6 +371,7 @@ namespace DDM2._0_UX.DorreTia.Utility
                                         LocalizationString = " - " + SpecialCaseString;
                                     }
                                 }
+#endif
                                 string prefix = MonitorCategoryTable.Getprefix(handler.monitorInfos[i].name);
                                 result = result + (i + 1).ToString() + ". " + prefix + LocalizationString + "\n";
                             }
@@ -1163,10 +1165,12 @@ namespace DDM2._0_UX.DorreTia.Utility
                         break;
                     }
              
+#if ISSUE12
                 case "MenuLauncherConfigPage":
                     dialog.PageContent = new MenuLauncherConfigPage();
                     dialog.SetResourceReference(CustomWindow.NarratorContentProperty, "MLauncherConfigScript");
                     break;
+#endif
                 case "NetworkKvmSettingPage":
                     {
                         dialog.UserControlContentVisibility = Visibility.Visible;
@@ -1202,6 +1206,7 @@ namespace DDM2._0_UX.DorreTia.Utility
                         dialog.SetResourceReference(CustomWindow.NarratorContentProperty, "Schedule");
                         break;
                     }
+#if ISSUE12
                 case "HotkeyBriPage":   
                         dialog.PageContent = new HotkeyBriPage();
                     break;
@@ -1211,6 +1216,7 @@ namespace DDM2._0_UX.DorreTia.Utility
                 case "DisplayAdvancedPage":
                     dialog.PageContent = new DisplayAdvancedPage();
                     break;
+#endif
             }
 
             // The dialog copies the owner's size and position, so it covers the owner exactly.
@@ -1275,11 +1281,13 @@ namespace DDM2._0_UX.DorreTia.Utility
             }
             switch (_tag)
             {
+#if ISSUE13
                 case "NetworkKvmRepositionScreenPage":
                     {
                         dialog.PageContent = new DDM2._0_UX.ViewPage.NetworkKVM.RepositionScreen();
                     }
                     break;
+#endif
             }
             dialog.Width = owner.Width;
             dialog.Height = owner.Height;

@@ -1,9 +1,9 @@
-using CreateNotifyIcon;
 using DorreTia;
 using DorreTia.Communication;
 using DorreTia.Monitor;
 using DorreTia.Utility;
-using FortifyUtils.BrokenAccess;
+using Validator = ShareMouseUtility.Security.SecurePathValidator;
+using SplashVisability = DDM2._0_UX.FormHandler.SplashUI;
 using System;
 using System.Drawing;
 using System.IO;
@@ -17,13 +17,10 @@ using Control = System.Windows.Forms.Control;
 using MessageBox = System.Windows.Forms.MessageBox;
 using Screen = System.Windows.Forms.Screen;
 using Timer = System.Windows.Forms.Timer;
-using FortifyUtils;
 using DDMExtension;
 using DDMExtension.DDMHandler;
 using DDMExtension.Utility;
 using DDMextension.EasyArrange;
-using DDM2._0_UX.DorreTia.Language;
-using MISCLibrary = DDM2._0_UX.DorreTia.Utility.MISC;
 
 namespace DorreTia.Utility
 {
@@ -158,15 +155,6 @@ namespace DorreTia.Utility
 
                 // This runs after the items are added, because it looks for the item tagged Snap.
                 CheckSnapDefault();
-                //BalloonTip關閉後把notifyIcon釋放,Icon才會不見,否則當滑鼠移過去才不見
-                notifyIcon1.BalloonTipClosed += (sender, e) =>
-                {
-                    // The sender is the NotifyIcon itself. Closing any balloon tip disposes the
-                    // shared icon, and nothing here recreates it.
-                    var thisIcon = (NotifyIcon)sender;
-                    thisIcon.Visible = false;
-                    thisIcon.Dispose();
-                };
             }catch(Exception ex){
                 Logger.LogLine(LogLevel.Log_Always, ex.ToString());
             }
@@ -370,10 +358,10 @@ namespace DorreTia.Utility
             {
                 case "Exit":
                     ClassVcpEngine.SDKDisconnect();
-                    MISCLibrary.ExitDDM();
+                    MISC.ExitDDM();
                     break;
                 case "OpenDDM":
-                    Logger.LogLine(LogLevel.Log_Always, "Click NotifyIcon to close UI");
+                    Logger.LogLine(LogLevel.Log_Always, "Click NotifyIcon to open UI");
                     // The main window opens only when monitors are Ready. NotFound shows a toast
                     // instead, and Processing shows the splash screen if the app is not visible.
                     if (status == MainBackgroundStatus.Ready) {
@@ -467,7 +455,7 @@ namespace DorreTia.Utility
                         string path = Path.Combine(Application.StartupPath, "readme.txt");
                         // The path goes through the validator before it is used as Notepad's
                         // argument. Any failure here is logged and the click does nothing else.
-                        path = FortifyUtils.BrokenAccess.Validator.SecurityPathFilter(path);
+                        path = Validator.SecurityPathFilter(path);
                         Logger.LogLine(LogLevel.Log_Verbose, "[path]" + path);
                         string notepadPath = Validator.PathFilter(Path.Combine(Environment.SystemDirectory, "notepad.exe"));
                         System.Diagnostics.Process process = new System.Diagnostics.Process();

@@ -1,4 +1,4 @@
-using FortifyUtils.BrokenAccess;
+using Validator = ShareMouseUtility.Security.SecurePathValidator;
 
 using Microsoft.Toolkit.Uwp.Notifications;
 using Microsoft.Win32;
@@ -7,12 +7,14 @@ using DorreTia;
 
 using DorreTia.UISetting;
 using DDM2._0_UX.DorreTia.Utility;
+#if ISSUE11
 using DDM2._0_UX.DorreTia.Utility.MMS;
+#endif
 
 using DorreTia.Communication;
 using DorreTia.Utility;
 
-using DDMExtension.ApplicationStartUp;
+using static DDMExtension.ApplicationStartUp;
 using DDMExtension.DDMHandler;
 
 using System;
@@ -433,6 +435,7 @@ namespace DDM2._0_UX.DorreTia.Utility
                     case ToastMsg.ToastMsg_RESTART:
                         ClassMessage.sendMessage2WPF(TargetJob.JOB_SET_APP, (int)arg, 0, keyString);
                         break;
+#if ISSUE11
                     case ToastMsg.LaunchNetworkSecuryCommPage:
                     case ToastMsg.NotificationCenterResponse:
                         // If no ClassDDMMMS instance exists, the click is silently dropped.
@@ -441,6 +444,7 @@ namespace DDM2._0_UX.DorreTia.Utility
                     case ToastMsg.UPDATE_REBOOT:
                         Ota.CLIFWUpdateClickNow();
                         break;
+#endif
                 }
             }
             catch (Exception e)
@@ -468,7 +472,7 @@ namespace DDM2._0_UX.DorreTia.Utility
             }
         }
 
-        public void ShowToast(string tag, string title, string msg, ToastButtonEx tbe1, ToastButtonEx tbe2)
+        public void ShowToast(string tag, string title, string msg, ToastButtonEx tbe1 = null, ToastButtonEx tbe2 = null)
         {
             try
             {
@@ -516,7 +520,7 @@ namespace DDM2._0_UX.DorreTia.Utility
             }
         }
 
-        public void ShowToast(string tag, string title, List<string> msgs, ToastButtonEx tbe1, ToastButtonEx tbe2)
+        public void ShowToast(string tag, string title, List<string> msgs, ToastButtonEx tbe1 = null, ToastButtonEx tbe2 = null)
         {
             try
             {

@@ -1,7 +1,5 @@
 using DorreTia;
 using DorreTia.Communication;
-using DDM2._0_UX.DorreTia.AppMain;
-using DDM2._0_UX.ProtoHandler;
 using DDMExtension.DDMHandler;
 using ModernWpf.Controls;
 using ModernWpf.Media.Animation;

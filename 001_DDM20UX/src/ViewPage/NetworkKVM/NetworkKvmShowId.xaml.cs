@@ -13,15 +13,9 @@ using System.Windows.Threading;
 
 namespace DDM2._0_UX.ViewPage.NetworkKVM;
 
-public class NetworkKvmShowId : Window, IComponentConnector
+public partial class NetworkKvmShowId : Window
 {
 	private System.Timers.Timer? _showIdentifyTimer;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBox TextBoxId;
-
-	private bool _contentLoaded;
 
 	public int pcId = 2;
 
@@ -30,6 +24,13 @@ public class NetworkKvmShowId : Window, IComponentConnector
 	public NetworkKvmShowId()
 	{
 		InitializeComponent();
+	}
+
+	/// <summary>The identify overlay of the PC at position id of the cluster, on the monitor at monIdx (SKvmUIControlHandler.OnSKvmIdentify).</summary>
+	public NetworkKvmShowId(int id, int monIdx) : this()
+	{
+		SetPcId(id);
+		SetMonId(monIdx);
 	}
 
 	public void SetPcId(int id)
@@ -75,37 +76,6 @@ public class NetworkKvmShowId : Window, IComponentConnector
 		catch (Exception ex)
 		{
 			Logger.LogLine(LogLevel.Warn, "[Exception in LogUnhandledException]" + ex.ToString());
-		}
-	}
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	public void InitializeComponent()
-	{
-		if (!_contentLoaded)
-		{
-			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/DDM;V2.3.2.23;component/viewpage/networkkvm/networkkvmshowid.xaml", UriKind.Relative);
-			System.Windows.Application.LoadComponent(this, resourceLocator);
-		}
-	}
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	[EditorBrowsable(EditorBrowsableState.Never)]
-	void IComponentConnector.Connect(int connectionId, object target)
-	{
-		switch (connectionId)
-		{
-		case 1:
-			((NetworkKvmShowId)target).Loaded += Window_Loaded;
-			break;
-		case 2:
-			TextBoxId = (TextBox)target;
-			break;
-		default:
-			_contentLoaded = true;
-			break;
 		}
 	}
 }

@@ -12,7 +12,7 @@ using System.Windows.Threading;
 
 namespace DDM2._0_UX.ViewPage.NetworkKVM;
 
-public class NetworkKvmShowPinPage : Page, IComponentConnector
+public partial class NetworkKvmShowPinPage : Page
 {
 	private SKvmControl _skvmControl;
 
@@ -33,60 +33,6 @@ public class NetworkKvmShowPinPage : Page, IComponentConnector
 	private bool RemoteOnline = false;
 
 	private static DispatcherTimer timerPinPage = new DispatcherTimer();
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock DisplayPIN;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock ShowPINAsk;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock ShowPINCodeText;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal StackPanel ShowPINCode;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock Pin1TextBlock;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock Pin2TextBlock;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock Pin3TextBlock;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock Pin4TextBlock;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock Pin5TextBlock;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock Pin6TextBlock;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal StackPanel ShowPINCodeBTN;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal Button ShowPINShowButton;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal Button ShowPINCloseButton;
-
-	private bool _contentLoaded;
 
 	public NetworkKvmShowPinPage()
 	{
@@ -223,74 +169,5 @@ public class NetworkKvmShowPinPage : Page, IComponentConnector
 	{
 		Close();
 		timerPinPage.Stop();
-	}
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	public void InitializeComponent()
-	{
-		if (!_contentLoaded)
-		{
-			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/DDM;V2.3.2.23;component/viewpage/networkkvm/networkkvmshowpinpage.xaml", UriKind.Relative);
-			System.Windows.Application.LoadComponent(this, resourceLocator);
-		}
-	}
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	[EditorBrowsable(EditorBrowsableState.Never)]
-	void IComponentConnector.Connect(int connectionId, object target)
-	{
-		switch (connectionId)
-		{
-		case 1:
-			((NetworkKvmShowPinPage)target).Unloaded += Page_Unload;
-			break;
-		case 2:
-			DisplayPIN = (TextBlock)target;
-			break;
-		case 3:
-			ShowPINAsk = (TextBlock)target;
-			break;
-		case 4:
-			ShowPINCodeText = (TextBlock)target;
-			break;
-		case 5:
-			ShowPINCode = (StackPanel)target;
-			break;
-		case 6:
-			Pin1TextBlock = (TextBlock)target;
-			break;
-		case 7:
-			Pin2TextBlock = (TextBlock)target;
-			break;
-		case 8:
-			Pin3TextBlock = (TextBlock)target;
-			break;
-		case 9:
-			Pin4TextBlock = (TextBlock)target;
-			break;
-		case 10:
-			Pin5TextBlock = (TextBlock)target;
-			break;
-		case 11:
-			Pin6TextBlock = (TextBlock)target;
-			break;
-		case 12:
-			ShowPINCodeBTN = (StackPanel)target;
-			break;
-		case 13:
-			ShowPINShowButton = (Button)target;
-			ShowPINShowButton.Click += ShowButton_Click;
-			break;
-		case 14:
-			ShowPINCloseButton = (Button)target;
-			ShowPINCloseButton.Click += CloseButton_Click;
-			break;
-		default:
-			_contentLoaded = true;
-			break;
-		}
 	}
 }

@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using DDM2._0_UX.UI;
 using DorreTia;
 using DorreTia.Communication;
-using DorreTia.Setting;
 using DorreTia.Utility;
 using SnapWpfLibrary;
 

@@ -32,6 +32,21 @@ namespace DDMExtension.Utility
             return ClassMonitorControllerBase.GetInstance().GetCurrMonitorInfo();
         }
 
+        /// <summary>The program's text of key (LanguageLibrary), null when it has none.</summary>
+        public static string getLocalizationStr(string key)
+        {
+            return LanguageLibrary.FindResourceString(key);
+        }
+
+        /// <summary>
+        /// The tray's text in test mode: each monitor's place, name and service tag, a line each.
+        /// </summary>
+        public static string GetTestModeDisplayString()
+        {
+            MonitorInfo[] infos = GetMonitorInfos() ?? Array.Empty<MonitorInfo>();
+            return string.Join("\n", infos.Select((info, i) => $"{i + 1}. {MonitorCategoryTable.Getprefix(info?.name)} {info?.ServiceTag}"));
+        }
+
         public static bool CheckIsMonitorInfoExist()
         {
             return GetMonitorInfo() != null;

@@ -177,6 +177,7 @@ namespace VelbeBex.Common
             No = 0,
             Yes = 1,
             All = 2,
+            YesForAll = All, // NetworkKvmFileOverwritePrompt.xaml.cs:45, the prompt's "yes to all"
         }
         /// <summary>
         /// Starts empty rather than null, so the prompt can format it before a path is assigned.
@@ -265,10 +266,14 @@ namespace VelbeBex.Common
         public enum SecurityAction
         { 
             ShowPinCode = 1,
+            PinCodeUpdate = ShowPinCode, // SKvmUIControlHandler.cs:494 shows the PIN it carries
             HidePinCode = 2,
+            PinCodeRemoved = HidePinCode, // SKvmUIControlHandler.cs:495 hides the PIN page
             WaitForPinCode = 3,
             ForbidPinCode = 4,
+            PortForbidden = ForbidPinCode, // SKvmUIControlHandler.cs:496, the PIN lockout
             UDPFlood = 5,
+            UDPPortForbidden = UDPFlood, // SKvmUIControlHandler.cs:497, the UDP lockout
             KeyNotExpired = 11,
             KeyExpiredWarning = 12,
             KeyExpired = 13,

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using DorreTia;
 using System.Collections.Concurrent;
 using System.Threading;
-using static DorreTia.Commands.UDPMessage.UDPDisplayMsg;
 using System.Drawing;
 using DorreTia.Utility;
 using System.Timers;

@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace DDM2._0_UX.BasicUIExpander
+{
+    /// <summary>The menu launcher's panel of KVM (BasicUI shows it in the user's order).</summary>
+    public partial class expKVM : UserControl
+    {
+        public expKVM()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System.Windows.Forms;
+
+namespace DorreTia.UISetting
+{
+    /// <summary>
+    /// A hotkey as Windows registers it: the modifiers and the key (a System.Windows.Forms.Keys
+    /// value; -1 for none). A stored hotkey is its key list (DDMUserSettings.getHotKey): modifier
+    /// keys and one other key.
+    /// </summary>
+    public class HotkeyWinform
+    {
+        public bool isControl;
+        public bool isAlt;
+        public bool isShift;
+        public int key = -1;
+        /// <summary>The key without the modifier bits it may carry (Keys.KeyCode), 0 for none.</summary>
+        public int keyExclusiveSpecial;
+
+        public void setHotkeyBykeyList(List<int> keys)
+        {
+            isControl = isAlt = isShift = false;
+            key = -1;
+            foreach (int k in keys ?? new List<int>())
+            {
+                switch ((Keys)k)
+                {
+                    case Keys.ControlKey: case Keys.LControlKey: case Keys.RControlKey: case Keys.Control:
+                        isControl = true;
+                        break;
+                    case Keys.Menu: case Keys.LMenu: case Keys.RMenu: case Keys.Alt:
+                        isAlt = true;
+                        break;
+                    case Keys.ShiftKey: case Keys.LShiftKey: case Keys.RShiftKey: case Keys.Shift:
+                        isShift = true;
+                        break;
+                    default:
+                        key = k;
+                        break;
+                }
+            }
+        }
+
+        public void setKeyExclusiveSpecial(int key)
+        {
+            keyExclusiveSpecial = key < 0 ? 0 : (int)((Keys)key & Keys.KeyCode);
+        }
+    }
+}
