@@ -130,6 +130,8 @@ namespace DDMExtension
             {
                 Notify(TargetJob.ConnectionChanged);
                 Notify(TargetJob.ReloadUI);
+                // The display configuration was checked: the UI draws the custom layouts' previews again.
+                Notify(TargetJob.CCDCheckCallBack_EAUpdate);
             }
             else
             {

@@ -5,7 +5,8 @@ namespace DorreTia.Communication
     /// </summary>
     public class CommunityDataStruct
     {
-        public Dictionary<string, object> Value { get; set; }
+        /// <summary>The values; empty in a reply no handler filled.</summary>
+        public Dictionary<string, object> Value { get; set; } = new Dictionary<string, object>();
 
         public void AddVal(string key, object val)
         {

@@ -104,6 +104,7 @@ namespace DorreTia.Communication
         AutoStartup = 29,
         BriconReadywithValue = 30,
         BrightnessDial = 31,
+        PresetContentDialog = BrightnessDial, // BCHKHandler.cs:569 posts the brightness the hotkeys aim at while auto brightness is on; BasicUI.xaml.cs:1780 asks with it to turn auto brightness off
         BrightnessKey = 32,
         BrightnessMonitorDescriptorChanged = 33,
         BrightnessMonitorDisabled = 34,
@@ -153,7 +154,6 @@ namespace DorreTia.Communication
         OTACheckUpdate = 82,
         OTACheckUpdateReport = 83,
         PopupToast = 84,
-        PresetContentDialog = 85,
         Process_FormHandlerUpdateForm = 86,
         PxPMountDelete = 87,
         ReadBasicData = 88,
@@ -213,6 +213,5 @@ namespace DorreTia.Communication
         WINFORM_TRAY_UNREGISTE = 146,
         WriteAndUpdateMainUIPage = 147,
         RunOnce = 148, // UI2DDM.DDM2UI.RunOnce (App.xaml.cs:617)
-        ExCon_Startup = 149, // UI2DDM.DDM2UI.ExCon_Startup (App.xaml.cs:630)
     }
 }

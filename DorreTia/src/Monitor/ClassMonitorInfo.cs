@@ -25,11 +25,11 @@ namespace DorreTia.Monitor
             get => ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx;
             set => ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx = value;
         }
-    
+
         /// <summary>The device id of the selected monitor, "" when there is none.</summary>
         public string GetCurrMonitorKey()
         {
             return ClassMonitorControllerBase.GetInstance().GetCurrMonitorInfo()?.DeviceID ?? "";
         }
-}
+    }
 }

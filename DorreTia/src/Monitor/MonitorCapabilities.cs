@@ -35,7 +35,7 @@ namespace DorreTia.Monitor
                     return true;
             return false;
         }
-    
+
         /// <summary>
         /// The colour page applies: the monitor's capabilities list a colour preset code (DC
         /// display mode, 14 colour preset, E2 or F0 preset).
@@ -53,5 +53,5 @@ namespace DorreTia.Monitor
         {
             return info != null && !string.IsNullOrEmpty(info.deviceName);
         }
-}
+    }
 }

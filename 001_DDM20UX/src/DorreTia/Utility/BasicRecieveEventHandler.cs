@@ -60,6 +60,12 @@ namespace DDM2._0_UX.DorreTia.Utility
                                 
                             }));
                         break;
+                    // The command line's (or installer's) AutoStartup: the start with Windows is
+                    // registered as it was set.
+                    case TargetJob.AutoStartup:
+                        if ((string)((System.Collections.Generic.Dictionary<string, object>)args.Value)["Command"] == "AutoStartup")
+                            new SetAutoStart().SetMeAutoStart((bool)((System.Collections.Generic.Dictionary<string, object>)args.Value)["Result"]);
+                        break;
                     // Heartbeats are only parsed and logged. Other jobs do nothing.
                     case TargetJob.ClientHeartBeat:
                         MessageObject mo;
