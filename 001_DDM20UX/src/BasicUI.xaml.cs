@@ -304,7 +304,8 @@ namespace DDM2._0_UX
         /// <summary>
         /// A fresh settings object is read, so the first-run flag reflects what is stored now. The
         /// flag is cleared and saved right after the page starts, so the telemetry page shows only
-        /// once.
+        /// once. A call in the background (MainMenu false, the first launch's first call) leaves
+        /// the question to the call that shows the main menu.
         /// </summary>
         public void CheckTelemetry(bool MainMenu)
         {
@@ -2291,8 +2292,8 @@ namespace DDM2._0_UX
         }
         /// <summary>
         /// Runs at most once per startup. runFinished stops repeats and is set only after a full
-        /// pass. An empty monitor list, or a monitor with no profiles, returns early without
-        /// setting it, so a later call can try again.
+        /// pass. An empty monitor list returns early without setting it, so a later call can try
+        /// again; a monitor with no profiles is passed over.
         /// </summary>
         void LaunchDuringPCStartup()
         {
