@@ -43,7 +43,7 @@ namespace DorreTia.Utility
 
         /// <summary>
         /// The file is a symbolic link (any reparse point); with folders, so is any folder of its
-        /// path. A path that does not exist yet is not.
+        /// path. A path that does not exist yet, or is no file name (a pack URI), is not.
         /// </summary>
         public static bool IsSymbolic(string path, bool folders)
         {
@@ -60,7 +60,12 @@ namespace DorreTia.Utility
                 }
                 return false;
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)
+            catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException)
+            {
+                // No file name (a pack URI): no link.
+                return false;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 Logger.LogLine(LogLevel.ERROR, $"[IsSymbolic] {path}: {ex.Message}");
                 return true;

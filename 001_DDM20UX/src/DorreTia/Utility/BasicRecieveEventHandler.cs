@@ -50,13 +50,21 @@ namespace DDM2._0_UX.DorreTia.Utility
                             new Action(() => {
                                 // Order: refresh settings, loop all monitors, then sync; a null
                                 // singleton skips only its own step.
+#if ISSUE11
                                 ApplicationSettings appSettings = ClassApplicationSettings.GetInstance();
                                 appSettings?.NewMonitorConnected();
                                 MMS.DDMMMS mms = MMS.ClassDDMMMS.GetInstance();
                                 mms?.TriggerLoopAllMonitors();
+#endif
                                 MISCLibrary.SyncFirstPrimaryMonitorForSync2AllALSMonitors();
                                 
                             }));
+                        break;
+                    // The command line's (or installer's) AutoStartup: the start with Windows is
+                    // registered as it was set.
+                    case TargetJob.AutoStartup:
+                        if ((string)((System.Collections.Generic.Dictionary<string, object>)args.Value)["Command"] == "AutoStartup")
+                            new SetAutoStart().SetMeAutoStart((bool)((System.Collections.Generic.Dictionary<string, object>)args.Value)["Result"]);
                         break;
                     // Heartbeats are only parsed and logged. Other jobs do nothing.
                     case TargetJob.ClientHeartBeat:

@@ -106,26 +106,24 @@ namespace DDMextension.Utility.Cli
         }
 
         /// <summary>
-        /// The monitors' report (the path given). The report is DiagnosticReport's, which the
-        /// program's start brings; until it is joined this reports a failure.
+        /// The monitors' report (the path given), written by DiagnosticReport.
         /// </summary>
         public static CliStatusCode SaveDiagnosticReport(CliCmd cmd)
         {
             if (CheckImportExportSettingsParam(cmd) != CliStatusCode.Success)
                 return CliStatusCode.ECG2_InvalidParameter;
-            bool saved = false;
+            bool saved = new DorreTia.Utility.DiagnosticReport().saveDiagnosticreport(MISCEX.GetMonitorInfos(), cmd.GetNthParam(0), "SaveDiagnosticReport");
             return saved ? CliStatusCode.Success : CliStatusCode.ExecuteFailure;
         }
 
         /// <summary>
-        /// The monitors' asset report (a .mif at the path given), written by CLI.AssetReport, which
-        /// the program's start brings; until it is joined this reports a failure.
+        /// The monitors' asset report (a .mif at the path given), written by CLI.AssetReport.
         /// </summary>
         public static CliStatusCode AssetReport(CliCmd cmd)
         {
             if (CheckImportExportSettingsParam(cmd) != CliStatusCode.Success)
                 return CliStatusCode.ECG2_InvalidParameter;
-            bool saved = false;
+            bool saved = new CLI().AssetReport(cmd.GetNthParam(0));
             return saved ? CliStatusCode.Success : CliStatusCode.ExecuteFailure;
         }
 
@@ -145,12 +143,14 @@ namespace DDMextension.Utility.Cli
         }
 
         /// <summary>
-        /// ON keeps the program from offering updates, OFF lets it (CLI.Noupdate, which the
-        /// program's start brings; it is joined there). Prints its own status.
+        /// ON keeps the program from offering updates, OFF lets it (CLI.Noupdate). Prints its own
+        /// status.
         /// </summary>
         public static CliStatusCode NoUpdate(CliCmd cmd)
         {
             CliStatusCode status = TryParseOnOff(cmd?.GetNthParam(0), out bool on) ? CliStatusCode.Success : CliStatusCode.ECG2_InvalidParameter;
+            if (status == CliStatusCode.Success)
+                CLI.Noupdate(on);
             OutputStatus(cmd, status);
             return status;
         }
