@@ -7,6 +7,7 @@ using DorreTia.UISetting;
 using DorreTia.Utility;
 using DDM2._0_UX.BasicUIExpander;
 using DDM2._0_UX.DorreTia.Utility;
+using ApplicationSettings = DDM2._0_UX.DorreTia.Utility.ApplicationSettings;
 using DDM2._0_UX.UI;
 using DDM2._0_UX.UI.UIComponent;
 using DDM2._0_UX.UIComponent;
@@ -138,10 +139,8 @@ namespace DDM2._0_UX
                 ClassMessageBroker.OnMonitorChangeEvent += onMonitorChange;
                 ClassMessageBroker.Subscribe_RecvVcpData(VCPEngine_GetDataEvent);
                 ClassMessageBroker.UIEvent += UIEvent;
-#if ISSUE11
                 ApplicationSettings.OnImportStatusChangeEvent += OnApplicationSettingsImportStatusChange;
                 ApplicationSettings.OnExportFinishEvent += OnApplicationSettingsExportFinish;
-#endif
 
                 // Register BasicUI BasicRecieveEvent
                 DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
@@ -282,10 +281,8 @@ namespace DDM2._0_UX
             ClassMessageBroker.OnMonitorChangeEvent -= onMonitorChange;
             ClassMessageBroker.Unsubscribe_RecvVcpData(VCPEngine_GetDataEvent);
             ClassMessageBroker.UIEvent -= UIEvent;
-#if ISSUE11
             ApplicationSettings.OnImportStatusChangeEvent -= OnApplicationSettingsImportStatusChange;
             ApplicationSettings.OnExportFinishEvent -= OnApplicationSettingsExportFinish;
-#endif
 
             //UnRegister BasicUI RecieveEvent
             DDMHandler.GetInstance().RecieveEvent -= BasicRecieveEvent;
@@ -2424,13 +2421,11 @@ namespace DDM2._0_UX
             // past the scroll end.
             e.Handled = true;
         }
-#if ISSUE11
          private void OnApplicationSettingsImportStatusChange(ImportStatus status, MonitorInfo info, int arg1, int arg2, string msg)
         {
             ApplicationSettings hApplicationSettings = ClassApplicationSettings.GetInstance();
             hApplicationSettings?.OnApplicationSettingsImportStatusChange(status, info, arg1, arg2, msg);
         }
-#endif
         private void cbMonitor_KeyDown(object sender, KeyEventArgs e)
         {
             // Enter toggles the drop-down and keeps keyboard focus on the combo.
@@ -2452,13 +2447,11 @@ namespace DDM2._0_UX
         /// <summary>
         /// Forwards the export result to the shared settings instance.
         /// </summary>
-#if ISSUE11
         private void OnApplicationSettingsExportFinish(string errorMsg)
         {
             ApplicationSettings hApplicationSettings = ClassApplicationSettings.GetInstance();
             hApplicationSettings.OnApplicationSettingsExportFinish(errorMsg);
         }
-#endif
         private void CheckEACustomizedLayoutImage()
         {
             try

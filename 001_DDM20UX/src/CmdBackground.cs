@@ -744,7 +744,7 @@ namespace DDM2._0_UX
                             string strPostInformation = String.Join(" ", cmd.Params);
                             if (!string.IsNullOrEmpty(strPostInformation))
                             {
-                                ToastHandler th = new ToastHandler();
+                                ToastHandler th = ToastHandler.GetInstance();
                                 th.ShowToast("", strPostInformation);
                             }
                             CliCmdHandler.OutputStatus(cmd, string.IsNullOrEmpty(strPostInformation) ? CliStatusCode.ECG2_InvalidParameter : CliStatusCode.ECG2_Occur_No_Error);
@@ -1525,7 +1525,7 @@ namespace DDM2._0_UX
                         else if (cmd.IsCmdEquals("Rescan"))
                         {
                             // DDM.exe Rescan
-                            eRetCode = (DDMExtension.ApplicationStartUp.worker?.ForceRescan() ?? false) ? CliStatusCode.ECG2_Occur_No_Error : CliStatusCode.ECG2_InvalidServicetag;
+                            eRetCode = CliCmdHandler.Rescan();
                             CliCmdHandler.OutputStatus(cmd, eRetCode);
                         }
                         else if (cmd.IsCmdEquals("AutoBrightness"))
@@ -1909,7 +1909,7 @@ namespace DDM2._0_UX
                                 cliCmd.Cmd = "Rescan";
                                 // Every passthrough change is followed by a forced rescan, with
                                 // its own status line.
-                                eRetCode = (DDMExtension.ApplicationStartUp.worker?.ForceRescan() ?? false) ? CliStatusCode.ECG2_Occur_No_Error : CliStatusCode.ECG2_InvalidServicetag;
+                                eRetCode = CliCmdHandler.Rescan();
                                 CliCmdHandler.OutputStatus(cliCmd, eRetCode);
                             }
                         }
@@ -1934,6 +1934,7 @@ namespace DDM2._0_UX
                         {
                             // DDM.exe Telemetry <[ON][OFF]>
                             eRetCode = CliCmdHandler.Telemetry(cmd);
+                            CliCmdHandler.OutputStatus(cmd, eRetCode);
                         }
                         else if (cmd.IsCmdEquals("ScreenNotification"))
                         {
@@ -2041,6 +2042,10 @@ namespace DDM2._0_UX
                                             {
                                                 dmsUx.Export(info, cmd.GetNthParam(0));
                                             }
+                                            else
+                                            {
+                                                CliCmdHandler.OutputStatus(cmd, CliStatusCode.OtherFailure);
+                                            }
                                         }
                                     }));
                                 }
@@ -2093,6 +2098,8 @@ namespace DDM2._0_UX
                             //Setting                               [On] [Off]
 
                             // DDM.exe NetworkKVMFeature
+                            eRetCode = CliCmdHandler.NetworkKVMFeature(cmd);
+                            CliCmdHandler.OutputStatus(cmd, eRetCode);
                         }
                         else if (cmd.IsCmdEquals("NetworkKVM"))
                         {
@@ -2127,6 +2134,8 @@ namespace DDM2._0_UX
                             //Port_value                            Design by Interactive UI
 
                             // DDM.exe NetworkKVMIncomingPort
+                            eRetCode = CliCmdHandler.NetworkKVMIncomingPort(cmd);
+                            CliCmdHandler.OutputStatus(cmd, eRetCode);
                         }
                         else if (cmd.IsCmdEquals("NetworkKVMOutgoingPort"))
                         {
@@ -2134,12 +2143,16 @@ namespace DDM2._0_UX
                             //Port_value                            Design by Interactive UI
 
                             // DDM.exe NetworkKVMOutgoingPort
+                            eRetCode = CliCmdHandler.NetworkKVMOutgoingPort(cmd);
+                            CliCmdHandler.OutputStatus(cmd, eRetCode);
                         }
                         else if (cmd.IsCmdEquals("NetworkKVMContentTransferPort"))
                         {
                             //Paramter                              Description
                             //Port_value                            Design by Interactive UI
                             // DDM.exe NetworkKVMContentTransferPort
+                            eRetCode = CliCmdHandler.NetworkKVMContentTransferPort(cmd);
+                            CliCmdHandler.OutputStatus(cmd, eRetCode);
                         }
                         else if (cmd.IsCmdEquals("NetworkKVMAccessReset"))
                         {

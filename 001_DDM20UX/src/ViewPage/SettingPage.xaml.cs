@@ -24,6 +24,7 @@ using DDMExtension.DDMHandler;
 using DDMExtension.Utility;
 using DorreTia.Data;
 using DorreTia.Data.TelemEventData;
+using ApplicationSettings = DorreTia.Data.TelemEventData.ApplicationSettings;
 using static DorreTia.Utility.LanguageLibrary;
 
 

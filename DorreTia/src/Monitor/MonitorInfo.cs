@@ -52,6 +52,13 @@ namespace DorreTia.Monitor
         public List<int> VCPEE => CapsDataMap.TryGetValue("EE", out List<string> values) && values != null
             ? values.Select(v => Convert.ToInt32(v, 16)).ToList() : null;
 
+        /// <summary>
+        /// The names of the colour presets the monitor offers: the values its capabilities list
+        /// for its preset (E2), named as ColorPresetModeStruct.VCPE2 names them.
+        /// </summary>
+        public object[] ColorArray => CapsDataMap.TryGetValue("E2", out List<string> values) && values != null
+            ? values.Select(v => ColorPresetModeStruct.VCPE2.GetValueOrDefault(Convert.ToInt32(v, 16))).Where(n => n != null).ToArray<object>() : new object[0];
+
         /// <summary>The monitor has speakers the program's audio settings reach (its capabilities list the speaker volume, 62).</summary>
         public bool IsMonitorSupportAudioProfiles => CapsDataMap.ContainsKey("62");
 

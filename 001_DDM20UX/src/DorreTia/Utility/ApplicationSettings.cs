@@ -1,15 +1,12 @@
 namespace DDM2._0_UX.DorreTia.Utility
 {
-    using Cursors;
     using global::DorreTia;
     using global::DorreTia.Communication;
-    using DDM2._0_UX.UI.Const;
     using DDM2._0_UX.UI.UIComponent;
     using global::DorreTia.Monitor;
     using DDMExtension.Utility;
     using global::DorreTia.Utility;
     using DDMextension.Utility.Cli;
-    using DDMextension.Utility.Controller;
     using global::DorreTia.Utility.Securiry;
     using static global::DorreTia.Utility.DisplayConfigStructure;
     using Microsoft.Toolkit.Uwp.Notifications;
@@ -17,9 +14,7 @@ namespace DDM2._0_UX.DorreTia.Utility
     using ModernWpf;
     using ModernWpf.Controls;
     using ModernWpf.SampleApp.ControlPages;
-    using ModernWpf.SampleApp.CustomControl;
     using Newtonsoft.Json;
-    using Platinum_DirectApi;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -2349,7 +2344,7 @@ namespace DDM2._0_UX.DorreTia.Utility
             }
             else
             {
-                Logger.LogLine(LogLevel.ERROR, string.Format("{0} {1} ToastNotificationManagerCompat.WasCurrentProcessToastActivated() return false", this.GetType().Name, MethodBase.GetCurrentMethod().Name));
+                Logger.LogLine(LogLevel.ERROR, string.Format("{0} {1} ToastNotificationManagerCompat.WasCurrentProcessToastActivated() return true", this.GetType().Name, MethodBase.GetCurrentMethod().Name));
             }
         }
         /// <summary>

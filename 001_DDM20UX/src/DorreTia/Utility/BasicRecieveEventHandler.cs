@@ -50,12 +50,10 @@ namespace DDM2._0_UX.DorreTia.Utility
                             new Action(() => {
                                 // Order: refresh settings, loop all monitors, then sync; a null
                                 // singleton skips only its own step.
-#if ISSUE11
                                 ApplicationSettings appSettings = ClassApplicationSettings.GetInstance();
                                 appSettings?.NewMonitorConnected();
                                 MMS.DDMMMS mms = MMS.ClassDDMMMS.GetInstance();
                                 mms?.TriggerLoopAllMonitors();
-#endif
                                 MISCLibrary.SyncFirstPrimaryMonitorForSync2AllALSMonitors();
                                 
                             }));

@@ -351,7 +351,6 @@ namespace DDM2._0_UX.DorreTia.Utility
                                 {
                                     LocalizationString = " - " + MISCEX.getLocalizationStr("Busy");
                                 }
-#if ISSUE11
                                 else if (handler.monitorInfos[i].bLimitedSW == LimitedSWType.FULL)
                                 {
                                     // Without HDR support or with HDR off, the name comes from the
@@ -371,7 +370,6 @@ namespace DDM2._0_UX.DorreTia.Utility
                                         LocalizationString = " - " + SpecialCaseString;
                                     }
                                 }
-#endif
                                 string prefix = MonitorCategoryTable.Getprefix(handler.monitorInfos[i].name);
                                 result = result + (i + 1).ToString() + ". " + prefix + LocalizationString + "\n";
                             }

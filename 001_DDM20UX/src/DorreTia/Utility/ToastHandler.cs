@@ -7,9 +7,7 @@ using DorreTia;
 
 using DorreTia.UISetting;
 using DDM2._0_UX.DorreTia.Utility;
-#if ISSUE11
 using DDM2._0_UX.DorreTia.Utility.MMS;
-#endif
 
 using DorreTia.Communication;
 using DorreTia.Utility;
@@ -435,16 +433,16 @@ namespace DDM2._0_UX.DorreTia.Utility
                     case ToastMsg.ToastMsg_RESTART:
                         ClassMessage.sendMessage2WPF(TargetJob.JOB_SET_APP, (int)arg, 0, keyString);
                         break;
-#if ISSUE11
                     case ToastMsg.LaunchNetworkSecuryCommPage:
                     case ToastMsg.NotificationCenterResponse:
-                        // If no ClassDDMMMS instance exists, the click is silently dropped.
+                    case ToastMsg.TOAST_MMS_IMPORT_YES:
+                    case ToastMsg.TOAST_MMS_IMPORT_NO:
+                        // The OSD clone import's Yes/No buttons (DDMMMS.TriggerLoopAllMonitors).
                         ClassDDMMMS.GetInstance()?.OnNotificationButtonClick(arg, keyString);
                         break;
                     case ToastMsg.UPDATE_REBOOT:
                         Ota.CLIFWUpdateClickNow();
                         break;
-#endif
                 }
             }
             catch (Exception e)

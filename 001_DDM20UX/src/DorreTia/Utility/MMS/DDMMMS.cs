@@ -647,7 +647,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                                                             toastMsg = ToastMsg.TOAST_MMS_IMPORT_NO,
                                                             keyString = serviceTag
                                                         };
-                                                        toaster.ShowToast(toastMsgKeyString, title: "", message: message, toastYes, toastNo);
+                                                        toaster.ShowToast(toastMsgKeyString, title: "", msg: message, toastYes, toastNo);
                                                     }
                                                 }
                                                 else
@@ -659,7 +659,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                                             }
                                             else
                                             {
-                                                Logger.LogLine(LogLevel.DEBUG, string.Format($"{GetType().Name} {MethodBase.GetCurrentMethod().Name} Monitor is not in the import queue. ({info.name} {serviceTag})"));
+                                                Logger.LogLine(LogLevel.DEBUG, string.Format($"{GetType().Name} {MethodBase.GetCurrentMethod().Name} Monitor is already in the import queue. ({info.name} {serviceTag})"));
                                             }
                                         }
                                         else
@@ -711,7 +711,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                         }
                         else
                         {
-                            Logger.LogLine(LogLevel.DEBUG, string.Format($"{GetType().Name} {MethodBase.GetCurrentMethod().Name} Monitor is not in the import queue. ({infoYes.name} {currentServiceTag})"));
+                            Logger.LogLine(LogLevel.DEBUG, string.Format($"{GetType().Name} {MethodBase.GetCurrentMethod().Name} Monitor is already in the import queue. ({infoYes.name} {currentServiceTag})"));
                         }
                     }
                     else

@@ -104,7 +104,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
 
             if (result == DialogResult.OK)
             {
-                MISCEX.TelemetrySend(EventTag.Application_Settings, new TelemEventData.ApplicationSettings { MMS = "Export" });
+                MISCEX.TelemetrySend(EventTag.Application_Settings, new global::DorreTia.Data.TelemEventData.ApplicationSettings { MMS = "Export" });
 
                 // The work runs off the calling thread because the DDC/CI read and file write can
                 // block; all results come back through notifications.
@@ -376,13 +376,13 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
             DialogResult result = DialogResult.OK;
             if (filePath == null)
             {
-                // Import uses the same file-picking helper and filter as export; a cancel ends
-                // here.
-                result = MISC.CreateFileToExport(ref filePath, MMSConfig.BIN_FILE_FILTER);
+                // The user picks the file to import (an open dialog with the .bin filter); a
+                // cancel ends here.
+                result = OpenFileToImport(ref filePath);
             }
             if (result == DialogResult.OK)
             {
-                MISCEX.TelemetrySend(EventTag.Application_Settings, new TelemEventData.ApplicationSettings { MMS = "Import" });
+                MISCEX.TelemetrySend(EventTag.Application_Settings, new global::DorreTia.Data.TelemEventData.ApplicationSettings { MMS = "Import" });
 
                 Thread thread = new Thread(() =>
                 {
