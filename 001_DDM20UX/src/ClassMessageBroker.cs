@@ -33,7 +33,6 @@ namespace DDM2._0_UX
 
         public static event OnUIChangeHandler OnUIChangeEvent;
 
-#if ISSUE12
         public delegate void OnAppListUpdateHandler(Dictionary<string, ColorPreset> SelectedAppList);
 
         public static event OnAppListUpdateHandler OnAppListUpdate;
@@ -41,7 +40,6 @@ namespace DDM2._0_UX
         public delegate void OnDropAppUpdateHandler(string key, Dictionary<string, ColorPreset> SelectedAppList, Dictionary<string, InstalledAppInfo> AppInstallsDic);
 
         public static event OnDropAppUpdateHandler OnDropAppUpdate;
-#endif
 
         public delegate void NightLightChangeHandler(bool isSchedualOn, TimeSpan st, TimeSpan ed);
 
@@ -57,10 +55,8 @@ namespace DDM2._0_UX
         public delegate void OnEAProfileListUpdateHandler();
         public static event OnEAProfileListUpdateHandler OnEAProfileListUpdateEvent;
 
-#if ISSUE12
         public delegate void OnEAMAppListUpdateHandler(string fileName, string filePath, int index, UpdateAppListStatus status, EasyArrangeAppInfo appInfo);
         public static event OnEAMAppListUpdateHandler OnEAMAppListUpdate;
-#endif
 
         public delegate void OnEAExpenderUpdateHandler();
         public static event OnEAExpenderUpdateHandler OnEAExpenderUpdate;
@@ -405,7 +401,6 @@ namespace DDM2._0_UX
             }
         }
 
-#if ISSUE12
         /// <summary>
         /// Sends the dropped app to the tray process and waits for its reply. If the reply carries
         /// "UpdateAppList", the stored preset map is replaced first and listeners are then given
@@ -455,7 +450,6 @@ namespace DDM2._0_UX
             OnAppListUpdate(SelectedApp);
         }
 
-#endif
         /// <summary>
         /// The event fires only when the reply contains "NightLightState". The "stTime" and
         /// "edTime" entries are then read as TimeSpan values.
@@ -476,7 +470,6 @@ namespace DDM2._0_UX
             }
         }
 
-#if ISSUE12
         /// <summary>
         /// The monitor key and the exe name are added only when they are non-empty. "AppData" is
         /// always added, even when it is null.
@@ -492,7 +485,6 @@ namespace DDM2._0_UX
         }
 
 
-#endif
         /// <summary>
         /// These four methods attach or detach handlers directly on the ClassUwpVcpEngine events,
         /// so results from queued reads reach subscribers through those events.
@@ -604,13 +596,11 @@ namespace DDM2._0_UX
             OnEAProfileListUpdateEvent?.Invoke();
         }
 
-#if ISSUE12
         public static void Publish_EAMAppListUpdate(string fileName, string filePath, int index, UpdateAppListStatus status, EasyArrangeAppInfo appInfo)
         {
             OnEAMAppListUpdate(fileName, filePath, index, status, appInfo);
         }
 
-#endif
         /// <summary>
         /// The same message is delivered to DDMHandler in this process and then sent to the tray
         /// process. Here Job is added as the enum value rather than as a byte.

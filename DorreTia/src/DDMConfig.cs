@@ -14,6 +14,12 @@ namespace DorreTia
 
         /// <summary>The place among Windows' displays of the display the owner of the dialog closed last is on.</summary>
         public static int ownerAtMonitorIndex;
+
+        /// <summary>
+        /// A video swap this soon after the last one is dropped (the monitor is still swapping).
+        /// No line of the first commit gives the time: one second is written for this build.
+        /// </summary>
+        public static readonly TimeSpan VideoSwapInvokeDelay = TimeSpan.FromSeconds(1);
     }
 }
 

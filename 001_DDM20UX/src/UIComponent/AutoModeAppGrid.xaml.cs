@@ -27,7 +27,7 @@ namespace DDM2._0_UX.UIComponent
         /// an HDR preset or a CustomHDR name. Each item carries its preset code in Tag and its
         /// translated name in Content.
         /// </summary>
-        internal void setInput(String ModelName, String IconPth, String AppName, String AppExeName, Object[] ColorArray, Boolean HDROn, DorreTia.Utility.AppInfo Appdata, List<int> lsSHDR, Boolean hideDelBtn = false)
+        internal void setInput(String ModelName, String IconPth, String AppName, String AppExeName, Object[] ColorArray, Boolean HDROn, global::DorreTia.Utility.AppInfo Appdata, List<int> lsSHDR, Boolean hideDelBtn = false)
         {
 
            
@@ -52,10 +52,10 @@ namespace DDM2._0_UX.UIComponent
                     String ColorStr = ColorArray[i].ToString();
                     Boolean bSkip = false;
 
-                    foreach (int iCode in DorreTia.Utility.ColorPresetModeStruct.HDRPresets)
+                    foreach (int iCode in global::DorreTia.Utility.ColorPresetModeStruct.HDRPresets)
                     {
                         
-                        if (DorreTia.Utility.ColorPresetModeStruct.VCPE2[iCode] == ColorStr)
+                        if (global::DorreTia.Utility.ColorPresetModeStruct.VCPE2[iCode] == ColorStr)
                         {
                             bSkip = true;
                             break;
@@ -66,17 +66,17 @@ namespace DDM2._0_UX.UIComponent
                     {
                         ComboBoxItem cbItem = new ComboBoxItem();
 
-                        String ResourceString = DorreTia.Utility.LanguageLibrary.FindResourceString(ColorStr);
+                        String ResourceString = global::DorreTia.Utility.LanguageLibrary.FindResourceString(ColorStr);
                         cbItem.Content = ResourceString;
-                        Int32 colorCode = DorreTia.Utility.ColorPresetModeStruct.FindColorE2Code(ColorStr);
+                        Int32 colorCode = global::DorreTia.Utility.ColorPresetModeStruct.FindColorE2Code(ColorStr);
                         cbItem.Tag = colorCode;
                         cbColorMode.Items.Add(cbItem);
                     }
                 }
 
               
-                if (DorreTia.Utility.ColorPresetModeStruct.VCPE2.ContainsKey(Appdata.Color))
-                    ItemString = DorreTia.Utility.ColorPresetModeStruct.VCPE2[Appdata.Color];
+                if (global::DorreTia.Utility.ColorPresetModeStruct.VCPE2.ContainsKey(Appdata.Color))
+                    ItemString = global::DorreTia.Utility.ColorPresetModeStruct.VCPE2[Appdata.Color];
             }
             else
             {
@@ -84,18 +84,18 @@ namespace DDM2._0_UX.UIComponent
                 {
                     foreach (Int32 iCode in lsSHDR)
                     {
-                        if (DorreTia.Utility.ColorPresetModeStruct.VCPF4.ContainsKey(iCode))
+                        if (global::DorreTia.Utility.ColorPresetModeStruct.VCPF4.ContainsKey(iCode))
                         {
-                            String SModeName = DorreTia.Utility.ColorPresetModeStruct.VCPF4[iCode];
-                            String ResourceStr = DorreTia.Utility.LanguageLibrary.FindResourceString(SModeName);
+                            String SModeName = global::DorreTia.Utility.ColorPresetModeStruct.VCPF4[iCode];
+                            String ResourceStr = global::DorreTia.Utility.LanguageLibrary.FindResourceString(SModeName);
                             ComboBoxItem cbItem = new ComboBoxItem();
                             cbItem.Tag = iCode;
                             cbItem.Content = ResourceStr;
                             cbColorMode.Items.Add(cbItem);
                         }
                     }
-                    if (DorreTia.Utility.ColorPresetModeStruct.VCPF4.ContainsKey(Appdata.HDRColor))
-                        ItemString = DorreTia.Utility.ColorPresetModeStruct.VCPF4[Appdata.HDRColor];
+                    if (global::DorreTia.Utility.ColorPresetModeStruct.VCPF4.ContainsKey(Appdata.HDRColor))
+                        ItemString = global::DorreTia.Utility.ColorPresetModeStruct.VCPF4[Appdata.HDRColor];
                 }
                 else
                 {
@@ -104,10 +104,10 @@ namespace DDM2._0_UX.UIComponent
                         String ColorStr = ColorArray[i].ToString();
                         Boolean bSkip = false;
 
-                        foreach (int iCode in DorreTia.Utility.ColorPresetModeStruct.HDRPresets)
+                        foreach (int iCode in global::DorreTia.Utility.ColorPresetModeStruct.HDRPresets)
                         {
 
-                            if (DorreTia.Utility.ColorPresetModeStruct.VCPE2[iCode] == ColorStr)
+                            if (global::DorreTia.Utility.ColorPresetModeStruct.VCPE2[iCode] == ColorStr)
                             {
                                 bSkip = true;
                                 break;
@@ -118,10 +118,10 @@ namespace DDM2._0_UX.UIComponent
                         {
                             // CustomHDR names go through CheckSpecialCase for ModelName before
                             // they are compared with the ColorArray entries.
-                            foreach (int iCode in DorreTia.Utility.ColorPresetModeStruct.CustomHDR)
+                            foreach (int iCode in global::DorreTia.Utility.ColorPresetModeStruct.CustomHDR)
                             {
-                                String ModeName = DorreTia.Utility.ColorPresetModeStruct.VCPE2[iCode];
-                                DorreTia.Utility.ColorPresetModeStruct.CheckSpecialCase(ModelName, ref ModeName, null);
+                                String ModeName = global::DorreTia.Utility.ColorPresetModeStruct.VCPE2[iCode];
+                                global::DorreTia.Utility.ColorPresetModeStruct.CheckSpecialCase(ModelName, ref ModeName, null);
                                 if(ModeName==ColorStr)
                                 {
                                     bSkip = true;
@@ -136,9 +136,9 @@ namespace DDM2._0_UX.UIComponent
                         {
                             ComboBoxItem cbItem = new ComboBoxItem();
 
-                            String ResourceString = DorreTia.Utility.LanguageLibrary.FindResourceString(ColorStr);
+                            String ResourceString = global::DorreTia.Utility.LanguageLibrary.FindResourceString(ColorStr);
                             cbItem.Content = ResourceString;
-                            Int32 colorCode = DorreTia.Utility.ColorPresetModeStruct.FindColorE2Code(ColorStr);
+                            Int32 colorCode = global::DorreTia.Utility.ColorPresetModeStruct.FindColorE2Code(ColorStr);
                             cbItem.Tag = colorCode;
                             cbColorMode.Items.Add(cbItem);
                         }
@@ -146,8 +146,8 @@ namespace DDM2._0_UX.UIComponent
                    
                     
                     
-                    if (DorreTia.Utility.ColorPresetModeStruct.VCPE2.ContainsKey(Appdata.HDRColor))
-                        ItemString = DorreTia.Utility.ColorPresetModeStruct.VCPE2[Appdata.HDRColor];
+                    if (global::DorreTia.Utility.ColorPresetModeStruct.VCPE2.ContainsKey(Appdata.HDRColor))
+                        ItemString = global::DorreTia.Utility.ColorPresetModeStruct.VCPE2[Appdata.HDRColor];
                 }
             }
             
@@ -164,13 +164,13 @@ namespace DDM2._0_UX.UIComponent
                 // used here, so these lookups always find their key.
                 if (HDROn==false)
                 {
-                    String ModeName = DorreTia.Utility.ColorPresetModeStruct.VCPE2[Appdata.Color];
+                    String ModeName = global::DorreTia.Utility.ColorPresetModeStruct.VCPE2[Appdata.Color];
                     // The saved name is passed through CheckSpecialCase for ModelName and then
                     // translated, because items are matched by their displayed text, not by code.
-                    DorreTia.Utility.ColorPresetModeStruct.CheckSpecialCase(ModelName, ref ModeName, ColorArray);
+                    global::DorreTia.Utility.ColorPresetModeStruct.CheckSpecialCase(ModelName, ref ModeName, ColorArray);
 
 
-                    ItemString = DorreTia.Utility.LanguageLibrary.FindResourceString(ModeName);
+                    ItemString = global::DorreTia.Utility.LanguageLibrary.FindResourceString(ModeName);
                 }
 
                 else
@@ -178,14 +178,14 @@ namespace DDM2._0_UX.UIComponent
                     if(lsSHDR.Count>0)
                     {
                         
-                        String SModeName = DorreTia.Utility.ColorPresetModeStruct.VCPF4[Appdata.HDRColor];
-                        ItemString = DorreTia.Utility.LanguageLibrary.FindResourceString(SModeName);
+                        String SModeName = global::DorreTia.Utility.ColorPresetModeStruct.VCPF4[Appdata.HDRColor];
+                        ItemString = global::DorreTia.Utility.LanguageLibrary.FindResourceString(SModeName);
                     }
                     else
                     {
-                        String ModeName = DorreTia.Utility.ColorPresetModeStruct.VCPE2[Appdata.HDRColor];
-                        DorreTia.Utility.ColorPresetModeStruct.CheckSpecialCase(ModelName, ref ModeName, ColorArray);
-                        ItemString = DorreTia.Utility.LanguageLibrary.FindResourceString(ModeName);
+                        String ModeName = global::DorreTia.Utility.ColorPresetModeStruct.VCPE2[Appdata.HDRColor];
+                        global::DorreTia.Utility.ColorPresetModeStruct.CheckSpecialCase(ModelName, ref ModeName, ColorArray);
+                        ItemString = global::DorreTia.Utility.LanguageLibrary.FindResourceString(ModeName);
                     }
                 }
                 
@@ -221,7 +221,7 @@ namespace DDM2._0_UX.UIComponent
                 {
                     
                     string LocalAppName = "Standard";
-                    DorreTia.Utility.ColorPresetModeStruct.CheckSpecialCase(ModelName, ref LocalAppName,null);
+                    global::DorreTia.Utility.ColorPresetModeStruct.CheckSpecialCase(ModelName, ref LocalAppName,null);
                     for (int i = 0; i < cbColorMode.Items.Count; i++)
                     {
                         if (((ComboBoxItem)cbColorMode.Items[i]).Content.ToString() == ItemString)
@@ -328,15 +328,15 @@ namespace DDM2._0_UX.UIComponent
         /// args.Value must be a dictionary with a "Job" entry. Any other shape, or a missing key,
         /// throws and the empty catch drops the event.
         /// </summary>
-        private void BasicRecieveEvent(DorreTia.Communication.CommunityDataStruct args)
+        private void BasicRecieveEvent(global::DorreTia.Communication.CommunityDataStruct args)
         {
             try
             {
                
-                DorreTia.Communication.TargetJob type = (DorreTia.Communication.TargetJob)((Dictionary<string, dynamic>)args.Value)["Job"];
+                global::DorreTia.Communication.TargetJob type = (global::DorreTia.Communication.TargetJob)((Dictionary<string, dynamic>)args.Value)["Job"];
                 switch (type)
                 {
-                    case DorreTia.Communication.TargetJob.CloseOpenedComboBoxDropDown:
+                    case global::DorreTia.Communication.TargetJob.CloseOpenedComboBoxDropDown:
                         {
 
                             if (Convert.ToBoolean(((Dictionary<string, dynamic>)args.Value)["CloseOpenedComboBoxDropDown"]))

@@ -48,9 +48,7 @@ namespace DDM2._0_UX.UIComponent
 
             // These are static events, so a "Close" raised by any of these pages reaches every
             // window built so far, not only the one hosting that page.
-#if ISSUE12
             ApplicationList.onDelegate += new DDM2._0_UX.ViewPage.ApplicationList.onDelegateHandler(onChhildTask);
-#endif
             HelpPage.onDelegate += new DDM2._0_UX.ViewPage.HelpPage.onDelegateHandler(onChhildTask);
             SettingPage.onDelegate += new DDM2._0_UX.ViewPage.SettingPage.onDelegateHandler(onChhildTask);
             AnalyticsPage.onDelegate += new DDM2._0_UX.ViewPage.AnalyticsPage.onDelegateHandler(onChhildTask);

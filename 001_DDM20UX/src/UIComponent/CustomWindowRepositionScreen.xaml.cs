@@ -47,9 +47,7 @@ namespace DDM2._0_UX.UIComponent
 
             // The page events are static and are also subscribed by CustomWindow, so a single
             // "Close" shuts every open window of both types.
-#if ISSUE12
             ApplicationList.onDelegate += new DDM2._0_UX.ViewPage.ApplicationList.onDelegateHandler(onChhildTask);
-#endif
             HelpPage.onDelegate += new DDM2._0_UX.ViewPage.HelpPage.onDelegateHandler(onChhildTask);
             SettingPage.onDelegate += new DDM2._0_UX.ViewPage.SettingPage.onDelegateHandler(onChhildTask);
             AnalyticsPage.onDelegate += new DDM2._0_UX.ViewPage.AnalyticsPage.onDelegateHandler(onChhildTask);

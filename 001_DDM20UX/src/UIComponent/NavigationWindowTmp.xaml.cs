@@ -20,9 +20,7 @@ namespace DDM2._0_UX.UIComponent
             InitializeComponent();
             // The handler is on a static event, so any child page raising "Close" closes this
             // window.
-#if ISSUE12
             ViewPage.ApplicationList.onDelegate += onChhildTask;
-#endif
         }
 
         public void onChhildTask(String sTask)

@@ -1,12 +1,10 @@
 using DDM2._0_UX.DorreTia.Utility;
 using DDMExtension;
 using DDMExtension.DDMHandler;
-using DDMExtension.Profiles;
 using DorreTia;
 using DorreTia.UISetting;
 using DorreTia.Utility;
 using Microsoft.Win32;
-using Platinum_DirectApi;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -2,7 +2,6 @@ using DorreTia;
 using DorreTia.Communication;
 using DorreTia.Monitor;
 using DorreTia.Utility;
-using DDM2._0_UX.DorreTia.Communication;
 using DDMExtension.DDMHandler;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,8 @@
 using DorreTia;
+using static DorreTia.NativeStructures;
 using DorreTia.Communication;
 using DorreTia.Monitor;
 using DorreTia.Utility;
-using DDM2._0_UX.DorreTia.Communication;
 using DDMExtension.DDMHandler;
 using System;
 using System.Threading.Tasks;

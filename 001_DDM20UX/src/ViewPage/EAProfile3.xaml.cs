@@ -1,13 +1,9 @@
 using DorreTia;
 using DorreTia.Utility;
-using DDM2._0_UX.ViewPage.UIComponent;
 using DDMExtension.Utility;
-using static DDMExtension.Utility.UserExModule;
 using DorreTia.UISetting;
-using DDM2._0_UX.LanguageHelper.Properties;
 using ModernWpf;
 using ModernWpf.Controls;
-using DorreTia.FolderIconExtension;
 using System.Windows;
 using System;
 using System.Collections.Generic;
@@ -17,22 +13,14 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Navigation;
-using DorreTia.Themes;
 using static System.Net.Mime.MediaTypeNames;
 using DDM2._0_UX.UI.UIComponent;
-using DDM2._0_UX.UI.Language;
 using DDMExtension.DDMHandler;
 using static DDMExtension.Utility.MISCEX;
-using static DDMExtension.Utility.FORTIFYEX;
-using DDM2._0_UX.Update;
-using Language;
 
 using DorreTia.Monitor;
-using static DorreTia.Monitor.ClassMonitorController;
 using NumericUpDownTextBox = DDM2._0_UX.UI.UIComponent.NumericUpDownTextBox;
-using static DorreTia.Utility.conversionEA;
 using LaunchOption = DorreTia.Utility.LaunchOption;
-using Language.LanguageHelper.DynamicLanguage;
 using Newtonsoft.Json;
 
 namespace DDM2._0_UX.ViewPage

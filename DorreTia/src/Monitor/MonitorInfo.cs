@@ -6,7 +6,7 @@ namespace DorreTia.Monitor
     /// One monitor the engine found: its identity (from Windows and the EDID), its capabilities
     /// (from the capability string read over DDC/CI) and the VCP values last read or written.
     /// </summary>
-    public class MonitorInfo
+    public partial class MonitorInfo
     {
         /// <summary>Model name, e.g. "U2723QE".</summary>
         public string name { get; set; } = "";

@@ -8,7 +8,7 @@ namespace DorreTia.Utility
     /// Easy Arrange's settings: the gap in pixels kept inside each zone's border, span mode, and
     /// the Windows virtual desktop the program's windows are on.
     /// </summary>
-    public static class ClassEASetting
+    public static partial class ClassEASetting
     {
         public static int mX_gap = 0;
         public static int mY_gap = 0;

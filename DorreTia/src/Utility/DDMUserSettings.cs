@@ -241,6 +241,7 @@ namespace DorreTia.Utility
     {
         public int ID { get; set; }
         public List<EARect> Rects { get; set; } = new List<EARect>();
+        public string Name { get; set; } = "";
         /// <summary>Zones overlap; such a layout gets no preview image.</summary>
         public bool Overlap { get; set; }
     }

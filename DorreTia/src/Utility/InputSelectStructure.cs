@@ -103,6 +103,9 @@ namespace DorreTia.Utility
             .Where(mode => mode != PxPModeNames.PIP_SIZE_TOGGLE && mode != PxPModeNames.PIP_POSITION_TOGGLE)
             .ToDictionary(mode => (int)mode, mode => new PIPPBPStructure { mode = (int)mode, windowCount = WindowCount(mode) });
 
+        /// <summary>The inputs' default names by their input select values.</summary>
+        public static readonly Dictionary<int, string> InputSelectNameDefault = Enum.GetValues<InputSelectName>().ToDictionary(input => (int)input, input => input.ToString());
+
         private static readonly Dictionary<string, Dictionary<int, string>> inputNamesDefault = new Dictionary<string, Dictionary<int, string>>();
 
         /// <summary>
@@ -167,5 +170,27 @@ namespace DorreTia.Utility
     {
         public int windowCount { get; set; }
         public int mode { get; set; }
+        /// <summary>The PIP window's corner. No line of the first commit reads it off the monitor, so it is the default one.</summary>
+        public PIPPosition PIPPosition { get; set; }
+    }
+
+    /// <summary>
+    /// The corner of the PIP window; the video swap tiles spell each corner three ways. No line of
+    /// the first commit gives the values: bottom right, the default, is 0.
+    /// </summary>
+    public enum PIPPosition
+    {
+        DOWN_RIGHT = 0,
+        DownRight = DOWN_RIGHT,
+        PositionBottomRight = DOWN_RIGHT,
+        DOWN_LEFT = 1,
+        DownLeft = DOWN_LEFT,
+        PositionBottomLeft = DOWN_LEFT,
+        UP_LEFT = 2,
+        UpLeft = UP_LEFT,
+        PositionTopLeft = UP_LEFT,
+        UP_RIGHT = 3,
+        UpRight = UP_RIGHT,
+        PositionTopRight = UP_RIGHT,
     }
 }

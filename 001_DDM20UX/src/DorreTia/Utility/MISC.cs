@@ -1213,10 +1213,10 @@ namespace DDM2._0_UX.DorreTia.Utility
                 case "ColorManagementPage":
                     dialog.PageContent = new ColorManagementPage();
                     break;
+#endif
                 case "DisplayAdvancedPage":
                     dialog.PageContent = new DisplayAdvancedPage();
                     break;
-#endif
             }
 
             // The dialog copies the owner's size and position, so it covers the owner exactly.

@@ -4,11 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using DorreTia;
 using DorreTia.Communication;
-using DorreTia.Ddc.Property;
-using DorreTia.Ddc.Property.Action;
-using DorreTia.DDCRoot;
-using DorreTia.Main;
-using DorreTia.MessageTools;
 using DorreTia.Utility;
 
 namespace DDM2._0_UX.UI.UIComponent

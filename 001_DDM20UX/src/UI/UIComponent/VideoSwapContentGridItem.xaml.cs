@@ -156,7 +156,7 @@ namespace DDM2._0_UX.UI.UIComponent
         private void initUIComponent()
         {
             MessageObject mo0 = new MessageObject();
-            mo0.job = DorreTia.Communication.TargetJob.VSCGRID_VIEW_PARAMS;
+            mo0.job = global::DorreTia.Communication.TargetJob.VSCGRID_VIEW_PARAMS;
             vp = (VideoSwapContentViewParams)onDelegate.Invoke(mo0);
 
             initLayoutParams();
@@ -170,11 +170,11 @@ namespace DDM2._0_UX.UI.UIComponent
                 if (monitorInfo == null) return;
 
                 // get display Input Name
-                var inputSelectSetting = UISetting.ClassInputSelect.GetInstance()?.GetInputSelectSetting(monitorInfo);
+                var inputSelectSetting = global::DorreTia.UISetting.ClassInputSelect.GetInstance()?.GetInputSelectSetting(monitorInfo);
                 if (inputSelectSetting == null) return;
 
                 // get inputSourceName
-                if (InputSelectStructure.GetInputSourceNameDefault(null).ContainsKey(inputId))
+                if (InputSelectStructure.GetInputSourceNameDefault(monitorInfo).ContainsKey(inputId))
                 {
                     tbInputName.Text = inputSelectSetting.getDisplayInputName(inputId);
                 }

@@ -3,7 +3,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DorreTia.Communication;
-using static DDM2._0_UX.UI.MainWindow;
 using DDM2._0_UX.UIComponent;
 using DorreTia;
 using DorreTia.Utility;
@@ -56,10 +55,10 @@ namespace DDM2._0_UX.UI.UIComponent
         {
             switch(ps.PIPPosition)
             {
-                case DorreTia.Utility.PIPPosition.UP_LEFT: imgRightUp.Visibility = Visibility.Visible; break;
-                case DorreTia.Utility.PIPPosition.UP_RIGHT: imgRightDown.Visibility = Visibility.Visible; break;
-                case DorreTia.Utility.PIPPosition.DOWN_LEFT: imgLeftDown.Visibility = Visibility.Visible; break;
-                case DorreTia.Utility.PIPPosition.DOWN_RIGHT: imgLeftUp.Visibility = Visibility.Visible; break;
+                case global::DorreTia.Utility.PIPPosition.UP_LEFT: imgRightUp.Visibility = Visibility.Visible; break;
+                case global::DorreTia.Utility.PIPPosition.UP_RIGHT: imgRightDown.Visibility = Visibility.Visible; break;
+                case global::DorreTia.Utility.PIPPosition.DOWN_LEFT: imgLeftDown.Visibility = Visibility.Visible; break;
+                case global::DorreTia.Utility.PIPPosition.DOWN_RIGHT: imgLeftUp.Visibility = Visibility.Visible; break;
             }
             this.borderGroup.Visibility = Visibility.Hidden;
             this.borderGroupFocus.Visibility = Visibility.Visible;

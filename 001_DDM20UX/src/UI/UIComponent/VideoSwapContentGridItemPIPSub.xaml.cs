@@ -1,6 +1,5 @@
 using DorreTia;
 using DorreTia.Communication;
-using DorreTia.DII;
 using DorreTia.Monitor;
 using DorreTia.Utility;
 using ModernWpf.Controls;
