@@ -1543,6 +1543,14 @@ namespace DDM2._0_UX
                                         }
                                         
                                     }
+                                    else if ((HotkeyFunTable)((Dictionary<string, object>)args.Value)["OpenTarget"] == HotkeyFunTable.MonitorInfo
+                                       && NotifyIconHandler.status == MainBackgroundStatus.Ready)
+                                    {
+                                        // The monitor info page (DisplayInfoPage), which closes itself on Esc or a click.
+                                        PopupStyleWindow infoWindow = new PopupStyleWindow { Content = new DisplayInfoPage(), SizeToContent = SizeToContent.WidthAndHeight, WindowStartupLocation = WindowStartupLocation.CenterScreen, Topmost = true };
+                                        infoWindow.SetResourceReference(BackgroundProperty, "SystemBackgroundColor");
+                                        infoWindow.Show();
+                                    }
                                     else if (FormHandler.GetInstance().NavigationWindowShow)
                                     {
                                         FormHandler.GetInstance().FullUIForm.DDMTopScreen();

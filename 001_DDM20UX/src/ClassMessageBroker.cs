@@ -447,7 +447,7 @@ namespace DDM2._0_UX
             }
             #endregion
 
-            OnAppListUpdate(SelectedApp);
+            OnAppListUpdate?.Invoke(SelectedApp);
         }
 
         /// <summary>

@@ -65,6 +65,7 @@ namespace DDM2._0_UX
             DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
             ClassMessageBroker.UIEvent += UIEvent;
             ClassMessageBroker.OnMonitorChangeEvent += onMonitorChange;
+            ClassMessageBroker.OnEAProfileUpdate += SaveEAProfile;
         }
 
         /// <summary>
@@ -192,7 +193,9 @@ namespace DDM2._0_UX
         /// <summary>
         /// Hosts the page of FormHandler.curPageType: the class of that name and "Page", made with
         /// its simplest constructor (a Grid parameter gets the page's frame, an int or an enum the
-        /// tab curSubPage). The frame stays empty while no such class is in the program.
+        /// tab curSubPage). The frame stays empty while no such class is in the program. The first
+        /// commit holds, of the colour page, its app list (auto mode), and of Easy Arrange's, the
+        /// pages that make a profile ("AddProfile", sub page 1): these open over the main menu.
         /// </summary>
         private void LoadPage()
         {
@@ -202,6 +205,13 @@ namespace DDM2._0_UX
             lbPages.SelectionChanged -= lbPages_SelectionChanged;
             lbPages.SelectedItem = lbPages.Items.OfType<ListBoxItem>().FirstOrDefault(i => Equals(i.Tag, form.curPageType));
             lbPages.SelectionChanged += lbPages_SelectionChanged;
+            if (form.curPageType == "Color" || (form.curPageType == "EasyArrange" && form.curSubPage == 1))
+            {
+                Action show = form.curPageType == "Color" ? ShowApplicationList : ShowEAProfilePages;
+                form.curSubPage = 0;
+                Dispatcher.BeginInvoke(show);
+                return;
+            }
             Type type = typeof(MainMenu).Assembly.GetType("DDM2._0_UX.ViewPage." + form.curPageType + "Page");
             ConstructorInfo constructor = type?.GetConstructors()
                 .Where(c => c.GetParameters().All(p => p.ParameterType == typeof(Grid) || p.ParameterType == typeof(int) || p.ParameterType.IsEnum))
@@ -221,6 +231,49 @@ namespace DDM2._0_UX
             {
                 Logger.LogLine(LogLevel.Error, "[MainMenu] page " + form.curPageType + ": " + ex.InnerException);
             }
+        }
+
+        /// <summary>
+        /// The colour page's app list (the applications whose presets auto mode sets) of the
+        /// monitor shown, in the dialog host; the list is kept by the monitor's model and service tag.
+        /// </summary>
+        private void ShowApplicationList()
+        {
+            MonitorInfo info = ClassMonitorControllerBase.GetInstance().GetCurrMonitorInfo();
+            if (info == null)
+                return;
+            DDMSettingParams monitor = MonitorInfo.GetDDMSettingParams(info);
+            CustomWindow window = (CustomWindow)MISC.InitCustomWindowForShowDialog("ApplicationList");
+            window.PageContent = new ViewPage.ApplicationList(monitor.model, monitor.serviceTag);
+            window.ShowDialog();
+        }
+
+        /// <summary>A new Easy Memory profile of the monitor shown: EAProfile1, 2 and 3 in a navigation window over the main menu.</summary>
+        private void ShowEAProfilePages()
+        {
+            if (ClassMonitorControllerBase.GetInstance().GetCurrMonitorInfo() == null)
+                return;
+            NavigationWindowTmp window = new NavigationWindowTmp { Owner = this, Left = Left, Top = Top, Width = Width, Height = Height };
+            window.Navigate(new ViewPage.EAProfile1(new ClassEAProfileInfo()));
+            window.ShowDialog();
+        }
+
+        /// <summary>
+        /// A profile the profile pages finished (EAProfile3) is kept with the monitor shown; the
+        /// engine's Easy Memory schedules it again (CHANGE_EASYARRANGE_PROFILE) and the pages that
+        /// list profiles hear of it.
+        /// </summary>
+        private void SaveEAProfile(ClassEAProfileInfo profile)
+        {
+            if (!ClassEAProfileInfo.SaveProfile(ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx, profile))
+            {
+                Logger.LogLine(LogLevel.Error, "[MainMenu] profile " + profile?.profileName + " not kept");
+                return;
+            }
+            CommunityDataStruct request = new CommunityDataStruct();
+            request.AddVal(DataNameVal.TargetJob, (byte)TargetJob.CHANGE_EASYARRANGE_PROFILE);
+            UI2WinformCommunication.GetInstance().Send(request);
+            ClassMessageBroker.Publish_EAProfileListUpdate();
         }
 
         /// <summary>Fits the main menu's design size into the monitor's work area and places it.</summary>
@@ -292,7 +345,8 @@ namespace DDM2._0_UX
             if (lbPages.SelectedItem is ListBoxItem item)
             {
                 FormHandler.GetInstance().curPageType = (string)item.Tag;
-                FormHandler.GetInstance().curSubPage = 0;
+                // Easy Arrange's entry makes a new profile (its pages are the ones the first commit holds).
+                FormHandler.GetInstance().curSubPage = Equals(item.Tag, "EasyArrange") ? 1 : 0;
                 LoadPage();
             }
         }

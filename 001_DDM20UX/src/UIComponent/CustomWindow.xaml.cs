@@ -47,7 +47,7 @@ namespace DDM2._0_UX.UIComponent
             InitializeComponent();
 
             // These are static events, so a "Close" raised by any of these pages reaches every
-            // window built so far, not only the one hosting that page.
+            // window built so far; only the one on top (onChhildTask) closes.
             ApplicationList.onDelegate += new DDM2._0_UX.ViewPage.ApplicationList.onDelegateHandler(onChhildTask);
             HelpPage.onDelegate += new DDM2._0_UX.ViewPage.HelpPage.onDelegateHandler(onChhildTask);
             SettingPage.onDelegate += new DDM2._0_UX.ViewPage.SettingPage.onDelegateHandler(onChhildTask);
@@ -80,7 +80,9 @@ namespace DDM2._0_UX.UIComponent
             switch (sTask)
             {
                 case "Close":
-                    this.Close();
+                    // The page that raised it is in the window on top: one that owns no open dialog.
+                    if (!OwnedWindows.OfType<CustomWindow>().Any(w => w.IsVisible))
+                        this.Close();
                     break;
 
             }

@@ -107,13 +107,13 @@ namespace DDM2._0_UX.ViewPage
         }
         private void ExcludeApp()
         {
-            AppInstallsDic.Remove(@"C:\\Windows\\system32\\control.exe".ToLower());
+            AppInstallsDic.Remove("C:\\Windows\\system32\\control.exe".ToLower());
             // Removing entries from AppInstallsDic inside this foreach modifies the dictionary
             // being enumerated; the loop body only ever removes keys that contain the Xbox Gaming
             // Overlay path prefix.
             foreach (KeyValuePair<string, InstalledAppInfo> KeyValue in AppInstallsDic)
             {
-                if (KeyValue.Key.ToLower().Contains(@"C:\\Program Files\\WindowsApps\\Microsoft.XboxGamingOverlay".ToLower()))
+                if (KeyValue.Key.ToLower().Contains("C:\\Program Files\\WindowsApps\\Microsoft.XboxGamingOverlay".ToLower()))
                 {
                     AppInstallsDic.Remove(KeyValue.Key);
                 }
@@ -350,7 +350,7 @@ namespace DDM2._0_UX.ViewPage
                     // stops.
                     if (nowAppDataList.AppInfos[i].Path.Contains(AppInstallsDic[key].AppInstallPath))
                     {
-                        MonitorAppDataHandler.GetInstance().DeleteColorMode(ModelName, MonitorKey, nowAppDataList.AppInfos[i]);
+                        MonitorAppDataHandler.GetInstance().DeleteColorMode(ModelName, servicetag, nowAppDataList.AppInfos[i]);
                         // The entry is checked again after DeleteColorMode, so RemoveAt only runs
                         // if index i is still in range and still holds a matching entry.
                         if (nowAppDataList.AppInfos.Count > i && nowAppDataList.AppInfos[i].Path.Contains(AppInstallsDic[key].AppInstallPath))

@@ -178,7 +178,7 @@ namespace DDM2._0_UX.ViewPage
 
         private void UpdateUSBCPrioritization(int data)
         {
-            MonitorInfo info = DDMExtension.Utility.MISCEX.GetMonitorInfo(data);
+            MonitorInfo info = DDMExtension.Utility.MISCEX.GetMonitorInfo(int.MinValue);
             if (info == null || !info.IsMonitorSupportUsbCPrioritization)
                 return;
 

@@ -128,10 +128,6 @@ namespace DDM2._0_UX.ViewPage
             // object and the text box start out equal.
             EAProfileInfo.profileName = tbProfileName.Text;
             InitEAUI();
-
-            // The page forces the dark theme for the whole application each time it is
-            // constructed.
-            ModernWpf.ThemeManager.Current.ApplicationTheme = ModernWpf.ApplicationTheme.Dark;
         }
 
         public void InitEAUI()

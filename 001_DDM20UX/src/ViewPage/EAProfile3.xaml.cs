@@ -154,10 +154,6 @@ namespace DDM2._0_UX.ViewPage
             }
 
            
-            // This sets the theme for the whole application, not only this page.
-            ThemeManager.Current.ApplicationTheme = ApplicationTheme.Dark;
-
-           
         }
 
         private void EATips_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -247,7 +247,7 @@ namespace DDM2._0_UX.ViewPage
             }
             catch
             {
-                return 0;
+                return -1;
             }
         }
 

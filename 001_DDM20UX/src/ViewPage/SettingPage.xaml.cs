@@ -76,7 +76,7 @@ namespace DDM2._0_UX.ViewPage
             t.Interval = TimeSpan.FromMilliseconds(waitSec * 1000);
             t.Tick += new EventHandler(timer_Tick);
 
-            ParentWindow = _parentWindow;
+            ParentWindow = parentWindow = _parentWindow;
             DataContext = settingPageProperty;
             showMsgDialog.SetParentWnd(ParentWindow);
         }

@@ -272,9 +272,10 @@ namespace DDM2._0_UX.ViewPage
             int temp = inputPxP[s1];
             inputPxP[s1] = inputPxP[s2];
             inputPxP[s2] = temp;
-            // The swap command puts 0xF in bits 12 to 15, the first window index in bits 4 to 7
-            // and the second in bits 0 to 3. For example, swapping 0 and 2 gives 0xF002.
-            int vsValue = 0xF << 12 | s1 << 4 | s2;
+            // The swap command (002's PipPbpVideoSwap) puts 0xF in bits 12 to 15, the lower window
+            // index in bits 4 to 7 and the other in bits 0 to 3. For example, swapping 2 and 0
+            // gives 0xF002.
+            int vsValue = new DdmCommon.VCP.PipPbpVideoSwap(s1, s2).Value;
             doVideoSwap(vsValue);
             return result;
         }

@@ -212,7 +212,7 @@ namespace DDM2._0_UX.ViewPage
                         break;
                 }
 
-                if(url!=null)
+                if(url!="")
                 {
                     MISCLibrary.OpenPathbyExplorer(url);
                 }

@@ -163,6 +163,16 @@ namespace DDMExtension.DDMHandler
                 case (TargetJob)120: // the tray's auto restore window layout
                     EngineJobs.WindowLayout(job, values);
                     break;
+                case TargetJob.UpdateHandle:
+                case TargetJob.OTACheckUpdateReport:
+                case TargetJob.DDMUpdateCheckUpdateReport:
+                case TargetJob.Agree_DDM_ReDownload:
+                case TargetJob.Agree_DDM_Update:
+                case TargetJob.UpdateProgressDialogClose:
+                case TargetJob.ExecuteUpdateFW:
+                case TargetJob.Agree_DDM_InstallFunction:
+                    DDMextension.BackGroundWorker.OTAService.Job(job, values, reply);
+                    break;
                 case TargetJob.UpdateEAMPreview:
                     if (values.TryGetValue("Preview", out object preview) && preview is ClassEAProfileInfo profile)
                     {

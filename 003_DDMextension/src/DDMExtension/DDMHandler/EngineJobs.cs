@@ -87,7 +87,7 @@ namespace DDMExtension.DDMHandler
 
         /// <summary>
         /// The MessageObject jobs: ReadBasicData answers the code Param2 of the monitor the UI shows
-        /// (Object the value), ALWAYS_PROJECTS_EXTEND keeps Windows' displays extended while its
+        /// (Object the value), GetFirmwareVer the firmware version of monitor Param1, ALWAYS_PROJECTS_EXTEND keeps Windows' displays extended while its
         /// Object is true.
         /// </summary>
         internal static void Message(MessageObject message)
@@ -102,6 +102,9 @@ namespace DDMExtension.DDMHandler
                             ClassMessage.sendMessage2WPF(TargetJob.ReadBasicData, message.param1, message.param2, (long)now);
                         break;
                     }
+                case TargetJob.GetFirmwareVer:
+                    ClassMessage.sendMessage2WPF(TargetJob.GetFirmwareVer, message.param1, 0, new DorreTia.Utility.DiagnosticReport().getFW(DDMExtension.Utility.MISCEX.GetMonitorInfo(message.param1)));
+                    break;
                 case TargetJob.ALWAYS_PROJECTS_EXTEND:
                     AlwaysProjectsExtend(message.obj is bool on && on);
                     break;

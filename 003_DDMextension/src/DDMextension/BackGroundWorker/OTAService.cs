@@ -7,7 +7,7 @@ namespace DDMextension.BackGroundWorker
     /// the user's data folder, and how long after an update prompt the next automatic check
     /// waits (a failed prompt waits for the next daily check).
     /// </summary>
-    public static class OTAService
+    public static partial class OTAService
     {
         public const string SWJonFile = "OTA_SW.json";
         public const string FWJsonFile = "OTA_FW.json";
