@@ -2,7 +2,6 @@ using DorreTia;
 using DorreTia.Communication;
 using DorreTia.Monitor;
 using DorreTia.Utility;
-using DDM2._0_UX.DorreTia.Communication;
 using DDMExtension.DDMHandler;
 using System;
 using System.Collections.Generic;
@@ -179,7 +178,7 @@ namespace DDM2._0_UX.ViewPage
 
         private void UpdateUSBCPrioritization(int data)
         {
-            MonitorInfo info = DDMExtension.Utility.MISCEX.GetMonitorInfo(data);
+            MonitorInfo info = DDMExtension.Utility.MISCEX.GetMonitorInfo(int.MinValue);
             if (info == null || !info.IsMonitorSupportUsbCPrioritization)
                 return;
 
