@@ -14,6 +14,9 @@ namespace DorreTia
 
         /// <summary>The place among Windows' displays of the display the owner of the dialog closed last is on.</summary>
         public static int ownerAtMonitorIndex;
+
+        /// <summary>After a single key was taken as a hotkey, key presses within this time are not taken (HotkeyTextbox).</summary>
+        public static readonly TimeSpan HotekeyInvokeDelay = TimeSpan.FromSeconds(1);
     }
 }
 

@@ -53,9 +53,7 @@ namespace DDM2._0_UX.UIComponent
             HelpPage.onDelegate += new DDM2._0_UX.ViewPage.HelpPage.onDelegateHandler(onChhildTask);
             SettingPage.onDelegate += new DDM2._0_UX.ViewPage.SettingPage.onDelegateHandler(onChhildTask);
             AnalyticsPage.onDelegate += new DDM2._0_UX.ViewPage.AnalyticsPage.onDelegateHandler(onChhildTask);
-#if ISSUE12
             ScheduleSettingsPage.onDelegate += new DDM2._0_UX.ViewPage.ScheduleSettingsPage.onDelegateHandler(onChhildTask);
-#endif
 
             this.Title = global::DorreTia.Logger.Assemblytitle;
             // Transparency is only allowed with WindowStyle None, and neither may change once the

@@ -415,7 +415,7 @@ namespace DDM2._0_UX.ViewPage
         {
             // The lock logic runs only if the monitor offers preset 0A or 15. On other monitors a
             // preset change never touches BriEnalbeStatus.Color.
-            if (mo.CapsDataMap["E2"].Contains("0A") || mo.CapsDataMap["E2"].Contains("15"))
+            if (mo.CapsDataMap.TryGetValue("E2", out List<string> e2) && (e2.Contains("0A") || e2.Contains("15")))
             {
                 ((DispatcherObject)Application.Current).Dispatcher.BeginInvoke(
                     DispatcherPriority.Normal, new Action(() =>
@@ -614,8 +614,6 @@ namespace DDM2._0_UX.ViewPage
             }
             else if ((int)target == (int)VcpTypes.VcpColorPreset)
             {
-                // This reads the caps entry "E2" without checking for it first. A colour-preset
-                // event for a monitor whose caps lack "E2" throws a KeyNotFoundException.
                 CheckColorpreset(hDDM.monitorInfos[targetMoID], data);
                 //DCR on/off
                 ((DispatcherObject)Application.Current).Dispatcher.BeginInvoke(

@@ -10,7 +10,7 @@ using DDMExtension.DDMHandler;
 using DDMExtension.Utility;
 using DorreTia;
 using DorreTia.Data;
-using DorreTia.Devices;
+using TelemEventData = DorreTia.Data.TelemEventData;
 using DorreTia.Monitor;
 using DorreTia.Utility;
 using DDM2._0_UX.UIComponent;
@@ -19,7 +19,6 @@ using Window = System.Windows.Window;
 using Control = System.Windows.Controls.Control;
 using System.Windows.Threading;
 using System.Windows.Automation.Peers;
-using DorreTia.Packets;
 using System.Reflection;
 
 namespace DDM2._0_UX.ViewPage
@@ -44,7 +43,7 @@ namespace DDM2._0_UX.ViewPage
                 updateHotkeyValue("brightness", Convert.ToInt32(SliderBri.Value), hDDM.iCurrMonitorIndex);
 
                 //PBI[CF&PO1576] Blanking BL when lowest brightness level - S
-                if (BrightNessContrastSetting.BrightnessVal == 0)
+                if (val == 0)
                 {
                     // The monitor is read and written on a separate thread so the slider handler
                     // returns at once. The thread holds no reference that lets the handler wait
@@ -177,6 +176,42 @@ namespace DDM2._0_UX.ViewPage
             catch (Exception ex)
             {
                 Logger.LogLine(LogLevel.Error, "[BrighttimerUnfocus_Tick]:" + ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Sends the newest brightness the slider queued (the same steps as Contrasttimer_Tick):
+        /// to the other ALS monitors when this one leads their sync, to the matrix monitors with
+        /// it, and restarts the read-back.
+        /// </summary>
+        private void Brighttimer_Tick(object sender, object e)
+        {
+            if (BrightStack.Count > 0)
+            {
+                timerBrightunfocus.Stop();
+                SendBriID++;
+                bBriSetting = true;
+                int val = BrightStack.Peek();
+                BrightStack.Clear();
+
+                MonitorInfo info = MISCEX.GetMonitorInfo(int.MinValue);
+                if (info != null && MISCLibrary.IsALSSupport(info) && MISCLibrary.IsPrimaryMonitorForSync(info) && MISCLibrary.IsALSOn(info))
+                    MISCLibrary.SyncBrightness2AllALSMonitors(info, val);
+
+                bool needCompare = IsDoMatrix(out List<int> lstComparisonMonitors, true);
+                ClassMessageBroker.Publish_GetSetVcp(MessageTypes.VcpCommand_Set, new VcpStruct
+                {
+                    vcptype = VcpTypes.Brightness,
+                    Value = val,
+                    MonitorIdx = hDDM.iCurrMonitorIndex
+                }, needCompare, lstComparisonMonitors);
+
+                briSetVcpVal = val;
+                updateHotkeyValue("brightness", val, hDDM.iCurrMonitorIndex);
+                MISCLibrary.SendAdjustedByManualEvent(info);
+                timerBrightunfocus.Stop();
+                timerBrightunfocus.Start();
+                new Thread(recordTelem).Start();
             }
         }
 
@@ -512,26 +547,26 @@ namespace DDM2._0_UX.ViewPage
             {
                 case "SliderBri":
                     briUnfocusVal = Convert.ToInt32(SliderBri.Value);
-                    if (this.timerBrightunfocus.IsEnabled)
+                    if (timerBrightunfocus.IsEnabled)
                     {
-                        this.timerBrightunfocus.Stop();
-                        this.timerBrightunfocus.Start();
+                        timerBrightunfocus.Stop();
+                        timerBrightunfocus.Start();
                     }
                     else
                     {
-                        this.timerBrightunfocus.Start();
+                        timerBrightunfocus.Start();
                     }
                     break;
                 case "SliderCon":
                     conUnfocusVal = Convert.ToInt32(SliderCon.Value);
-                    if (this.timerContrastunfocus.IsEnabled)
+                    if (timerContrastunfocus.IsEnabled)
                     {
-                        this.timerContrastunfocus.Stop();
-                        this.timerContrastunfocus.Start();
+                        timerContrastunfocus.Stop();
+                        timerContrastunfocus.Start();
                     }
                     else
                     {
-                        this.timerContrastunfocus.Start();
+                        timerContrastunfocus.Start();
                     }
                     break;
             }

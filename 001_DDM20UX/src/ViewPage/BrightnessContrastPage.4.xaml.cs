@@ -1,21 +1,11 @@
 using DDM2._0_UX.UI.UIComponent;
 using DDM2._0_UX.ViewPage;
 using DorreTia;
-using DorreTia.FormHandler;
-using DorreTia.Light;
-using DorreTia.Light.Service;
-using DorreTia.MessageBus;
 using DorreTia.Monitor;
-using DorreTia.MsgBus;
-using DorreTia.NativeMethod;
 using DorreTia.UISetting;
 using DorreTia.Utility;
-using DorreTia.Utility.ALSStructure;
-using DDM2._0_UX.DorreTia.Light;
-using DDM2._0_UX.DorreTia.SecondaryWindow;
+using static DorreTia.Utility.ALSStructure;
 using DDM2._0_UX.DorreTia.Utility;
-using DDM2._0_UX.ViewModel;
-using DDM2._0_UX.Windows;
 using DDMExtension.Utility;
 using DDM2._0_UX.DorreTia;
 using ModernWpf.SampleApp.ControlPages;
@@ -31,9 +21,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using static DorreTia.Monitor.DDCBrightness;
 using ModernWpf.Controls;
-using DorreTia.Utility.SecondaryWindows;
 
 namespace DDM2._0_UX.ViewPage
 {

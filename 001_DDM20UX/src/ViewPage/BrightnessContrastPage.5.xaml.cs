@@ -1,19 +1,17 @@
 using DorreTia;
 using DorreTia.Communication;
 using DorreTia.Data;
+using TelemEventData = DorreTia.Data.TelemEventData;
 using DorreTia.Monitor;
-using DorreTia.Provider;
 using DorreTia.Utility;
 using DDM2._0_UX.UIComponent;
 using DDM2._0_UX.DorreTia.Utility;
 using DDMextension.BriConScheduleHandler;
 using DDMextension.BrightContrastHotkey;
 using DDMExtension.DDMHandler;
-using DDMExtension.DevicesHandler;
 using DDMExtension.Utility;
 using Newtonsoft.Json;
 using SnapWpfLibrary;
-using SnapWpfLibrary.AnimationTypes;
 using System;
 using System.Threading.Tasks;
 using System.Timers;
@@ -21,8 +19,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using static DDM2._0_UX.ViewPage.MDPSetupPage;
-using static DDM2._0_UX.ViewPage.ResetPage;
 using static System.Windows.Forms.AxHost;
 using static System.Net.Mime.MediaTypeNames;
 using MISC = DDM2._0_UX.DorreTia.Utility.MISC;
@@ -243,6 +239,7 @@ namespace DDM2._0_UX.ViewPage
             Logger.LogLine($"BCSch ScheduleEnabledAndSyncChange(), IsEnabled={scheduleProperty.IsEnabled}, IsSync={scheduleProperty.IsSync}");
             // The record is saved before the service is told, the same order used in
             // ScheduleSyncChange.
+            iSameModelId.ForEach(SaveSyncToAllMonitorScheduleSettings);
             SaveChange(model_serviceTag);
             MonitorInfo toBeSyncMonitor = GetMonitorInfoByModelServiceTag(model_serviceTag);
             if (toBeSyncMonitor != null)
@@ -308,6 +305,8 @@ namespace DDM2._0_UX.ViewPage
                     ScheduleSetVcpBriCon(VcpTypes.Contrast, nowBriConProfile.Contrast);
                 }
             }
+            // The engine groups the monitors whose own stored schedules are synced.
+            iSameModelId.ForEach(SaveSyncToAllMonitorScheduleSettings);
             SaveChange(model_serviceTag); // 因BriConSchSyncToAllMonitorScheduleEntry是紀錄在WinForm端所以需要先SaveMonitorScheduleSettings()。
             MonitorInfo toBeSyncMonitor = GetMonitorInfoByModelServiceTag(model_serviceTag);
             if (toBeSyncMonitor != null)
@@ -610,6 +609,7 @@ namespace DDM2._0_UX.ViewPage
             // Wraps a start that falls before midnight back into the day. Example: 00:10 with 30
             // minutes gives -00:20, which becomes 23:40.
             if (p1t.Ticks < 0) p1t = p1t.Add(new TimeSpan(24, 0, 0));
+            if (p2t.Ticks < 0) p2t = p2t.Add(new TimeSpan(24, 0, 0));
             TimeSpan curtt = DateTime.Now.TimeOfDay;
             TimeSpan disP1 = p1t - curtt;
             TimeSpan disP2 = p2t - curtt;

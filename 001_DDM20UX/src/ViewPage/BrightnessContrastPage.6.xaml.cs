@@ -4,11 +4,8 @@ using DDM2._0_UX.ViewPage;
 using DDMExtension.DDMHandler;
 using DorreTia;
 using DorreTia.Data;
-using DorreTia.DDMSetting;
 using DorreTia.Monitor;
-using DorreTia.Support;
 using DorreTia.Utility;
-using DorreTia.Utility.BrightnessTable;
 using Microsoft.Win32;
 using System;
 using System.Threading;
@@ -175,23 +172,28 @@ namespace DDM2._0_UX.ViewPage
             isReset = false;
         }
 
-        private void SliderBri_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        /// <summary>
+        /// The reset button: the monitor restores its factory brightness and contrast (MCCS 05)
+        /// and both are read back; for three seconds (isReset) only those replies of this page
+        /// are shown, at once. The button comes back after a second.
+        /// </summary>
+        private void btnResetBri_Click(object sender, RoutedEventArgs e)
         {
-            // Stopping here and starting again at the end restarts the timer on every slider step,
-            // so its Tick comes only after the slider has been still for one full interval.
-            timerBright.Stop();
-            BrightStack.Clear();
-            // Detach the handler while the value is written, so a slider change made during
-            // updateHotkeyValue cannot re-enter this method. Reattach straight after.
-            SliderBri.ValueChanged -= SliderBri_ValueChanged;
-            int setVal = Convert.ToInt32(SliderBri.Value);
-            updateHotkeyValue("brightness", setVal, hDDM.iCurrMonitorIndex);
-            SliderBri.ValueChanged += SliderBri_ValueChanged;
-            // ALSfunc is set before UpdateBriEnableStatus so the refreshed enable state reflects
-            // it.
-            this.BriEnalbeStatus.ALSfunc = true;
-            this.UpdateBriEnableStatus();
-            timerBright.Start();
+            MonitorInfo info = DDMExtension.Utility.MISCEX.GetMonitorInfo(int.MinValue);
+            if (info == null)
+                return;
+            btnResetBri.IsEnabled = false;
+            int briID = ++SendBriID, conID = ++SendConID;
+            isReset = true;
+            new Thread(() =>
+            {
+                DDMExtension.Utility.MISCEX.SetVCP(info, VcpTypes.RestoreFactoryLuminanceContrast, 1);
+                ClassMessageBroker.Publish_RefreshBri(briID);
+                ClassMessageBroker.Publish_RefreshCons(conID);
+                MISCLibrary.SendAdjustedByManualEvent(info);
+                enableBri();
+            }).Start();
+            new Thread(sleepReset).Start();
         }
 
         /// <summary>

@@ -1,12 +1,8 @@
 using DDM2._0_UX.UI;
 using DDM2._0_UX.UI.UIComponent;
-using DDM2.WPFToolkit.Extended.Controls;
 using DDMExtension.DDMHandler;
-using DDMExtension.Profile;
 using DorreTia;
-using DorreTia.CM;
 using DorreTia.Communication;
-using DorreTia.Dbc;
 using DorreTia.Monitor;
 using DorreTia.UISetting;
 using DorreTia.Utility;
@@ -30,19 +26,10 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Threading;
-using static ClassUwpVcpEngine;
-using static DDM2._0_UX.BrightnessController;
-using static DDM2._0_UX.ViewPage.MessageBoxPage;
 using static DDMExtension.Utility.MISCEX;
 using static DorreTia.Communication.MessageObject;
 using static DorreTia.Monitor.ClassMonitorControllerBase;
-using static DorreTia.Utility.ClassKeyboardToggleKeys;
-using static DorreTia.Monitor.DDCCIMonitor;
-using static DorreTia.Monitor.DDMSP2Monitor;
-using static DorreTia.Monitor.DDMSyncMonitor;
-using static DorreTia.Utility.CommuniationParameterProtocol;
 using static DorreTia.Utility.MISCLibrary;
-using static DDMExtension.HID.USBHIDEX;
 
 
 namespace DDM2._0_UX.ViewPage
@@ -54,7 +41,7 @@ namespace DDM2._0_UX.ViewPage
     {
         DDMHandler hDDM;
         BrightNessContrastPageSetting BrightNessContrastSetting = new BrightNessContrastPageSetting("");
-        DorreTia.UISetting.PersonalizeSetting personalizeSetting = new PersonalizeSetting();
+        global::DorreTia.UISetting.PersonalizeSetting personalizeSetting = new PersonalizeSetting();
 
         private string sCurrMonitorKey = "";
         DispatcherTimer timer = new DispatcherTimer();
@@ -403,18 +390,19 @@ namespace DDM2._0_UX.ViewPage
                         {
                             if (obj.job == TargetJob.BriconReadywithValue)
                             {
-                                // param1 carries the VCP code as a byte; only factory reset,
-                                // brightness and contrast get their max from the cache, other
-                                // codes use the overload without a max.
+                                // param1 carries the VCP code as a byte; the ALS value (the
+                                // engine's answer to an ALS change) closes the wait dialog and
+                                // is read again, brightness and contrast get their max from the
+                                // cache, other codes go on with no max.
                                 switch ((VcpTypes)(byte)obj.param1)
                                 {
-                                    case VcpTypes.factoryResetFactoryDefault:
+                                    case VcpTypes.VcpALS:
                                         {
                                             progressRingDialog?.CloseDialog();
                                             MonitorInfo mo = GetMonitorInfo(int.MinValue);
                                             int bri = 0;
                                             int bri_max = 0;
-                                            CLI.GetVCP(mo, VcpTypes.factoryResetFactoryDefault, ref bri, ref bri_max);
+                                            CLI.GetVCP(mo, VcpTypes.VcpALS, ref bri, ref bri_max);
                                             // Only a positive reading is passed to UpdateALS; zero
                                             // is left as it is.
                                             if (bri > 0)
@@ -436,7 +424,7 @@ namespace DDM2._0_UX.ViewPage
                                         }
                                         break;
                                     default:
-                                        VCPEngine_GetDataEvent((VcpTypes)(byte)obj.param1, obj.param2);
+                                        VCPEngine_GetDataEvent((VcpTypes)(byte)obj.param1, obj.param2, 0);
                                         break;
                                 }
                             }

@@ -9,14 +9,11 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using DDM2._0_UX.UI.UIComponent;
 using DorreTia;
-using DorreTia.DDC;
 using DorreTia.Monitor;
 using DorreTia.Utility;
 using DDMExtension.Utility;
 using ModernWpf.Controls;
 using static DorreTia.Monitor.ClassMonitorControllerBase;
-using static DDM2._0_UX.Resource.StaticRes;
-using static DDM2._0_UX.Utility.Utils;
 using static DorreTia.Utility.MISCLibrary;
 using static DDMExtension.Utility.MISCEX;
 using System.Threading;
@@ -441,7 +438,7 @@ namespace DDM2._0_UX.ViewPage
                 // SmallChange. For example, with SmallChange 1, Delta -240 subtracts 2.
                 double newVal = thisSlider.Value + (thisSlider.SmallChange * e.Delta / 120d);
                 if (newVal < thisSlider.Minimum)
-                    newVal = 0;
+                    newVal = thisSlider.Minimum;
                 else if (newVal > thisSlider.Maximum)
                     newVal = thisSlider.Maximum;
                 thisSlider.Value = newVal;

@@ -15,8 +15,6 @@ using System.Windows.Automation;
 using System.Windows.Input;
 using System.Threading;
 using DorreTia.Monitor;
-using DorreTia.Utility.Event;
-using DDM2._0_UX.ApplicationHandler;
 
 namespace DDM2._0_UX.ViewPage
 {
@@ -178,11 +176,11 @@ namespace DDM2._0_UX.ViewPage
                     MISC.ClosePreviousPopup(null);
                     cd.Owner = FormHandler.GetInstance()?.GetCurrentShowWindow();
                     cd.SetContent(LanguageLibrary.FindResourceString("DoYouWishToDisableAutoBrightness"));
-                    cd.SetButton(CustomDialog.BTN.NEUTRAL, LanguageLibrary.FindResourceString("No"));
-                    cd.SetButton(CustomDialog.BTN.POSITIVE, LanguageLibrary.FindResourceString("Yes"));
+                    cd.SetButton(0, LanguageLibrary.FindResourceString("No"));
+                    cd.SetButton(1, LanguageLibrary.FindResourceString("Yes"));
                     // The default button is No, so simply confirming the dialog leaves automatic
                     // brightness on.
-                    cd.SetDefault(CustomDialog.BTN.NEUTRAL);
+                    cd.SetDefault(0);
                     // the dialog parent will still remain, cause the CustomDialog.ShowAsync not working over 1 times      
                     // however, this approach will not know reason
                     cd.Parent?.SetValue(ContentPresenter.ContentProperty, null);

@@ -64,7 +64,7 @@ namespace DDM2._0_UX.ViewPage
                 {
                     funcs[i] = ((Menu)MenuOrderSetting.MenuFuncOrder[i]).ToString();
                 }
-                DDMHandler.GetInstance().TelemetryHandler.Send(EventTag.MenuLancherFunction, new ApplicationSettings
+                DDMHandler.GetInstance().TelemetryHandler.Send(EventTag.MenuLancherFunction, new global::DorreTia.Data.TelemEventData.ApplicationSettings
                 {
                     LauncherFunction = MenuOrderSetting.MenuFuncOrder.Count.ToString(),
                     Function1 = funcs[0],
@@ -303,6 +303,14 @@ namespace DDM2._0_UX.ViewPage
                         break;
                     }
                 }
+            }
+            // The rows after the deleted one move up a place: their IDs follow.
+            for (int i = 0; i < stpFunctionConfig.Children.Count; i++)
+            {
+                MenuLauncherConfigGrid row = (MenuLauncherConfigGrid)stpFunctionConfig.Children[i];
+                row.cbFunctionItem.Tag = i;
+                row.btnDelete.Tag = i.ToString();
+                row.FunctionName.Text = LanguageLibrary.FindResourceString("MLConfigFunc") + " " + (i + 1);
             }
             // Only the five-item limit is checked here. Deleting always frees a supported
             // function, so Add can be enabled again.

@@ -6,7 +6,6 @@ using DorreTia.Utility;
 using DDM2._0_UX.DorreTia.Utility;
 using DDM2._0_UX.UI.UIComponent;
 using DDM2._0_UX.UIComponent;
-using DDM2._0_UX.UIComponent.UC;
 using DDMExtension.DDMHandler;
 using ModernWpf;
 using System;

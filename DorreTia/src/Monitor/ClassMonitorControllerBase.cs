@@ -17,7 +17,38 @@ namespace DorreTia.Monitor
 
         public MonitorInfo[] MonitorInfos { get; set; }
 
-        public int CurrentMonitorIdx { get; set; }
+        private int currentMonitorIdx;
+
+        /// <summary>
+        /// The monitor the UI shows. A change to another monitor is recorded
+        /// (GetIsMonitorChanged, GetPreviousMonitorModelTag) for the page that leaves the one
+        /// before.
+        /// </summary>
+        public int CurrentMonitorIdx
+        {
+            get => currentMonitorIdx;
+            set
+            {
+                MonitorInfo previous = GetCurrMonitorInfo();
+                if (value != currentMonitorIdx && previous != null)
+                {
+                    previousMonitorModelTag = currentMonitorIdx + "," + previous.name + "_" + previous.ServiceTag;
+                    isMonitorChanged = true;
+                }
+                currentMonitorIdx = value;
+            }
+        }
+
+        private string previousMonitorModelTag = "";
+        private bool isMonitorChanged;
+
+        /// <summary>The monitor shown changed since the flag was last cleared.</summary>
+        public bool GetIsMonitorChanged() => isMonitorChanged;
+
+        public void SetIsMonitorChanged(bool changed) => isMonitorChanged = changed;
+
+        /// <summary>The monitor shown before the last change: "index,model_serviceTag", "" before any.</summary>
+        public string GetPreviousMonitorModelTag() => previousMonitorModelTag;
 
         /// <summary>
         /// The monitors' rectangles on the desktop, one per display, as Windows reports them

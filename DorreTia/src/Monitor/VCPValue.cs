@@ -32,6 +32,15 @@ namespace DorreTia.Monitor
             }
         }
 
+        /// <summary>
+        /// The monitor's F4 (Smart HDR and gaming controls) value as last read; the monitor
+        /// answers for the control selected last (79: Smart HDR), and one reading is kept.
+        /// </summary>
+        public VCPValue GetGamingWidgetsControls(int control)
+        {
+            return GetVCPValue(VcpTypes.SdrFunctionControl);
+        }
+
         public void SetVCPValue(VcpTypes code, int now, int max)
         {
             lock (values)

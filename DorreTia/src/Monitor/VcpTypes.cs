@@ -8,6 +8,8 @@ namespace DorreTia.Monitor
     {
         // MCCS restore factory defaults; import skips it with the other reset codes.
         factoryResetFactoryDefault = 0x04,
+        // MCCS restore factory luminance/contrast defaults: the brightness page's reset button.
+        RestoreFactoryLuminanceContrast = 0x05,
 
         // MCCS colour temperature request; KELVIN_STEP is its twin in B/BS.cs.
         VcpColorTemperature = 0x0C,

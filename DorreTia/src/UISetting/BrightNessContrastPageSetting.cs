@@ -51,4 +51,17 @@ namespace DorreTia.UISetting
             }
         }
     }
+
+    public class ClassBrightNessContrastSetting
+    {
+        private static readonly ClassBrightNessContrastSetting INSTANCE = new ClassBrightNessContrastSetting();
+
+        public static ClassBrightNessContrastSetting GetInstance() => INSTANCE;
+
+        /// <summary>The page's stored values for the monitor key.</summary>
+        public BrightNessContrastPageSetting GetBrightNessContrastSetting(string key)
+        {
+            return new BrightNessContrastPageSetting(key);
+        }
+    }
 }

@@ -13,8 +13,10 @@ namespace DorreTia.UISetting
         public bool isAlt;
         public bool isShift;
         public int key = -1;
-        /// <summary>The key without the modifier bits it may carry (Keys.KeyCode), 0 for none.</summary>
-        public int keyExclusiveSpecial;
+        /// <summary>The key without the modifier bits it may carry (Keys.KeyCode), None for none.</summary>
+        public Keys keyExclusiveSpecial;
+        /// <summary>The id Windows holds the hotkey under (RegisterDDMHotkey.GetWin32ID), 0 for none.</summary>
+        public int win32ID;
 
         public void setHotkeyBykeyList(List<int> keys)
         {
@@ -42,7 +44,72 @@ namespace DorreTia.UISetting
 
         public void setKeyExclusiveSpecial(int key)
         {
-            keyExclusiveSpecial = key < 0 ? 0 : (int)((Keys)key & Keys.KeyCode);
+            keyExclusiveSpecial = key < 0 ? Keys.None : (Keys)key & Keys.KeyCode;
+        }
+
+        public void setKeyExclusiveSpecial(Keys key)
+        {
+            keyExclusiveSpecial = key & Keys.KeyCode;
+        }
+
+        /// <summary>
+        /// The key without its modifier bits; false for a modifier key itself (Ctrl, Alt, Shift,
+        /// Windows) or no key, which make no hotkey alone.
+        /// </summary>
+        public bool getKeyExclusiveSpecial(Keys key, out Keys exclusive)
+        {
+            exclusive = key & Keys.KeyCode;
+            switch (exclusive)
+            {
+                case Keys.None:
+                case Keys.ControlKey: case Keys.LControlKey: case Keys.RControlKey:
+                case Keys.Menu: case Keys.LMenu: case Keys.RMenu:
+                case Keys.ShiftKey: case Keys.LShiftKey: case Keys.RShiftKey:
+                case Keys.LWin: case Keys.RWin:
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>Takes the modifiers held now.</summary>
+        public void updateSpecialKeyState()
+        {
+            Keys modifiers = Control.ModifierKeys;
+            isControl = (modifiers & Keys.Control) != 0;
+            isAlt = (modifiers & Keys.Alt) != 0;
+            isShift = (modifiers & Keys.Shift) != 0;
+        }
+
+        /// <summary>A key without modifiers.</summary>
+        public bool IsSingleKey()
+        {
+            return key > 0 && !isControl && !isAlt && !isShift;
+        }
+
+        /// <summary>The same modifiers and key.</summary>
+        public bool CompareKey(HotkeyWinform other)
+        {
+            return other != null && other.key == key && other.isControl == isControl && other.isAlt == isAlt && other.isShift == isShift;
+        }
+
+        public void Clear()
+        {
+            isControl = isAlt = isShift = false;
+            key = -1;
+            keyExclusiveSpecial = Keys.None;
+            win32ID = 0;
+        }
+
+        /// <summary>The hotkey as the user reads it ("Ctrl + Shift + F5"), "" when none is set.</summary>
+        public string getDisplayString()
+        {
+            List<string> parts = new List<string>();
+            if (isControl) parts.Add("Ctrl");
+            if (isAlt) parts.Add("Alt");
+            if (isShift) parts.Add("Shift");
+            Keys code = keyExclusiveSpecial != Keys.None ? keyExclusiveSpecial : key > 0 ? (Keys)key & Keys.KeyCode : Keys.None;
+            if (code != Keys.None) parts.Add(code.ToString());
+            return string.Join(" + ", parts);
         }
     }
 }

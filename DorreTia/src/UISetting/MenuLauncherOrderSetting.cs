@@ -20,12 +20,12 @@ namespace DorreTia.UISetting
         {
         }
 
-        /// <summary>The default order: the first five functions of the table.</summary>
+        /// <summary>The model's default order (MonitorCategoryTable.getDefaultFuncOrder).</summary>
         public MenuLauncherOrderSetting(string monitorKey, string modelName)
         {
             MonitorKey = monitorKey;
             ModelName = modelName;
-            MenuFuncOrder = Enumerable.Range(0, Math.Min(MaxFuncs, MonitorCategoryTable.totalFuncs.Length)).ToList();
+            MenuFuncOrder = MonitorCategoryTable.getDefaultFuncOrder(modelName);
         }
 
         public void SavePreference()

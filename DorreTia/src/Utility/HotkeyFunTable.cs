@@ -24,7 +24,20 @@ namespace DorreTia.Utility
         SINGLE_HOST_TOGGLE = 6,
         /// <summary>A hotkey box lost its key without taking one (ShowMsgDialog.xaml.cs:258).</summary>
         Invalid = 7,
-        /// <summary>Any other hotkey box (HotkeyTextbox.xaml.cs:231).</summary>
-        other = 8,
+        /// <summary>
+        /// Any other hotkey box (HotkeyTextbox.xaml.cs:231); InitText keeps a box's own function
+        /// for it, and HotkeyBriPage.xaml.cs:112 and PersonalizePage.xaml.cs:109 pass it as 0x00FFFFFF.
+        /// </summary>
+        other = 0x00FFFFFF,
+        /// <summary>The boxes from imageSelect to inputSource leave with job 97, autoColor and hotPlug with 99 (HotkeyTextbox.hkUnfocus).</summary>
+        imageSelect = 9,
+        inputSource = 14,
+        /// <summary>The brightness and contrast keys, the engine's HotkeyDispatcher functions.</summary>
+        BrightnessUp = 15,
+        BrightnessDown = 16,
+        ContrastUp = 17,
+        ContrastDown = 18,
+        autoColor = 19,
+        hotPlug = 20,
     }
 }

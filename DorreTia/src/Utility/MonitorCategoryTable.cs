@@ -17,6 +17,21 @@ namespace DorreTia.Utility
         public static readonly string[] totalFuncs = { "lbBrightnessAndContrast", "Color", "Display", "EasyArrange", "Gaming", "KVM", "Audio" };
 
         /// <summary>
+        /// The functions (indexes of totalFuncs) a model offers the menu launcher before the
+        /// monitor's capabilities are checked: all of them.
+        /// </summary>
+        public static List<int> getTotalSupportFunc(string modelName)
+        {
+            return Enumerable.Range(0, totalFuncs.Length).ToList();
+        }
+
+        /// <summary>The menu launcher's default functions for a model: the first five of the table.</summary>
+        public static List<int> getDefaultFuncOrder(string modelName)
+        {
+            return Enumerable.Range(0, Math.Min(5, totalFuncs.Length)).ToList();
+        }
+
+        /// <summary>
         /// The name the UI shows for a model: the maker's brand and the model ("Torritix U2723QE";
         /// MISC.GetNarratorModelName reads the model as the second word).
         /// </summary>

@@ -1163,12 +1163,10 @@ namespace DDM2._0_UX.DorreTia.Utility
                         break;
                     }
              
-#if ISSUE12
                 case "MenuLauncherConfigPage":
                     dialog.PageContent = new MenuLauncherConfigPage();
                     dialog.SetResourceReference(CustomWindow.NarratorContentProperty, "MLauncherConfigScript");
                     break;
-#endif
                 case "NetworkKvmSettingPage":
                     {
                         dialog.UserControlContentVisibility = Visibility.Visible;
@@ -1204,10 +1202,10 @@ namespace DDM2._0_UX.DorreTia.Utility
                         dialog.SetResourceReference(CustomWindow.NarratorContentProperty, "Schedule");
                         break;
                     }
-#if ISSUE12
                 case "HotkeyBriPage":   
                         dialog.PageContent = new HotkeyBriPage();
                     break;
+#if ISSUE12
                 case "ColorManagementPage":
                     dialog.PageContent = new ColorManagementPage();
                     break;

@@ -2,8 +2,6 @@ using DorreTia;
 using DorreTia.Communication;
 using DorreTia.UISetting;
 using DorreTia.Utility;
-using DorreTia.UI.UIComponent;
-using DDM2._0_UX.DorreTia.Communication;
 using DDM2._0_UX.ViewPage;
 using DDMExtension.DDMHandler;
 using Microsoft.Win32.SafeHandles;
@@ -20,9 +18,9 @@ using System.Windows.Media.Effects;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Resources;
 using System.Windows.Threading;
-using DorreTia.UI.UIControls;
 using static DDM2._0_UX.UI.UIComponent.HotkeyTextbox;
 using Application = System.Windows.Application;
+using UserControl = System.Windows.Controls.UserControl;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using ListViewItem = System.Windows.Controls.ListViewItem;
 using System.Reflection;
@@ -73,7 +71,7 @@ namespace DDM2._0_UX.UI.UIComponent
 
         private bool blockHandlers = false;
 
-        private DorreTia.UISetting.HotkeyWinform hk = new DorreTia.UISetting.HotkeyWinform();
+        private global::DorreTia.UISetting.HotkeyWinform hk = new global::DorreTia.UISetting.HotkeyWinform();
         private bool isEdit = false;
         private static int registryCt = 0;
         private HotkeyWinform hkSend = new HotkeyWinform();
@@ -174,7 +172,7 @@ namespace DDM2._0_UX.UI.UIComponent
             }
             else
             {
-                hk = new DorreTia.UISetting.HotkeyWinform();
+                hk = new global::DorreTia.UISetting.HotkeyWinform();
                 hk.updateSpecialKeyState();
                 // for normal key a short delay after the key avoids a dead lock with the hotkey message.
                 if (!hk.isControl && !hk.isAlt && !hk.isShift)

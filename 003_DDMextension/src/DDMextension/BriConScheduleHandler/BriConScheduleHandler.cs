@@ -47,6 +47,7 @@ namespace DDMextension.BriConScheduleHandler
                     MessageBroker.RecieveNotifyEvent += OnEngineNotify;
                     SystemEvents.SessionSwitch += OnSessionSwitch;
                     SystemEvents.PowerModeChanged += OnPowerModeChanged;
+                    MISCLibrary.AdjustedByManual = mi => DoJob(new object[] { Job.AdjustedByManual, mi });
                 }
                 Reload(true);
             }

@@ -13,11 +13,14 @@ namespace DDMextension.BrightContrastHotkey
     /// window, under the function's number; WM_HOTKEY steps the monitor through BCHKHandler. The
     /// UI hands a new key over with hotkeyCommunicate (function, -, its HotkeyWinform) and is
     /// answered with hotkeyRegistryWin32Result. A stored hotkey is the list of the virtual-key
-    /// codes pressed: Ctrl (0x11), Alt (0x12), Shift (0x10) as held, then the key.
+    /// codes pressed: Ctrl (0x11), Alt (0x12), Shift (0x10) as held, then the key. The keys of
+    /// the main menu (function 1) and the menu launcher (2), set on the Personalize page, are
+    /// registered the same way and open that window (ApplicationStartUp.openUI).
     /// </summary>
     internal class HotkeyDispatcher : System.Windows.Forms.NativeWindow
     {
         public const int BrightnessUp = 15, BrightnessDown = 16, ContrastUp = 17, ContrastDown = 18;
+        private static readonly int[] Functions = { (int)HotkeyFunTable.FullUIOpen, (int)HotkeyFunTable.BasicUIOpen, BrightnessUp, BrightnessDown, ContrastUp, ContrastDown };
 
         private const int WM_HOTKEY = 0x0312;
         private const int WM_RUN = 0x8000 + 0x48; // WM_APP range: runs the queued work on the window's thread
@@ -58,17 +61,17 @@ namespace DDMextension.BrightContrastHotkey
                 ready.Wait();
             }
             MessageBroker.RecieveNotifyEvent += OnEngineNotify;
-            foreach (int function in new[] { BrightnessUp, BrightnessDown, ContrastUp, ContrastDown })
+            foreach (int function in Functions)
                 Register(function, DDMUserSettings.getHotKey(function));
         }
 
         /// <summary>
-        /// hotkeyCommunicate: registers the UI's key for a brightness or contrast function (key -1
-        /// clears it), stores it when Windows took it, and reports the result to the UI.
+        /// hotkeyCommunicate: registers the UI's key for one of the functions (key -1 clears it),
+        /// stores it when Windows took it, and reports the result to the UI.
         /// </summary>
         public void SetHotkey(int function, object hotkey)
         {
-            if (function < BrightnessUp || function > ContrastDown || hotkey == null || thread == null)
+            if (!Functions.Contains(function) || hotkey == null || thread == null)
                 return;
             JObject hk = JObject.FromObject(hotkey);
             var keys = new List<int>();
@@ -146,6 +149,10 @@ namespace DDMextension.BrightContrastHotkey
                     case BrightnessDown: handler.CountBright_down(); break;
                     case ContrastUp: handler.CountContrast_up(); break;
                     case ContrastDown: handler.CountContrast_down(); break;
+                    case (int)HotkeyFunTable.FullUIOpen:
+                    case (int)HotkeyFunTable.BasicUIOpen:
+                        DDMExtension.ApplicationStartUp.openUI((HotkeyFunTable)function);
+                        break;
                 }
             }
             catch (Exception ex)
