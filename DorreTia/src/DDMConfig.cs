@@ -20,6 +20,8 @@ namespace DorreTia
         /// No line of the first commit gives the time: one second is written for this build.
         /// </summary>
         public static readonly TimeSpan VideoSwapInvokeDelay = TimeSpan.FromSeconds(1);
+        /// <summary>After a single key was taken as a hotkey, key presses within this time are not taken (HotkeyTextbox).</summary>
+        public static readonly TimeSpan HotekeyInvokeDelay = TimeSpan.FromSeconds(1);
     }
 }
 

@@ -16,12 +16,6 @@ namespace DorreTia.Monitor
         /// </summary>
         public bool IsMonitorSupportUsbCPrioritization => CapsDataMap.TryGetValue(((byte)VcpTypes.KVM).ToString("X2"), out List<string> values)
             && values != null && values.Contains("F8");
-
-        /// <summary>The names (ColorPresetModeStruct.VCPE2) of the presets its capabilities list for E2.</summary>
-        public object[] ColorArray => CapsDataMap.TryGetValue("E2", out List<string> values) && values != null
-            ? values.Select(v => int.TryParse(v, System.Globalization.NumberStyles.HexNumber, null, out int code) && ColorPresetModeStruct.VCPE2.TryGetValue(code, out string name) ? name : null)
-                .Where(name => name != null).ToArray<object>()
-            : Array.Empty<object>();
     }
 }
 
