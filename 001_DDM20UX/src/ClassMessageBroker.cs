@@ -547,7 +547,6 @@ namespace DDM2._0_UX
             UI2WinformCommunication.GetInstance().Send(win_recv);
         }
 
-#if ISSUE12
         public static void Publish_RegisterHotKey(HotKeyTypes type, int inputID, int keyCode, bool isControl, bool isAlt, bool isShift)
         {
             CommunityDataStruct win_recv = new CommunityDataStruct();
@@ -561,7 +560,6 @@ namespace DDM2._0_UX
             UI2WinformCommunication.GetInstance().Send(win_recv);
         }
 
-#endif
         /// <summary>
         /// Returns an empty string when the reply has no "ForeGroundApp" entry.
         /// </summary>
