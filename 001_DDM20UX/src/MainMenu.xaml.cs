@@ -172,6 +172,12 @@ namespace DDM2._0_UX
             ShowDialogPage("SettingPage", 1);
         }
 
+        /// <summary>Shows the page (its first tab): a page's way to another (the KVM pages' to the input source page).</summary>
+        public void SwitchPageEx(string page)
+        {
+            ShowUI(page, 0);
+        }
+
         /// <summary>The network KVM's settings are the KVM page's; it is the page the main menu shows next.</summary>
         public void openNetworkKVMSettingPage()
         {

@@ -13,5 +13,11 @@ namespace DorreTia
         {
             return string.IsNullOrWhiteSpace(value?.ToString());
         }
+
+        /// <summary>A line of the log from the caller (KVMPage's this.LogLine), at the default level.</summary>
+        public static void LogLine(this object caller, string message)
+        {
+            Logger.LogLine(message);
+        }
     }
 }

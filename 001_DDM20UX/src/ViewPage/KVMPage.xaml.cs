@@ -9,21 +9,18 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using DDM2._0_UX.DorreTia.Utility;
-using DDM2._0_UX.DorreTia.Utility.ClassWatcher;
 using DDM2._0_UX.UIComponent;
 using DDM2._0_UX.ViewPage.KVM;
 using DDM2._0_UX.ViewPage.NetworkKVM;
 using DorreTia;
 using DorreTia.Communication;
 using DorreTia.Data;
-using DorreTia.DDCCI;
+using TelemEventData = DorreTia.Data.TelemEventData;
 using DorreTia.Monitor;
 using DorreTia.UISetting;
 using DorreTia.Utility;
-using DorreTia.Utility.ClassWatcher;
 using DDMExtension.Utility;
 using ModernWpf.SampleApp.ControlPages;
-using ClassUwpVcpEngine = DorreTia.DDCCI.ClassUwpVcpEngine;
 using KVMType = DorreTia.Utility.KVM.KVMType;
 using UISetting = DorreTia.UISetting;
 using DDMExtension.DDMHandler;
@@ -626,10 +623,10 @@ namespace DDM2._0_UX.ViewPage
                                 switch (mo.param2)
                                 {
                                     case 1://Previous
-                                    case 3:
+                                    case (int)HotkeyFunTable.NetworkKVMPage:
                                         Navigate(PageUsb7);
                                         break;
-                                    case 8:
+                                    case (int)HotkeyFunTable.InputSrcPage:
                                         InputSourcePage.pageCallByOther = PageCallByOther.KVMPageUsb8;
                                         FormHandler.GetInstance()?.FullUIForm.SwitchPageEx("InputSource");
                                         break;
@@ -671,8 +668,9 @@ namespace DDM2._0_UX.ViewPage
                                     KVMSetting km = (KVMSetting)mo.obj;
                                     // The incoming setting is copied into the stored instance
                                     // rather than replacing it, so other holders of the stored
-                                    // reference see the change.
+                                    // reference see the change, and stored.
                                     kVMSetting.Clone(km);
+                                    kVMSetting.SavePreference();
                                 }
                             }
                             break;

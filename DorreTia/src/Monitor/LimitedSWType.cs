@@ -9,10 +9,10 @@ namespace DorreTia.Monitor
         FULL = 0,
         All = FULL,
         Default = FULL,
+        Type4 = FULL, // KVMPage.IsLimitedSW counts every type but Type4 as limited, as VcpDataOp.IsLimitedSW every type but FULL
         LimitedOnlyHID,
         LimitedSW_OSDControl_Only,
         LIMITED_3,
-        Type4,
         MMS,
         Fussion,
         TYPE_IntensityLimit,

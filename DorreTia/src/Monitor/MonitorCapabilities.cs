@@ -37,6 +37,21 @@ namespace DorreTia.Monitor
         }
 
         /// <summary>
+        /// The PxP modes the monitor offers: those its capabilities list for the PxP mode code
+        /// (E9), in their order, as the entries of InputSelectStructure.PIPPBPMode (the toggles and
+        /// unknown values left out).
+        /// </summary>
+        public static List<PIPPBPStructure> GetMonitorSupportPXPModes(MonitorInfo info)
+        {
+            List<PIPPBPStructure> modes = new List<PIPPBPStructure>();
+            if (info != null && info.CapsDataMap.TryGetValue(((byte)VcpTypes.PIPPBPMode).ToString("X2"), out List<string> values))
+                foreach (string value in values)
+                    if (int.TryParse(value, System.Globalization.NumberStyles.HexNumber, null, out int mode) && InputSelectStructure.PIPPBPMode.TryGetValue(mode, out PIPPBPStructure entry) && !modes.Contains(entry))
+                        modes.Add(entry);
+            return modes;
+        }
+
+        /// <summary>
         /// The colour page applies: the monitor's capabilities list a colour preset code (DC
         /// display mode, 14 colour preset, E2 or F0 preset).
         /// </summary>

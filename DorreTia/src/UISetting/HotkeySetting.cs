@@ -31,9 +31,21 @@ namespace DorreTia.UISetting
             lock (_lock)
             {
                 Dictionary<string, HotkeySetting> monitors = SettingsFile.Load<Dictionary<string, HotkeySetting>>(FileName);
-                return monitors.TryGetValue(param.model + "_" + param.serviceTag, out HotkeySetting setting) && setting != null
-                    ? setting
+                HotkeySetting setting = monitors.TryGetValue(param.model + "_" + param.serviceTag, out HotkeySetting stored) && stored != null
+                    ? stored
                     : new HotkeySetting();
+                setting.Key = param.model + "_" + param.serviceTag;
+                return setting;
+            }
+        }
+
+        internal void Save(HotkeySetting setting)
+        {
+            lock (_lock)
+            {
+                Dictionary<string, HotkeySetting> monitors = SettingsFile.Load<Dictionary<string, HotkeySetting>>(FileName);
+                monitors[setting.Key] = setting;
+                SettingsFile.Save(FileName, monitors);
             }
         }
     }
@@ -41,7 +53,7 @@ namespace DorreTia.UISetting
     /// <summary>
     /// A monitor's hotkey settings.
     /// </summary>
-    public class HotkeySetting
+    public partial class HotkeySetting
     {
         /// <summary>Per input hotkey, the id of the input it switches to.</summary>
         public List<int> inputIDHotkey { get; set; } = new List<int>();

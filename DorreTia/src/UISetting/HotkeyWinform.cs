@@ -40,6 +40,19 @@ namespace DorreTia.UISetting
             }
         }
 
+        /// <summary>The hotkey as the pages show it, e.g. "Ctrl+Shift+K"; empty when it has no key.</summary>
+        public string getDisplayString()
+        {
+            if (key < 0)
+                return "";
+            List<string> parts = new List<string>();
+            if (isControl) parts.Add("Ctrl");
+            if (isAlt) parts.Add("Alt");
+            if (isShift) parts.Add("Shift");
+            parts.Add(((Keys)key & Keys.KeyCode).ToString());
+            return string.Join("+", parts);
+        }
+
         public void setKeyExclusiveSpecial(int key)
         {
             keyExclusiveSpecial = key < 0 ? 0 : (int)((Keys)key & Keys.KeyCode);

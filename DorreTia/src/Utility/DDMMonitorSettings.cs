@@ -50,6 +50,11 @@ namespace DorreTia.Utility
             return Read(model, serviceTag, m => m.USBKVMPCs) ?? new List<int>();
         }
 
+        public static void setUSBKVMPCs(string model, string serviceTag, List<int> inputs)
+        {
+            Change(model, serviceTag, m => m.USBKVMPCs = inputs);
+        }
+
         public static List<ClassEAProfileInfo> getEAProfiles(string model, string serviceTag)
         {
             return Read(model, serviceTag, m => m.EAProfiles) ?? new List<ClassEAProfileInfo>();

@@ -26,5 +26,29 @@ namespace DorreTia.Utility
         Invalid = 7,
         /// <summary>Any other hotkey box (HotkeyTextbox.xaml.cs:231).</summary>
         other = 8,
+        // The KVM's hotkeys and pages. No line of the first commit gives their numbers: they take
+        // the next ones, past the brightness and contrast keys 15-18.
+        /// <summary>Opens the monitor's OSD (the USB KVM's last wizard page shows it).</summary>
+        OSD = 9,
+        /// <summary>Switches the monitor's input.</summary>
+        InputSwitch = 10,
+        /// <summary>The network KVM's switch to the next PC.</summary>
+        KVM_SWITCH = 11,
+        /// <summary>The USB KVM's switch to the next PC (single layout).</summary>
+        HKKvmUsbShare = 12,
+        HKKvmUsbShareAlter = 13,
+        /// <summary>The USB KVM's split screen toggle (one window).</summary>
+        HKToggleSplitScreen = 14,
+        KVMLeftKeyboardSetting = HKToggleSplitScreen, // expKVMUCUSB.xaml.cs:268 is KVMPageUSB7_PxP.xaml.cs:284 for the menu launcher
+        /// <summary>The USB KVM's split screen toggle with the USB (two windows).</summary>
+        HKToggleSplitScreenUSB = 19,
+        KVMRightKeyboardSetting = HKToggleSplitScreenUSB, // expKVMUCUSB.xaml.cs:277 is KVMPageUSB7_PxP.xaml.cs:297
+        /// <summary>Hands the USB to the other PxP window.</summary>
+        HKToggleDisplayAssignment = 20,
+        KVMUSBKeyboardSetting = HKToggleDisplayAssignment, // expKVMUCUSB.xaml.cs:302 is KVMPageUSB7_PxP.xaml.cs:327
+        /// <summary>KVMPageUSB8's way back to the page that opened it (KVMPage, NetworkKvmPage).</summary>
+        NetworkKVMPage = 21,
+        /// <summary>KVMPageUSB8's link to the input source page.</summary>
+        InputSrcPage = 22,
     }
 }

@@ -105,14 +105,19 @@ namespace DorreTia.Utility
 
         private static readonly Dictionary<string, Dictionary<int, string>> inputNamesDefault = new Dictionary<string, Dictionary<int, string>>();
 
+        /// <summary>The name of every input (InputSelectName), by its value.</summary>
+        public static readonly Dictionary<int, string> InputSelectNameDefault = Enum.GetValues<InputSelectName>().Distinct()
+            .ToDictionary(input => (int)input, input => input.ToString());
+
         /// <summary>
         /// The default names of a monitor's inputs (the InputSelectName of each input its
-        /// capabilities list), made once per monitor until ClearInputSourceNameDefault.
+        /// capabilities list), made once per monitor until ClearInputSourceNameDefault; with no
+        /// monitor, the name of every input (InputSelectNameDefault).
         /// </summary>
-        public static Dictionary<int, string> GetInputSourceNameDefault(Monitor.MonitorInfo info)
+        public static Dictionary<int, string> GetInputSourceNameDefault(Monitor.MonitorInfo info = null)
         {
             if (info == null)
-                return null;
+                return InputSelectNameDefault;
             lock (inputNamesDefault)
             {
                 if (!inputNamesDefault.TryGetValue(info.DeviceID ?? "", out Dictionary<int, string> names))
@@ -141,6 +146,19 @@ namespace DorreTia.Utility
             return (inputs ?? new List<int>()).OrderBy(GroupOf).ThenBy(input => input).ToList();
         }
 
+        /// <summary>The inputs in the order the input hotkeys offer them: as getSupportInputListSortedByGroup.</summary>
+        public static List<int> getSupportInputListSortedByHotkeys(List<int> inputs)
+        {
+            return getSupportInputListSortedByGroup(inputs);
+        }
+
+        /// <summary>The names of the USB upstream ports (USBUpstreamPort), by their numbers; the same for every monitor.</summary>
+        public static Dictionary<int, string> GetUSBUpstreamNameDefault(Monitor.MonitorInfo info)
+        {
+            return Enum.GetValues<USBUpstreamPort>().Where(port => port != USBUpstreamPort.NotSet)
+                .ToDictionary(port => (int)port, port => port.ToString().Replace('_', ' '));
+        }
+
         /// <summary>The first value of the input's kind (HDMI3 is in the group of HDMI1); an unknown input last.</summary>
         private static int GroupOf(int input)
         {
@@ -158,6 +176,26 @@ namespace DorreTia.Utility
         {
             return mode == PxPModeNames.PXP_OFF ? 1 : (int)mode >> 4;
         }
+    }
+
+    /// <summary>
+    /// The groups the KVM pages list a monitor's PxP modes in. The names the pages use for one
+    /// group share its value: full screen (one window), PIP (modes 0x21, 0x22: KVMPagePxPListView
+    /// calls them VideoWall) and PBP (the other modes of two to four windows).
+    /// </summary>
+    public enum PxPModeCategory
+    {
+        All,
+        Full,
+        FULL = Full,
+        PD = Full,
+        PIP,
+        VideoWall = PIP,
+        PBP,
+        PxP = PBP,
+        PxP_2Window,
+        PxP_3Window,
+        PxP_4Window,
     }
 
     /// <summary>

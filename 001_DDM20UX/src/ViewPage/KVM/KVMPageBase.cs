@@ -14,7 +14,7 @@ namespace DDM2._0_UX.ViewPage.KVM
         {
             return OnDelegate(mo);
         }
-        protected object DoDelegate(TargetJob job, int param1, int param2, object obj)
+        protected object DoDelegate(TargetJob job, int param1, int param2 = 0, object obj = null)
         {
             MessageObject mo = new()
             {

@@ -2,7 +2,6 @@ using DorreTia;
 using DorreTia.Communication;
 using DorreTia.UISetting;
 using DorreTia.Utility;
-using DDM2._0_UX.DorreTia.Communication;
 using DDMextension.VelbeBex;
 using DDM2._0_UX.DorreTia.Utility;
 using DDMExtension;
@@ -174,9 +173,9 @@ namespace DDM2._0_UX.ViewPage.KVM
             try
             {
                     global::DorreTia.Monitor.MonitorInfo mInfo = DDMExtension.Utility.MISCEX.GetMonitorInfo();
-                    // This is true for every type except LIMITED_3. On an exception it stays
-                    // false, so the USB option then depends on port support alone.
-                    bLimitedSW = !(mInfo.bLimitedSW == global::DorreTia.Monitor.LimitedSWType.LIMITED_3);
+                    // This is true for LIMITED_3 only. On an exception it stays false, so the USB
+                    // option then depends on port support alone.
+                    bLimitedSW = mInfo.bLimitedSW == global::DorreTia.Monitor.LimitedSWType.LIMITED_3;
             }
             catch (Exception ex)
             {

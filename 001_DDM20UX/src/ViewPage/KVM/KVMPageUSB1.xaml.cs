@@ -1,10 +1,8 @@
 using DorreTia.Communication;
 using DorreTia.UISetting;
 using DorreTia.Utility;
-using DDM2._0_UX.DorreTia.Communication;
 using DDM2._0_UX.DorreTia.Utility;
 using DDM2._0_UX.UI.UIComponent;
-using FortifyUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,8 +25,9 @@ namespace DDM2._0_UX.ViewPage.KVM
     {
         /// <summary>
         /// Kept within 2 to 4. Any out-of-range value falls back to 2, not to the nearest bound.
+        /// Two until the page loads: KVMPage skips it on a monitor with two upstream ports.
         /// </summary>
-        int pcCount;
+        int pcCount = 2;
         public KVMPageUSB1(onDelegateHandler dh)
         {
             OnDelegate += dh;

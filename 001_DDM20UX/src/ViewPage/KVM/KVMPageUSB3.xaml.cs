@@ -7,7 +7,6 @@ using ModernWpf;
 using System.Windows.Media.Imaging;
 
 using DorreTia.Communication;
-using DorreTia.Context;
 
 using DorreTia.UISetting;
 

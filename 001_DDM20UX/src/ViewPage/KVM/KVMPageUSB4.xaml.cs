@@ -1,7 +1,6 @@
 using DDMExtension.Utility;
 
 using DorreTia.Communication;
-using DorreTia.Context;
 using DorreTia.Monitor;
 using DorreTia.UISetting;
 using DorreTia.Utility;

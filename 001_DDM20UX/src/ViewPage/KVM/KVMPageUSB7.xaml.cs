@@ -10,14 +10,14 @@ using DDMExtension.Utility;
 using DorreTia;
 using DorreTia.Utility;
 using DorreTia.Monitor;
-using DDM2._0_UX.DorreTia.Communication;
 using DDM2._0_UX.UI.UIComponent.KVM;
-using DorreTia.SMBios.OemSpecific.Torritix;
+using DorreTia.Communication;
 using DorreTia.Utility.KVM;
 using System.Windows.Threading;
 using DDM2._0_UX.DorreTia.Utility;
 using DorreTia.UISetting;
 using DorreTia.Data;
+using TelemEventData = DorreTia.Data.TelemEventData;
 using static DorreTia.UISetting.KVMSetting;
 
 namespace DDM2._0_UX.ViewPage.KVM

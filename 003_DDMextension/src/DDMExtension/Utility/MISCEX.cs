@@ -10,7 +10,7 @@ namespace DDMExtension.Utility
     /// <summary>
     /// The engine's helpers on its monitor list.
     /// </summary>
-    public class MISCEX
+    public partial class MISCEX
     {
         public static MonitorInfo[] GetMonitorInfos()
         {

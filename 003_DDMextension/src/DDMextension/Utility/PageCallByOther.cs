@@ -8,6 +8,11 @@ namespace DDMExtension.Utility
         None,
         KVMPage,
         KVMPageUSB8,
-        GamingPage
+        KVMPageUsb8 = KVMPageUSB8, // KVMPage.xaml.cs:633
+        GamingPage,
+        /// <summary>KVMPage's dashboard (USB7) opened the hotkey guide KVMPageUSB8.</summary>
+        USB7,
+        /// <summary>The network KVM page opened the input source page.</summary>
+        NetworkKVMPage,
     }
 }

@@ -113,7 +113,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
                     // rebound and the items refresh.
                     ItemsSource = null;
                 }
-                object mode = setting.PxPMode;
+                InputSelectStructure.PIPPBPMode.TryGetValue(setting.PxPMode, out PIPPBPStructure mode);
 
                 if (true == bIsAutoLoadItemsSource)
                 {

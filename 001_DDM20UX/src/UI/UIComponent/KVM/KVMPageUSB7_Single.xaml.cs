@@ -1,11 +1,11 @@
 using DorreTia.Communication;
 using DorreTia.Data;
+using TelemEventData = DorreTia.Data.TelemEventData;
 using DorreTia.Monitor;
 using DorreTia.UISetting;
 using DorreTia.Utility;
 using DDMExtension.DDMHandler;
 using DDMExtension.Utility;
-using DDMExtension.Utility.Isolation;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -15,7 +15,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DDM2._0_UX.DorreTia.Utility;
-using DorreTia.Log;
 
 namespace DDM2._0_UX.UI.UIComponent.KVM
 {

@@ -617,7 +617,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
             {
                 HotkeySetting setting = getHotkeySetting();
                 if (setting == null) return;
-                string sToolTips = DorreTia.Utility.LanguageLibrary.FindResourceString("KVMUCNetworkToolTip");
+                string sToolTips = global::DorreTia.Utility.LanguageLibrary.FindResourceString("KVMUCNetworkToolTip");
                 sToolTips = (sToolTips == null) ? "" : sToolTips;
                 HotkeyWinform kmHotkey = setting.GetHotkeyWinform(HotkeyFunTable.KVM_SWITCH);
                 sToolTips = sToolTips?.Replace("Ctrl-Ctrl", kmHotkey.getDisplayString());
@@ -807,7 +807,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
 
                 if (currMonitor == null)
                     return null;
-                return DorreTia.UISetting.ClassHotkeySetting.GetInstance().GetHotkeySetting(currMonitor);
+                return global::DorreTia.UISetting.ClassHotkeySetting.GetInstance().GetHotkeySetting(currMonitor);
             }
             catch (Exception ex)
             {
@@ -837,7 +837,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
                     string localIP = GetLocalIPAddress();
                     if (localIP != null)
                     {
-                        string? Temp_String_IP = DorreTia.Utility.LanguageLibrary.FindResourceString("KVMPageMainNetwork5");
+                        string? Temp_String_IP = global::DorreTia.Utility.LanguageLibrary.FindResourceString("KVMPageMainNetwork5");
 
                         if (Temp_String_IP != null)
                         {
@@ -848,7 +848,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
                     }
                     else
                     {
-                        string? Temp_String_IP = DorreTia.Utility.LanguageLibrary.FindResourceString("KVMPageMainNetwork6");
+                        string? Temp_String_IP = global::DorreTia.Utility.LanguageLibrary.FindResourceString("KVMPageMainNetwork6");
 
                         if (Temp_String_IP != null)
                         {

@@ -8,9 +8,7 @@
  * records the two client ids that the swap button later passes to SKvmControl.Swap.
  */
 using DorreTia.Communication;
-using DorreTia.Controls;
 using DDM2._0_UX.UI.UIComponent.NetworkKVM;
-using DorreTia.RegistUtility;
 using DorreTia.Utility;
 using System;
 using System.Windows;
@@ -19,7 +17,6 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using VelbeBex.Utils;
 using VelbeBex;
-using VelbeBex.Codes;
 using VelbeBex.Common;
 
 namespace DDM2._0_UX.UI.UIComponent.KVM

@@ -8,6 +8,7 @@ using ModernWpf.SampleApp.ControlPages;
 using ModernWpf.Controls;
 using DorreTia;
 using DorreTia.Data;
+using TelemEventData = DorreTia.Data.TelemEventData;
 using DorreTia.Monitor;
 using DorreTia.Communication;
 using DorreTia.Utility;
@@ -456,7 +457,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
 
         private async void doVideoSwap(int value)
         {
-            BlackWhiteList.SetVCPValueForSpecialCase(DorreTia.Monitor.VcpTypes.VideoSwap, ref value);
+            BlackWhiteList.SetVCPValueForSpecialCase(VcpTypes.VideoSwap, ref value);
             ClassMessageBroker.Publish_SetVcp(VcpTypes.VideoSwap, value);
 
             // The wait gives the monitor time to apply the swap before its inputs are read again.
