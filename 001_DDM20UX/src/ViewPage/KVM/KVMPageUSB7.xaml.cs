@@ -366,8 +366,9 @@ namespace DDM2._0_UX.ViewPage.KVM
                 setting.PxPMode = pxpMode;
             }
 
-            // Save to file
+            // Save to file, and show the panel of the chosen layout
             DoDelegate(TargetJob.SaveWindowResolution, 0, 0, setting);
+            initGridContent(InputSelectStructure.PIPPBPMode[setting.PxPMode]);
 
             // The monitor call runs on its own thread and is neither awaited nor joined, so the
             // page does not wait for it. The setting has already been saved before the monitor is

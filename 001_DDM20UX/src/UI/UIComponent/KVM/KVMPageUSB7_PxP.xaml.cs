@@ -352,24 +352,14 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
             if (ps == null || ps.windowCount < 2) return;
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() =>
             {
-                // An existing VideoSwapContent is re-initialised instead of replaced, so quick
-                // monitor switches do not stack controls. It holds the same ps and inputPxP it was
-                // built with, so a later ps change is not picked up here.
-                if (gridContent.Children.Count > 0)
-                {
-                    //fix -- assert(false) when quickly switch kvm monitor 
-                    var vsc = gridContent?.Children[0] as VideoSwapContent;
-                    vsc?.init();
-                }
-                else
-                {                    
-                    // inputPxP is passed as the live array. Later writes and swaps are seen by the
-                    // control without rebuilding it.
-                    VideoSwapContent uc = new VideoSwapContent(ps, inputPxP);
-                    uc.setSpecialScaleFactor(0.3, 0.171);
-                    uc.onPxPInputChange += new VideoSwapContent.PxPInputChangeHandler(onPxPInputChange);
-                    gridContent?.Children?.Add(uc);
-                }
+                // The VideoSwapContent is replaced, as expKVMUCUSB does: it keeps a copy of the
+                // inputs it is built with, so only a new one shows the monitor's latest ps and
+                // inputPxP; clearing first keeps quick monitor switches from stacking controls.
+                gridContent.Children.Clear();
+                VideoSwapContent uc = new VideoSwapContent(ps, inputPxP);
+                uc.setSpecialScaleFactor(0.3, 0.171);
+                uc.onPxPInputChange += new VideoSwapContent.PxPInputChangeHandler(onPxPInputChange);
+                gridContent?.Children?.Add(uc);
             }));
         }
 
