@@ -39,5 +39,29 @@ namespace DorreTia.Utility
         ContrastDown = 18,
         autoColor = 19,
         hotPlug = 20,
+        // The KVM's hotkeys and pages. No line of the first commit gives their numbers: they take
+        // the next ones, past the hotkey boxes' 9-20.
+        /// <summary>Opens the monitor's OSD (the USB KVM's last wizard page shows it).</summary>
+        OSD = 21,
+        /// <summary>Switches the monitor's input.</summary>
+        InputSwitch = 22,
+        /// <summary>The network KVM's switch to the next PC.</summary>
+        KVM_SWITCH = 23,
+        /// <summary>The USB KVM's switch to the next PC (single layout).</summary>
+        HKKvmUsbShare = 24,
+        HKKvmUsbShareAlter = 25,
+        /// <summary>The USB KVM's split screen toggle (one window).</summary>
+        HKToggleSplitScreen = 26,
+        KVMLeftKeyboardSetting = HKToggleSplitScreen, // expKVMUCUSB.xaml.cs:268 is KVMPageUSB7_PxP.xaml.cs:284 for the menu launcher
+        /// <summary>The USB KVM's split screen toggle with the USB (two windows).</summary>
+        HKToggleSplitScreenUSB = 27,
+        KVMRightKeyboardSetting = HKToggleSplitScreenUSB, // expKVMUCUSB.xaml.cs:277 is KVMPageUSB7_PxP.xaml.cs:297
+        /// <summary>Hands the USB to the other PxP window.</summary>
+        HKToggleDisplayAssignment = 28,
+        KVMUSBKeyboardSetting = HKToggleDisplayAssignment, // expKVMUCUSB.xaml.cs:302 is KVMPageUSB7_PxP.xaml.cs:327
+        /// <summary>KVMPageUSB8's way back to the page that opened it (KVMPage, NetworkKvmPage).</summary>
+        NetworkKVMPage = 29,
+        /// <summary>KVMPageUSB8's link to the input source page.</summary>
+        InputSrcPage = 30,
     }
 }

@@ -137,20 +137,6 @@ namespace DorreTia.Utility
             return info?.IsMonitorSupportHDR == true;
         }
 
-        /// <summary>
-        /// Takes out of text the characters a Windows file name can't hold (\ / : * ? " &lt; &gt; |);
-        /// true when it took any.
-        /// </summary>
-        public static bool FilterSpecialCharacter(ref string text)
-        {
-            if (text == null)
-                return false;
-            string filtered = string.Concat(text.Where(c => Array.IndexOf(Path.GetInvalidFileNameChars(), c) < 0 && "\\/:*?\"<>|".IndexOf(c) < 0));
-            bool changed = filtered != text;
-            text = filtered;
-            return changed;
-        }
-
         /// <summary>The monitor shows several windows (its capabilities list the PxP mode code, E9).</summary>
         public static bool isMonitorSupportPxP(MonitorInfo info)
         {

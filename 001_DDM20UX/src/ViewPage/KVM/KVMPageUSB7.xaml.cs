@@ -10,14 +10,14 @@ using DDMExtension.Utility;
 using DorreTia;
 using DorreTia.Utility;
 using DorreTia.Monitor;
-using DDM2._0_UX.DorreTia.Communication;
 using DDM2._0_UX.UI.UIComponent.KVM;
-using DorreTia.SMBios.OemSpecific.Torritix;
+using DorreTia.Communication;
 using DorreTia.Utility.KVM;
 using System.Windows.Threading;
 using DDM2._0_UX.DorreTia.Utility;
 using DorreTia.UISetting;
 using DorreTia.Data;
+using TelemEventData = DorreTia.Data.TelemEventData;
 using static DorreTia.UISetting.KVMSetting;
 
 namespace DDM2._0_UX.ViewPage.KVM
@@ -366,8 +366,9 @@ namespace DDM2._0_UX.ViewPage.KVM
                 setting.PxPMode = pxpMode;
             }
 
-            // Save to file
+            // Save to file, and show the panel of the chosen layout
             DoDelegate(TargetJob.SaveWindowResolution, 0, 0, setting);
+            initGridContent(InputSelectStructure.PIPPBPMode[setting.PxPMode]);
 
             // The monitor call runs on its own thread and is neither awaited nor joined, so the
             // page does not wait for it. The setting has already been saved before the monitor is
