@@ -18,11 +18,17 @@ namespace ModernWpf.SampleApp.ControlPages
         private DispatcherTimer closeTimer;
         private bool showing;
 
+        /// <summary>Closes the dialog before the work ends; hidden unless the page waiting shows it.</summary>
+        public readonly Button btnCancel_SpinnerDialog = new Button { HorizontalAlignment = HorizontalAlignment.Center, Margin = new Thickness(0, 12, 0, 0), Visibility = Visibility.Collapsed };
+
         public spinnerContentDialog()
         {
             StackPanel panel = new StackPanel { Margin = new Thickness(24) };
             panel.Children.Add(ring);
             panel.Children.Add(text);
+            btnCancel_SpinnerDialog.SetResourceReference(ContentControl.ContentProperty, "Cancel");
+            btnCancel_SpinnerDialog.Click += (sender, e) => CloseDialogNow();
+            panel.Children.Add(btnCancel_SpinnerDialog);
             Content = panel;
         }
 

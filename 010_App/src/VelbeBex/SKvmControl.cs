@@ -245,6 +245,17 @@ namespace VelbeBex
         public void SyncSingleDisplayPositions() => _core.SyncSingleDisplayPositions();
 
         /// <summary>
+        /// Looks for the PCs running the network KVM on the network interfaceId (null or unknown:
+        /// every network): the report as answers come in through found, and whole at the end.
+        /// Null when not running.
+        /// </summary>
+        public Task<DiscoveryReport> Scan(string interfaceId, DiscoveryReportHandler found, CancellationToken ct) =>
+            IsRunning() ? _core.Discovery.ScanAll(interfaceId, found, ct) : Task.FromResult<DiscoveryReport>(null);
+
+        /// <summary>The recent clusters as the program keeps them (null when it keeps none).</summary>
+        public IDisplayRecentClusterManager RecentClusterManager => _settings.RecentClusterManager;
+
+        /// <summary>
         /// The PIN this PC shows: a peer signs in with it once.
         /// </summary>
         public void SetConnectPinCode(string pin) => (_core.GetSecurityManager() as PinCodeAuthenticator)?.SetPinCode(pin);

@@ -1140,7 +1140,7 @@ namespace VelbeBex
         protected ISKvmSettings Settings => _settings;
         protected SKvmSystemManager SystemManager => _systemManager;
         protected Net.IRemoteConnectionManager RemoteConnectionManager => _remoteConnectionManager;
-        protected DiscoveryManager Discovery => _discoveryManager;
+        protected internal DiscoveryManager Discovery => _discoveryManager;
         protected RemoteDragIndicator DragHandler => _dragHandler;
 
         internal ClusterCommandHandler GetClusterCommandHandler()
@@ -1628,7 +1628,8 @@ namespace VelbeBex
 
         public void SaveCluster(Common.Cluster cluster)
         {
-            return;
+            if (cluster != null && cluster.InCluster)
+                _settings.RecentClusterManager?.RecClusterSaveCluster(cluster);
         }
 
         public bool IsClusterOnline()

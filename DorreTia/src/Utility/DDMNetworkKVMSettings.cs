@@ -35,6 +35,8 @@ namespace DorreTia.Utility
             public int SetupType { get; set; }
             /// <summary>The recent clusters, as the network KVM writes them (JSON).</summary>
             public string RecentClusters { get; set; } = "";
+            /// <summary>The network the "add PC" scan looks on (its interface id); empty: the first.</summary>
+            public string ScanInterfaceId { get; set; } = "";
         }
 
         private const string FileName = "DDMNetworkKVMSettings.json";
@@ -48,6 +50,9 @@ namespace DorreTia.Utility
         public static string RecentClusters => Read(s => s.RecentClusters);
         public static string NetworkKVMAutoConnect => Read(s => s.NetworkKVMAutoConnect);
         public static string NetworkKVMContentTransfer => Read(s => s.NetworkKVMContentTransfer);
+        public static bool NetworkWizardRuned => Read(s => s.NetworkWizardRuned);
+        public static int SetupType => Read(s => s.SetupType);
+        public static string ScanInterfaceId => Read(s => s.ScanInterfaceId);
 
         /// <summary>A new id (a GUID) is made and kept the first time.</summary>
         public static string LocalClientId => ReadId(s => s.LocalClientId, (s, id) => s.LocalClientId = id);
@@ -59,6 +64,7 @@ namespace DorreTia.Utility
         public static void setNetworkWizardRuned(bool runed) => Change(s => s.NetworkWizardRuned = runed);
         public static void setSetupType(int setupType) => Change(s => s.SetupType = setupType);
         public static void setRecentClusters(string recentClusters) => Change(s => s.RecentClusters = recentClusters);
+        public static void setScanInterfaceId(string interfaceId) => Change(s => s.ScanInterfaceId = interfaceId);
 
         public static bool isNetworkKVMEnable()
         {

@@ -13,6 +13,8 @@ namespace DorreTia.Utility
         FullUIOpen = 1,
         /// <summary>The tray's "Open" (NotifyIconHandler.cs:382) passes onMousePosition, which only the FullUIOpen branch of BasicUI.xaml.cs:1512 reads.</summary>
         TrigerHotkeyStd = FullUIOpen,
+        /// <summary>NetworkKvmPage.xaml.cs:623 asks for the main menu (its KVM page) again after the wizard's PbP change.</summary>
+        SKVM = FullUIOpen,
         /// <summary>The menu launcher (basic flyout).</summary>
         BasicUIOpen = 2,
         StartApp = 3,
@@ -22,8 +24,11 @@ namespace DorreTia.Utility
         SEAMLESS_TOGGLE = 5,
         /// <summary>The network KVM's single-host toggle.</summary>
         SINGLE_HOST_TOGGLE = 6,
+        /// <summary>The network KVM's switch to the next PC, whose key the network KVM page shows (NetworkKvmSingleDisplayLayout.xaml.cs:360); the next number past the KVM pages' 9 and 10.</summary>
+        NetworkKVM = 11,
         /// <summary>A hotkey box lost its key without taking one (ShowMsgDialog.xaml.cs:258).</summary>
         Invalid = 7,
+        Nothing = Invalid, // NetworkKVMShowMsgDialog.xaml.cs:231, where its twin ShowMsgDialog.xaml.cs:258 sends Invalid
         /// <summary>Any other hotkey box (HotkeyTextbox.xaml.cs:231).</summary>
         other = 8,
     }

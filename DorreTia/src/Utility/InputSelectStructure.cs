@@ -83,6 +83,27 @@ namespace DorreTia.Utility
             PBP_3WIN_T2B1 = 0x35, // 3WIN, T2 + B1
             PBP_4WIN_QR = 0x41, // 4WIN, QR
             PBP_4WIN_4C = 0x42, // 4WIN, 4C
+            // The network KVM page's names of the PbP layouts (NetworkKvmSingleDisplayLayout); the first
+            // commit gives them no values. They take, in the page's order, the codes of two to four
+            // windows that are no PiP code (0x20, 0x23-0x4F; value >> 4 is the window count), so that
+            // each PbP code a monitor reports (0x23-0x2F, 0x31-0x35, 0x41, 0x42) is one of them.
+            PxPMode_Off = PXP_OFF,
+            PxPMode_UpLeftOnePx66Mode = 0x20, PxPMode_UpLeftOnePx2575UpMode = 0x23, PxPMode_UpLeftOnePx25DownMode = 0x24,
+            PxPMode_UpLeftOnePx25LeftMode = 0x25, PxPMode_UpLeftOnePx25RightMode = 0x26, PxPMode_DownLeftOnePx66Mode = 0x27,
+            PxPMode_DownLeftOnePx2575UpMode = 0x28, PxPMode_DownLeftOnePx25DownMode = 0x29, PxPMode_DownLeftOnePx25LeftMode = 0x2A,
+            PxPMode_DownLeftOnePx25RightMode = 0x2B, PxPMode_UpRightOnePx66Mode = 0x2C, PxPMode_UpRightOnePx2575UpMode = 0x2D,
+            PxPMode_UpRightOnePx25DownMode = 0x2E, PxPMode_UpRightOnePx25LeftMode = 0x2F, PxPMode_UpRightOnePx25RightMode = 0x30,
+            PxPMode_DownRightOnePx66Mode = 0x31, PxPMode_DownRightOnePx2575UpMode = 0x32, PxPMode_DownRightOnePx25DownMode = 0x33,
+            PxPMode_DownRightOnePx25LeftMode = 0x34, PxPMode_DownRightOnePx25RightMode = 0x35, PxPMode_LeftOnePx25Mode = 0x36,
+            PxPMode_LeftOnePx2575RightMode = 0x37, PxPMode_LeftOnePx2575LeftMode = 0x38, PxPMode_RightOnePx25Mode = 0x39,
+            PxPMode_RightOnePx2575RightMode = 0x3A, PxPMode_RightOnePx2575LeftMode = 0x3B, PxPMode_UpOnePx25Mode = 0x3C,
+            PxPMode_UpOnePx2575UpMode = 0x3D, PxPMode_UpOnePx2575DownMode = 0x3E, PxPMode_DownOnePx25Mode = 0x3F,
+            PxPMode_DownOnePx2575UpMode = 0x40, PxPMode_DownOnePx2575DownMode = 0x41, PxPMode_Left2Down2WithRightUpInsert = 0x42,
+            PxPMode_Up2Right2WithLeftDownInsert = 0x43, PxPMode_Down2Left2WithRightUpInsert = 0x44, PxPMode_Right2Up2WithLeftDownInsert = 0x45,
+            PxPMode_Left2Down2WithLeftUpInsert = 0x46, PxPMode_Up2Right2WithRightDownInsert = 0x47, PxPMode_Down2Left2WithLeftUpInsert = 0x48,
+            PxPMode_Right2Up2WithRightDownInsert = 0x49, PxPMode_Left2Down2WithRightDownInsert = 0x4A, PxPMode_Up2Right2WithLeftUpInsert = 0x4B,
+            PxPMode_Down2Left2WithRightDownInsert = 0x4C, PxPMode_Right2Up2WithLeftUpInsert = 0x4D, PxPMode_Hsplis4Horizontal = 0x4E,
+            PxPMode_Vsplis4Vertical = 0x4F,
         }
 
         /// <summary>
@@ -99,20 +120,26 @@ namespace DorreTia.Utility
         /// <summary>
         /// Each PxP mode (the PxP mode code) with the number of windows it shows.
         /// </summary>
-        public static readonly Dictionary<int, PIPPBPStructure> PIPPBPMode = Enum.GetValues<PxPModeNames>().Distinct()
+        public static readonly Dictionary<int, PIPPBPStructure> PIPPBPMode = Enum.GetNames<PxPModeNames>().Where(name => !name.StartsWith("PxPMode_"))
+            .Select(Enum.Parse<PxPModeNames>).Distinct()
             .Where(mode => mode != PxPModeNames.PIP_SIZE_TOGGLE && mode != PxPModeNames.PIP_POSITION_TOGGLE)
             .ToDictionary(mode => (int)mode, mode => new PIPPBPStructure { mode = (int)mode, windowCount = WindowCount(mode) });
 
         private static readonly Dictionary<string, Dictionary<int, string>> inputNamesDefault = new Dictionary<string, Dictionary<int, string>>();
 
+        /// <summary>The name of every input (InputSelectName), by its value.</summary>
+        public static readonly Dictionary<int, string> InputSelectNameDefault = Enum.GetValues<InputSelectName>().Distinct()
+            .ToDictionary(input => (int)input, input => input.ToString());
+
         /// <summary>
         /// The default names of a monitor's inputs (the InputSelectName of each input its
-        /// capabilities list), made once per monitor until ClearInputSourceNameDefault.
+        /// capabilities list), made once per monitor until ClearInputSourceNameDefault; with no
+        /// monitor, the name of every input (InputSelectNameDefault).
         /// </summary>
-        public static Dictionary<int, string> GetInputSourceNameDefault(Monitor.MonitorInfo info)
+        public static Dictionary<int, string> GetInputSourceNameDefault(Monitor.MonitorInfo info = null)
         {
             if (info == null)
-                return null;
+                return InputSelectNameDefault;
             lock (inputNamesDefault)
             {
                 if (!inputNamesDefault.TryGetValue(info.DeviceID ?? "", out Dictionary<int, string> names))
@@ -167,5 +194,7 @@ namespace DorreTia.Utility
     {
         public int windowCount { get; set; }
         public int mode { get; set; }
+        /// <summary>The picture of the layout (the first commit ships none, so it shows empty).</summary>
+        public string PIPPBPImageLocation => "pack://application:,,,/Icon/PIPPBP_" + mode + ".png";
     }
 }

@@ -1281,13 +1281,11 @@ namespace DDM2._0_UX.DorreTia.Utility
             }
             switch (_tag)
             {
-#if ISSUE13
                 case "NetworkKvmRepositionScreenPage":
                     {
                         dialog.PageContent = new DDM2._0_UX.ViewPage.NetworkKVM.RepositionScreen();
                     }
                     break;
-#endif
             }
             dialog.Width = owner.Width;
             dialog.Height = owner.Height;

@@ -9,17 +9,15 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using DorreTia;
-using DDM;
 using System.Net;
 using VelbeBex;
 using VelbeBex.Common;
-using VelbeBex.SKvmApi.DirectCtx;
 using static DDMextension.VelbeBex.SKvmConnectHelper;
-using VelbeBex.SKvmPipeline.Data;
 using DDMextension.VelbeBex;
 using System.Net.Http;
 using DDM2._0_UX.UI.UIComponent;
 using DDM2._0_UX.DorreTia.Utility;
+using DDM2._0_UX.UIComponent;
 using MessageBox = System.Windows.MessageBox;
 using Button = System.Windows.Controls.Button;
 

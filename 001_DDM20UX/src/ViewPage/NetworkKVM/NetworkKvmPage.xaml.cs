@@ -9,12 +9,11 @@ using DorreTia.UISetting;
 using DorreTia.Utility;
 using static DDM2._0_UX.DorreTia.Utility.MISC;
 using System.ComponentModel;
-using DDM2._0_UX.ViewPage.Common;
-using DorreTia.Forms;
-using DorreTia.PACTable.FromSKernel;
 using VelbeBex;
 using Window = System.Windows.Window;
+#if ISSUE13_USBKVM
 using DDM2._0_UX.ViewPage.KVM;
+#endif
 using VelbeBex.Common;
 using DDMextension.VelbeBex;
 using System.Windows.Threading;
@@ -84,7 +83,9 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                 DDMextension.VelbeBex.DDMSKvmSystemManager.GetInstance().TryToStartSKVM();
                 _main.ShowAddPC();
                 SetIsWizardRuned(true);
+#if ISSUE13_USBKVM
                 DDMExtension.Utility.MISCEX.SetNetworkKVMOn(true);
+#endif
                 Navigate(_main);
                 Window_Closed(sender, e);
             }
@@ -94,7 +95,9 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                 DDMextension.VelbeBex.DDMSKvmSystemManager.GetInstance().TryToStartSKVM();
                 _main.ShowAddPC(_kvmAddPCPage, false);
                 SetIsWizardRuned(true);
+#if ISSUE13_USBKVM
                 DDMExtension.Utility.MISCEX.SetNetworkKVMOn(true);
+#endif
                 Navigate(_main);
                 Window_Closed(sender, e);
             }
@@ -102,7 +105,9 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                 _progressRingDialog.CloseDialog();
                 _main.SwitchToSingleDisplay();
                 SetIsWizardRuned(true);
+#if ISSUE13_USBKVM
                 DDMExtension.Utility.MISCEX.SetNetworkKVMOn(true);
+#endif
                 Navigate(_main);
                 Window_Closed(sender, e);
                 _kvmAddPCPage.connectAll();
@@ -138,6 +143,7 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
             return ClassNetworkKvmSetting.GetInstance().GetNetworkKvmSetting(monitorInfo);
         }
 
+#if ISSUE13_USBKVM
         private global::DorreTia.UISetting.KVMSetting GetUsbKvmSetting()
         {
             var helper = DDMHandler.GetInstance();
@@ -146,6 +152,7 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
             KVMSetting kvmSetting = ClassKVMSetting.GetInstance().GetKVMSetting(monitorInfo);
             return kvmSetting;
         }
+#endif
 
         /// <summary>
         /// For DDM timing. Jump directly to the download page.
@@ -209,7 +216,9 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
 
         private void GoToWizardEntry(object sender, EventArgs e)
         {
+#if ISSUE13_USBKVM
             NavigateToParent(new KVMPage(_grandParentFrame, KVMPageStatus.None));
+#endif
         }
 
         /// <summary>
@@ -222,12 +231,16 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
             var setting = GetSetting();
             if (setting == null) return;
             if (setting.IsWizardRuned) SkipWizard();
+#if ISSUE13_USBKVM
             else NavigateToParent(new KVMPage(_grandParentFrame, KVMPageStatus.None));
+#endif
         }
 
         private void GoToUsbKvmPage(object sender, EventArgs e)
         {
+#if ISSUE13_USBKVM
             NavigateToParent(new KVMPage(_grandParentFrame, KVMPageStatus.UsbKvmPage));
+#endif
         }
 
         private void GoToKVMSettingPage(object sender, EventArgs e)
@@ -239,8 +252,10 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
             // a modal settings window opens.
             if (!global::DorreTia.Utility.DDMNetworkKVMSettings.isNetworkKVMEnable() || setting.KVMMode == 0)
             {
+#if ISSUE13_USBKVM
                 KVMPageUSB8 page = new KVMPageUSB8(HotkeyPageDelegate);
                 Navigate(page);
+#endif
             }
             else
             {
@@ -283,6 +298,7 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
             object ret = null;
             switch (mo.job)
             {
+#if ISSUE13_USBKVM
                 case global::DorreTia.Communication.TargetJob.JOB_KVMPAGE:
                     {
                         if (mo.obj is KVMPageBase)
@@ -309,6 +325,7 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                         }
                     }
                     break;
+#endif
                 default:
                     break;
             }
@@ -476,7 +493,9 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
             _setup = SKvmSetup.SingleDisplay;
 
             SetIsWizardRuned(true);
+#if ISSUE13_USBKVM
             DDMExtension.Utility.MISCEX.SetNetworkKVMOn(true);
+#endif
 
             // need to close dialog or error after navigate to main
             _progressRingDialog.CloseDialogNow();
@@ -514,20 +533,26 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
             var setting = GetSetting();
             if (setting == null) return;
             setting.IsWizardRuned = runed;
+#if ISSUE13_USBKVM
             GetUsbKvmSetting().bIsFinishNetworkKVM = runed;
+#endif
         }
 
         private void SetIsAllWizardPage(bool runed)
         {
+#if ISSUE13_USBKVM
             GetUsbKvmSetting().bIsSetupWizardPage = runed;
             GetUsbKvmSetting().bIsSelectPxPWizardPage = runed;
             GetUsbKvmSetting().bIsDownloadWizardPage = runed;
+#endif
         }
 
         private void ResetWizard(object sender, EventArgs e)
         {
             SetIsWizardRuned(false);
+#if ISSUE13_USBKVM
             NavigateToParent(new KVMPage(_grandParentFrame, KVMPageStatus.None));
+#endif
         }
 
         private void FinishWizardMultipleDisplays()

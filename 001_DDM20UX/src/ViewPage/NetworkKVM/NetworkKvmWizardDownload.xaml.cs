@@ -12,7 +12,7 @@ using System.Windows.Markup;
 
 namespace DDM2._0_UX.ViewPage.NetworkKVM;
 
-public class NetworkKvmWizardDownload : UserControl, IComponentConnector
+public partial class NetworkKvmWizardDownload : UserControl
 {
 	public event EventHandler? BackClicked;
 
@@ -25,20 +25,6 @@ public class NetworkKvmWizardDownload : UserControl, IComponentConnector
 	private readonly NetworkKvmWizardBase _wizardBase;
 
 	private ShowMsgDialog showMsgDialog = new ShowMsgDialog();
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal TextBlock SingleDisplayCheckItemText;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal Button Next;
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	internal Button Finish;
-
-	private bool _contentLoaded;
 
 	public NetworkKvmWizardDownload(NetworkKvmWizardBase.onDelegateHandler dh)
 	{
@@ -126,60 +112,5 @@ public class NetworkKvmWizardDownload : UserControl, IComponentConnector
 	private void FinishButton_Click(object sender, RoutedEventArgs e)
 	{
 		this.FinishClicked?.Invoke(this, e);
-	}
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	public void InitializeComponent()
-	{
-		if (!_contentLoaded)
-		{
-			_contentLoaded = true;
-			Uri resourceLocator = new Uri("/DDM;V2.3.2.23;component/viewpage/networkkvm/networkkvmwizarddownload.xaml", UriKind.Relative);
-			System.Windows.Application.LoadComponent(this, resourceLocator);
-		}
-	}
-
-	[GeneratedCode("PresentationBuildTasks", "8.0.11.0")]
-	[DebuggerNonUserCode]
-	[EditorBrowsable(EditorBrowsableState.Never)]
-	void IComponentConnector.Connect(int connectionId, object target)
-	{
-		switch (connectionId)
-		{
-		case 1:
-			((NetworkKvmWizardDownload)target).Unloaded += UserControl_Unloaded;
-			((NetworkKvmWizardDownload)target).Loaded += UserControl_Loaded;
-			break;
-		case 2:
-			((System.Windows.Controls.Button)target).Click += DownloadWindowsButton_Click;
-			break;
-		case 3:
-			((System.Windows.Controls.Button)target).Click += DownloadMacButton_Click;
-			break;
-		case 4:
-			((System.Windows.Controls.Button)target).Click += DownloadUbuntuButton_Click;
-			break;
-		case 5:
-			SingleDisplayCheckItemText = (TextBlock)target;
-			break;
-		case 6:
-			((System.Windows.Controls.Button)target).Click += CancelButton_Click;
-			break;
-		case 7:
-			((System.Windows.Controls.Button)target).Click += BackButton_Click;
-			break;
-		case 8:
-			Next = (Button)target;
-			Next.Click += NextButton_Click;
-			break;
-		case 9:
-			Finish = (Button)target;
-			Finish.Click += FinishButton_Click;
-			break;
-		default:
-			_contentLoaded = true;
-			break;
-		}
 	}
 }

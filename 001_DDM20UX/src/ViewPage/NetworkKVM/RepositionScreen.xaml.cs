@@ -95,7 +95,7 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                                 _Repositionitems[pos].Background = (Brush)bc.ConvertFrom("#078FFF");
                                 _Repositionitems[pos].ItemID.Foreground = Brushes.White;
                                 _Repositionitems[pos].TitleTextBlock.Foreground = Brushes.White;
-                                DorreTia.Logger.LogLine(LogLevel.ERROR, "[Reposition Client] MainSource = " + MainSource.ToString());
+                                global::DorreTia.Logger.LogLine(LogLevel.ERROR, "[Reposition Client] MainSource = " + MainSource.ToString());
 
 
                             }
@@ -106,7 +106,7 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                                 _Repositionitems[pos].Background = Brushes.White;
                                 _Repositionitems[pos].ItemID.Foreground = Brushes.Black;
                                 _Repositionitems[pos].TitleTextBlock.Foreground = (Brush)bc.ConvertFrom("#666666");
-                                DorreTia.Logger.LogLine(LogLevel.ERROR, "[Reposition Client] Not MainSource");
+                                global::DorreTia.Logger.LogLine(LogLevel.ERROR, "[Reposition Client] Not MainSource");
 
 
                             }
@@ -126,7 +126,7 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                         {
                             // A failure on one client is logged, and the loop goes on with the
                             // rest.
-                            DorreTia.Logger.LogLine("[NetworkKVM] Failed to SetFullWindowLayout exception=" + ex.Message, LogLevel.ERROR);
+                            global::DorreTia.Logger.LogLine("[NetworkKVM] Failed to SetFullWindowLayout exception=" + ex.Message, LogLevel.ERROR);
                         }
 
 

@@ -33,6 +33,11 @@ namespace DDMextension.VelbeBex
 
         public IDisplayRecentClusterManager RecentClusterManager { get; set; }
 
+        public DDMSKvmSettings()
+        {
+            RecentClusterManager = new DDMRecentClusterManager(this);
+        }
+
         /// <summary>
         /// Until when pairing stays locked (too many wrong PINs or a UDP flood); this run only.
         /// </summary>

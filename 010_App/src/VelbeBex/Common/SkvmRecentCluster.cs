@@ -14,6 +14,9 @@ namespace VelbeBex.Common
         /// </summary>
         public string ClusterPreferMonitor { get; set; }
         public bool AutoConnect { get; set; }
+        public bool ContentTransfer { get; set; }
+        /// <summary>The cluster's last membership change (Unix milliseconds).</summary>
+        public long Timestamp { get; set; }
         public List<SkvmRecentClusterClient> RecentClusterClients { get; set; } = new();
     }
 }

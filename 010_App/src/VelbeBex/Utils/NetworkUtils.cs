@@ -29,7 +29,7 @@ namespace VelbeBex.Utils
                 if (address == null)
                     continue;
                 bool hasGateway = properties.GatewayAddresses.Any(g => g.Address.AddressFamily == AddressFamily.InterNetwork && !g.Address.Equals(System.Net.IPAddress.Any));
-                networks.Add((new NetworkItem { Id = nic.Id, IpAddress = address.Address }, hasGateway));
+                networks.Add((new NetworkItem { Id = nic.Id, IpAddress = address.Address, Name = nic.Name, zerogateway = !hasGateway }, hasGateway));
             }
             return networks.OrderBy(n => n.hasGateway ? 0 : 1).Select(n => n.item).ToList();
         }

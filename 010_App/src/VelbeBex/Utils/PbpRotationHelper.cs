@@ -4,19 +4,25 @@ using VelbeBex.Common.Proto;
 namespace VelbeBex.Utils
 {
     /// <summary>
-    /// Lays out the windows of a PbP layout on a square of side gridSize, as the user sees the
-    /// monitor. Layout codes are the monitor's PbP mode values: the upper four bits give the window
+    /// Lays out the windows of a PbP layout on a square of side gridSize (or on a width x height
+    /// area, the UI's picture of the monitor), as the user sees the monitor. Layout codes are the monitor's PbP mode values: the upper four bits give the window
     /// count (0x23-0x2F two windows, 0x31-0x35 three, 0x41-0x42 four), and rectangle i is window i.
     /// RotateN turns the layout N degrees counterclockwise, so Rotate270 is a quarter turn clockwise.
     /// </summary>
     public class PbpRotationHelper
     {
-        private readonly float _gridSize;
+        private readonly float _width;
+        private readonly float _height;
         private readonly List<RectangleF> _rects = new();
 
-        public PbpRotationHelper(float gridSize)
+        public PbpRotationHelper(float gridSize) : this(gridSize, gridSize)
         {
-            _gridSize = gridSize;
+        }
+
+        public PbpRotationHelper(double width, double height)
+        {
+            _width = (float)width;
+            _height = (float)height;
         }
 
         /// <summary>
@@ -25,17 +31,17 @@ namespace VelbeBex.Utils
         public void Setup(int layout, MonitorRotation rotation)
         {
             _rects.Clear();
-            float s = _gridSize;
-            foreach (RectangleF w in Windows(layout))
+            foreach (RectangleF r in Windows(layout))
             {
-                var r = new RectangleF(w.X * s, w.Y * s, w.Width * s, w.Height * s);
-                _rects.Add(rotation switch
+                // Turned on the unit square, then stretched to the area.
+                var t = rotation switch
                 {
-                    MonitorRotation.Rotate90 => new RectangleF(r.Y, s - r.Right, r.Height, r.Width),
-                    MonitorRotation.Rotate180 => new RectangleF(s - r.Right, s - r.Bottom, r.Width, r.Height),
-                    MonitorRotation.Rotate270 => new RectangleF(s - r.Bottom, r.X, r.Height, r.Width),
+                    MonitorRotation.Rotate90 => new RectangleF(r.Y, 1 - r.Right, r.Height, r.Width),
+                    MonitorRotation.Rotate180 => new RectangleF(1 - r.Right, 1 - r.Bottom, r.Width, r.Height),
+                    MonitorRotation.Rotate270 => new RectangleF(1 - r.Bottom, r.X, r.Height, r.Width),
                     _ => r,
-                });
+                };
+                _rects.Add(new RectangleF(t.X * _width, t.Y * _height, t.Width * _width, t.Height * _height));
             }
         }
 

@@ -7,6 +7,7 @@
  * authentication is required, the PIN page is opened first through ConnectWithPinCode.
  */
 using DDM2._0_UX.DorreTia.Utility;
+using DDM2._0_UX.UIComponent;
 using DDM2._0_UX.ViewPage.NetworkKVM;
 using DorreTia;
 using DorreTia.Utility;
@@ -14,7 +15,7 @@ using DDMextension.VelbeBex;
 using ModernWpf.Controls;
 using VelbeBex;
 using VelbeBex.Common;
-using VelbeBex.Common.SKvmException;
+using static VelbeBex.Common.SKvmException;
 using System;
 using System.Linq;
 using System.Net;

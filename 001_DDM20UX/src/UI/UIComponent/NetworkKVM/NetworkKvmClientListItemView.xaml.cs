@@ -1,6 +1,5 @@
 using DDM2._0_UX.ViewPage;
 using DDM2._0_UX.DorreTia.Utility;
-using DDM2._0_UX.Common;
 using ModernWpf.SampleApp.ControlPages;
 using System;
 using System.Collections.Concurrent;
@@ -10,7 +9,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using DDMextension.VelbeBex;
-using SKvmDataSet = VelbeBex.Common.SKvmStatusForUi.KvmDataSet;
 using System.Windows;
 using DorreTia;
 using static DorreTia.KvmAPI;
@@ -20,16 +18,13 @@ using SKvm = DDMextension.VelbeBex;
 using System.Windows.Input;
 using VelbeBex;
 using VelbeBex.Common;
-using Platinum.Direct;
 using Microsoft.Win32;
 using System.Security.Principal;
 using VelbeBex.Utils;
 using DDMextension.VelbeBex;
 using System.Security.AccessControl;
-using DDMextension.Utils;
 using Image = System.Windows.Controls.Image;
 using System.Windows.Threading;
-using ModernWpf.SampleApp.NetworkKVM;
 using DDM2._0_UX.UIComponent;
 
 namespace DDM2._0_UX.UI.UIComponent.NetworkKVM

@@ -6,18 +6,15 @@
  * dialog's cancel button is shown while the control is loaded and collapsed when it unloads.
  */
 using DDM2._0_UX.DorreTia.Utility;
-using DDM2._0_UX.Model.NetworkKVM;
-using DDM2._0_UX.View.pages;
 using DDM2._0_UX.ViewPage.NetworkKVM;
 using DDMExtension.DDMHandler;
 using DorreTia;
-using DorreTia.DDMMessage;
 using DorreTia.Monitor;
 using DorreTia.UISetting;
 using ModernWpf.SampleApp.ControlPages;
 using VelbeBex;
 using VelbeBex.Common;
-using VelbeBex.Common.SKvmStatusForUi;
+using static VelbeBex.Common.SKvmStatusForUi;
 using VelbeBex.Utils;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using DDM2._0_UX.VelbeBex;
+using VelbeBex;
 using DDM2._0_UX.UIComponent;
 using DDM2._0_UX.ViewPage.NetworkKVM;
 using DorreTia;
@@ -8,7 +8,7 @@ using DDMextension.VelbeBex;
 using DDMExtension.Utility;
 using ModernWpf.SampleApp.ControlPages;
 using VelbeBex.Common.Proto;
-using VelbeBex.Common.SKvmStatusForUi;
+using static VelbeBex.Common.SKvmStatusForUi;
 using VelbeBex.Utils;
 using System.ComponentModel;
 using System.Windows;
@@ -357,7 +357,9 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
             String? text = LanguageLibrary.FindResourceString("KVMUCNetworkToolTip");
             text = text == null ? "" : text;
 
+#if ISSUE13_USBKVM
             HotkeyWinform hotkey = hotkeySetting.GetHotkeyWinform(HotkeyFunTable.NetworkKVM);
+#endif
 
             Visibility visibility = Visibility.Collapsed;
 
@@ -365,7 +367,9 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
             {
                 // The "Ctrl-Ctrl" placeholder is replaced with the configured NetworkKVM hotkey,
                 // and the hint is shown only for the single-tile layout.
+#if ISSUE13_USBKVM
                 text = text?.Replace("Ctrl-Ctrl", hotkey.getDisplayString());
+#endif
                 visibility = Visibility.Visible;
             }
 
