@@ -137,7 +137,8 @@ namespace DDM2._0_UX
             lock (_padlock)
             {
                 if (_started) return;
-                downloadProgress = new DownloadProgress();
+                // Made on the UI thread: the engine's scan thread starts the network KVM too.
+                downloadProgress = Application.Current.Dispatcher.Invoke(() => new DownloadProgress());
                 // The progress window is kept undismissable while the service runs; stop
                 // re-enables closing before closing it from code.
                 downloadProgress.CloseDisable();

@@ -162,9 +162,14 @@ public partial class NetworkKvmAddPCPage : Page
 			StartScan();
 	}
 
+	/// <summary>
+	/// Owned by the main menu, as this page's window is: the PIN page it may open hides the
+	/// dialog's owner while it is open.
+	/// </summary>
 	private void AddByIp_Click(object sender, RoutedEventArgs e)
 	{
-		new IpInputDialog { Owner = Window.GetWindow(this) }.ShowDialog();
+		Window window = Window.GetWindow(this);
+		new IpInputDialog { Owner = window?.Owner ?? window }.ShowDialog();
 	}
 
 	private void Close_Click(object sender, RoutedEventArgs e)

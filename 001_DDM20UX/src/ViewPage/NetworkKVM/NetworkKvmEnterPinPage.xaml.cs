@@ -204,7 +204,7 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                     dislog2.SetButton("Yes", "No");
 
                     MyResult res = await dislog2.ShowDialog("", content, false, "Yes", "No");
-                    if (res != MyResult.OK)
+                    if (res != MyResult.Yes)
                     {
                         dislog2.CloseDialog();
                         Close();

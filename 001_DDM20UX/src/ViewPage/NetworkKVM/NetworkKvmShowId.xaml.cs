@@ -75,7 +75,7 @@ public partial class NetworkKvmShowId : Window
 		}
 		catch (Exception ex)
 		{
-			Logger.LogLine(LogLevel.Warn, "[Exception in LogUnhandledException]" + ex.ToString());
+			Logger.LogLine(LogLevel.Warn, "[Exception in Window_Loaded]" + ex.ToString());
 		}
 	}
 }

@@ -57,8 +57,8 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
                 Show();
             }), DispatcherPriority.Normal);
 
-            // Divides by e.Size with no guard, so a zero size throws DivideByZeroException.
-            // Example: 3 of 12 bytes gives 25.
+            // Example: 3 of 12 bytes gives 25; an empty file is whole.
+            int percentage = e.Size == 0 ? 100 : (int)(e.Downloaded * 100 / e.Size);
             bc.Add(new FileDownloadProgress()
             {
                 RequestId = e.RequestId,
@@ -66,7 +66,7 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
                 SrcPath = e.SrcPath,
                 DestPath = e.DestPath,
                 Status = e.Status,
-                ProgressBarValue = (int)(e.Downloaded * 100 / e.Size)
+                ProgressBarValue = percentage
             });
 
             readerWriterLock.EnterUpgradeableReadLock();
@@ -79,7 +79,7 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
                 // user), that status is written back into e so the sender sees the UI's state.
                 if (update != null && e.Status != update.Status)
                 {
-                    Logger.LogLine(LogLevel.INFO, $"[DLP] return: {update.Host}:{update.SrcPath} -> {update.DestPath} {update.Percentage} {e.Status}->{update.Status} {(int)(e.Downloaded * 100 / e.Size)}%");
+                    Logger.LogLine(LogLevel.INFO, $"[DLP] return: {update.Host}:{update.SrcPath} -> {update.DestPath} {update.Percentage} {e.Status}->{update.Status} {percentage}%");
                     e.Status = update.Status;
                 }
             }
@@ -270,8 +270,8 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
                     readerWriterLock.ExitUpgradeableReadLock();
                 }
 
-                // Reads the ListView from this background thread, outside the dispatcher.
-                if (FileListView.Items.Count == 0)
+                // The ListView is read on the dispatcher: it belongs to the UI thread.
+                if (Dispatcher.Invoke(() => FileListView.Items.Count) == 0)
                 {
                     Logger.LogLine(LogLevel.INFO, $"[DLP] UI - set debounce timer");
                     // The window hides after 1.5 s of continued emptiness. The check is repeated
