@@ -10,7 +10,7 @@ namespace DdmCommon.VCP
     {
         public static bool ValidPipPbpMode(int mode)
         {
-            return Enum.IsDefined(typeof(PxPModeNames), mode);
+            return IsPxPMode(mode);
         }
 
         public static bool ValidInputSource(int source)

@@ -117,11 +117,17 @@ namespace DorreTia.Utility
             _4 = 4,
         }
 
+        /// <summary>The monitor's own PxP codes: those with a name that is not the network KVM page's.</summary>
+        private static readonly PxPModeNames[] MonitorModes = Enum.GetNames<PxPModeNames>().Where(name => !name.StartsWith("PxPMode_"))
+            .Select(Enum.Parse<PxPModeNames>).Distinct().ToArray();
+
+        /// <summary>A PxP code the monitor knows (a value of PxPModeNames that only the network KVM page names is none).</summary>
+        public static bool IsPxPMode(int mode) => MonitorModes.Contains((PxPModeNames)mode);
+
         /// <summary>
         /// Each PxP mode (the PxP mode code) with the number of windows it shows.
         /// </summary>
-        public static readonly Dictionary<int, PIPPBPStructure> PIPPBPMode = Enum.GetNames<PxPModeNames>().Where(name => !name.StartsWith("PxPMode_"))
-            .Select(Enum.Parse<PxPModeNames>).Distinct()
+        public static readonly Dictionary<int, PIPPBPStructure> PIPPBPMode = MonitorModes
             .Where(mode => mode != PxPModeNames.PIP_SIZE_TOGGLE && mode != PxPModeNames.PIP_POSITION_TOGGLE)
             .ToDictionary(mode => (int)mode, mode => new PIPPBPStructure { mode = (int)mode, windowCount = WindowCount(mode) });
 

@@ -671,7 +671,7 @@ namespace DDMextension.Utility.Cli
                 mode = (int)InputSelectStructure.PxPModeNames.PIP_SMALL;
             else if (string.Equals(name, "PbP", StringComparison.OrdinalIgnoreCase))
                 mode = (int)InputSelectStructure.PxPModeNames.PBP_2H;
-            else if (Enum.TryParse(name, true, out InputSelectStructure.PxPModeNames named) && !int.TryParse(name, out _))
+            else if (Enum.TryParse(name, true, out InputSelectStructure.PxPModeNames named) && !int.TryParse(name, out _) && !name.StartsWith("PxPMode_", StringComparison.OrdinalIgnoreCase))
                 mode = (int)named;
             else if (!TryParseNumber(name, false, out mode) || !InputSelectStructure.PIPPBPMode.ContainsKey(mode))
                 return CliStatusCode.ECG2_InvalidParameter;
