@@ -172,10 +172,19 @@ namespace DDM2._0_UX
             ShowDialogPage("SettingPage", 1);
         }
 
-        /// <summary>The network KVM's settings are the KVM page's; it is the page the main menu shows next.</summary>
+        /// <summary>
+        /// The network KVM's settings window (NetworkKvmSettingPage) over the KVM page, which the
+        /// main menu shows next; the window opens once the main menu is shown.
+        /// </summary>
         public void openNetworkKVMSettingPage()
         {
             FormHandler.GetInstance().curPageType = "KVM";
+            Dispatcher.BeginInvoke(() =>
+            {
+                CustomWindow window = (CustomWindow)MISC.InitCustomWindowForShowDialog("NetworkKvmSettingPage");
+                window.UserControlContent = new ViewPage.NetworkKVM.NetworkKvmSettingPage(0);
+                window.ShowDialog();
+            });
         }
 
         /// <summary>A dialog page (MISC.InitCustomWindowForShowDialog) over the main menu, which is shown first.</summary>

@@ -117,8 +117,8 @@ public partial class NetworkKvmMain : UserControl
 		Dispatcher.Invoke(() =>
 		{
 			page.SetWizard(wizard, next);
-			Window window = MISC.InitPopupStyleWindowForShowDialog();
-			window.Content = page;
+			CustomWindow window = (CustomWindow)MISC.InitCustomWindowForShowDialog("NetworkKvmAddPCPage");
+			window.PageContent = page;
 			window.Closed += (s, e) => _skvmControl.UpdateUI();
 			window.Show();
 		});

@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace DDM2._0_UX.ViewPage.NetworkKVM;
@@ -20,5 +21,11 @@ public partial class NetworkKvmSettingPage : UserControl
 		IsNullOrWhiteSpace = false;
 		IsDuplicateClusterName = false;
 		InitializeComponent();
+	}
+
+	/// <summary>A name being edited is kept only by Enter, so leaving drops it.</summary>
+	private void Close_Click(object sender, RoutedEventArgs e)
+	{
+		Window.GetWindow(this)?.Close();
 	}
 }
