@@ -13,6 +13,8 @@ namespace DorreTia.Utility
         FullUIOpen = 1,
         /// <summary>The tray's "Open" (NotifyIconHandler.cs:382) passes onMousePosition, which only the FullUIOpen branch of BasicUI.xaml.cs:1512 reads.</summary>
         TrigerHotkeyStd = FullUIOpen,
+        /// <summary>NetworkKvmPage.xaml.cs:623 asks for the main menu (its KVM page) again after the wizard's PbP change.</summary>
+        SKVM = FullUIOpen,
         /// <summary>The menu launcher (basic flyout).</summary>
         BasicUIOpen = 2,
         StartApp = 3,
@@ -24,6 +26,7 @@ namespace DorreTia.Utility
         SINGLE_HOST_TOGGLE = 6,
         /// <summary>A hotkey box lost its key without taking one (ShowMsgDialog.xaml.cs:258).</summary>
         Invalid = 7,
+        Nothing = Invalid, // NetworkKVMShowMsgDialog.xaml.cs:231, where its twin ShowMsgDialog.xaml.cs:258 sends Invalid
         /// <summary>
         /// Any other hotkey box (HotkeyTextbox.xaml.cs:231); InitText keeps a box's own function
         /// for it, and HotkeyBriPage.xaml.cs:112 and PersonalizePage.xaml.cs:109 pass it as 0x00FFFFFF.
@@ -47,6 +50,7 @@ namespace DorreTia.Utility
         InputSwitch = 22,
         /// <summary>The network KVM's switch to the next PC.</summary>
         KVM_SWITCH = 23,
+        NetworkKVM = KVM_SWITCH, // the key the network KVM page shows (NetworkKvmSingleDisplayLayout.xaml.cs:360)
         /// <summary>The USB KVM's switch to the next PC (single layout).</summary>
         HKKvmUsbShare = 24,
         HKKvmUsbShareAlter = 25,

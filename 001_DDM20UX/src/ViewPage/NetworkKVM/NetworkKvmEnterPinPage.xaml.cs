@@ -9,17 +9,15 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using DorreTia;
-using DDM;
 using System.Net;
 using VelbeBex;
 using VelbeBex.Common;
-using VelbeBex.SKvmApi.DirectCtx;
 using static DDMextension.VelbeBex.SKvmConnectHelper;
-using VelbeBex.SKvmPipeline.Data;
 using DDMextension.VelbeBex;
 using System.Net.Http;
 using DDM2._0_UX.UI.UIComponent;
 using DDM2._0_UX.DorreTia.Utility;
+using DDM2._0_UX.UIComponent;
 using MessageBox = System.Windows.MessageBox;
 using Button = System.Windows.Controls.Button;
 
@@ -206,7 +204,7 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                     dislog2.SetButton("Yes", "No");
 
                     MyResult res = await dislog2.ShowDialog("", content, false, "Yes", "No");
-                    if (res != MyResult.OK)
+                    if (res != MyResult.Yes)
                     {
                         dislog2.CloseDialog();
                         Close();

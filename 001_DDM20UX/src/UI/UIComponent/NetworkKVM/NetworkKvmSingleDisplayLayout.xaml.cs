@@ -1,4 +1,4 @@
-using DDM2._0_UX.VelbeBex;
+using VelbeBex;
 using DDM2._0_UX.UIComponent;
 using DDM2._0_UX.ViewPage.NetworkKVM;
 using DorreTia;
@@ -8,7 +8,7 @@ using DDMextension.VelbeBex;
 using DDMExtension.Utility;
 using ModernWpf.SampleApp.ControlPages;
 using VelbeBex.Common.Proto;
-using VelbeBex.Common.SKvmStatusForUi;
+using static VelbeBex.Common.SKvmStatusForUi;
 using VelbeBex.Utils;
 using System.ComponentModel;
 using System.Windows;
