@@ -48,30 +48,16 @@ namespace DorreTia.Utility
         public static bool GetWindowsHDRStatus(MonitorInfo info, out DISPLAYCONFIG_GET_ADVANCED_COLOR_INFO colorInfo)
         {
             colorInfo = default;
-            if (info == null)
-                return false;
             try
             {
-                if (NativeMethods.GetDisplayConfigBufferSizes(QueryDisplayFlags.OnlyActivePaths, out int pathCount, out int modeCount) != StatusCode.Success)
+                if (!FindDisplayPath(info, out DisplayConfigPathInfo path))
                     return false;
-                var paths = new DisplayConfigPathInfo[pathCount];
-                var modes = new DisplayConfigModeInfo[modeCount];
-                if (NativeMethods.QueryDisplayConfig(QueryDisplayFlags.OnlyActivePaths, ref pathCount, paths, ref modeCount, modes, out _) != StatusCode.Success)
+                var color = new DISPLAYCONFIG_GET_ADVANCED_COLOR_INFO();
+                color.header = DeviceInfoHeader(DisplayConfigDeviceInfoType.GetAdvancedColorInfo, path.targetInfo, System.Runtime.InteropServices.Marshal.SizeOf(color));
+                if (NativeMethods.DisplayConfigGetDeviceInfo(ref color) != StatusCode.Success)
                     return false;
-                for (int i = 0; i < pathCount; i++)
-                {
-                    var target = new DISPLAYCONFIG_TARGET_DEVICE_NAME();
-                    target.header = DeviceInfoHeader(DisplayConfigDeviceInfoType.GetTargetName, paths[i].targetInfo, System.Runtime.InteropServices.Marshal.SizeOf(target));
-                    if (NativeMethods.DisplayConfigGetDeviceInfo(ref target) != StatusCode.Success
-                        || !string.Equals(target.monitorDevicePath, info.DeviceID, StringComparison.OrdinalIgnoreCase))
-                        continue;
-                    var color = new DISPLAYCONFIG_GET_ADVANCED_COLOR_INFO();
-                    color.header = DeviceInfoHeader(DisplayConfigDeviceInfoType.GetAdvancedColorInfo, paths[i].targetInfo, System.Runtime.InteropServices.Marshal.SizeOf(color));
-                    if (NativeMethods.DisplayConfigGetDeviceInfo(ref color) != StatusCode.Success)
-                        return false;
-                    colorInfo = color;
-                    return true;
-                }
+                colorInfo = color;
+                return true;
             }
             catch (Exception ex)
             {
