@@ -167,12 +167,6 @@ namespace DorreTia.Monitor
         /// <summary>
         /// The monitor's capability string, read once a connection; null when it does not answer.
         /// </summary>
-        public static string GetCapabilities(MonitorInfo info)
-        {
-            IntPtr handle = Connect(info, false);
-            return handle == IntPtr.Zero ? null : GetCapabilities(info, handle);
-        }
-
         private static string GetCapabilities(MonitorInfo info, IntPtr handle)
         {
             lock (handlesLock)
