@@ -64,11 +64,6 @@ namespace DorreTia.Utility
             Change(model, serviceTag, m => m.ApplicationSettingsImportYes = yes);
         }
 
-        public static bool isAutoColorPreset(string model, string serviceTag)
-        {
-            return Read(model, serviceTag, m => m.AutoColorPreset);
-        }
-
         public static void setAutoColorPreset(string model, string serviceTag, bool on)
         {
             Change(model, serviceTag, m => m.AutoColorPreset = on);

@@ -50,11 +50,6 @@ namespace DorreTia.Utility
             Change(s => s.ImportRequirePermission = require);
         }
 
-        public static string getLastImportedMonitor()
-        {
-            return Read(s => s.LastImportedMonitor);
-        }
-
         public static void setLastImportedMonitor(string monitor)
         {
             Change(s => s.LastImportedMonitor = monitor ?? "");
@@ -64,10 +59,6 @@ namespace DorreTia.Utility
         {
             Change(s => s.Language = language);
         }
-
-        public static bool isNotificationImportant() => Read(s => s.NotificationImportant);
-        public static bool isNotificationInformation() => Read(s => s.NotificationInformation);
-        public static bool isNotificationUpdate() => Read(s => s.NotificationUpdate);
 
         /// <summary>Each kind given (not null) is switched; the others stay.</summary>
         public static void setScreenNotification(bool? important, bool? information, bool? update)
