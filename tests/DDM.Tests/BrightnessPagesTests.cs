@@ -12,26 +12,18 @@ namespace DDM.Tests
     /// page leaves. The pages' own handlers are WPF's, the hotkeys' keys WinForms'.
     /// </summary>
     [Collection(nameof(ProgramDataHandler))]
-    public class BrightnessPagesTests : IDisposable
+    public class BrightnessPagesTests : TempProfileTests
     {
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
         private readonly MonitorInfo[] _savedInfos = ClassMonitorControllerBase.GetInstance().MonitorInfos;
         private readonly int _savedCurrent = ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx;
 
-        public BrightnessPagesTests()
-        {
-            ProgramDataHandler.UserProfilePth = _profile;
-        }
 
-        public void Dispose()
+        public override void Dispose()
         {
             ClassMonitorControllerBase.GetInstance().MonitorInfos = _savedInfos;
             ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx = _savedCurrent;
             ClassMonitorControllerBase.GetInstance().SetIsMonitorChanged(false);
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
+            base.Dispose();
         }
 
         [Fact]

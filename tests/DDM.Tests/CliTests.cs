@@ -13,27 +13,22 @@ namespace DDM.Tests
     /// The monitors here answer no DDC/CI (no Windows), so a command that reaches one fails there.
     /// </summary>
     [Collection(nameof(ProgramDataHandler))]
-    public class CliTests : IDisposable
+    public class CliTests : TempProfileTests
     {
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-cli-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
         private readonly MonitorInfo[] _savedInfos = ClassMonitorControllerBase.GetInstance().MonitorInfos;
         private readonly int _savedIndex = ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx;
 
         public CliTests()
         {
-            ProgramDataHandler.UserProfilePth = _profile;
             Directory.CreateDirectory(_profile);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             new CLI().FsClose();
             ClassMonitorControllerBase.GetInstance().MonitorInfos = _savedInfos;
             ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx = _savedIndex;
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
+            base.Dispose();
         }
 
         /// <summary>An EDID base block: DEL A0B2, serial 0x12345678, week 12 of 2023, 3840x2160@60, serial text ABC1234.</summary>

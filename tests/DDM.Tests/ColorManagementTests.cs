@@ -10,22 +10,10 @@ namespace DDM.Tests
     // The colour profiles' complete list (ids joined by "***", then the SHA-256 of that text) in a
     // temporary user data folder.
     [Collection(nameof(ProgramDataHandler))]
-    public class ColorManagementTests : IDisposable
+    public class ColorManagementTests : TempProfileTests
     {
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
 
-        public ColorManagementTests()
-        {
-            ProgramDataHandler.UserProfilePth = _profile;
-        }
 
-        public void Dispose()
-        {
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
-        }
 
         // A monitor whose EDID names the service tag in its serial number descriptor.
         private static MonitorInfo Monitor(string name, string serviceTag)

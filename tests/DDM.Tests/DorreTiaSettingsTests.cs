@@ -6,22 +6,10 @@ using Xunit;
 namespace DDM.Tests
 {
     [Collection(nameof(ProgramDataHandler))]
-    public class DorreTiaSettingsTests : IDisposable
+    public class DorreTiaSettingsTests : TempProfileTests
     {
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
 
-        public DorreTiaSettingsTests()
-        {
-            ProgramDataHandler.UserProfilePth = _profile;
-        }
 
-        public void Dispose()
-        {
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
-        }
 
         [Fact]
         public void MonitorSchedule_IsKeptPerModelAndServiceTag()

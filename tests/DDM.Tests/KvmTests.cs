@@ -157,22 +157,10 @@ namespace DDM.Tests
     }
 
     [Collection(nameof(ProgramDataHandler))]
-    public class KvmCliTests : IDisposable
+    public class KvmCliTests : TempProfileTests
     {
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
 
-        public KvmCliTests()
-        {
-            ProgramDataHandler.UserProfilePth = _profile;
-        }
 
-        public void Dispose()
-        {
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
-        }
 
         [Fact]
         public void CommandLinePortChangeIsKeptAndAClashRefused()

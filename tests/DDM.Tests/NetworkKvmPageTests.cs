@@ -18,22 +18,10 @@ namespace DDM.Tests
     /// the setup the core stores, the recent clusters, the PbP layouts they draw.
     /// </summary>
     [Collection(nameof(ProgramDataHandler))]
-    public class NetworkKvmPageTests : IDisposable
+    public class NetworkKvmPageTests : TempProfileTests
     {
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
 
-        public NetworkKvmPageTests()
-        {
-            ProgramDataHandler.UserProfilePth = _profile;
-        }
 
-        public void Dispose()
-        {
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
-        }
 
         /// <summary>
         /// A refused PIN comes back from the core as ConnectAuthFailedException: the PIN page shows

@@ -12,16 +12,13 @@ namespace DDM.Tests
     /// profiles kept per monitor, and the engine's answers to the settings page's update jobs.
     /// </summary>
     [Collection(nameof(ProgramDataHandler))]
-    public class PagesTests : IDisposable
+    public class PagesTests : TempProfileTests
     {
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
         private readonly MonitorInfo[] _savedInfos = ClassMonitorControllerBase.GetInstance().MonitorInfos;
         private readonly int _savedIndex = ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx;
 
         public PagesTests()
         {
-            ProgramDataHandler.UserProfilePth = _profile;
             // Two monitors of one model, told apart by their service tags.
             ClassMonitorControllerBase.GetInstance().MonitorInfos = new[]
             {
@@ -31,13 +28,11 @@ namespace DDM.Tests
             ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx = 0;
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             ClassMonitorControllerBase.GetInstance().MonitorInfos = _savedInfos;
             ClassMonitorControllerBase.GetInstance().CurrentMonitorIdx = _savedIndex;
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
+            base.Dispose();
         }
 
         /// <summary>An EDID base block whose serial number descriptor is serviceTag.</summary>

@@ -14,22 +14,10 @@ namespace DDM.Tests
     /// to the engine, and the installer's start rules (the command line's handlers they call).
     /// </summary>
     [Collection(nameof(ProgramDataHandler))]
-    public class ShellTests : IDisposable
+    public class ShellTests : TempProfileTests
     {
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
 
-        public ShellTests()
-        {
-            ProgramDataHandler.UserProfilePth = _profile;
-        }
 
-        public void Dispose()
-        {
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
-        }
 
         [Fact]
         public void BrokerQueue_DropsARepeatedRequestAndSendsTheRestInOrderToTheEngine()

@@ -13,23 +13,11 @@ namespace DDM.Tests
     // The engine's telemetry against the stand-in direct-API server, whose address the test puts
     // in 009's settings; the user's choices live in a temporary user data folder.
     [Collection(nameof(ProgramDataHandler))]
-    public class TelemetryTests : IDisposable
+    public class TelemetryTests : TempProfileTests
     {
         private const string Secret = "shared-secret";
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
 
-        public TelemetryTests()
-        {
-            ProgramDataHandler.UserProfilePth = _profile;
-        }
 
-        public void Dispose()
-        {
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
-        }
 
         [Fact]
         public void AnEvent_ReachesTheServerSigned_OnlyWhileTheUserAllowsTelemetryAndNetworkAccess()

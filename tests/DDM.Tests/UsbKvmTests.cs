@@ -14,22 +14,10 @@ namespace DDM.Tests
     /// association (0xE7) the wizard writes and the input source page reads.
     /// </summary>
     [Collection(nameof(ProgramDataHandler))]
-    public class UsbKvmTests : IDisposable
+    public class UsbKvmTests : TempProfileTests
     {
-        private readonly string _profile = Path.Combine(Path.GetTempPath(), "ddm-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly string _savedProfile = ProgramDataHandler.UserProfilePth;
 
-        public UsbKvmTests()
-        {
-            ProgramDataHandler.UserProfilePth = _profile;
-        }
 
-        public void Dispose()
-        {
-            ProgramDataHandler.UserProfilePth = _savedProfile;
-            if (Directory.Exists(_profile))
-                Directory.Delete(_profile, true);
-        }
 
         [Fact]
         public void WizardSetting_IsSharedAndStoredPerMonitor_WithItsPCsAndInputs()
