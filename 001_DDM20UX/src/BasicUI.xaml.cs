@@ -144,6 +144,9 @@ namespace DDM2._0_UX
 
                 // Register BasicUI BasicRecieveEvent
                 DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
+                // A scan that ended before this window existed left its status with the engine.
+                if (ClassMainBackground.LastStatus != null)
+                    BasicRecieveEvent(ClassMainBackground.LastStatus);
 
 
                 // init runs before ReloadUI because ReloadUI returns early when there is no

@@ -59,6 +59,17 @@ namespace DDM.Tests
         }
 
         [Fact]
+        public void EveryScanEndsWithRescanFinish_AndKeepsItsTrayStatus()
+        {
+            // Here Windows finds no monitor: the scan ends NotFound.
+            ClassMainBackground.GetInstance().Rescan(false);
+
+            TargetJob[] jobs = Received(_ => true).Select(d => (TargetJob)d.Value["Job"]).ToArray();
+            Assert.Contains(TargetJob.RESCAN_FINISH, jobs);
+            Assert.Equal(MainBackgroundStatus.NotFound, ClassMainBackground.LastStatus.Value["Status"]);
+        }
+
+        [Fact]
         public void MessageToTheUI_ReachesRecieveEventAndParsesBack()
         {
             ClassMessage.sendMessage2WPF(TargetJob.ReadBasicData, 0, 0x60, 17L);

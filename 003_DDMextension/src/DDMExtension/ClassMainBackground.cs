@@ -28,6 +28,9 @@ namespace DDMExtension
         /// <summary>The tray's status, as the UI last set it.</summary>
         public static MainBackgroundStatus NotifyIconStatus = MainBackgroundStatus.Processing;
 
+        /// <summary>The last NoteIconStatus the scan sent, for a tray that subscribes after it.</summary>
+        public static CommunityDataStruct LastStatus { get; private set; }
+
         /// <summary>Display changes come in bursts; the rescan waits until none came for this long.</summary>
         private const int DisplayChangeDelay = 500;
 
@@ -55,13 +58,27 @@ namespace DDMExtension
         internal void Start(ApplicationStartUp startUp)
         {
             this.startUp = startUp;
-            displayChangeTimer = new Timer(_ => Rescan(false));
-            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+            WatchDisplayChanges();
             new Thread(() => Rescan(false)) { IsBackground = true, Name = nameof(ClassMainBackground) }.Start();
         }
 
         /// <summary>
-        /// Scans again now and reports RESCAN_FINISH; true when a monitor was found.
+        /// Windows' display changes raise TargetJobDisplayChange; in the program whose engine
+        /// started (Start), each is read by a rescan first. The logon-screen program calls only this.
+        /// </summary>
+        public void WatchDisplayChanges()
+        {
+            displayChangeTimer = new Timer(_ =>
+            {
+                if (startUp != null)
+                    Rescan(false);
+                Notify(TargetJob.TargetJobDisplayChange);
+            });
+            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+        }
+
+        /// <summary>
+        /// Scans again now and reports RESCAN_FINISH, as every scan does; true when a monitor was found.
         /// </summary>
         public bool ForceRescan()
         {
@@ -79,7 +96,7 @@ namespace DDMExtension
             displayChangeTimer?.Change(DisplayChangeDelay, Timeout.Infinite);
         }
 
-        private bool Rescan(bool forced)
+        internal bool Rescan(bool forced)
         {
             MonitorInfo[] infos = new MonitorInfo[0];
             bool connectionChanged;
@@ -138,8 +155,7 @@ namespace DDMExtension
                 Notify(TargetJob.RefreshUI);
             }
             Notify(forced ? TargetJob.ForceReloadMonitorListSuccess : TargetJob.ReloadMonitorListSuccess);
-            if (forced)
-                Notify(TargetJob.RESCAN_FINISH);
+            Notify(TargetJob.RESCAN_FINISH);
             return infos.Length > 0;
         }
 
@@ -242,6 +258,8 @@ namespace DDMExtension
             data.AddVal("Job", job);
             foreach ((string key, object value) in values)
                 data.AddVal(key, value);
+            if (job == TargetJob.NoteIconStatus)
+                LastStatus = data;
             MessageBroker.Notify(data);
         }
     }

@@ -107,6 +107,7 @@ namespace ReceiveKMEventWinLogon
                         // This is subscribed before monitor setup so a later display change can
                         // rerun the same setup through BasicRecieveEvent.
                         DDMExtension.DDMHandler.DDMHandler.GetInstance().RecieveEvent+= BasicRecieveEvent;
+                        DDMExtension.ClassMainBackground.GetInstance().WatchDisplayChanges();
 
                         VcpDataState.Init init = new VcpDataState.Init(_systemManager, new VcpDataOp());
                         _systemManager.SetVcpDataState(init);

@@ -183,7 +183,7 @@ namespace DDMextension.VelbeBex
         }
 
         /// <summary>
-        /// A finished scan or a display change (the engine's notices) reads the monitors again.
+        /// A finished scan (the engine's notice, also after a display change) reads the monitors again.
         /// </summary>
         private void OnEngineEvent(CommunityDataStruct args)
         {
@@ -192,7 +192,6 @@ namespace DDMextension.VelbeBex
             switch ((TargetJob)Convert.ToByte(job))
             {
                 case TargetJob.RESCAN_FINISH:
-                case TargetJob.TargetJobDisplayChange:
                     OnMonitorsRead();
                     break;
             }
