@@ -600,6 +600,10 @@ namespace DDM2._0_UX
                             new Action(() =>
                             {
                                 formHandler.CreateMainMenu();
+                                // The UI is up: the commands held for it (CmdBackground) get another pass.
+                                CommunityDataStruct shown = new CommunityDataStruct();
+                                shown.AddVal("Job", TargetJob.SHOW_DDM);
+                                DDMExtension.DDMHandler.DDMHandler.Clinet_RecieveEvent(shown);
                                 if (ddmHandler.monitorInfos != null)
                                 {
                                     CommunityDataStruct sendData;
