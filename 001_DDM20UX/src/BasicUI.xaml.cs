@@ -1963,6 +1963,9 @@ namespace DDM2._0_UX
 
         private void VCPEngine_GetDataEvent(VcpTypes target, int data, int max)
         {
+            // The brightness panel shows the value read (max 0: the monitor gave no value).
+            if (target == VcpTypes.VcpBrightness && max != 0)
+                Dispatcher.BeginInvoke(new Action(() => expBriCont.ShowBrightness(data, max)));
         }
         #endregion VCP Data Event handle
 
@@ -2105,9 +2108,11 @@ namespace DDM2._0_UX
                 {
                     case "expBriCons":
                         {
-                           // Opening the brightness panel scrolls to offset 60. Other panels leave
-                           // the scroll position as it is.
+                           // Opening the brightness panel scrolls to offset 60 and reads the
+                           // monitor's brightness for its slider. Other panels leave the scroll
+                           // position as it is.
                            ScrollBasciUI.ScrollToVerticalOffset(60);
+                           ClassMessageBroker.Publish_GetVcp(VcpTypes.VcpBrightness);
                            break;
                         }
                     default:

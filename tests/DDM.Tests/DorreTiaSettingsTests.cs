@@ -61,5 +61,15 @@ namespace DDM.Tests
             Assert.True(again.bContrast);
             Assert.Equal(0, new BrightNessContrastPageSetting("DISPLAY2").BrightnessVal);
         }
+
+        [Fact]
+        public void SilentInstallConsent_IsReadWhereTheStartWritesIt()
+        {
+            // App stores the deferred question in PersonalizeSetting; BasicUI asks DDMUserSettings.
+            new PersonalizeSetting { bSilentShowTelemetry = true }.SaveSilentShowTelemetry();
+            Assert.True(DDMUserSettings.isSilentShowTelemetry());
+            DDMUserSettings.setSilentShowTelemetry(false);
+            Assert.False(new PersonalizeSetting().bSilentShowTelemetry);
+        }
     }
 }

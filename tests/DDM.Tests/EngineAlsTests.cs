@@ -124,5 +124,17 @@ namespace DDM.Tests
             Assert.False(MISCLibrary.IsAnyPrimaryMonitorForSyncForUI());
             Assert.False(MISCLibrary.CheckMatrixEnable(0, new List<int> { 0, 1, 2 }));
         }
+
+        [Fact]
+        public void MonitorChosenInThePicker_TheEngineAnswersUpdateAllWithItsIndex()
+        {
+            UseMonitors(0, AlsMonitor("M0", 0), AlsMonitor("M1", 0));
+
+            DDM2._0_UX.ClassMessageBroker.Publish_SetMonitorIndex2Winform(1);
+
+            CommunityDataStruct data = Assert.Single(Received(d => Convert.ToByte(d.Value["Job"]) == (byte)TargetJob.UpdateAll && d.Value.ContainsKey("MonitorId")));
+            Assert.Equal(1, (int)data.Value["MonitorId"]);
+            Assert.Equal(1, DDMHandler.GetInstance().iCurrMonitorIndex);
+        }
     }
 }

@@ -52,5 +52,12 @@ namespace DDM.Tests
             info.vcpValues.SetVCPValue(VcpTypes.PIPPBPMode, (int)InputSelectStructure.PxPModeNames.PBP_2H_FILL, 0);
             Assert.False(MonitorCapabilities.IsCurrentSplitInAAMode(info, InputSelectStructure.PxPSplit._1));
         }
+
+        [Fact]
+        public void AScannedMonitorIsOneTheMenuLauncherLeavesUnlimited()
+        {
+            // The scan leaves bLimitedSW at its default; BasicUI enables its panels for LimitedOnlyHID.
+            Assert.Equal(LimitedSWType.LimitedOnlyHID, new MonitorInfo().bLimitedSW);
+        }
     }
 }

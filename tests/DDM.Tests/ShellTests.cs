@@ -1,3 +1,4 @@
+using System.Xml.Linq;
 using DDM2._0_UX;
 using DDMextension.Utility.Cli;
 using DorreTia;
@@ -127,6 +128,20 @@ namespace DDM.Tests
             {
                 MessageBroker.RecieveRequestEvent -= engine;
             }
+        }
+
+        [Fact]
+        public void DialogResources_StandInEachThemeAndTheTexts()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "DDM.sln")))
+                dir = Path.GetDirectoryName(dir);
+            XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
+            IEnumerable<string> Keys(string file) => XDocument.Load(Path.Combine(dir, "001_DDM20UX", "src", "UI", file)).Root.Elements().Select(e => (string)e.Attribute(x + "Key"));
+            string[] looked = { "DefaultButtonStyle", "DimGreyRoundedButton", "BlueRoundedButton", "DialogBackgroundThemeBrush" };
+            Assert.Empty(looked.Except(Keys("Theme/Dark.xaml")));
+            Assert.Empty(looked.Except(Keys("Theme/Light.xaml")));
+            Assert.Empty(new[] { "SettingCheckUpdates", "NoNewUpdate" }.Except(Keys("Language/English.xaml")));
         }
     }
 }

@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using DorreTia.Monitor;
 
 namespace DDM2._0_UX.BasicUIExpander
 {
@@ -8,6 +10,22 @@ namespace DDM2._0_UX.BasicUIExpander
         public expBrightnessContrast()
         {
             InitializeComponent();
+            SliderBri.ValueChanged += SliderBri_ValueChanged;
+        }
+
+        /// <summary>Shows the brightness read from the monitor without writing it back.</summary>
+        public void ShowBrightness(int data, int max)
+        {
+            SliderBri.ValueChanged -= SliderBri_ValueChanged;
+            SliderBri.Maximum = max;
+            SliderBri.Value = data;
+            SliderBri.ValueChanged += SliderBri_ValueChanged;
+        }
+
+        /// <summary>The user's value goes to the shown monitor through the broker's VCP queue.</summary>
+        private void SliderBri_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            ClassMessageBroker.Publish_SetVcp(VcpTypes.VcpBrightness, e.NewValue);
         }
     }
 }

@@ -53,8 +53,6 @@ namespace DorreTia.Utility
         private bool AutoRestoreWindowLayout { get; set; }
         [JsonInclude]
         private NetworkDataAccessState NetworkDataAccess { get; set; }
-        [JsonInclude]
-        private bool SilentShowTelemetry { get; set; }
         /// <summary>Per firmware model (and "DDMSWNewest"), the update the user was last told of.</summary>
         [JsonInclude]
         private Dictionary<string, string> OTAPromptInfo { get; set; } = new Dictionary<string, string>();
@@ -151,14 +149,15 @@ namespace DorreTia.Utility
             Change(s => s.NetworkDataAccess = state);
         }
 
+        /// <summary>The deferred telemetry question, kept where the start writes it (PersonalizeSetting.bSilentShowTelemetry).</summary>
         public static bool isSilentShowTelemetry()
         {
-            return Read(s => s.SilentShowTelemetry);
+            return new UISetting.PersonalizeSetting().bSilentShowTelemetry;
         }
 
         public static void setSilentShowTelemetry(bool silent)
         {
-            Change(s => s.SilentShowTelemetry = silent);
+            new UISetting.PersonalizeSetting { bSilentShowTelemetry = silent }.SaveSilentShowTelemetry();
         }
 
         public static Dictionary<string, string> getOTAPromptInfo()

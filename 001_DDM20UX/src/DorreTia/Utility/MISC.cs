@@ -774,7 +774,8 @@ namespace DDM2._0_UX.DorreTia.Utility
             
             ToastHandler.ClearToast();
 
-            DDMHandler.AppStartUp.DisposeEA();
+            // A first launch told to exit (uninstallexitddm) has no engine yet.
+            DDMHandler.AppStartUp?.DisposeEA();
 
             Process.GetCurrentProcess().Kill();
             Environment.Exit(0);

@@ -134,6 +134,11 @@ namespace DDMExtension.DDMHandler
                     {
                         iCurrMonitorIndex = Convert.ToInt32(id);
                         sCurrMonitorKey = ClassMonitorControllerBase.GetInstance().GetCurrMonitorInfo()?.DeviceID ?? "";
+                        // The UI rebuilds its panels for the monitor on UpdateAll with "MonitorId".
+                        CommunityDataStruct update = new CommunityDataStruct();
+                        update.AddVal("Job", TargetJob.UpdateAll);
+                        update.AddVal("MonitorId", iCurrMonitorIndex);
+                        MessageBroker.Notify(update);
                     }
                     break;
                 case TargetJob.GetForeGroundApp:
