@@ -70,5 +70,26 @@ namespace DDM.Tests
             list.SaveMonitorToList(monitor);
             Assert.True(list.IsMonitorInCompleteList(monitor));
         }
+
+        [Fact]
+        public void WeeklyRefresh_IsDoneOnlyOverMonitorsFound_WithNetworkAccess()
+        {
+            ClassMonitorControllerBase controller = ClassMonitorControllerBase.GetInstance();
+            MonitorInfo[] saved = controller.MonitorInfos;
+            try
+            {
+                controller.MonitorInfos = new[] { Monitor("U2723QE", "ABC1234") };
+                Assert.False(ClassColorManagement.GetInstance().OnTimerExpire());
+                DDMUserSettings.setNetworkDataAccess(DDMUserSettings.NetworkDataAccessState.NetworkDataAccessYes);
+                Assert.True(ClassColorManagement.GetInstance().OnTimerExpire());
+                // The start's first run, before the scan found any monitor.
+                controller.MonitorInfos = new MonitorInfo[0];
+                Assert.False(ClassColorManagement.GetInstance().OnTimerExpire());
+            }
+            finally
+            {
+                controller.MonitorInfos = saved;
+            }
+        }
     }
 }

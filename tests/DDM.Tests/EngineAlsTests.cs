@@ -72,6 +72,23 @@ namespace DDM.Tests
         }
 
         [Fact]
+        public void BrightnessHotkey_MatrixStepAndUIUpdate_ReachTheirHandlersJobs()
+        {
+            UseMonitors(0, AlsMonitor("M0", 0), AlsMonitor("M0", 0));
+
+            // BCHKHandler's same-model step: BasicUI sets it on the monitors under SendVcpData.
+            MISCLibrary.SendTargetJobEvent(TargetJob.MatrixBri, VcpTypes.LuminanceControl, 61, 100, true, new List<int> { 0, 1 });
+            CommunityDataStruct step = Assert.Single(Received(d => Equals(d.Value.GetValueOrDefault("NOW"), 61)));
+            Assert.Equal(TargetJob.SendVcpData, (TargetJob)step.Value["Job"]);
+            Assert.Equal(new List<int> { 0, 1 }, step.Value["List"]);
+
+            // The value shown: the brightness page's slider follows UiUpdateBrightnessContrast.
+            ApplicationStartUp.worker.OnVcpStatusChange(0, TargetJob.BrightnessKey, VcpTypes.LuminanceControl, 62, 100);
+            CommunityDataStruct shown = Assert.Single(Received(d => Equals(d.Value.GetValueOrDefault("NOW"), 62)));
+            Assert.Equal(TargetJob.UiUpdateBrightnessContrast, (TargetJob)shown.Value["Job"]);
+        }
+
+        [Fact]
         public void VcpRead_OfAnIndexWithNoMonitor_AnswersNoSuccess()
         {
             UseMonitors(0, AlsMonitor("M0", 0));

@@ -120,6 +120,8 @@ namespace DDMExtension
             }
             // Monitors found for the first time get their colour profile (when network data access is allowed).
             DDMextension.Utility.ColorManagement.ClassColorManagement.GetInstance().MonitorDetectFinish();
+            // Always extend, stored on for a monitor found, holds again after a restart.
+            DDMHandler.EngineJobs.AlwaysProjectsExtendStored(infos);
             Logger.LogLine(LogLevel.Log_Always, $"[ClassMainBackground] scan found {infos.Length}: {string.Join(", ", infos.Select(info => info.name))}");
 
             if (infos.Length > 0)

@@ -176,7 +176,7 @@ namespace DorreTia.Communication
         RESTORE_FACTORY_DEFAULT = 108,
         ScrollingUI = 109,
         SendTelemetry = 110,
-        SendVcpData = 111,
+        SendVcpData = MatrixBri, // BCHKHandler.cs:331,403 sends a same-model hotkey step as MatrixBri; BasicUI.xaml.cs:1779 sets it on the monitors
         SET_KVM_SETTING = 112,
         SetAutoCheckUpdate = 113,
         SetColorAM = 114,
@@ -191,7 +191,7 @@ namespace DorreTia.Communication
         TEST_MODE_FORCE_RESET = 124,
         UiMonitorArrivalNotificationEvent = 125,
         UiOnlyUpdateHotkeyEnable = 126,
-        UiUpdateBrightnessContrast = 127,
+        UiUpdateBrightnessContrast = BrightnessKey, // BCHKHandler.cs:379,434 tell the UI a hotkey's value as BrightnessKey; BrightnessContrastPage.xaml.cs:321 shows it
         UpdateDownloadStatue = 128,
         UpdateEAMPreview = 129,
         UpdateExit = 130,

@@ -111,6 +111,14 @@ namespace DDMExtension.DDMHandler
                 case TargetJob.hotkeyCommunicate:
                     DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
                     break;
+                case TargetJob.WINFORM_TRAY_UNREGISTE:
+                    DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().Unregister(message.param1);
+                    break;
+                case TargetJob.WINFORM_OPERA_TRAY:
+                    // A hotkey box (or a dialog) lost the focus: editing ended.
+                    if (message.param2 == 0)
+                        DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().RegisterStored();
+                    break;
             }
         }
 
@@ -163,6 +171,17 @@ namespace DDMExtension.DDMHandler
                 };
             }
             Extend();
+        }
+
+        /// <summary>
+        /// After a scan (ClassMainBackground): the display page's always extend, stored per monitor,
+        /// is applied when a monitor found has it on and the engine does not yet keep the displays
+        /// extended.
+        /// </summary>
+        internal static void AlwaysProjectsExtendStored(MonitorInfo[] infos)
+        {
+            if (!watchingDisplays && infos.Any(info => DorreTia.UISetting.ClassDisplayPageSetting.GetInstance().GetDisplayPageSetting(info).displayAlwaysInExtendMode))
+                AlwaysProjectsExtend(true);
         }
 
         private const uint SDC_TOPOLOGY_EXTEND = 0x4, SDC_APPLY = 0x80;

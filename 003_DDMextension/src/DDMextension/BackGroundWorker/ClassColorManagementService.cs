@@ -205,14 +205,24 @@ namespace DDMextension.BackGroundWorker
 			var now = DateTime.Now;
 			var diff = now.Subtract(lastCheck).TotalMilliseconds;
 			Logger.LogLine(LogLevel.ERROR, String.Format("{0}.{1}: last={2}, now={3}, diff={4}", GetType().Name, MethodBase.GetCurrentMethod().Name, lastCheck.ToString(), now.ToString(), diff));
-			// The refresh runs and the time is saved only when a week has passed, so early ticks
-			// do nothing.
+			// The refresh runs only when a week has passed, so early ticks do nothing; the time is
+			// saved only when it ran over the monitors found, with network data access allowed.
 			if (diff >= 604800000)
 			{
 				DDMextension.Utility.ColorManagement.ColorManagement colorManageService = DDMextension.Utility.ColorManagement.ClassColorManagement.GetInstance();
-				colorManageService?.OnTimerExpire();
-				writeDateTime(now);
+				if (colorManageService?.OnTimerExpire() ?? false)
+					writeDateTime(now);
 			}
+		}
+
+		/// <summary>
+		/// After a scan: the weekly refresh now when it is due, on the caller's thread; the timer
+		/// is left as it is, and with none (the command line's OFF) nothing runs.
+		/// </summary>
+		public void RunIfDue()
+		{
+			if (this.timer != null)
+				colorManageDoWork(this, null);
 		}
 
 		void bw_StartWorker()

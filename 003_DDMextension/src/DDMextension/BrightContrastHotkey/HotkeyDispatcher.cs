@@ -61,8 +61,29 @@ namespace DDMextension.BrightContrastHotkey
                 ready.Wait();
             }
             MessageBroker.RecieveNotifyEvent += OnEngineNotify;
+            RegisterStored();
+        }
+
+        /// <summary>
+        /// Registers each function's stored keys (at start, and with WINFORM_OPERA_TRAY when a
+        /// hotkey box's editing ends).
+        /// </summary>
+        public void RegisterStored()
+        {
+            if (thread == null)
+                return;
             foreach (int function in Functions)
                 Register(function, DDMUserSettings.getHotKey(function));
+        }
+
+        /// <summary>
+        /// WINFORM_TRAY_UNREGISTE: frees the function's keys while its box is edited, so that
+        /// pressing them reaches the box instead of stepping the monitor.
+        /// </summary>
+        public void Unregister(int function)
+        {
+            if (Functions.Contains(function) && thread != null)
+                Register(function, new List<int>());
         }
 
         /// <summary>

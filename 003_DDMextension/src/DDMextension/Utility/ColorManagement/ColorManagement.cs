@@ -27,28 +27,34 @@ namespace DDMextension.Utility.ColorManagement
 
         /// <summary>
         /// The weekly refresh (ClassColorManagementService's worker): every monitor's profile is
-        /// installed again.
+        /// installed again. True when it ran over the monitors found, with network data access
+        /// allowed: only then is the week done.
         /// </summary>
-        public void OnTimerExpire()
+        public bool OnTimerExpire()
         {
-            ApplyProfiles(true);
+            return ApplyProfiles(true);
         }
 
         /// <summary>
         /// The monitors are known (or network data access was just allowed): the monitors not yet
-        /// in the complete list get their profiles, off the caller's thread.
+        /// in the complete list get their profiles, then the weekly refresh runs when it is due,
+        /// off the caller's thread.
         /// </summary>
         public void MonitorDetectFinish()
         {
-            Task.Run(() => ApplyProfiles(false));
+            Task.Run(() =>
+            {
+                ApplyProfiles(false);
+                DDMextension.BackGroundWorker.ClassColorManagementService.GetInstance()?.RunIfDue();
+            });
         }
 
-        private void ApplyProfiles(bool refresh)
+        private bool ApplyProfiles(bool refresh)
         {
             try
             {
                 if (!NetworkAccessHandler.CheckNetworkAvailable())
-                    return;
+                    return false;
                 lock (applyLock)
                 {
                     ICCCompleteList completeList = ClassICCCompleteList.GetInstance();
@@ -59,7 +65,8 @@ namespace DDMextension.Utility.ColorManagement
                         File.Delete(listFile);
 
                     List<ICC_FILE> profiles = ReadProfileList();
-                    foreach (MonitorInfo info in MISCEX.GetMonitorInfos() ?? Array.Empty<MonitorInfo>())
+                    MonitorInfo[] infos = MISCEX.GetMonitorInfos() ?? Array.Empty<MonitorInfo>();
+                    foreach (MonitorInfo info in infos)
                     {
                         if (info == null || (!refresh && completeList.IsMonitorInCompleteList(info)))
                             continue;
@@ -72,11 +79,13 @@ namespace DDMextension.Utility.ColorManagement
                         else
                             completeList.RemoveMonitor(info);
                     }
+                    return infos.Length > 0;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogLine(LogLevel.ERROR, "[ColorManagement] " + ex);
+                return false;
             }
         }
 
