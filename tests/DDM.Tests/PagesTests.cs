@@ -35,6 +35,8 @@ namespace DDM.Tests
             base.Dispose();
         }
 
+        private const string FWOffer = "[{\"ModelName\":\"U2723QE\",\"ToVersion\":\"M3T105\",\"url\":\"https://updates.example/U2723QE_M3T105.exe\"}]";
+
         /// <summary>An EDID base block whose serial number descriptor is serviceTag.</summary>
         private static string Edid(string serviceTag)
         {
@@ -103,7 +105,7 @@ namespace DDM.Tests
         {
             Directory.CreateDirectory(Path.Combine(_profile, "OTA"));
             File.WriteAllText(Path.Combine(_profile, OTAService.SWJonFile), "{\"ToVersion\":\"2.4.0.1\",\"url\":\"https://updates.example/DDM_2.4.0.1.exe\"}");
-            File.WriteAllText(Path.Combine(_profile, OTAService.FWJsonFile), "[{\"ModelName\":\"U2723QE\",\"ToVersion\":\"M3T105\",\"url\":\"https://updates.example/U2723QE_M3T105.exe\"}]");
+            File.WriteAllText(Path.Combine(_profile, OTAService.FWJsonFile), FWOffer);
 
             CommunityDataStruct request = new CommunityDataStruct();
             request.AddVal("Job", (byte)TargetJob.UpdateHandle);
@@ -120,10 +122,7 @@ namespace DDM.Tests
             Assert.True(reply.Value.ContainsKey("Lastcheck"));
 
             // The row's button: a package not yet downloaded is offered for download, one there is installed.
-            List<CommunityDataStruct> heard = new List<CommunityDataStruct>();
-            DDMHandler.DDMRecvDataHandler ui = message => { lock (heard) heard.Add(message); };
-            DDMHandler.GetInstance().RecieveEvent += ui;
-            try
+            List<CommunityDataStruct> heard = Heard(() =>
             {
                 foreach (bool downloaded in new[] { false, true })
                 {
@@ -135,14 +134,63 @@ namespace DDM.Tests
                     check.AddVal("updateInfo", new UpdateInfo("U2723QE", "M3T101", "M3T105", "AAA1111"));
                     DDMHandler.GetInstance().SendRequest2DLL(check);
                 }
-            }
-            finally
-            {
-                DDMHandler.GetInstance().RecieveEvent -= ui;
-            }
+            });
             List<CommunityDataStruct> answers = heard.Where(m => Equals(m.Value["Job"], TargetJob.OTACheckUpdateReport)).ToList();
             Assert.Equal(new[] { UpdateStatue.Available, UpdateStatue.Complete }, answers.Select(m => (UpdateStatue)m.Value["Status"]));
             Assert.Equal("https://updates.example/U2723QE_M3T105.exe", answers[0].Value["url"]);
+        }
+
+        /// <summary>The messages the UI hears while act runs.</summary>
+        private static List<CommunityDataStruct> Heard(Action act)
+        {
+            List<CommunityDataStruct> heard = new List<CommunityDataStruct>();
+            DDMHandler.DDMRecvDataHandler ui = message => { lock (heard) heard.Add(message); };
+            DDMHandler.GetInstance().RecieveEvent += ui;
+            try { act(); }
+            finally { DDMHandler.GetInstance().RecieveEvent -= ui; }
+            return heard;
+        }
+
+        [Fact]
+        public void AutomaticCheck_TellsOfTheOffersWhenOnAndItsTimeHasCome()
+        {
+            Directory.CreateDirectory(_profile);
+            File.WriteAllText(Path.Combine(_profile, OTAService.FWJsonFile), FWOffer);
+            DateTime now = new DateTime(2025, 12, 18, 13, 24, 0);
+            List<CommunityDataStruct> heard = Heard(() =>
+            {
+                foreach ((TargetJob job, bool enable, int days) in new[] { (TargetJob.SetAutoCheckUpdate, true, 1), (TargetJob.SetAutoCheckUpdate, true, -1), (TargetJob.AutomaticupdateOpt, false, -1) })
+                {
+                    CommunityDataStruct set = new CommunityDataStruct();
+                    set.AddVal("Job", (byte)job);
+                    set.AddVal("Enable", enable);
+                    set.AddVal("Now", false);
+                    DDMHandler.GetInstance().SendRequest2DLL(set);
+                    DDMUserSettings.SetOTANextCheckTime(OTAService.Convert2StringUSFormat(now.AddDays(days)));
+                    OTAService.AutoCheck(now);
+                }
+            });
+            // Only the second round (on, its time passed) tells of the offer.
+            CommunityDataStruct message = Assert.Single(heard, m => Equals(m.Value["Job"], TargetJob.UpdateMessage));
+            Assert.True((bool)message.Value["UpdateAvailable"]);
+            Assert.Equal("M3T105", ((List<UpdateInfo>)message.Value["FWUpdateList"])[0].ToVersion);
+        }
+
+        [Fact]
+        public void DownloadEnd_TheUpdateDialogsWordOpensTheInstallDialog()
+        {
+            Directory.CreateDirectory(Path.Combine(_profile, "OTA"));
+            File.WriteAllText(Path.Combine(_profile, OTAService.FWJsonFile), FWOffer);
+            File.WriteAllText(Path.Combine(_profile, "OTA", "U2723QE_M3T105.exe"), "");
+            // As UpdateDialog.CloseWindow hands it on at 100 %.
+            CommunityDataStruct end = new CommunityDataStruct();
+            end.AddVal("Job", (byte)TargetJob.Agree_DDM_ReDownload);
+            end.AddVal("Status", (byte)0);
+            end.AddVal("updateInfo", new UpdateInfo("U2723QE", "M3T101", "M3T105", "AAA1111"));
+            List<CommunityDataStruct> heard = Heard(() => DDMHandler.Clinet_RecieveEvent(end));
+
+            CommunityDataStruct report = Assert.Single(heard, m => Equals(m.Value["Job"], TargetJob.OTACheckUpdateReport));
+            Assert.Equal(UpdateStatue.Complete, report.Value["Status"]);
         }
     }
 }

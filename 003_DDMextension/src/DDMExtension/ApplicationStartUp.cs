@@ -39,6 +39,7 @@ namespace DDMExtension
             // The colour profiles' weekly refresh: a run now when a week has passed, then its timer.
             DDMextension.BackGroundWorker.ClassColorManagementService.StartBackgroundWorker();
             DDMextension.BriConScheduleHandler.BriConScheduleHandler.GetInstance().Start();
+            DDMextension.BackGroundWorker.OTAService.Start();
             DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().Start();
             DDMextension.EasyArrange.EasyMemoryProfileHandler.EasyMemoryProfileHandler.GetInstance();
             Snaplayout.SnapLayoutHandler.GetInstance().Enable(DorreTia.Utility.DDMUserSettings.isSnapEnable());

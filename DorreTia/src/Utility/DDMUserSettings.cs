@@ -171,6 +171,11 @@ namespace DorreTia.Utility
             Change(s => (s.OTAPromptInfo ??= new Dictionary<string, string>())[key] = value);
         }
 
+        public static string GetOTANextCheckTime()
+        {
+            return Read(s => s.OTANextCheckTime) ?? "";
+        }
+
         public static void SetOTANextCheckTime(string time)
         {
             Change(s => s.OTANextCheckTime = time);

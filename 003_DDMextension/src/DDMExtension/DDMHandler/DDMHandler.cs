@@ -35,6 +35,7 @@ namespace DDMExtension.DDMHandler
         {
             MessageBroker.RecieveRequestEvent += Engine_RecieveRequest;
             MessageBroker.RecieveNotifyEvent += Clinet_RecieveEvent;
+            RecieveEvent += DDMextension.BackGroundWorker.OTAService.DownloadEnd;
             ClassMonitorControllerBase.Scanner = ClassMainBackground.GetInstance().ForceRescan;
         }
 
@@ -95,7 +96,8 @@ namespace DDMExtension.DDMHandler
         }
 
         /// <summary>
-        /// Hands a message to the UI's receivers, as the engine's own messages are.
+        /// Hands a message to the UI's receivers, as the engine's own messages are (and to OTAService,
+        /// which takes the update dialog's download end).
         /// </summary>
         public static void Clinet_RecieveEvent(CommunityDataStruct data)
         {
@@ -171,6 +173,8 @@ namespace DDMExtension.DDMHandler
                 case TargetJob.UpdateProgressDialogClose:
                 case TargetJob.ExecuteUpdateFW:
                 case TargetJob.Agree_DDM_InstallFunction:
+                case TargetJob.SetAutoCheckUpdate:
+                case TargetJob.AutomaticupdateOpt:
                     DDMextension.BackGroundWorker.OTAService.Job(job, values, reply);
                     break;
                 case TargetJob.UpdateEAMPreview:

@@ -61,7 +61,21 @@ namespace DDMextension.BackGroundWorker
                 case TargetJob.Agree_DDM_InstallFunction:
                     Install(swPackage);
                     break;
+                case TargetJob.SetAutoCheckUpdate:
+                case TargetJob.AutomaticupdateOpt:
+                    autoCheck = Convert.ToBoolean(values.GetValueOrDefault("Enable"));
+                    break;
             }
+        }
+
+        /// <summary>
+        /// The update dialog at its download's end hands Agree_DDM_ReDownload to DDMHandler's
+        /// receivers: the package is there, so the report that opens the install dialog (Complete).
+        /// </summary>
+        public static void DownloadEnd(CommunityDataStruct data)
+        {
+            if (data.Value.TryGetValue("Job", out object job) && Convert.ToByte(job) == (byte)TargetJob.Agree_DDM_ReDownload)
+                Job(TargetJob.OTACheckUpdateReport, data.Value, new CommunityDataStruct());
         }
 
         /// <summary>
