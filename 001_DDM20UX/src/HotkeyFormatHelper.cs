@@ -38,8 +38,8 @@ namespace DDM2._0_UX
         }
 
         /// <summary>
-        /// Only the two toggle functions map to a value. Any other function maps to
-        /// HOTKEY_FUN_TABLE_NONE.
+        /// The switch to the next PC and the two toggle functions map to a value (the functions
+        /// DDMSKvmSettings.GetHotkey reads). Any other function maps to HOTKEY_FUN_TABLE_NONE.
         /// </summary>
         public static HotkeyFunTable ToHotkeyFunTable(VelbeBex.Common.Proto.HotkeyInfo.Types.HotkeyFuncTable hotkeyFunc)
         {
@@ -47,6 +47,8 @@ namespace DDM2._0_UX
             {
                 switch (hotkeyFunc)
                 {
+                    case VelbeBex.Common.Proto.HotkeyInfo.Types.HotkeyFuncTable.UsbkvmtoggleInputSource:
+                        return HotkeyFunTable.KVM_SWITCH;
                     case VelbeBex.Common.Proto.HotkeyInfo.Types.HotkeyFuncTable.ToggleSeamlessMouse:
                         return HotkeyFunTable.SEAMLESS_TOGGLE;
                     case VelbeBex.Common.Proto.HotkeyInfo.Types.HotkeyFuncTable.ToggleSingleHost:

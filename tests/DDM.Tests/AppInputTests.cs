@@ -1,5 +1,6 @@
 using Google.Protobuf;
 using App.Resume;
+using VelbeBex.Clipboard;
 using VelbeBex.Common;
 using VelbeBex.Common.Proto;
 using VelbeBex.DragDrop;
@@ -38,6 +39,24 @@ public class AppInputTests
     {
         Assert.Null(new DragData { SourceClientId = "source" }.CreateStartDragCommand("cluster"));
         Assert.Null(DragData.From(new CommandStartDrag { ClusterId = "cluster" }));
+    }
+
+    /// <summary>
+    /// J7: this PC's clipboard goes to the peer as the command it applies; an empty one sends
+    /// nothing.
+    /// </summary>
+    [Fact]
+    public void ClipboardReachesThePeerAsTheCommandItApplies()
+    {
+        Assert.Null(ClipboardData.FromContent("source", "", null, null));
+        var sent = ClipboardData.FromContent("source", "hello", @"{\rtf1 hello}", new byte[] { 1, 2 }).CreateSyncClipboardCommand("cluster");
+        var received = BaseClusterCommand.Parser.ParseFrom(sent.ToByteArray());
+
+        Assert.Equal(BaseClusterCommand.Types.Type.SyncClipboard, received.Type);
+        var content = received.SyncClipboard.Content;
+        Assert.Equal(("cluster", "source", "hello", @"{\rtf1 hello}"), (received.SyncClipboard.ClusterId, content.SourceClientId, content.Text, content.RichText));
+        Assert.Equal(new byte[] { 1, 2 }, content.Image.ToByteArray());
+        Assert.NotNull(ClipboardData.From(received.SyncClipboard));
     }
 
     private static readonly System.Drawing.Rectangle FullHd = new(0, 0, 1920, 1080);

@@ -2,7 +2,9 @@ using DDMextension.VelbeBex;
 using DDMextension.VelbeBex.VcpDataState;
 using DorreTia.Monitor;
 using DorreTia.Utility;
+using VelbeBex;
 using VelbeBex.Common;
+using VelbeBex.Common.Proto;
 using Xunit;
 using static DDMextension.VelbeBex.SKvmConnectHelper;
 using static DorreTia.Utility.InputSelectStructure;
@@ -159,8 +161,58 @@ namespace DDM.Tests
     [Collection(nameof(ProgramDataHandler))]
     public class KvmCliTests : TempProfileTests
     {
+        private readonly string _savedProgramData = ProgramDataHandler.ProgramDataRootPth;
 
+        public KvmCliTests()
+        {
+            ProgramDataHandler.ProgramDataRootPth = Path.Combine(_profile, "programdata");
+        }
 
+        public override void Dispose()
+        {
+            ProgramDataHandler.ProgramDataRootPth = _savedProgramData;
+            base.Dispose();
+        }
+
+        /// <summary>
+        /// The gate App reads before it makes the network KVM: the feature is there unless the
+        /// command line switches it off (the menu launcher then shows the disabled panel).
+        /// </summary>
+        [Fact]
+        public void NetworkKvmIsThereUnlessSwitchedOff()
+        {
+            Assert.True(DDMNetworkKVMSettings.isNetworkKVMEnable());
+            Assert.False(DDMNetworkKVMSettings.isNetworkKVMDisable());
+            Assert.True(SKvmCliCmdHelper.SetNetworkKVMFeature(false));
+            Assert.True(DDMNetworkKVMSettings.isNetworkKVMEnable());
+            Assert.True(DDMNetworkKVMSettings.isNetworkKVMDisable());
+        }
+
+        /// <summary>
+        /// The logon program moves its data folder to the shared program folder and reads there
+        /// the switch DDM writes.
+        /// </summary>
+        [Fact]
+        public void LogonProgramReadsTheSwitchDdmWrites()
+        {
+            Assert.True(SKvmCliCmdHelper.SetNetworkKVMOn(true));
+            ProgramDataHandler.SetSystmService(true);
+            Assert.True(new DDMSKvmSettings().isNetworkKVMOn);
+        }
+
+        /// <summary>
+        /// The cluster's switch hotkey is the user's network KVM switch key, not the main menu's
+        /// (function 1); the cursor restore has no key of the program.
+        /// </summary>
+        [Fact]
+        public void ClusterHotkeysAreTheUsersKvmKeys()
+        {
+            DDMUserSettings.setHotKey((int)HotkeyFunTable.FullUIOpen, new List<int> { 0x11, 0x12, 0x44 });
+            DDMUserSettings.setHotKey((int)HotkeyFunTable.KVM_SWITCH, new List<int> { 0x11, 0x12, 0x4B });
+            ISKvmSettings settings = new DDMSKvmSettings();
+            Assert.Equal(new[] { 0x11, 0x12, 0x4B }, settings.GetHotkey((int)HotkeyInfo.Types.HotkeyFuncTable.UsbkvmtoggleInputSource));
+            Assert.Empty(settings.GetHotkey((int)HotkeyInfo.Types.HotkeyFuncTable.KvmrestoreMouseCursor));
+        }
 
         [Fact]
         public void CommandLinePortChangeIsKeptAndAClashRefused()

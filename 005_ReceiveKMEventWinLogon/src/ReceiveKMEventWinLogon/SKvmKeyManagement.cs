@@ -37,7 +37,9 @@ namespace ReceiveKMEventWinLogon
         private void StartInternal()
         {
             DateTime now = DateTime.Now;
-            DateTime keyExpiryTime = DDMNetworkAppSettings.AuthenticationKeyExpiryDate;
+            // The expiry the renewal writes (KeyParameterSets.InitializeKeys, through the settings
+            // the logon control was given).
+            DateTime keyExpiryTime = new DDMextension.VelbeBex.DDMSKvmSettings().AuthenticationKeyExpiryDate;
             // Missing or already passed expiry renews now; renewing calls StartInternal again,
             // which then arms the timer.
             if (keyExpiryTime != default(DateTime) && DateTime.Compare(now, keyExpiryTime) < 0)
@@ -113,8 +115,8 @@ namespace ReceiveKMEventWinLogon
                     // Stopped first so the old expiry cannot fire while new keys are being made.
                     StopInternal();
                     _skvmLogonControlHandler.RenewSecurityKeys();
-                    // Re-reads the stored expiry; if renewal did not move it forward this recurses
-                    // into RenewKeys on the same thread.
+                    // Re-reads the stored expiry, which the renewal has moved forward, so the timer
+                    // is armed; only a renewal that failed leaves it passed and renews again.
                     StartInternal();
                     Renewed?.Invoke(this, DateTime.Now);
                 }

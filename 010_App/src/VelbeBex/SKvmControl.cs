@@ -256,6 +256,13 @@ namespace VelbeBex
         public IDisplayRecentClusterManager RecentClusterManager => _settings.RecentClusterManager;
 
         /// <summary>
+        /// The settings window's auto connect and content transfer of a recent cluster: the
+        /// running cluster takes them when it is that cluster, and its peers are sent them.
+        /// </summary>
+        public void SetClusterSwitches(string clusterId, bool autoConnect, bool contentTransfer) =>
+            _core.SetClusterSwitches(clusterId, autoConnect, contentTransfer);
+
+        /// <summary>
         /// The PIN this PC shows: a peer signs in with it once.
         /// </summary>
         public void SetConnectPinCode(string pin) => (_core.GetSecurityManager() as PinCodeAuthenticator)?.SetPinCode(pin);

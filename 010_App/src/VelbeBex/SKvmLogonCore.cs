@@ -1467,8 +1467,9 @@ namespace VelbeBex
         {
             if (Running)
             {
-                // Turns drag handling and clipboard transfer back on after Suspend.
-                _dragHandler.Enable = true;
+                // Turns drag handling (while content transfer is on) and clipboard transfer back on
+                // after Suspend.
+                _dragHandler.Enable = WindowsClipboard.Enable;
                 WindowsClipboard.Allow = true;
             }
             else
@@ -1540,7 +1541,11 @@ namespace VelbeBex
                     break;
             }
         }
-        public List<SkvmRecentCluster> GetRecentClusters()
+        /// <summary>
+        /// The logon core keeps no recent clusters; the desktop core answers this and the recent
+        /// cluster members below from the ones the program keeps.
+        /// </summary>
+        public virtual List<SkvmRecentCluster> GetRecentClusters()
         {
             // Always returns a new, empty list.
             var list = new List<SkvmRecentCluster>();
@@ -1559,12 +1564,12 @@ namespace VelbeBex
             lock (SyncLocks.CLUSTER) { _cluster.Setup = SetupType.MultipleDisplays; }
 
         }
-        public long getClusterTimestamp(string ClusterId)
+        public virtual long getClusterTimestamp(string ClusterId)
         {
             return 0;
         }
 
-        public bool isClientExsist(string clusterid, string Clientid)
+        public virtual bool isClientExsist(string clusterid, string Clientid)
         {
             return false;
         }
@@ -1621,9 +1626,34 @@ namespace VelbeBex
             return;
         }
 
+        /// <summary>
+        /// Control moves to the client a by hotkey: while content transfer is on (and not
+        /// suspended) this PC's clipboard goes to it, unless it is larger than a peer takes.
+        /// </summary>
         public void TrySyncClipboard(string a)
         {
-            return;
+            if (!WindowsClipboard.Enable || !WindowsClipboard.Allow)
+            {
+                return;
+            }
+            string clusterId, localClientId;
+            lock (SyncLocks.CLUSTER)
+            {
+                clusterId = _cluster.ClusterId;
+                localClientId = _cluster.Local.ClientId;
+            }
+            // The clipboard is read outside the lock (it waits for Windows' clipboard thread).
+            var cmd = ClipboardData.FromClipboard(ClipboardAccess.Instance.GetData(), localClientId)?.CreateSyncClipboardCommand(clusterId);
+            if (cmd == null)
+            {
+                return;
+            }
+            if (cmd.CalculateSize() > ConnectionTimings.maxContentSize)
+            {
+                HandleNotifyError(ErrorType.ClipboardDataExceededMaxSize);
+                return;
+            }
+            Send(a, cmd);
         }
 
         public void SaveCluster(Common.Cluster cluster)
@@ -1642,9 +1672,21 @@ namespace VelbeBex
             }
         }
 
+        /// <summary>
+        /// The cluster's hotkeys go to every connected remote (their HotkeyChanged).
+        /// </summary>
         public void SyncHotkey()
         {
-            return;
+            BaseClusterCommand cmd;
+            lock (SyncLocks.CLUSTER)
+            {
+                if (_cluster == null)
+                {
+                    return;
+                }
+                cmd = BaseCommandFactory.NewSyncHotkey(_cluster.ClusterId, _cluster.Local.ClientId, _cluster.Hotkeys.Values.Select(h => h.Clone()));
+            }
+            _remoteConnectionManager.SendAll(cmd);
         }
 
 
@@ -1662,7 +1704,7 @@ namespace VelbeBex
             _remoteConnectionManager.cancelretry();
         }
 
-        public void LoadRecentCluster(SkvmRecentCluster targetMdrc)
+        public virtual void LoadRecentCluster(SkvmRecentCluster targetMdrc)
         {
 
             return;
@@ -1681,7 +1723,7 @@ namespace VelbeBex
             return null;
         }
 
-        public void RemoveClusterWithId(string clusterId)
+        public virtual void RemoveClusterWithId(string clusterId)
         {
             return;
         }

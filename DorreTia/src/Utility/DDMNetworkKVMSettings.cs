@@ -10,12 +10,14 @@ namespace DorreTia.Utility
     {
         private class Settings
         {
-            /// <summary>The network KVM feature is there; nothing starts without it.</summary>
-            public bool NetworkKVMEnable { get; set; }
+            /// <summary>
+            /// The network KVM feature is there; nothing starts without it. No line of the first
+            /// commit (installer, ddm.ini, command line) writes it, so it is there and
+            /// NetworkKVMDisable switches the feature off.
+            /// </summary>
+            public bool NetworkKVMEnable { get; set; } = true;
             /// <summary>The feature is switched off.</summary>
             public bool NetworkKVMDisable { get; set; }
-            /// <summary>The user has turned the network KVM on.</summary>
-            public bool NetworkKVMOn { get; set; }
             /// <summary>The network KVM is held while the USB KVM is in use.</summary>
             public bool NetworkKVMSuspendForUSBKVM { get; set; }
             /// <summary>The "add PC" hint is still to be shown; the first click clears it.</summary>
@@ -76,9 +78,13 @@ namespace DorreTia.Utility
             return Read(s => s.NetworkKVMDisable);
         }
 
+        /// <summary>
+        /// The network KVM is on: one value for both programs, kept in DDMNetworkUserSettings
+        /// (the shared program folder), where the logon-screen program reads it.
+        /// </summary>
         public static bool isNetowrkKVMOn()
         {
-            return Read(s => s.NetworkKVMOn);
+            return DDMNetworkUserSettings.isNetworkKVMOn();
         }
 
         public static void setNetworkKVMDisable(bool disable)
@@ -88,7 +94,7 @@ namespace DorreTia.Utility
 
         public static void setNetowrkKVMOn(bool on)
         {
-            Change(s => s.NetworkKVMOn = on);
+            DDMNetworkUserSettings.setNetworkKVMOn(on);
         }
 
         public static void setNetowrkKVMSuspendForUSBKVM(bool suspend)

@@ -4,20 +4,25 @@ namespace DorreTia.Utility
 {
     /// <summary>
     /// The user's network KVM settings, kept as JSON in "DDMNetworkUserSettings.json" under
-    /// ProgramDataHandler.UserProfilePth. Each read goes to the file, each change is saved at once.
+    /// ProgramDataHandler.ProgramDataRootPth, the folder the logon-screen program reads (it runs
+    /// for the system, with no user folder of its own). Each read goes to the file, each change
+    /// is saved at once.
     /// </summary>
     public static class DDMNetworkUserSettings
     {
         private class Settings
         {
             public List<string> NetworkKVMMonitorList { get; set; } = new List<string>();
-            /// <summary>The network KVM runs: the user has it on and the feature is enabled.</summary>
+            /// <summary>
+            /// The network KVM is on (DDMNetworkKVMSettings.isNetowrkKVMOn reads it); DDM's start
+            /// writes it off while the feature is disabled.
+            /// </summary>
             public bool NetworkKVMOn { get; set; }
         }
 
         private static readonly object _lock = new object();
 
-        private static string FilePath => Path.Combine(ProgramDataHandler.UserProfilePth, "DDMNetworkUserSettings.json");
+        private static string FilePath => Path.Combine(ProgramDataHandler.ProgramDataRootPth, "DDMNetworkUserSettings.json");
 
         /// <summary>
         /// Model names of the monitors the network KVM supports, as stored; a new list on each
@@ -50,6 +55,12 @@ namespace DorreTia.Utility
                 settings.NetworkKVMMonitorList.Add(modelName);
                 Save(settings);
             }
+        }
+
+        public static bool isNetworkKVMOn()
+        {
+            lock (_lock)
+                return Load().NetworkKVMOn;
         }
 
         public static void setNetworkKVMOn(bool on)
@@ -87,7 +98,7 @@ namespace DorreTia.Utility
         {
             try
             {
-                Directory.CreateDirectory(ProgramDataHandler.UserProfilePth);
+                Directory.CreateDirectory(ProgramDataHandler.ProgramDataRootPth);
                 File.WriteAllText(FilePath, JsonSerializer.Serialize(settings));
             }
             catch (Exception ex)

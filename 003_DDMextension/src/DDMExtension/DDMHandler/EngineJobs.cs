@@ -108,6 +108,10 @@ namespace DDMExtension.DDMHandler
                 case TargetJob.ALWAYS_PROJECTS_EXTEND:
                     AlwaysProjectsExtend(message.obj is bool on && on);
                     break;
+                case TargetJob.NetworkKvmHotkeySetting:
+                    // The cluster's hotkey (SKvmUIControlHandler.SKvm_HotkeyChanged): function, -, its HotkeyWinform.
+                    DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
+                    break;
                 case TargetJob.hotkeyCommunicate:
                     DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
                     break;

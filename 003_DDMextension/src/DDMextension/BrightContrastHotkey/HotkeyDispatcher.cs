@@ -15,12 +15,17 @@ namespace DDMextension.BrightContrastHotkey
     /// answered with hotkeyRegistryWin32Result. A stored hotkey is the list of the virtual-key
     /// codes pressed: Ctrl (0x11), Alt (0x12), Shift (0x10) as held, then the key. The keys of
     /// the main menu (function 1) and the menu launcher (2), set on the Personalize page, are
-    /// registered the same way and open that window (ApplicationStartUp.openUI).
+    /// registered the same way and open that window (ApplicationStartUp.openUI), and so are the
+    /// KVM's keys (the network KVM's handed over with NetworkKvmHotkeySetting; its switch key
+    /// switches the PC).
     /// </summary>
     internal class HotkeyDispatcher : System.Windows.Forms.NativeWindow
     {
         public const int BrightnessUp = 15, BrightnessDown = 16, ContrastUp = 17, ContrastDown = 18;
-        private static readonly int[] Functions = { (int)HotkeyFunTable.FullUIOpen, (int)HotkeyFunTable.BasicUIOpen, BrightnessUp, BrightnessDown, ContrastUp, ContrastDown };
+        // Also the KVM's keys: the network KVM's toggles (5, 6) and the KVM hotkeys 21-28 (29 and
+        // 30 name pages, not keys).
+        private static readonly int[] Functions = new[] { (int)HotkeyFunTable.FullUIOpen, (int)HotkeyFunTable.BasicUIOpen, BrightnessUp, BrightnessDown, ContrastUp, ContrastDown, (int)HotkeyFunTable.SEAMLESS_TOGGLE, (int)HotkeyFunTable.SINGLE_HOST_TOGGLE }
+            .Concat(Enumerable.Range((int)HotkeyFunTable.OSD, HotkeyFunTable.HKToggleDisplayAssignment - HotkeyFunTable.OSD + 1)).ToArray();
 
         private const int WM_HOTKEY = 0x0312;
         private const int WM_RUN = 0x8000 + 0x48; // WM_APP range: runs the queued work on the window's thread
@@ -153,12 +158,29 @@ namespace DDMextension.BrightContrastHotkey
                     case (int)HotkeyFunTable.BasicUIOpen:
                         DDMExtension.ApplicationStartUp.openUI((HotkeyFunTable)function);
                         break;
+                    case (int)HotkeyFunTable.KVM_SWITCH:
+                        SwitchToNextPC();
+                        break;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogLine(LogLevel.ERROR, $"[HotkeyDispatcher] function {function}: {ex}");
             }
+        }
+
+        /// <summary>
+        /// The network KVM's switch key does what its panel's switch button does: the PC of the
+        /// next PbP window becomes the monitor's main source.
+        /// </summary>
+        private static void SwitchToNextPC()
+        {
+            var manager = DDMextension.VelbeBex.DDMSKvmSystemManager.GetInstance();
+            int[] sources = manager.GetInputSources().Where(source => source != 0).ToArray();
+            if (sources.Length < 2)
+                return;
+            manager.SetMainSource(sources[(Array.IndexOf(sources, manager.PrimarySource) + 1) % sources.Length]);
+            global::VelbeBex.SKvmControl.GetInstance()?.UpdateUI();
         }
 
         // A new monitor list: the handler's cached values are read anew (BCHKHandler.Reconnect).

@@ -8,7 +8,8 @@ namespace DDMextension.VelbeBex
     /// <summary>
     /// The clusters this PC was in, as the program's settings keep them (ISKvmSettings' recent
     /// clusters): the core saves its cluster here, the network KVM's settings page renames them,
-    /// switches their auto connect and content transfer and forgets them.
+    /// switches their auto connect and content transfer (the running cluster's too, when it is
+    /// one of them) and forgets them.
     /// </summary>
     public class DDMRecentClusterManager : IDisplayRecentClusterManager
     {
@@ -58,9 +59,27 @@ namespace DDMextension.VelbeBex
 
         public void RecClusterRemoveAllClusters() => Change(list => list.Clear());
 
-        public void RecClusterSetAutoConnectEnabled(bool enabled, string clusterId) => Change(list => list.Where(c => c.ClusterId == clusterId).ToList().ForEach(c => c.AutoConnect = enabled));
+        /// <summary>
+        /// Kept in the record; the running cluster takes it when it is this one (SKvmControl).
+        /// </summary>
+        public void RecClusterSetAutoConnectEnabled(bool enabled, string clusterId)
+        {
+            Change(list => list.Where(c => c.ClusterId == clusterId).ToList().ForEach(c => c.AutoConnect = enabled));
+            ApplyToRunningCluster(clusterId);
+        }
 
-        public void RecClusterSetContentTransferEnabled(bool enabled, string clusterId) => Change(list => list.Where(c => c.ClusterId == clusterId).ToList().ForEach(c => c.ContentTransfer = enabled));
+        public void RecClusterSetContentTransferEnabled(bool enabled, string clusterId)
+        {
+            Change(list => list.Where(c => c.ClusterId == clusterId).ToList().ForEach(c => c.ContentTransfer = enabled));
+            ApplyToRunningCluster(clusterId);
+        }
+
+        private void ApplyToRunningCluster(string clusterId)
+        {
+            var record = RecClusterGetRecentCluster().FirstOrDefault(c => c.ClusterId == clusterId);
+            if (record != null)
+                SKvmControl.GetInstance()?.SetClusterSwitches(clusterId, record.AutoConnect, record.ContentTransfer);
+        }
 
         public void RecClusterSetClusterName(string clusterName, string clusterId) => Change(list => list.Where(c => c.ClusterId == clusterId).ToList().ForEach(c => c.ClusterName = clusterName));
 

@@ -6,6 +6,7 @@ using DorreTia;
 using DorreTia.Utility;
 using global::VelbeBex;
 using global::VelbeBex.Common;
+using global::VelbeBex.Common.Proto;
 
 namespace DDMextension.VelbeBex
 {
@@ -88,9 +89,21 @@ namespace DDMextension.VelbeBex
         }
 
         /// <summary>
-        /// The keys of the user's hotkey of the function (-1 where no key is set).
+        /// The keys of the user's hotkey of the cluster's hotkey function (HotkeyInfo's
+        /// HotkeyFuncTable), stored under the program's function for it: the switch to the next
+        /// PC and the two toggles, as 001's HotkeyFormatHelper maps them back; the cursor restore
+        /// has no program function, so no keys.
         /// </summary>
-        public List<int> GetHotkey(int function) => DDMUserSettings.getHotKey(function) ?? new List<int>();
+        public List<int> GetHotkey(int function) =>
+            HotkeyFunctions.TryGetValue((HotkeyInfo.Types.HotkeyFuncTable)function, out HotkeyFunTable program)
+                ? DDMUserSettings.getHotKey((int)program) ?? new List<int>() : new List<int>();
+
+        private static readonly Dictionary<HotkeyInfo.Types.HotkeyFuncTable, HotkeyFunTable> HotkeyFunctions = new()
+        {
+            [HotkeyInfo.Types.HotkeyFuncTable.UsbkvmtoggleInputSource] = HotkeyFunTable.KVM_SWITCH,
+            [HotkeyInfo.Types.HotkeyFuncTable.ToggleSeamlessMouse] = HotkeyFunTable.SEAMLESS_TOGGLE,
+            [HotkeyInfo.Types.HotkeyFuncTable.ToggleSingleHost] = HotkeyFunTable.SINGLE_HOST_TOGGLE,
+        };
 
         private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { IncludeFields = true };
 

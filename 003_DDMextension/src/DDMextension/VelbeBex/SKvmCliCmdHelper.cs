@@ -11,7 +11,7 @@ namespace DDMextension.VelbeBex
 
     /// <summary>
     /// Handlers for network KVM command-line options; each stops the running session before
-    /// changing settings.
+    /// changing settings, and a change of a setting the running session reads starts it again.
     /// </summary>
     internal class SKvmCliCmdHelper
     {
@@ -118,6 +118,7 @@ namespace DDMextension.VelbeBex
             {
                 StopSKVMIfNecessary();
                 DDMNetworkKVMSettings.setNetworkKVMAutoConnect(NetworkKVMAutoConnectEnable);
+                DDMSKvmSystemManager.GetInstance().TryToStartSKVM();
                 return true;
             }
             catch (Exception e)
@@ -133,6 +134,7 @@ namespace DDMextension.VelbeBex
             {
                 StopSKVMIfNecessary();
                 DDMNetworkKVMSettings.setNetworkKVMContentTransfer(NetworkKVMContentTransferEnable);
+                DDMSKvmSystemManager.GetInstance().TryToStartSKVM();
                 return true;
             }
             catch (Exception e)

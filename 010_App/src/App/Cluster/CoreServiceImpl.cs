@@ -34,11 +34,60 @@ namespace App.Cluster
 
         /// <summary>
         /// After a peer's state or data has been applied: the screen edges follow the new
-        /// members and positions.
+        /// members and positions, the content transfer the cluster's setting.
         /// </summary>
         public void RefreshState()
         {
             UpdateBoundary();
+            ApplyContentTransfer();
+        }
+
+        /// <summary>
+        /// The settings window switched auto connect or content transfer of a recent cluster:
+        /// when it is the cluster this PC is in, the running cluster takes both and the peers are
+        /// sent them.
+        /// </summary>
+        public void SetClusterSwitches(string clusterId, bool autoConnect, bool contentTransfer)
+        {
+            lock (SyncLocks.CLUSTER)
+            {
+                var cluster = GetCluster();
+                if (cluster == null || !cluster.InCluster || cluster.ClusterId != clusterId)
+                    return;
+                cluster.AutoConnect = autoConnect;
+                cluster.ContentTransferEnabled = contentTransfer;
+            }
+            ApplyContentTransfer();
+            SyncData();
+        }
+
+        /// <summary>
+        /// The recent clusters the program keeps (the settings' RecentClusterManager), the latest
+        /// first: resume goes through them, and a peer's resume or recovery is checked against
+        /// them.
+        /// </summary>
+        public override List<SkvmRecentCluster> GetRecentClusters() =>
+            Settings.RecentClusterManager?.RecClusterGetRecentCluster() ?? base.GetRecentClusters();
+
+        public override long getClusterTimestamp(string ClusterId) =>
+            Settings.RecentClusterManager?.RecClustergetClusterTimestamp(ClusterId) ?? 0;
+
+        public override bool isClientExsist(string clusterid, string Clientid) =>
+            Settings.RecentClusterManager?.RecClusterIsClientIdExist(clusterid, Clientid) ?? false;
+
+        public override void RemoveClusterWithId(string clusterId) =>
+            Settings.RecentClusterManager?.RecClusterRemoveClusterWithId(clusterId);
+
+        /// <summary>
+        /// The cluster being resumed (with its members' new addresses) is kept on top of the
+        /// recent ones.
+        /// </summary>
+        public override void LoadRecentCluster(SkvmRecentCluster targetMdrc)
+        {
+            var list = Settings.getRecentClusters();
+            list.RemoveAll(c => c.ClusterId == targetMdrc.ClusterId);
+            list.Insert(0, targetMdrc);
+            Settings.setRecentClusters(list);
         }
 
         public void ShowNotification(string notificationKey)
@@ -86,21 +135,35 @@ namespace App.Cluster
         /// </summary>
         protected override void OnStarting()
         {
+            ApplyContentTransfer();
+            ActionDebouncer.Initialize(this, UiTiming.UPDATE_UI_DEBOUNCE_MS);
+            ActionDebouncer.GetInstance().Start2();
+            ResumeManager.Initialize(this, Settings, Discovery, RemoteConnectionManager, NetworkPort);
+        }
+
+        /// <summary>
+        /// The clipboard, the drag (off while suspended, until Resume) and the file transfer
+        /// follow the cluster's content-transfer setting.
+        /// </summary>
+        private void ApplyContentTransfer()
+        {
             bool contentTransfer;
             lock (SyncLocks.CLUSTER)
             {
                 contentTransfer = GetCluster().ContentTransferEnabled;
             }
             WindowsClipboard.Enable = contentTransfer;
-            DragHandler.Enable = contentTransfer;
+            DragHandler.Enable = contentTransfer && WindowsClipboard.Allow;
             if (contentTransfer)
             {
                 DownloadServer.Start(ContentTransferPort);
                 DownloadManager.Start(ContentTransferPort);
             }
-            ActionDebouncer.Initialize(this, UiTiming.UPDATE_UI_DEBOUNCE_MS);
-            ActionDebouncer.GetInstance().Start2();
-            ResumeManager.Initialize(this, Settings, Discovery, RemoteConnectionManager, NetworkPort);
+            else
+            {
+                DownloadManager.Stop();
+                DownloadServer.Stop();
+            }
         }
 
         protected override void OnCleanup()

@@ -60,6 +60,9 @@ internal static class BaseCommandFactory
     public static BaseClusterCommand NewSyncData(ClusterData data) =>
         new() { Type = Type.SyncData, SyncData = new() { ClusterId = data.ClusterId, ClusterData = data } };
 
+    public static BaseClusterCommand NewSyncHotkey(string clusterId, string sourceClientId, IEnumerable<HotkeyInfo> hotkeys) =>
+        new() { Type = Type.SyncHotkey, SyncHotkey = new() { ClusterId = clusterId, SourceClientId = sourceClientId, Hotkeys = { hotkeys } } };
+
     public static BaseClusterCommand A(ulong id, string clusterId, string clientId, int monitorWindow) => CreateMonitorWindowResponse(id, clusterId, clientId, monitorWindow);
 
     public static BaseClusterCommand CreateMonitorWindowResponse(ulong id, string clusterId, string clientId, int monitorWindow) =>
