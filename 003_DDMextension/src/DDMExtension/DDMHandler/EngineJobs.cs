@@ -108,6 +108,7 @@ namespace DDMExtension.DDMHandler
                 case TargetJob.ALWAYS_PROJECTS_EXTEND:
                     AlwaysProjectsExtend(message.obj is bool on && on);
                     break;
+                case TargetJob.NetworkKvmHotkeySetting: // the cluster's hotkey (SKvmUIControlHandler.SKvm_HotkeyChanged)
                 case TargetJob.hotkeyCommunicate:
                     DDMextension.BrightContrastHotkey.HotkeyDispatcher.GetInstance().SetHotkey(message.param1, message.obj);
                     break;
