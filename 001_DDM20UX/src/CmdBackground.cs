@@ -591,7 +591,8 @@ namespace DDM2._0_UX
                             foreach (MonitorInfo mi in li)
                             {
                                 eRetCode = CliCmdHandler.ReadCurrentResolutionRefreshRate(mi, cmd);
-                                CliCmdHandler.OutputStatus(cmd, eRetCode);
+                                if (eRetCode != CliStatusCode.ECG2_Occur_No_Error)
+                                    CliCmdHandler.OutputStatus(cmd, eRetCode);
                             }
                             if (li.Count == 0)
                                 CliCmdHandler.OutputStatus(cmd, CliStatusCode.INVALID_MONITOR_OR_INDEX);
@@ -603,7 +604,8 @@ namespace DDM2._0_UX
                             foreach (MonitorInfo mi in li)
                             {
                                 eRetCode = CliCmdHandler.ReadAllResolutionRefreshRate(mi, cmd);
-                                CliCmdHandler.OutputStatus(cmd, eRetCode);
+                                if (eRetCode != CliStatusCode.ECG2_Occur_No_Error)
+                                    CliCmdHandler.OutputStatus(cmd, eRetCode);
                             }
                             if (li.Count == 0)
                                 CliCmdHandler.OutputStatus(cmd, CliStatusCode.INVALID_MONITOR_OR_INDEX);
@@ -1396,7 +1398,9 @@ namespace DDM2._0_UX
                                             ApplicationSettings.OnExportFinishEvent -= new ApplicationSettings.OnExportFinishHandler(appSettings.OnCLIApplicationSettingsExportFinish);
                                             ApplicationSettings.OnExportFinishEvent += new ApplicationSettings.OnExportFinishHandler(appSettings.OnCLIApplicationSettingsExportFinish);
                                             // The CLI instance is handed over so the finish
-                                            // handler can write its result to it.
+                                            // handler can write its result to it, to this
+                                            // command's log path.
+                                            this.cli.LogPath = cmd.LogPath;
                                             appSettings?.SetCli(this.cli);
                                             appSettings?.Export(true, cmd.GetNthParam(0), info);
                                         }
@@ -1423,6 +1427,7 @@ namespace DDM2._0_UX
                                 // once each.
                                 System.Windows.Application.Current.Dispatcher.BeginInvoke((Delegate)(() => {
                                     ApplicationSettings appSettings = ClassApplicationSettings.GetInstance();
+                                    this.cli.LogPath = cmd.LogPath;
                                     appSettings?.SetCli(this.cli);
                                     lock (appSettings)
                                     {
@@ -2038,6 +2043,7 @@ namespace DDM2._0_UX
                                         lock (dmsUx)
                                         {
                                             dmsUx.bIsCommandFromCli = true;
+                                            this.cli.LogPath = cmd.LogPath;
                                             if (info.bLimitedSW == LimitedSWType.MMS)
                                             {
                                                 dmsUx.Export(info, cmd.GetNthParam(0));
@@ -2072,6 +2078,7 @@ namespace DDM2._0_UX
                                     lock (dmsUx)
                                     {
                                         dmsUx.bIsCommandFromCli = true;
+                                        this.cli.LogPath = cmd.LogPath;
                                         dmsUx.Import(cmd.GetNthParam(0));
                                     }
                                 }));

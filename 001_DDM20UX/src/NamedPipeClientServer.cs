@@ -66,6 +66,8 @@ namespace DDM2._0_UX
         /// <summary>Writes the arguments to the running copy; a copy that doesn't answer in time gets none.</summary>
         public async Task StartClient(string[] args)
         {
+            // The running copy works in its own folder: the files named are made absolute here.
+            args = CliCmdParser.WithFullPaths(args);
             if (IsAdministrator())
             {
                 List<CliCmd> forAllUsers = CliCmdParser.Parse(args, true, DateTime.Now.Ticks);

@@ -18,9 +18,15 @@ namespace DorreTia
 
         /// <summary>
         /// Where the output goes: the log path of the command that wrote last (empty: the
-        /// console). The settings and OSD clone results, which come after their command, go there too.
+        /// console).
         /// </summary>
         public static string OutputPath { get; private set; } = "";
+
+        /// <summary>
+        /// The log path of the command whose result this CLI writes with ConsoleWriteLine (the
+        /// settings and OSD clone results, which come after their command; empty: the console).
+        /// </summary>
+        public string LogPath { get; set; } = "";
 
         /// <summary>
         /// Writes a line to the log path (empty: the console); the path stays the output's.
@@ -66,7 +72,7 @@ namespace DorreTia
 
         public void ConsoleWriteLine(string text)
         {
-            WriteLine(OutputPath, text);
+            WriteLine(LogPath, text);
         }
 
         /// <summary>Closes the log file (the queue is done); the next line opens it again.</summary>

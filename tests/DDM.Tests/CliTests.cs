@@ -86,7 +86,10 @@ namespace DDM.Tests
             CliCmdHandler.OutputStatus(badCode, CliCmdHandler.WriteControl(infos[1], badCode));
             new CLI().FsClose();
             CliCmdHandler.OutputStatus(unknown, CliStatusCode.INVALID_MONITOR_OR_INDEX);
-            new CLI().ConsoleWriteLine("ExportSettings a.json = Ok.");
+            // A settings result comes after other commands wrote to the console: it goes to the
+            // log path of its own command, which CmdBackground gives the CLI.
+            CliCmdHandler.OutputStatus(new CliCmd { Cmd = "CountMonitors" }, "3");
+            new CLI { LogPath = log }.ConsoleWriteLine("ExportSettings a.json = Ok.");
             new CLI().FsClose();
 
             Assert.Equal(new[]

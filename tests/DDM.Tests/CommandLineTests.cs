@@ -57,6 +57,15 @@ namespace DDM.Tests
         }
 
         [Fact]
+        public void ASecondLaunchSendsTheFilesItNamesAsFullPaths()
+        {
+            string[] args = { "ExportSettings", "s.json", "-LogPath", "out.txt", "/0:ImportOSD", "-Model", "U2723QE", "osd.bin", "/WriteControl", "-CN", "10" };
+
+            Assert.Equal(new[] { "ExportSettings", Path.GetFullPath("s.json"), "-LogPath", Path.GetFullPath("out.txt"), "/0:ImportOSD", "-Model", "U2723QE",
+                Path.GetFullPath("osd.bin"), "/WriteControl", "-CN", "10" }, CliCmdParser.WithFullPaths(args));
+        }
+
+        [Fact]
         public void QueuedCommandsWaitUntilTheyRanAndEachUserRunsTheAdministratorsOnce()
         {
             NamedPipeClientServer server = NamedPipeClientServer.GetInstance();

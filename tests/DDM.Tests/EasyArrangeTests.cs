@@ -1,11 +1,13 @@
 using System.Globalization;
 using DDMExtension.Snaplayout;
 using DDMextension.EasyArrange.EasyMemoryProfileHandler;
+using DorreTia.Monitor;
 using DorreTia.Utility;
 using Xunit;
 
 namespace DDM.Tests
 {
+    [Collection(nameof(ProgramDataHandler))]
     public class EasyArrangeTests
     {
         private static double[] Edges(string zone)
@@ -22,6 +24,26 @@ namespace DDM.Tests
 
             Assert.InRange(EasyMemoryProfileHandler.GetScheduleTime(later), TimeSpan.FromMinutes(59), TimeSpan.FromHours(1));
             Assert.InRange(EasyMemoryProfileHandler.GetScheduleTime(earlier), TimeSpan.FromMinutes(23 * 60 - 1), TimeSpan.FromHours(23));
+        }
+
+        [Fact]
+        public async Task ScheduledProfile_FindsItsMonitorInTheListOfALaterScan()
+        {
+            ClassMonitorControllerBase engine = ClassMonitorControllerBase.GetInstance();
+            MonitorInfo[] saved = engine.MonitorInfos;
+            engine.MonitorInfos = new[] { new MonitorInfo { name = "P2422H", ServiceTag = "BBB2222" }, new MonitorInfo { name = "U2723QE", ServiceTag = "AAA1111" } };
+            TaskCompletionSource<int> applied = new TaskCompletionSource<int>();
+            EasyMemoryProfileWorker worker = new EasyMemoryProfileWorker(new ClassEAProfileInfo(), new MonitorInfo { name = "U2723QE", ServiceTag = "AAA1111" }, TimeSpan.FromMilliseconds(300));
+            worker.ApplyProfileToMonitor += (profile, index) => applied.TrySetResult(index);
+            try
+            {
+                Assert.Equal(1, await applied.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+            }
+            finally
+            {
+                worker.DisposeTimer();
+                engine.MonitorInfos = saved;
+            }
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using DorreTia;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 namespace DDM2._0_UX
@@ -58,6 +59,46 @@ namespace DDM2._0_UX
                 each.LogPath = TakeOption(each.Params, "LogPath") ?? "";
             }
             return cmds.Where(c => c.Cmd.Length > 0).ToList();
+        }
+
+        /// <summary>The commands whose first parameter names a file (CliCmdHandler.CheckImportExportSettingsParam checks it).</summary>
+        private static readonly HashSet<string> FileCommands = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "ExportSettings", "ImportSettings", "ExportOSD", "ImportOSD", "SaveDiagnosticReport", "AssetReport",
+        };
+
+        /// <summary>
+        /// args with each file they name made absolute against this process's folder: the value of
+        /// -LogPath and the first parameter of a command that takes a file (read as Parse reads them),
+        /// so that the running copy that runs them finds the files the launch meant.
+        /// </summary>
+        public static string[] WithFullPaths(string[] args)
+        {
+            string[] full = (string[])(args ?? Array.Empty<string>()).Clone();
+            bool fileDue = false;
+            for (int i = 0, count = 0; i < full.Length; i++)
+            {
+                string arg = full[i];
+                if (string.IsNullOrWhiteSpace(arg) || LaunchSwitches.Contains(arg.TrimStart('/')))
+                    continue;
+                if (count++ == 0 || arg.StartsWith("/"))
+                {
+                    string name = arg.TrimStart('/');
+                    fileDue = FileCommands.Contains(name.Substring(name.IndexOf(':') + 1));
+                }
+                else if (new[] { "-Model", "-ServiceTag", "-LogPath" }.Contains(arg, StringComparer.OrdinalIgnoreCase))
+                {
+                    if (arg.Equals("-LogPath", StringComparison.OrdinalIgnoreCase) && i + 1 < full.Length && !string.IsNullOrWhiteSpace(full[i + 1]))
+                        full[i + 1] = Path.GetFullPath(full[i + 1]);
+                    i++;
+                }
+                else if (fileDue)
+                {
+                    full[i] = Path.GetFullPath(arg);
+                    fileDue = false;
+                }
+            }
+            return full;
         }
 
         /// <summary>The value after "-name" (any case), both taken out of the parameters; null when not given.</summary>

@@ -120,6 +120,8 @@ namespace DDMExtension
             }
             // Monitors found for the first time get their colour profile (when network data access is allowed).
             DDMextension.Utility.ColorManagement.ClassColorManagement.GetInstance().MonitorDetectFinish();
+            // Easy Memory arms its stored schedules for the monitors found.
+            MessageBroker.Request(new CommunityDataStruct { Value = { [DataNameVal.TargetJob] = TargetJob.INIT_EASYARRANGE_PROFILE } });
             Logger.LogLine(LogLevel.Log_Always, $"[ClassMainBackground] scan found {infos.Length}: {string.Join(", ", infos.Select(info => info.name))}");
 
             if (infos.Length > 0)

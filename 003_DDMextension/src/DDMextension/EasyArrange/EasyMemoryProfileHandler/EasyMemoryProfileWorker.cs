@@ -60,9 +60,10 @@ namespace DDMextension.EasyArrange.EasyMemoryProfileHandler
         {
             try
             {
-                // IndexOf uses the list's equality for MonitorInfo. A monitor that is no longer
-                // listed yields -1, and that value is passed on unchanged.
-                int monitorIndex = ClassMonitorControllerBase.GetInstance().MonitorInfos.ToList().IndexOf(info);
+                // Each scan makes new MonitorInfo objects: the monitor is found by model and service
+                // tag, as the settings key it. A monitor that is no longer listed yields -1, and that
+                // value is passed on unchanged.
+                int monitorIndex = ClassMonitorControllerBase.GetInstance().MonitorInfos.ToList().FindIndex(m => m?.name == info.name && m?.ServiceTag == info.ServiceTag);
                 ApplyProfileToMonitor?.Invoke(targetProfile, monitorIndex);
 
                 // Once set, this flag is never cleared. Every later successful run re-arms the

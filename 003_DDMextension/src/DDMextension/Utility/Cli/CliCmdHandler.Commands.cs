@@ -486,6 +486,7 @@ namespace DDMextension.Utility.Cli
             return CliStatusCode.Success;
         }
 
+        /// <summary>Writes the current mode as the command's one result line; the caller writes only a failure.</summary>
         public static CliStatusCode ReadCurrentResolutionRefreshRate(MonitorInfo info, CliCmd cmd)
         {
             if (info == null)
@@ -496,6 +497,7 @@ namespace DDMextension.Utility.Cli
             return CliStatusCode.Success;
         }
 
+        /// <summary>Writes the modes Windows offers as the command's one result line; the caller writes only a failure.</summary>
         public static CliStatusCode ReadAllResolutionRefreshRate(MonitorInfo info, CliCmd cmd)
         {
             if (info == null)
