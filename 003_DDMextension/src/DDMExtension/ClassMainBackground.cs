@@ -139,6 +139,8 @@ namespace DDMExtension
             DDMextension.Utility.ColorManagement.ClassColorManagement.GetInstance().MonitorDetectFinish();
             // Always extend, stored on for a monitor found, holds again after a restart.
             DDMHandler.EngineJobs.AlwaysProjectsExtendStored(infos);
+            // Easy Memory arms its stored schedules for the monitors found.
+            MessageBroker.Request(new CommunityDataStruct { Value = { [DataNameVal.TargetJob] = TargetJob.INIT_EASYARRANGE_PROFILE } });
             Logger.LogLine(LogLevel.Log_Always, $"[ClassMainBackground] scan found {infos.Length}: {string.Join(", ", infos.Select(info => info.name))}");
 
             if (infos.Length > 0)
