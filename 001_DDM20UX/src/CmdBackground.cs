@@ -1410,6 +1410,9 @@ namespace DDM2._0_UX
                                 {
                                     CliCmdHandler.OutputStatus(cmd, eRetCode);
                                     var ui = ClassApplicationSettings.GetInstance();
+                                    // The message goes to this command's log path too.
+                                    this.cli.LogPath = cmd.LogPath;
+                                    ui?.SetCli(this.cli);
                                     ui?.ShowApplicationSettingsImportExportHasInvalidCharacters(info, cmd.GetNthParam(0));
                                 }
                             }
@@ -1446,6 +1449,9 @@ namespace DDM2._0_UX
                             {
                                 CliCmdHandler.OutputStatus(cmd, eRetCode);
                                 var ui = ClassApplicationSettings.GetInstance();
+                                // The message goes to this command's log path too.
+                                this.cli.LogPath = cmd.LogPath;
+                                ui?.SetCli(this.cli);
                                 ui?.ShowApplicationSettingsImportExportHasInvalidCharacters(null, cmd.GetNthParam(0));
                             }
                         }
@@ -2059,6 +2065,9 @@ namespace DDM2._0_UX
                                 {
                                     CliCmdHandler.OutputStatus(cmd, eRetCode);
                                     var ui = ClassApplicationSettings.GetInstance();
+                                    // The message goes to this command's log path too.
+                                    this.cli.LogPath = cmd.LogPath;
+                                    ui?.SetCli(this.cli);
                                     ui?.ShowApplicationSettingsImportExportHasInvalidCharacters(info, cmd.GetNthParam(0));
                                 }
                             }
@@ -2087,6 +2096,9 @@ namespace DDM2._0_UX
                             {
                                 CliCmdHandler.OutputStatus(cmd, eRetCode);
                                 var ui = ClassApplicationSettings.GetInstance();
+                                // The message goes to this command's log path too.
+                                this.cli.LogPath = cmd.LogPath;
+                                ui?.SetCli(this.cli);
                                 ui?.ShowApplicationSettingsImportExportHasInvalidCharacters(null, cmd.GetNthParam(0));
                             }
                         }

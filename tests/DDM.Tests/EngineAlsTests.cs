@@ -1,4 +1,5 @@
 using DDMExtension;
+using DDMextension.BrightContrastHotkey;
 using DDMExtension.DDMHandler;
 using DorreTia.Communication;
 using DorreTia.Monitor;
@@ -97,6 +98,22 @@ namespace DDM.Tests
             ApplicationStartUp.worker.OnVcpStatusChange(0, TargetJob.BrightnessKey, VcpTypes.LuminanceControl, 62, 100);
             CommunityDataStruct shown = Assert.Single(Received(d => Equals(d.Value.GetValueOrDefault("NOW"), 62)));
             Assert.Equal(TargetJob.UiUpdateBrightnessContrast, (TargetJob)shown.Value["Job"]);
+        }
+
+        [Fact]
+        public void BrightnessHotkey_AfterARescan_StillFollowsThePagesMatrixSwitch()
+        {
+            UseMonitors(0, AlsMonitor("M0", 0), AlsMonitor("M0", 0));
+            BCHKHandler before = BCHKHandler.GetInstance();
+            before.bMatrixOn = true;
+            before.bMatrixEnable = true;
+
+            // HotkeyDispatcher's answer to each RESCAN_FINISH.
+            before.Reconnect();
+
+            BCHKHandler after = BCHKHandler.GetInstance();
+            Assert.NotSame(before, after);
+            Assert.True(after.bMatrixOn && after.bMatrixEnable);
         }
 
         [Fact]

@@ -175,12 +175,16 @@ namespace DDM.Tests
         }
 
         /// <summary>
-        /// The gate App reads before it makes the network KVM: the feature is there unless the
-        /// command line switches it off (the menu launcher then shows the disabled panel).
+        /// The gate App reads before it makes the network KVM: off unless the stored value turns
+        /// it on; the command line can still switch it off (the menu launcher then shows the
+        /// disabled panel).
         /// </summary>
         [Fact]
-        public void NetworkKvmIsThereUnlessSwitchedOff()
+        public void NetworkKvmIsThereOnlyWhenStoredOnAndUnlessSwitchedOff()
         {
+            Assert.False(DDMNetworkKVMSettings.isNetworkKVMEnable());
+            ProgramDataHandler.CheckPth();
+            File.WriteAllText(Path.Combine(ProgramDataHandler.UserProfilePth, "DDMNetworkKVMSettings.json"), "{\"NetworkKVMEnable\": true}");
             Assert.True(DDMNetworkKVMSettings.isNetworkKVMEnable());
             Assert.False(DDMNetworkKVMSettings.isNetworkKVMDisable());
             Assert.True(SKvmCliCmdHelper.SetNetworkKVMFeature(false));

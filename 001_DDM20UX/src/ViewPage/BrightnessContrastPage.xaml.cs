@@ -320,53 +320,58 @@ namespace DDM2._0_UX.ViewPage
                         break;
                     case TargetJob.UiUpdateBrightnessContrast:
                         VcpTypes addr = (VcpTypes)Convert.ToByte(((Dictionary<string, dynamic>)args.Value)["UpdateUI"]);
-                        if (addr == VcpTypes.Brightness)
-                        {
-                            // Keeps the brightness controls locked while the slider is rewritten,
-                            // then unlocks them once the new value is shown.
-                            BriEnalbeStatus.unlock = false;
+                        // The hotkey and the schedule send this off the UI thread.
+                        ((DispatcherObject)Application.Current).Dispatcher.BeginInvoke(
+                            DispatcherPriority.Normal, new Action(() =>
+                            {
+                                if (addr == VcpTypes.Brightness)
+                                {
+                                    // Keeps the brightness controls locked while the slider is rewritten,
+                                    // then unlocks them once the new value is shown.
+                                    BriEnalbeStatus.unlock = false;
 
-                            UpdateBriEnableStatus();
-                            // The handler is detached first so that setting the slider here is not
-                            // taken as a user change and queued for the monitor again.
-                            SliderBri.ValueChanged -= this.SliderBri_ValueChanged;
-                            // Drops any pending user value so the debounce timer cannot overwrite
-                            // the value that just arrived.
-                            BrightStack.Clear();
+                                    UpdateBriEnableStatus();
+                                    // The handler is detached first so that setting the slider here is not
+                                    // taken as a user change and queued for the monitor again.
+                                    SliderBri.ValueChanged -= this.SliderBri_ValueChanged;
+                                    // Drops any pending user value so the debounce timer cannot overwrite
+                                    // the value that just arrived.
+                                    BrightStack.Clear();
 
-                            SliderBri.Value = Convert.ToInt32(((Dictionary<string, dynamic>)args.Value)["NOW"]);
-                            ntBri.Value = Convert.ToInt32(SliderBri.Value);
-                            lbBri.Text = SliderBri.Value.ToString();
-                            lbBriPercent.SetValue(AutomationProperties.NameProperty, (string)(lbBri.Text + "%"));
-                            // Advances the send ID so that a reply still in flight for an older
-                            // request can be told apart from this value.
-                            SendBriID++;
-                            SliderBri.ValueChanged += this.SliderBri_ValueChanged;
+                                    SliderBri.Value = Convert.ToInt32(((Dictionary<string, dynamic>)args.Value)["NOW"]);
+                                    ntBri.Value = Convert.ToInt32(SliderBri.Value);
+                                    lbBri.Text = SliderBri.Value.ToString();
+                                    lbBriPercent.SetValue(AutomationProperties.NameProperty, (string)(lbBri.Text + "%"));
+                                    // Advances the send ID so that a reply still in flight for an older
+                                    // request can be told apart from this value.
+                                    SendBriID++;
+                                    SliderBri.ValueChanged += this.SliderBri_ValueChanged;
 
-                            BriEnalbeStatus.unlock = true;
-                            UpdateBriEnableStatus();
-                            // Records the value now on the monitor so that a later tick does not
-                            // resend the same value.
-                            briSetVcpVal = Convert.ToInt32(SliderBri.Value); //bug:130006 change brightness ui delay when using hotkey(:
-                        }
-                        else
-                        {
-                            // Contrast is disabled directly instead of through BriEnalbeStatus,
-                            // but it follows the same detach, update, reattach order as
-                            // brightness.
-                            SliderCon.IsEnabled = false;
-                            SliderCon.ValueChanged -= this.SliderCon_ValueChanged;
-                            SliderCon.Value = Convert.ToInt32(((Dictionary<string, dynamic>)args.Value)["NOW"]);
-                            ntCon.Value = Convert.ToInt32(SliderCon.Value);
-                            lbCont.Text = SliderCon.Value.ToString();
-                            lbContPercent.SetValue(AutomationProperties.NameProperty, (string)(lbCont.Text + "%"));
-                            SendConID++;
-                            SliderCon.ValueChanged += this.SliderCon_ValueChanged;
-                            SliderCon.IsEnabled = true;
-                            // Records the contrast value now on the monitor for the same reason as
-                            // briSetVcpVal above.
-                            conSetVcpVal = Convert.ToInt32(SliderCon.Value); //bug:130006 change brightness ui delay when using hotkey(:
-                        }
+                                    BriEnalbeStatus.unlock = true;
+                                    UpdateBriEnableStatus();
+                                    // Records the value now on the monitor so that a later tick does not
+                                    // resend the same value.
+                                    briSetVcpVal = Convert.ToInt32(SliderBri.Value); //bug:130006 change brightness ui delay when using hotkey(:
+                                }
+                                else
+                                {
+                                    // Contrast is disabled directly instead of through BriEnalbeStatus,
+                                    // but it follows the same detach, update, reattach order as
+                                    // brightness.
+                                    SliderCon.IsEnabled = false;
+                                    SliderCon.ValueChanged -= this.SliderCon_ValueChanged;
+                                    SliderCon.Value = Convert.ToInt32(((Dictionary<string, dynamic>)args.Value)["NOW"]);
+                                    ntCon.Value = Convert.ToInt32(SliderCon.Value);
+                                    lbCont.Text = SliderCon.Value.ToString();
+                                    lbContPercent.SetValue(AutomationProperties.NameProperty, (string)(lbCont.Text + "%"));
+                                    SendConID++;
+                                    SliderCon.ValueChanged += this.SliderCon_ValueChanged;
+                                    SliderCon.IsEnabled = true;
+                                    // Records the contrast value now on the monitor for the same reason as
+                                    // briSetVcpVal above.
+                                    conSetVcpVal = Convert.ToInt32(SliderCon.Value); //bug:130006 change brightness ui delay when using hotkey(:
+                                }
+                            }));
                         break;
                     case TargetJob.UiOnlyUpdateHotkeyEnable:
                         UpdateHotkeyEnable();

@@ -296,7 +296,8 @@ namespace VelbeBex
 
         /// <summary>
         /// Links again to the recent clusters on the given network: PCs sharing this monitor in
-        /// PbP are looked for on the network, the others resumed through the resume manager.
+        /// PbP are looked for on the network, the others resumed through the resume manager as after
+        /// a wake from sleep (PowerStateResume, which the machine takes from outside).
         /// Null when not running.
         /// </summary>
         public async Task<AutoConnectResult> ResumeAllRecentClustersWithInterface(string networkInterfaceId, CancellationToken ct)
@@ -305,7 +306,7 @@ namespace VelbeBex
                 return null;
             if (_systemManager.PbpLayoutCount > 1)
                 return await _core.AutoConnectSingleDisplay(networkInterfaceId, ct);
-            var resume = ResumeManager.GetInstance()?.ConnectAsync(new Input(Transition.ResumeAll, networkInterfaceId, _systemManager.MonitorId, ct));
+            var resume = ResumeManager.GetInstance()?.ConnectAsync(new Input(Transition.PowerStateResume, networkInterfaceId, _systemManager.MonitorId, ct));
             return resume == null ? null : await resume;
         }
 

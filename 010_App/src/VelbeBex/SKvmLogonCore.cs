@@ -1718,7 +1718,7 @@ namespace VelbeBex
         }
 
 
-        public virtual Exception NewConnect(IPAddress address, SetupType setup, bool IsUserActive = false, bool InviteClientFlag = false, CancellationTokenSource cts = null, bool IsResume = false)
+        public virtual Exception NewConnect(IPAddress address, SetupType setup, bool IsUserActive = false, bool InviteClientFlag = false, CancellationTokenSource cts = null, bool IsResume = false, string clientId = "", string clusterId = null)
         {
             return null;
         }
@@ -1823,11 +1823,11 @@ namespace VelbeBex
         void IClusterOperations.SaveSettings() => LoadRecentClusterOne();
         bool IClusterOperations.IsConnected() => IsClusterOnline();
         /// <summary>
-        /// The setup goes to NewConnect; the logon core makes no new connections, so the key
-        /// path arguments (which carry the client and cluster ids) are not used.
+        /// The setup goes to NewConnect with the key path arguments, which carry the client and
+        /// cluster ids of the resume (the logon core makes no new connections).
         /// </summary>
         Exception IClusterOperations.StartClusterSetup(IPAddress address, SetupType type, bool overwriteWarnings, bool skipLBTest, CancellationTokenSource ctsCancelTask, bool isFirstTimeSetup, bool isForAuthentication, string userKeyPath, string systemKeyPath) =>
-            NewConnect(address, type, overwriteWarnings, skipLBTest, ctsCancelTask, isFirstTimeSetup);
+            NewConnect(address, type, overwriteWarnings, skipLBTest, ctsCancelTask, isFirstTimeSetup, userKeyPath, systemKeyPath);
         void IClusterOperations.RenameCluster(string clusterId) => LoadRecentClusterWithId(clusterId);
         string IClusterOperations.ResolveClusterName(string resourceName) => FindResourceString(resourceName);
         /// <summary>Called with the network interface that scans go out on.</summary>

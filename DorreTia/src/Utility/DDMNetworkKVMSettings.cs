@@ -12,10 +12,10 @@ namespace DorreTia.Utility
         {
             /// <summary>
             /// The network KVM feature is there; nothing starts without it. No line of the first
-            /// commit (installer, ddm.ini, command line) writes it, so it is there and
+            /// commit (installer, ddm.ini, command line) writes it, so it is off unless stored on;
             /// NetworkKVMDisable switches the feature off.
             /// </summary>
-            public bool NetworkKVMEnable { get; set; } = true;
+            public bool NetworkKVMEnable { get; set; }
             /// <summary>The feature is switched off.</summary>
             public bool NetworkKVMDisable { get; set; }
             /// <summary>The network KVM is held while the USB KVM is in use.</summary>

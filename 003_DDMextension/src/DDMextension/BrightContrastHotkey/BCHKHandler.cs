@@ -114,9 +114,9 @@ namespace DDMextension.BrightContrastHotkey
         public void Reconnect()
         {
             Logger.LogLine(LogLevel.Info, wf.Gl());
-            // The new handler rereads the VCP values for the current monitor set. Callers that
-            // kept the old instance keep its stale arrays and flags.
-            INSTANCE = new BCHKHandler();
+            // The new handler rereads the VCP values for the current monitor set and keeps the
+            // brightness page's matrix flags. Callers that kept the old instance keep its stale arrays.
+            INSTANCE = new BCHKHandler { bMatrixOn = bMatrixOn, bMatrixEnable = bMatrixEnable };
         }
 
         public void CountBright_up()

@@ -201,20 +201,20 @@ namespace App.Cluster
 
         /// <summary>
         /// A new link to the PC at address (on this machine's network port), queued behind the
-        /// others; the failure is returned, null on success.
+        /// others; the failure is returned, null on success. A resume names the peer's client and
+        /// cluster ids; without a cluster id the link is for this PC's cluster.
         /// </summary>
-        public override Exception NewConnect(IPAddress address, SetupType setup, bool IsUserActive = false, bool InviteClientFlag = false, CancellationTokenSource cts = null, bool IsResume = false)
+        public override Exception NewConnect(IPAddress address, SetupType setup, bool IsUserActive = false, bool InviteClientFlag = false, CancellationTokenSource cts = null, bool IsResume = false, string clientId = "", string clusterId = null)
         {
-            return Connect(new IPEndPoint(address, NetworkPort), setup, IsUserActive, InviteClientFlag, cts, IsResume, false, "");
+            return Connect(new IPEndPoint(address, NetworkPort), setup, IsUserActive, InviteClientFlag, cts, IsResume, false, clientId, clusterId);
         }
 
-        public Exception Connect(IPEndPoint ep, SetupType setup, bool isUserActive, bool inviteClientFlag, CancellationTokenSource cts, bool isResume, bool isKnownHost, string clientId)
+        public Exception Connect(IPEndPoint ep, SetupType setup, bool isUserActive, bool inviteClientFlag, CancellationTokenSource cts, bool isResume, bool isKnownHost, string clientId, string clusterId = null)
         {
-            string clusterId;
             long timestamp;
             lock (SyncLocks.CLUSTER)
             {
-                clusterId = GetCluster().ClusterId;
+                clusterId = clusterId ?? GetCluster().ClusterId;
                 timestamp = GetCluster().ClusterTimestamp;
             }
             var task = RemoteConnectionManager.EnqueueNewConnectTask(ep, setup, clusterId, timestamp, isUserActive, inviteClientFlag, cts, isResume, isKnownHost, clientId);

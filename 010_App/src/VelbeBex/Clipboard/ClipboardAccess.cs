@@ -17,9 +17,29 @@ namespace VelbeBex.Clipboard
         /// </summary>
         private string _sourceClientId = string.Empty;
 
+        /// <summary>
+        /// Windows' data object answers only on its own thread, so its text, rich text and image
+        /// are read there into a data object that any thread can read.
+        /// </summary>
         public IDataObject GetData()
         {
-            return RunSta(System.Windows.Forms.Clipboard.GetDataObject);
+            return RunSta(() =>
+            {
+                IDataObject data = System.Windows.Forms.Clipboard.GetDataObject();
+                if (data == null)
+                {
+                    return null;
+                }
+                var copy = new DataObject();
+                foreach (string format in new[] { DataFormats.UnicodeText, DataFormats.Rtf, DataFormats.Bitmap })
+                {
+                    if (data.GetData(format) is object value)
+                    {
+                        copy.SetData(format, value);
+                    }
+                }
+                return (IDataObject)copy;
+            });
         }
 
         public void SetData(IDataObject obj)
