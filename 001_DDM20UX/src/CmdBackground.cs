@@ -89,6 +89,7 @@ namespace DDM2._0_UX
             // A duplicate means the same command text and the same Ticks. For example, "Exit" at
             // Ticks 100 already queued makes a second "Exit" at 100 get skipped, while "Exit" at
             // 101 is enqueued.
+            lock (qLock)
             foreach (var item in cmds)
             {
                 // Check if item is already in either queue
@@ -143,6 +144,7 @@ namespace DDM2._0_UX
                 {
                     do
                     {
+                        lock (cmdService)
                         if (!cmdService.IsBusy)
                         {
                             cmdService?.RunWorkerAsync();
@@ -153,7 +155,7 @@ namespace DDM2._0_UX
                         iRetry--;
                         Logger.LogLine(LogLevel.ERROR, $"{this.GetType().Name} {"RunAsyncCmdService"} iRetry={iRetry}");
                     }
-                    while (cmdService.IsBusy && !(iRetry < 0));
+                    while (!(iRetry < 0));
                 }
             });
             thread.Start();
@@ -172,6 +174,7 @@ namespace DDM2._0_UX
         /// </summary>
         private static Queue<CliCmd> qCmds { get; set; }
         private static Queue<CliCmd> qCmdsRequiredMonitorConnect { get; set; }
+        private static readonly object qLock = new object();
 
         /// <summary>
         /// Shows a toast with an empty title. Null or empty content shows nothing. Exceptions are
@@ -357,7 +360,8 @@ namespace DDM2._0_UX
                 {
                     try
                     {
-                        cmd = qCmds.Dequeue();
+                        lock (qLock)
+                            cmd = qCmds.Dequeue();
                     }
                     catch (Exception ex)
                     {
@@ -370,7 +374,8 @@ namespace DDM2._0_UX
                     {
                         try
                         {
-                            cmd = qCmdsRequiredMonitorConnect.Dequeue();
+                            lock (qLock)
+                                cmd = qCmdsRequiredMonitorConnect.Dequeue();
                         }
                         catch (Exception ex)
                         {
@@ -397,7 +402,8 @@ namespace DDM2._0_UX
                         // are tried. Otherwise the pass ends, because the snapshot cannot change
                         // within this pass, and retrying the held command would only repeat the
                         // same test.
-                        qCmdsRequiredMonitorConnect.Enqueue(cmd);
+                        lock (qLock)
+                            qCmdsRequiredMonitorConnect.Enqueue(cmd);
                         if (qCmds.Count > 0)
                             continue;
                         else
@@ -411,6 +417,7 @@ namespace DDM2._0_UX
                         // Ticks 5, current Ticks 9 and qCmds Ticks 7 become qCmds 5, 7, 9, and the
                         // next iteration takes 5. The held queue is left empty, so this merge does
                         // not repeat.
+                        lock (qLock)
                         if (qCmdsRequiredMonitorConnect.Count > 0)
                         {
                             qCmdsRequiredMonitorConnect.Enqueue(cmd);
@@ -451,6 +458,8 @@ namespace DDM2._0_UX
                 Logger.LogLine(LogLevel.FULL, $"{this.GetType().Name} {MethodBase.GetCurrentMethod().Name}, Cmd={Cmd}, PreIndex={PreIndex}, ModelName={ModelName}, ServiceTag={ServiceTag}, Params={Params}, OrderNumber={OrderNumber}");
                 Logger.LogLine(LogLevel.FULL, $"{this.GetType().Name} {MethodBase.GetCurrentMethod().Name}, eAction={eAction}, IsOrderNumberLargeThanQueue={IsOrderNumberLargeThanQueue}");
 
+                try
+                {
                 if (eAction == ExtraAction.None && !ueh.IsOrderNumberLargeThanQueue(cmd))
                 {
                     bool fValid = true;
@@ -1868,10 +1877,11 @@ namespace DDM2._0_UX
                             if (cmd.Params.Count > 0)
                             {
                                 int iWaitMilliseconds = 0;
-                                if (int.TryParse(cmd.GetNthParam(0), out iWaitMilliseconds))
+                                if (int.TryParse(cmd.GetNthParam(0), out iWaitMilliseconds) && iWaitMilliseconds >= 0 && iWaitMilliseconds <= int.MaxValue / 1000)
                                 {
                                     // The parameter is in seconds; for example, 2 gives 2000 ms.
-                                    // Values above 2147483 overflow int when multiplied by 1000.
+                                    // Negative values and values above 2147483, which would overflow
+                                    // int when multiplied by 1000, are refused.
                                     cli.Wait(iWaitMilliseconds * 1000);
                                     CliCmdHandler.OutputStatus(cmd, CliStatusCode.ECG2_Occur_No_Error);
                                 }
@@ -2192,6 +2202,12 @@ namespace DDM2._0_UX
 
                         #endregion
                     }
+                }
+                }
+                catch (Exception ex)
+                {
+                    Logger.LogLine(LogLevel.ERROR, $"{this.GetType().Name} {MethodBase.GetCurrentMethod().Name} exception, e = {ex.Message}");
+                    CliCmdHandler.OutputStatus(cmd, CliStatusCode.ExecuteFailure);
                 }
 
                 // Commands meant for all users are recorded as executed for this user. All other
