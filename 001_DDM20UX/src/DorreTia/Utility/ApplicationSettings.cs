@@ -1502,10 +1502,10 @@ namespace DDM2._0_UX.DorreTia.Utility
                 {
                     string testModeMonitor = ClassMonitorControllerBase.GetInstance()?.ddmConfig.bTestMode ?? false ? " " + info?.ServiceTag : "";
                     var title = info?.name + testModeMonitor;
-                    ToastButtonEx tbe1 = new ToastButtonEx { content = Application.Current.FindResource("OK") as string, toastMsg = ToastMsg.CompletedCancel };
+                    ToastButtonEx tbe1 = new ToastButtonEx { content = Application.Current.FindResource("OK") as string, toastMsg = ToastMsg.ApplicationSettingsImportIsFailed };
                     ToastButtonEx tbe2 = null;
                     ShowToast(NOTIFICATION_TAG, title, msgFMT, tbe1, tbe2);
-                    Loop();
+                    new Thread(() => Loop()).Start();
                 }
                 else
                 {
@@ -1515,7 +1515,7 @@ namespace DDM2._0_UX.DorreTia.Utility
             }
             else
             {
-                Loop();
+                new Thread(() => Loop()).Start();
             }
         }
 
