@@ -42,7 +42,7 @@ namespace DDM2._0_UX.DorreTia.Utility
         }
 
         /// <summary>
-        /// An empty path writes nothing. Report errors are swallowed, but the size check still runs
+        /// An empty path writes nothing. Report errors are logged, but the size check still runs
         /// on the path.
         /// </summary>
         public void ExportDiagnosticReport(string diagnosticPath = "")
@@ -58,8 +58,9 @@ namespace DDM2._0_UX.DorreTia.Utility
                     diagnosticReport.saveDiagnosticreport(monitorInfos, diagnosticPath, "SaveDiagnosticReport");
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Logger.LogLine(LogLevel.ERROR, "[ExportDiagnosticReport]" + ex.ToString());
                 }
                 CheckLogFileSize(diagnosticPath);
             }
