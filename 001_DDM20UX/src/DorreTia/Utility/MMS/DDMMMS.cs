@@ -399,6 +399,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                 bResult = Write(info, 0x0A, 0x06, ref insertData);
                 if (bResult == false)
                 {
+                    ClearOsdCheckout(info, originalVersion, input, block);
                     return "Write(0x0A, 0x06 failed.";
                 }
 
@@ -414,6 +415,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                         bResult = Write(info, 0x0A, 0x36, ref insertData);
                         if (bResult == false)
                         {
+                            ClearOsdCheckout(info, originalVersion, input, block);
                             return "Write(0x0A, 0x36 failed.";
                         }
 
@@ -423,6 +425,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                         bResult = Write(info, 0x0A, 0x46, ref insertData);
                         if (bResult == false)
                         {
+                            ClearOsdCheckout(info, originalVersion, input, block);
                             return "Write(0x0A, 0x46 failed.";
                         }
                     }
@@ -434,6 +437,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                         bResult = Write(info, 0x0A, 0x16, ref insertData);
                         if (bResult == false)
                         {
+                            ClearOsdCheckout(info, originalVersion, input, block);
                             return "Write(0x0A, 0x16 failed.";
                         }
 
@@ -442,6 +446,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                         bResult = Write(info, 0x0A, 0x26, ref insertData);
                         if (bResult == false)
                         {
+                            ClearOsdCheckout(info, originalVersion, input, block);
                             return "Write(0x0A, 0x26 failed.";
                         }
                     }
@@ -455,6 +460,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                         bResult = Write(info, 0x0A, 0x36, ref insertData);
                         if (bResult == false)
                         {
+                            ClearOsdCheckout(info, originalVersion, input, block);
                             return "Write(0x0A, 0x36 failed.";
                         }
                     }
@@ -466,6 +472,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                         bResult = Write(info, 0x0A, 0x16, ref insertData);
                         if (bResult == false)
                         {
+                            ClearOsdCheckout(info, originalVersion, input, block);
                             return "Write(0x0A, 0x16 failed.";
                         }
                     }
@@ -496,6 +503,21 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
             }
 
             return str;
+        }
+
+        private bool ClearOsdCheckout(MonitorInfo info, int originalVersion, byte[] input, byte[] block)
+        {
+            byte[] insertData = new byte[6];
+            Buffer.BlockCopy(block, 0, insertData, 0, insertData.Length);
+            insertData[0] = (byte)(insertData[0] & 0xFD);
+            if (originalVersion > 0)
+            {
+                insertData[0] = (byte)((insertData[0] & 0xFE) | (input[0] & 0x01));
+            }
+            insertData[0] = (byte)(insertData[0] | 0xF0);
+            insertData[3] = (byte)(insertData[3] & 0x01);
+            insertData[4] = (byte)(insertData[4] & 0xF0);
+            return Write(info, 0x0A, 0x00, ref insertData);
         }
 
         /// <summary>
@@ -597,6 +619,8 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                             {
                                 foreach (MonitorInfo info in infos)
                                 {
+                                    try
+                                    {
                                     string modelName = info.name;
                                     string serviceTag = new EDIDParser().GetServiceTag(info.edid);
                                     string cloneDir = Path.Combine(ProgramDataHandler.UserProfilePth, "OSDClone");
@@ -671,6 +695,11 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                                     {
                                         Logger.LogLine(LogLevel.DEBUG, string.Format($"{GetType().Name} {MethodBase.GetCurrentMethod().Name} File doesn't exist."));
                                         Logger.LogLine(LogLevel.TRACE, string.Format($"{GetType().Name} {MethodBase.GetCurrentMethod().Name} File doesn't exist. ({inputPth})"));
+                                    }
+                                    }
+                                    catch (Exception e)
+                                    {
+                                        Logger.LogLine(LogLevel.DEBUG, string.Format($"{GetType().Name} {MethodBase.GetCurrentMethod().Name} exception, e = {e.Message}"));
                                     }
                                 }
                             }
