@@ -30,7 +30,7 @@ namespace DDM2._0_UX.DorreTia.Utility.MMS
                 // length.
                 if (input.Length == MMSConfig.EXPORTED_FILE_LENGTH[0])
                     ret = 0;
-                else
+                else if (input.Length >= 4)
                 {
                     int length = 4;
                     byte[] fileVersionBytes = new byte[length];
