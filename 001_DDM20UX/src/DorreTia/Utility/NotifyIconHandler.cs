@@ -393,7 +393,7 @@ namespace DorreTia.Utility
                                 item.Image = SetCheckMarkImage(false);
                                 // A telemetry event is sent only when the menu state matched the
                                 // saved setting before the toggle.
-                                if (item.Checked != DDMUserSettings.isSnapEnable())
+                                if (item.Checked == DDMUserSettings.isSnapEnable())
                                 {
                                     DDMHandler.GetInstance().TelemetryHandler.Send(DorreTia.Data.EventTag.DisplayFeatures, new DorreTia.Data.TelemEventData.DisplayFeatures
                                     {
@@ -410,7 +410,7 @@ namespace DorreTia.Utility
                             else
                             {
                                 item.Image = SetCheckMarkImage(true);
-                                if (item.Checked != DDMUserSettings.isSnapEnable())
+                                if (item.Checked == DDMUserSettings.isSnapEnable())
                                 {
                                     DDMHandler.GetInstance().TelemetryHandler.Send(DorreTia.Data.EventTag.DisplayFeatures, new DorreTia.Data.TelemEventData.DisplayFeatures
                                     {
