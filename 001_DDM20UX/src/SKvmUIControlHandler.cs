@@ -360,10 +360,13 @@ namespace DDM2._0_UX
                     _debounceTimer.AutoReset = false;
                     _debounceTimer.Elapsed += (o, e) =>
                     {
-                        // Clearing the field reopens the window, so the next call fires again.
-                        _debounceTimer.Stop();
-                        _debounceTimer.Close();
-                        _debounceTimer = null;
+                        lock (this)
+                        {
+                            // Clearing the field reopens the window, so the next call fires again.
+                            _debounceTimer?.Stop();
+                            _debounceTimer?.Close();
+                            _debounceTimer = null;
+                        }
                     };
                     Application.Current.Dispatcher.BeginInvoke(action);
                 }
@@ -421,61 +424,67 @@ namespace DDM2._0_UX
         {
             try
             {
-                // The timer and retry budget are set up only when nothing is pending; the budget
-                // is shared by the whole queue, not per item.
-                if (_notificationTimer == null)
+                lock (_notificationQueue)
                 {
-                    _notificationTimer = new System.Timers.Timer(500);
-                    _notificationTimer.AutoReset = false;
-                    _notificationTimer.Elapsed += (o, e) =>
+                    // The timer and retry budget are set up only when nothing is pending; the budget
+                    // is shared by the whole queue, not per item.
+                    if (_notificationTimer == null)
                     {
-                        // when the notification timer issues while the toast is showing up, it will not show a new toast, but loop this and wait
-                        if (ToastHandler.IsShowStateAviable())
+                        _notificationTimer = new System.Timers.Timer(500);
+                        _notificationTimer.AutoReset = false;
+                        _notificationTimer.Elapsed += (o, e) =>
                         {
-                            string notificationstring = _notificationQueue.FirstOrDefault();
-                            // The head is removed only after it is shown, so a key stays in the
-                            // queue and cannot be re-added while waiting.
-                            if (!string.IsNullOrEmpty(notificationstring))
+                            lock (_notificationQueue)
                             {
-                                Logger.LogLine(LogLevel.Debug, "Dequeue notification [" + notificationstring + "]");
-                                ShowNotification(notificationstring);
-                                _notificationQueue.RemoveAt(0);
+                                // when the notification timer issues while the toast is showing up, it will not show a new toast, but loop this and wait
+                                if (ToastHandler.IsShowStateAviable())
+                                {
+                                    string notificationstring = _notificationQueue.FirstOrDefault();
+                                    // The head is removed only after it is shown, so a key stays in the
+                                    // queue and cannot be re-added while waiting.
+                                    if (!string.IsNullOrEmpty(notificationstring))
+                                    {
+                                        Logger.LogLine(LogLevel.Debug, "Dequeue notification [" + notificationstring + "]");
+                                        ShowNotification(notificationstring);
+                                        _notificationQueue.RemoveAt(0);
+                                    }
+                                }
+                                else
+                                {
+                                    _notificationRetryCount--;
+                                }
+                                _notificationTimer?.Stop();
+                                // Stops once the queue is empty or the retry budget is spent; either way
+                                // the remaining items are cleared.
+                                if (_notificationQueue.Count > 0 && _notificationRetryCount > 0)
+                                {
+                                    _notificationTimer?.Start();
+                                }
+                                else
+                                {
+                                    Logger.LogLine(LogLevel.Debug, "Notification timer stopped");
+                                    _notificationTimer?.Close();
+                                    _notificationTimer = null;
+                                    _notificationQueue.Clear();
+                                }
                             }
-                        }
-                        else
-                        {
-                            _notificationRetryCount--;
-                        }
-                        _notificationTimer?.Stop();
-                        // Stops once the queue is empty or the retry budget is spent; either way
-                        // the remaining items are cleared.
-                        if (_notificationQueue.Count > 0 && _notificationRetryCount > 0)
-                        {
-                            _notificationTimer?.Start();
-                        }
-                        else
-                        {
-                            Logger.LogLine(LogLevel.Debug, "Notification timer stopped");
-                            _notificationTimer?.Close();
-                            _notificationTimer = null;
-                            _notificationQueue.Clear();
-                        }
-                    };
-                    _notificationRetryCount = 30; // max retry 15s
-                    Logger.LogLine(LogLevel.Debug, "Notification timer initialized");
-                }
-                // Duplicate keys already waiting are ignored, so repeated events produce a single
-                // toast.
-                if (!_notificationQueue.Contains(keynotice))
-                {
-                    Logger.LogLine(LogLevel.Debug, "Enqueue notification [" + keynotice + "]");
-                    _notificationQueue.Add(keynotice);
-                    // Restarting delays the next dequeue by a full 500 ms from the latest enqueue.
-                    _notificationTimer.Stop();
-                    if (!_sessionLocked)
+                        };
+                        _notificationRetryCount = 30; // max retry 15s
+                        Logger.LogLine(LogLevel.Debug, "Notification timer initialized");
+                    }
+                    // Duplicate keys already waiting are ignored, so repeated events produce a single
+                    // toast.
+                    if (!_notificationQueue.Contains(keynotice))
                     {
-                        Logger.LogLine(LogLevel.Debug, "Notification timer started");
-                        _notificationTimer.Start();
+                        Logger.LogLine(LogLevel.Debug, "Enqueue notification [" + keynotice + "]");
+                        _notificationQueue.Add(keynotice);
+                        // Restarting delays the next dequeue by a full 500 ms from the latest enqueue.
+                        _notificationTimer.Stop();
+                        if (!_sessionLocked)
+                        {
+                            Logger.LogLine(LogLevel.Debug, "Notification timer started");
+                            _notificationTimer.Start();
+                        }
                     }
                 }
             }
