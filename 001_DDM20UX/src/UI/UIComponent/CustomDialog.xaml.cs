@@ -339,12 +339,15 @@ namespace DDM2._0_UX.UI.UIComponent
             // The task completes with ShowAsync's result once the dialog is hidden. Read
             // actionIndex and isCheck after awaiting it.
             TaskCompletionSource<ContentDialogResult> tcs =new TaskCompletionSource<ContentDialogResult>();
+            this.actionIndex = int.MinValue;
             try
             {
                 System.Windows.Threading.Dispatcher Dispatcher = System.Windows.Application.Current.Dispatcher;
                 Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ContextIdle,
                 new System.Action(async () =>
                 {
+                  try
+                  {
                     Window CurrentShowWindow = FormHandler.GetInstance()?.GetCurrentShowWindow();
 
                     DDM2._0_UX.DorreTia.Utility.MISC.ClosePreviousPopup(CurrentShowWindow);
@@ -364,6 +367,12 @@ namespace DDM2._0_UX.UI.UIComponent
                     ContentDialogResult r = await base.ShowAsync();
 
                     tcs.SetResult(r);
+                  }
+                  catch (Exception ex)
+                  {
+                    Logger.LogLine(LogLevel.ERROR, $"{this.GetType().Name} ShowWaitDialog exception, e = {ex.ToString()}");
+                    tcs.TrySetException(ex);
+                  }
                 }));
             }
             catch (Exception e)
