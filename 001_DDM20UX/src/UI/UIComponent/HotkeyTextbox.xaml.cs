@@ -78,10 +78,10 @@ namespace DDM2._0_UX.UI.UIComponent
         private HotkeyWinform hkCur = new HotkeyWinform();
         private DateTime onSingleKeyLastInvoked = DateTime.MinValue;
         /// <summary>
-        /// One timer shared by all instances, so every constructor adds another Tick handler to it;
-        /// the handlers only stop the timer and restore hit testing, so repeated runs are harmless.
+        /// One timer per instance, so each constructor adds a Tick handler only to its own timer;
+        /// the handler only stops the timer and restores hit testing.
         /// </summary>
-        private static DispatcherTimer timerUnfocus = new DispatcherTimer();
+        private DispatcherTimer timerUnfocus = new DispatcherTimer();
         private bool conflict = false;
         private bool bKeyDown = false;
         private bool bShift = false;
@@ -147,7 +147,7 @@ namespace DDM2._0_UX.UI.UIComponent
             // reaches this box instead of firing its function.
             MISC.sendHotkeyUnregistry2Winform(hk);
 
-            hkSend.Clear();
+            hkSend = new HotkeyWinform();
             e.Handled = true;
             // With Alt held WPF reports Key.System and puts the real key in SystemKey; without
             // this, Alt+F4 would read as System.
@@ -420,13 +420,13 @@ namespace DDM2._0_UX.UI.UIComponent
                 {
                     // Any key other than these that leaves no usable key counts as already taken
                     // elsewhere.
-                    if (hk.key == -1 && tmp != Keys.Back && tmp != Keys.Escape && tmp != Keys.Return && tmp != Keys.LShiftKey && tmp != Keys.RShiftKey)
+                    if (hk.key == -1 && tmp != Keys.Back && tmp != Keys.Escape && tmp != Keys.Return && tmp != Keys.LWin && tmp != Keys.RWin && tmp != Keys.LShiftKey && tmp != Keys.RShiftKey)
                     {
                         showconflictMsg("HKconflictMsg");
                         return;
                     }
 
-                    if (tmp == Keys.Return)
+                    if (tmp == Keys.Return || tmp == Keys.LWin || tmp == Keys.RWin)
                     {
                         hkUnfocus();
                         return;
@@ -446,8 +446,8 @@ namespace DDM2._0_UX.UI.UIComponent
                         Logger.LogLine(LogLevel.IMPORTANT, $"[Hotkey_KeyUp] hkSend {HotkeyType.ToString()} KeyUp, Send hkSend:{hkSend.getDisplayString()}.");
                         Logger.LogLine(LogLevel.IMPORTANT, $"[Hotkey_KeyUp] Hotkey {HotkeyType.ToString()} KeyUp, Send hk:{hk.getDisplayString()}.");
                         ClassMessage.sendMessage2Winform(TargetJob.hotkeyCommunicate, (int)HotkeyType, (int)CommunicatePara.SendSetting, hk);
-                        // Keeps a reference to hk, not a copy; PreviewKeyDown replaces hk with a
-                        // new object, so later edits do not change it.
+                        // Keeps a reference to hk, not a copy; PreviewKeyDown gives hkSend a new
+                        // object before changing hk, so later edits do not change it.
                         hkSend = hk;
                     }
                     else
