@@ -89,9 +89,9 @@ namespace DDM2._0_UX.UI.UIComponent
             var selectInputID = 0; // 0 means unknown
             var settingInputID = setting.hotkeySetting.inputIDHotkey[index];
 
-            // A saved ID not among this monitor's inputIDs falls back to 0, so a stale choice is
-            // never shown as selected.
-            if (inputIDs.Contains(setting.hotkeySetting.inputIDHotkey[index]))
+            // A saved ID other than the empty -1 that is not among this monitor's inputIDs falls
+            // back to 0, so a stale choice is never shown as selected.
+            if (settingInputID == -1 || inputIDs.Contains(setting.hotkeySetting.inputIDHotkey[index]))
             {
                 selectInputID = settingInputID;
             }
