@@ -202,7 +202,9 @@ namespace DDM2._0_UX.UI.UIComponent
         {
             // On focus the box shows only the user's own name, so an unnamed input shows an empty
             // box rather than the default name, which would be saved if left unedited.
+            blockHandlers = true;
             tbInput.Text = sUserInputName;
+            blockHandlers = false;
         }
 
         private void tbInput_LostFocus(object sender, System.Windows.RoutedEventArgs e)
