@@ -76,9 +76,12 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
             {
                 // Modes 33 and 34 are video-wall layouts. They are kept out of the two-window PxP
                 // groups even though they also have two windows, so each layout appears in one
-                // category. The All category adds nothing here.
+                // category. The All category adds every layout.
                 switch (PxPmc)
                 {
+                    case PxPModeCategory.All:
+                        list.Add(PIPPBPInput);
+                        break;
                     case PxPModeCategory.PD:
                         if (PIPPBPInput.windowCount == 1) list.Add(PIPPBPInput);
                         break;
@@ -120,9 +123,10 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
                     ItemsSource = list;
                 }
                 // The handler is attached after the selection is set, so it does not fire for the
-                // initial value. Because it is added on every load, a control that is reloaded
-                // calls onLVSelectionChanged once per load.
+                // initial value. It is removed before being added, so a reloaded control calls
+                // onLVSelectionChanged once.
                 SelectedItem = mode;
+                SelectionChanged -= onSelectionChanged;
                 SelectionChanged += onSelectionChanged;
                 blockHandlers = false;
             }));
