@@ -289,6 +289,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
                                 // sends nothing to the monitor.
                                 if (inputIds[0] != inputID)
                                 {
+                                    inputIds[0] = inputID;
                                     doDelegate(TargetJob.SetInputIdPCSwitch, 1, 0, inputIds);
                                     VCPSetAndVerifyService vcpService = new VCPSetAndVerifyService();
                                     vcpService.VCPSet(MISCEX.GetMonitorInfo(Int32.MinValue), VcpTypes.vcpInputSelect, inputID);
