@@ -196,7 +196,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
         {
             MessageObject messageObject = new MessageObject();
 
-            messageObject.job = TargetJob.GET_SETTING;
+            messageObject.job = job;
             messageObject.param1 = param1;
             messageObject.param2 = param2;
             messageObject.obj = obj;
@@ -405,6 +405,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
                 int MainSource = DDMSKvmSystemManager.GetInstance().PrimarySource;
                 Application.Current.Dispatcher.BeginInvoke(() =>
                 {
+                    if (PxPMode_exp != 0) return;
                     foreach (NetworkKvmPxPWindowView pbpWindow in _pbpWindows)
                     {
                         pbpWindow.Visibility = System.Windows.Visibility.Hidden;
@@ -417,6 +418,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
                     this.PxPWindow4.Expander = true;
 
 
+                    Array.Clear(ClientIsOnline, 0, ClientIsOnline.Length);
                     foreach (SKvmStatusForUi.Client client in clients)
                     {
                         // If no client matches the primary source, all windows stay hidden and
@@ -648,8 +650,11 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
                 
                 string sToolTips = Application.Current.FindResource("KVMUCNetworkToolTip") as string;
                 sToolTips = (sToolTips == null) ? "" : sToolTips;
-                HotkeyWinform kmHotkey = setting.GetHotkeyWinform(HotkeyFunTable.KVM_SWITCH);
-                sToolTips = sToolTips?.Replace("Ctrl-Ctrl", kmHotkey.getDisplayString());
+                if (setting != null)
+                {
+                    HotkeyWinform kmHotkey = setting.GetHotkeyWinform(HotkeyFunTable.KVM_SWITCH);
+                    sToolTips = sToolTips?.Replace("Ctrl-Ctrl", kmHotkey.getDisplayString());
+                }
 
                 ddBtnSwitchPC.ToolTip = sToolTips;
 
@@ -826,12 +831,14 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
         /// When network KVM is enabled and not disabled, shows the resource text with "xxx"
         /// replaced by the local IP, or a second resource text when no IP is found; a missing
         /// resource leaves the text unchanged. When it is not enabled, the IP area is collapsed,
-        /// and no path here makes it visible again.
+        /// and it is shown again once network KVM is enabled.
         /// </summary>
         private void LocalIPAddress_textblock()
         {
             if (DDMNetworkKVMSettings.isNetworkKVMEnable())
             {
+                expIPBorder.Visibility = Visibility.Visible;
+                Setup_IPAddress.Visibility = Visibility.Visible;
                 if (!DDMNetworkKVMSettings.isNetworkKVMDisable())
                 {
                     string localIP = GetLocalIPAddress();
