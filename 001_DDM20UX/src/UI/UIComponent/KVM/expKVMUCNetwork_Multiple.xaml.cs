@@ -52,6 +52,7 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
             };
 
             _skvmControl = SKvmControl.GetInstance();
+            Unloaded += (s, e) => _skvmControl.StatusUpdated -= SKvm_StatusUpdated;
         }
         private void onLoaded(object sender, RoutedEventArgs e)
         {    
@@ -129,8 +130,8 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
             }
             // Restores the two-client layout first, and the three- or four-client branches then
             // override it. For example, four clients give every tile a width of 140, with Item2 to
-            // Item4 offset by 10. With zero or one client, no branch runs and the button and text
-            // keep their previous visibility.
+            // Item4 offset by 10. With zero or one client, the button is hidden and the text
+            // keeps its previous visibility.
             ResetItemWidthMargin();
 
             if(clients.Count == 2)
@@ -149,6 +150,10 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
                 Set4ItemWidthMargin();
                 btnSwapScreen.Visibility = Visibility.Hidden;
                 expKVMNetworkMultipleText.Visibility = Visibility.Visible;
+            }
+            else
+            {
+                btnSwapScreen.Visibility = Visibility.Hidden;
             }
         }      
 
@@ -194,6 +199,8 @@ namespace DDM2._0_UX.UI.UIComponent.KVM
             {
                 if (!DDMNetworkKVMSettings.isNetworkKVMDisable())
                 {
+                    this.expIPBorder.Visibility = Visibility.Visible;
+                    this.Setup_IPAddress.Visibility = Visibility.Visible;
                     string localIP = GetLocalIPAddress();
                     if (localIP != null)
                     {
