@@ -144,6 +144,12 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
             // the thread that owns them.
             var result = await this.ConnectIP(this.address, _setup);
 
+            // The dialog may have been closed while the connection was pending.
+            if (PresentationSource.FromVisual(this) == null)
+            {
+                return;
+            }
+
             if (result == SKvmConnectHelper.ConnectResult.ErrorCaptureServerNotInstalled)
             {
                 // Show error information
