@@ -53,6 +53,12 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
             InitializeComponent();
             // Subscribe the network update event
             DDMSKvmSystemManager.GetInstance().NetworkChanged += Network_Updated;
+            Loaded += (s, e) =>
+            {
+                DDMSKvmSystemManager.GetInstance().NetworkChanged -= Network_Updated;
+                DDMSKvmSystemManager.GetInstance().NetworkChanged += Network_Updated;
+            };
+            Unloaded += (s, e) => DDMSKvmSystemManager.GetInstance().NetworkChanged -= Network_Updated;
             progressRingDialog = new spinnerContentDialog();
             progressRingDialog.SetOwner(FormHandler.GetInstance()?.GetCurrentShowWindow());
             // The spinner dialog is created and owned by the current window here, then closed at
@@ -431,16 +437,16 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
                             IPAddress address = IPAddress.Parse(ips[0]);
                             ReconnectWithPinCode(address);
                         }
-                        catch
+                        catch (Exception ex)
                         {
-
+                            Logger.LogLine(LogLevel.ERROR, $"[Reconnect] reconnect with PIN failed, {ex}");
                         }
                     }
                     else if (res == SKvmConnectHelper.ConnectResult.AlreadyInCluster)
                     {
                         // The confirmation runs on the UI thread, and the reconnect with the
-                        // cluster flag set to true runs there too once the user answers Yes. That
-                        // call blocks the dispatcher until the reconnect returns.
+                        // cluster flag set to true runs on a worker thread once the user answers
+                        // Yes.
                         Dispatcher.BeginInvoke(new Action(async () =>
                         {
                             ShowMsgDialog confirmDialog = new ShowMsgDialog();
@@ -455,9 +461,12 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
                                 confirmDialog.CloseDialog();
                                 return;
                             }
-                            _connectHelper.Notified += ReconnectNotified;
-                            _connectHelper.Reconnect(_client.Id, true, true);
-                            _connectHelper.Notified -= ReconnectNotified;
+                            await Task.Run(() =>
+                            {
+                                _connectHelper.Notified += ReconnectNotified;
+                                _connectHelper.Reconnect(_client.Id, true, true);
+                                _connectHelper.Notified -= ReconnectNotified;
+                            });
                         }));
                     }
                 });
