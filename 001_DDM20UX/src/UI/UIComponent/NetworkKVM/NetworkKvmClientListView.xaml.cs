@@ -15,9 +15,12 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
 
 		private NetworkKvmClientListItemView[] _items;
 
+		private Thickness _defaultClientListMargin;
+
 		public NetworkKvmClientListView()
 		{
 			InitializeComponent();
+			_defaultClientListMargin = ClientListView.Margin;
 			// The array order is the slot order that MultipleDisplaysPosition indexes into.
 			_items = new NetworkKvmClientListItemView[4] { Client1, Client2, Client3, Client4 };
 			AddPCHintEnabled(DDMNetworkKVMSettings.isNetworkKVMHintShowed());
@@ -82,6 +85,10 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
 			{
 				ClientListView.Margin = new Thickness(30.0, 0.0, 0.0, 0.0);
 			}
+			else
+			{
+				ClientListView.Margin = _defaultClientListMargin;
+			}
 			// The add button is active only while fewer than four slots are filled.
 			SetAddPCEnabled(index < 4);
 		}
@@ -119,6 +126,10 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
 			if (index == 4)
 			{
 				ClientListView.Margin = new Thickness(30.0, 0.0, 0.0, 0.0);
+			}
+			else
+			{
+				ClientListView.Margin = _defaultClientListMargin;
 			}
 			SetAddPCEnabled(index < 4);
 		}
