@@ -39,12 +39,12 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
 
         private void OnButton_Click(object sender, RoutedEventArgs e)
         {
-            OnClick();
+            OnClick?.Invoke();
         }
 
         private void OffButton_Click(object sender, RoutedEventArgs e)
         {
-            OffClick();
+            OffClick?.Invoke();
         }
     }
 }
