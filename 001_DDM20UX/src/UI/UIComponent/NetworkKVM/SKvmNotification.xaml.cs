@@ -16,6 +16,7 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
     {
         string _notice;
         bool _doShow = false;
+        volatile bool _closed = false;
         /// <summary>
         /// Starts empty with a maximum count of one, so several notices before the worker wakes
         /// collapse into one pending toast.
@@ -25,8 +26,9 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
         public SKvmNotification()
         {
             InitializeComponent();
-            _thread = new Thread(ShowNotificationTask);
+            _thread = new Thread(ShowNotificationTask) { IsBackground = true };
             _thread.Start();
+            Closed += (s, e) => { _closed = true; try { semaphore.Release(); } catch (SemaphoreFullException) { } };
         }
 
         private void ShowNotificationTask()
@@ -35,6 +37,7 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
             {
                 // Blocks until OnNotified releases, then shows whatever notice was stored last.
                 semaphore.WaitOne();
+                if (_closed) break;
                 // Toasts are built on the application dispatcher, not on this worker thread.
                 Application.Current.Dispatcher.BeginInvoke(() => new ToastContentBuilder().AddArgument("action", "viewConversation").AddText(_notice).Show(), DispatcherPriority.Normal);
                 // Spaces toasts at least five seconds apart; notices arriving meanwhile replace
