@@ -206,7 +206,7 @@ public partial class SpinTextBox : TextBox
 
     public void ClearItems()
     {
-        this.listitems.Clear();
+        this.listitems = new List<string>();
         this.currentIndex = -1;
         this.Text = "";
     }
@@ -233,19 +233,6 @@ public partial class SpinTextBox : TextBox
         get { return (bool)GetValue(DisenabledProperty); }
         set
         {
-            this.IsEnabled = !value;
-
-            if (this.IsEnabled == true)
-            {
-                this.upButton.Style = (Style)this.FindResource("btnUp");
-                this.downButton.Style = (Style)this.FindResource("btnDown");
-            }
-            else
-            {
-                this.upButton.Style = (Style)this.FindResource("btnUpGray");
-                this.downButton.Style = (Style)this.FindResource("btnDownGray");
-            }
-
             SetValue(DisenabledProperty, value);
         }
     }
@@ -298,7 +285,26 @@ public partial class SpinTextBox : TextBox
             "Disenabled",
             typeof(bool),
             typeof(SpinTextBox),
-            new UIPropertyMetadata(true));
+            new UIPropertyMetadata(false, DisenabledPropertyChangedCallback));
+
+    private static void DisenabledPropertyChangedCallback(
+        DependencyObject d,
+        DependencyPropertyChangedEventArgs e)
+    {
+        var spintextbox = (SpinTextBox)d;
+        spintextbox.IsEnabled = !(bool)e.NewValue;
+
+        if (spintextbox.IsEnabled == true)
+        {
+            spintextbox.upButton.Style = (Style)spintextbox.FindResource("btnUp");
+            spintextbox.downButton.Style = (Style)spintextbox.FindResource("btnDown");
+        }
+        else
+        {
+            spintextbox.upButton.Style = (Style)spintextbox.FindResource("btnUpGray");
+            spintextbox.downButton.Style = (Style)spintextbox.FindResource("btnDownGray");
+        }
+    }
 
     public static readonly DependencyProperty ButtonBackgroundProperty =
         DependencyProperty.Register(
