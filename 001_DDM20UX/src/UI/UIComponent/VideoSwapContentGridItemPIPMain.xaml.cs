@@ -205,8 +205,8 @@ namespace DDM2._0_UX.UI.UIComponent
                     this.borderRightFocus.Margin = new Thickness(0, 0, 0, parentHeight * targetScale);
                     this.borderDownFocus.Margin = new Thickness(0, 0, parentWidth * targetScale, 0);
 
-                    this.borderV.Margin = new Thickness(0, parentHeight * (1 - targetScale) - borderVWidth, parentWidth * targetScale, 0);
-                    this.borderH.Margin = new Thickness(parentWidth * (1 - targetScale) - borderHWidth, parentHeight * (1 - targetScale) - borderVWidth, 0, 0);
+                    this.borderV.Margin = new Thickness(0, parentHeight * (1 - targetScale) - borderHWidth, parentWidth * targetScale, 0);
+                    this.borderH.Margin = new Thickness(parentWidth * (1 - targetScale) - borderVWidth, parentHeight * (1 - targetScale) - borderHWidth, 0, 0);
                     this.borderLeft.Margin = new Thickness(0, 0, 0, 0);
                     this.borderUp.Margin = new Thickness(0, 0, 0, 0);
                     this.borderRight.Margin = new Thickness(0, 0, 0, parentHeight * targetScale);
