@@ -247,7 +247,7 @@ namespace DDM2._0_UX.UI.UIComponent
             // Scaled by height before the special factor is added, matching the width side.
             imgMarginTopBottom = IMG_MARGIN * scaleFactorHeight;
             scaleFactorHeight += specialScaleFactorHeight;
-            imgHeight = IMG_HEIGHT * (scaleFactorHeight + specialScaleFactorHeight);
+            imgHeight = IMG_HEIGHT * scaleFactorHeight;
         }
         /// <summary>
         /// Both sides must be set before the values are read; reading after only one call leaves
