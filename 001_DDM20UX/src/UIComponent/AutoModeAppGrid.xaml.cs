@@ -224,7 +224,7 @@ namespace DDM2._0_UX.UIComponent
                     global::DorreTia.Utility.ColorPresetModeStruct.CheckSpecialCase(ModelName, ref LocalAppName,null);
                     for (int i = 0; i < cbColorMode.Items.Count; i++)
                     {
-                        if (((ComboBoxItem)cbColorMode.Items[i]).Content.ToString() == ItemString)
+                        if (((ComboBoxItem)cbColorMode.Items[i]).Content.ToString() == global::DorreTia.Utility.LanguageLibrary.FindResourceString(LocalAppName))
                         {
 
                             iFoundCode = i;
@@ -316,11 +316,12 @@ namespace DDM2._0_UX.UIComponent
         }
 
         /// <summary>
-        /// Each opening adds one subscription, which is removed only when a close request arrives
-        /// while the drop-down is open.
+        /// Each opening keeps at most one subscription, which is removed only when a close request
+        /// arrives while the drop-down is open.
         /// </summary>
         private void cbColorMode_DropDownOpened(object sender, EventArgs e)
         {
+            DDMExtension.DDMHandler.DDMHandler.GetInstance().RecieveEvent -= BasicRecieveEvent;
             DDMExtension.DDMHandler.DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
         }
 
