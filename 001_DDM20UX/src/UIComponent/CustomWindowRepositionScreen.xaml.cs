@@ -52,6 +52,7 @@ namespace DDM2._0_UX.UIComponent
             SettingPage.onDelegate += new DDM2._0_UX.ViewPage.SettingPage.onDelegateHandler(onChhildTask);
             AnalyticsPage.onDelegate += new DDM2._0_UX.ViewPage.AnalyticsPage.onDelegateHandler(onChhildTask);
             ScheduleSettingsPage.onDelegate += new DDM2._0_UX.ViewPage.ScheduleSettingsPage.onDelegateHandler(onChhildTask);
+            this.Closed += (s, e) => UnsubscribePageEvents();
 
             this.Title = global::DorreTia.Logger.Assemblytitle;
             // Transparency is only allowed with WindowStyle None, and neither may change once the
@@ -62,6 +63,15 @@ namespace DDM2._0_UX.UIComponent
             // default.
             this.PageContentVisibility = System.Windows.Visibility.Visible;
             this.UserControlContentVisibility = System.Windows.Visibility.Collapsed;
+        }
+
+        private void UnsubscribePageEvents()
+        {
+            ApplicationList.onDelegate -= new DDM2._0_UX.ViewPage.ApplicationList.onDelegateHandler(onChhildTask);
+            HelpPage.onDelegate -= new DDM2._0_UX.ViewPage.HelpPage.onDelegateHandler(onChhildTask);
+            SettingPage.onDelegate -= new DDM2._0_UX.ViewPage.SettingPage.onDelegateHandler(onChhildTask);
+            AnalyticsPage.onDelegate -= new DDM2._0_UX.ViewPage.AnalyticsPage.onDelegateHandler(onChhildTask);
+            ScheduleSettingsPage.onDelegate -= new DDM2._0_UX.ViewPage.ScheduleSettingsPage.onDelegateHandler(onChhildTask);
         }
 
         private void Window_Deactivated(object sender, EventArgs e)
