@@ -667,9 +667,9 @@ namespace DDM2._0_UX.ViewPage
                             else
                             {
                                 // On cancel, the toggle is restored from the monitor's current ALS
-                                // value. A value of zero or less leaves the toggle as it is.
+                                // value. A negative value leaves the toggle as it is.
                                 int ALS = info.vcpValues.GetVCPValue(VcpTypes.VCP_AMBIENT_LIGHT_SENSOR).Now;
-                                if (ALS > 0) this.UpdateAutoBrightness(ALS);
+                                if (ALS >= 0) this.UpdateAutoBrightness(ALS);
                             }
                         }
                         catch (Exception ex)
