@@ -92,7 +92,7 @@ namespace DDM2._0_UX.ViewPage
             Task.Factory.StartNew(() =>
             {
                 System.Threading.Thread.Sleep(200); // 要讓ScheduleSettingsWindow_Closed先跑完初始化，不然執行完這裡並回到ScheduleSettingsWindow_Closed()初始化的時候亮度會再次改變。
-                RestoreProfileBasedOnCurrentTime();
+                System.Windows.Application.Current.Dispatcher.Invoke(new Action(RestoreProfileBasedOnCurrentTime));
             });
         }
 
