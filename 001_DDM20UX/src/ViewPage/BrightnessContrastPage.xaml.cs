@@ -137,6 +137,8 @@ namespace DDM2._0_UX.ViewPage
             // Switching the monitor runs the same cleanup as unloading, so pending values go to
             // the monitor that was shown before the switch.
             FormHandler.GetInstance().FullUIForm.PreviewOnMonitorChangeEvent += PageUnloaded;
+            Unloaded -= this.Page1_Unloaded;
+            Unloaded += this.Page1_Unloaded;
 
             ClassMessageBroker.Subscribe_RecvVcpDataWithID(VCPEngine_GetDataEvent);
 
