@@ -799,7 +799,7 @@ namespace DDM2._0_UX.ViewPage
                 // ShowDialog blocks inside this dispatcher callback until the advanced window
                 // closes. Window_Closed then clears NavigationWindowShow.
                 CustomWindow window = (CustomWindow)odm.InitCustomWindowForShowDialog("DisplayAdvancedPage", -1);
-                window.Owner = fh.FullUIForm;
+                window.Owner = fh?.FullUIForm;
                 window.Closed += Window_Closed;
                 window.ShowDialog();
             }));
