@@ -235,8 +235,9 @@ namespace DDM2._0_UX.ViewPage
                         EACustom.Add(custLayouts[i].ID);
                 }
             }
-            // When editing, the stored layout is preselected so the lists show it as chosen.
-            if (EAProfileInfo.EaLayoutID != -1)
+            // When editing, the stored layout is preselected so the lists show it as chosen, as
+            // long as this page still offers it.
+            if (EAProfileInfo.EaLayoutID != -1 && (EAProfileInfo.EaLayoutID <= maxLayoutCount || EACustom.Contains(EAProfileInfo.EaLayoutID)))
             {
                 SelectEAId = EAProfileInfo.EaLayoutID;
             }
@@ -349,13 +350,18 @@ namespace DDM2._0_UX.ViewPage
         /// </summary>
         private void showEAPage(ListView lv, int PageNum, int[] winArr, int objIdx)
         {
-            // The custom group skips the range check. With no custom layouts, page 0 yields an
-            // empty list.
+            // The custom group allows page 0 to be empty. With no custom layouts, page 0 yields an
+            // empty list, and a later page past the end is stepped back.
             if (lv.Name.Equals("lvEACustom"))
             {
                 List<int> arrWin = new List<int>();
                 int actCt = winArr.Length;
                 int startIdx = PageNum * this.EAPerlineCt;
+                if (PageNum > 0 && startIdx >= actCt)
+                {
+                    this.EAPage[objIdx]--;
+                    return;
+                }
                 int lastIdx = PageNum * this.EAPerlineCt + this.EAPerlineCt;
                 lastIdx = (lastIdx >= actCt) ? actCt : lastIdx;
                 for (int i = startIdx; i < lastIdx; i++)
