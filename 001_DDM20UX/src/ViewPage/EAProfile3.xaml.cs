@@ -209,13 +209,17 @@ namespace DDM2._0_UX.ViewPage
 
         private void EAProfile3_Unloaded(object sender, RoutedEventArgs e)
         {
-            showMsgDialog.CloseDialog();
+            showMsgDialog?.CloseDialog();
             showMsgDialog = null;
         }
 
         private void EAProfile3_Loaded(object sender, RoutedEventArgs e)
         {
             Logger.LogLine(LogLevel.Debug, "[EasyMemory] EAProfile3_Loaded");
+            if (showMsgDialog == null)
+            {
+                showMsgDialog = new ShowMsgDialog();
+            }
         }
 
         private async void btnFinish_Click(object sender, RoutedEventArgs e)
