@@ -325,8 +325,10 @@ namespace DDM2._0_UX.ViewPage.KVM
                         // Every Full mode has windowCount 1, and the section is shown only when
                         // one exists, so the first chunk is present.
                         lv.ItemsSource = chunks[0];
+                        lv.PreviewMouseRightButtonDown -= gvPIPPBP_PreviewMouseRightButtonDown;
                         lv.PreviewMouseRightButtonDown += gvPIPPBP_PreviewMouseRightButtonDown;
                         lv.SelectedItem = selectedItem;
+                        lv.SelectionChanged -= onLVSelectionChanged;
                         lv.SelectionChanged += onLVSelectionChanged;
                     }
                     break;
@@ -337,8 +339,10 @@ namespace DDM2._0_UX.ViewPage.KVM
                         lv.Tag = mc;
                         lv.Visibility = Visibility.Visible;
                         lv.ItemsSource = chunks[0];
+                        lv.PreviewMouseRightButtonDown -= gvPIPPBP_PreviewMouseRightButtonDown;
                         lv.PreviewMouseRightButtonDown += gvPIPPBP_PreviewMouseRightButtonDown;
                         lv.SelectedItem = selectedItem;
+                        lv.SelectionChanged -= onLVSelectionChanged;
                         lv.SelectionChanged += onLVSelectionChanged;
                     }
                     break;
@@ -364,8 +368,10 @@ namespace DDM2._0_UX.ViewPage.KVM
                             lv.Tag = mc;
                             lv.Visibility = Visibility.Visible;
                             lv.ItemsSource = chunk;
+                            lv.PreviewMouseRightButtonDown -= gvPIPPBP_PreviewMouseRightButtonDown;
                             lv.PreviewMouseRightButtonDown += gvPIPPBP_PreviewMouseRightButtonDown;
                             lv.SelectedItem = selectedItem;
+                            lv.SelectionChanged -= onLVSelectionChanged;
                             lv.SelectionChanged += onLVSelectionChanged;
                         }
                     }
