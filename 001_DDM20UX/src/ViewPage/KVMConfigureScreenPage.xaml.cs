@@ -481,9 +481,11 @@ namespace DDM2._0_UX.ViewPage
 
         private void LvPBP_GotFocus(object sender, RoutedEventArgs e)
         {
-            // The focused element is expected to be a ListViewItem whose Content is a
-            // PIPPBPStructure, because the direct casts throw for anything else.
-            PIPPBPStructure s = (PIPPBPStructure)((System.Windows.Controls.ListViewItem)e.OriginalSource).Content;
+            // Only a focused ListViewItem whose Content is a PIPPBPStructure is handled; focus on
+            // anything else is ignored.
+            PIPPBPStructure s = (e.OriginalSource as System.Windows.Controls.ListViewItem)?.Content as PIPPBPStructure;
+            if (s == null)
+                return;
             UpdatePBPListTabSelectedItem(sender, s);
         }
         #endregion
@@ -621,7 +623,6 @@ namespace DDM2._0_UX.ViewPage
                     // pip mode, listview item不止一個，所以還有換軌道可以玩。
                     if (s != null && (CurrentSelectedItem == null))
                     {
-                        s = (PIPPBPStructure)lv.Items[0];
                         CurrentSelectedItem = s;
                         CurrentListView = lv;
                     }
@@ -899,7 +900,7 @@ namespace DDM2._0_UX.ViewPage
                                     // is not the page just cleared.
                                     if (vlSender.Tag == lvTmp.Tag && iLastSelectedTabIndex != Convert.ToInt32(lvTmp.Tag))
                                     {
-                                        if (lvSender_Items.Find(x => x == s) == null)
+                                        if (lvSender_Items.Find(x => x == s) != null)
                                             lvTmp.SelectedItem = s;
                                     }
 
