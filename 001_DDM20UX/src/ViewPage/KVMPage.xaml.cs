@@ -341,11 +341,11 @@ namespace DDM2._0_UX.ViewPage
                                         case 1://previous
                                             {
                                                 // On the first PC page, "previous" goes back to
-                                                // USB1, or to the main page when there are two PCs,
-                                                // matching the skip of USB1 for two-port monitors.
+                                                // USB1, or to the main page for a two-port monitor,
+                                                // matching the skip of USB1 there.
                                                 if (iPageUsb2Index == 0)
                                                 {
-                                                    if (v == 2)
+                                                    if (new MISC().parseSupportUSBUpstreamPortList().Count == 2)
                                                         Navigate(PageMain);
                                                     else
                                                         Navigate(PageUsb1);
