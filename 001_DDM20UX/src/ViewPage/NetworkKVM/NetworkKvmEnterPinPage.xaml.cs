@@ -211,7 +211,11 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
                         return;
                     }
                     var result2 = await ConnectIp(IpToConnect, null,false);
-                    if (result2 is ConnectResult.AlreadyConnected)
+                    if (result2 is ConnectResult.Success)
+                    {
+                        Connected?.Invoke(this, null);
+                    }
+                    else if (result2 is ConnectResult.AlreadyConnected)
                     {
                         ConnectWithPinCode(IpToConnect, null);
                     }
