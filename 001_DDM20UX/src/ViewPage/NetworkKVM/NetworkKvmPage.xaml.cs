@@ -336,10 +336,11 @@ namespace DDM2._0_UX.ViewPage.NetworkKVM
         {
             try
             {
-                // Window.GetWindow returns null when the add-PC page is null or not hosted in a
-                // window, so the Closing hook is attached only for a live window.
+                // The lookup is skipped when the add-PC page is null, and Window.GetWindow returns
+                // null when the page is not hosted in a window, so the Closing hook is attached
+                // only for a live window.
                 // OnKvmAddPCPageClosing unhooks itself, so it runs at most once per hook.
-                _kvmAddPCPageWindow = Window.GetWindow(_kvmAddPCPage);
+                _kvmAddPCPageWindow = _kvmAddPCPage == null ? null : Window.GetWindow(_kvmAddPCPage);
                 if (_kvmAddPCPageWindow != null) _kvmAddPCPageWindow.Closing += OnKvmAddPCPageClosing;
 
                 SKvmControl.GetInstance().Start();
