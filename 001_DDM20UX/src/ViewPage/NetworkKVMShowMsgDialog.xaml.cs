@@ -33,9 +33,14 @@ namespace DDM2._0_UX.ViewPage
             InitializeComponent();
             Opacity = 1.0;
             ContentGrid.SizeChanged += ContentGrid_SizeChanged;
-            // This subscribes to the shared handler's events for the lifetime of the handler, so
+            // This subscribes to the shared handler's events while the dialog is loaded, so
             // scale changes can resize the dialog.
-            DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
+            Loaded += (s, e) =>
+            {
+                DDMHandler.GetInstance().RecieveEvent -= BasicRecieveEvent;
+                DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
+            };
+            Unloaded += (s, e) => DDMHandler.GetInstance().RecieveEvent -= BasicRecieveEvent;
         }
 
         private void ContentGrid_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -118,7 +123,15 @@ namespace DDM2._0_UX.ViewPage
                 // The shared flag marks a dialog as open while ShowAsync is pending, and
                 // ShowDialog waits on it. It is cleared again once the dialog returns.
                 DDMHandler.setContentDialogShow(true);
-                await ShowAsync();
+                try
+                {
+                    await ShowAsync();
+                }
+                catch
+                {
+                    CloseDialog();
+                    throw;
+                }
                 DDMHandler.setContentDialogShow(false);
 
             }
@@ -158,6 +171,9 @@ namespace DDM2._0_UX.ViewPage
                         LanguageLibrary.FindResourceString(btn2Text) :
                         LanguageLibrary.FindResourceString("Yes");
 
+                    btnNo.Content = localizedBtnNoText;
+                    btnYes.Content = localizedBtnYesText;
+
                     Timeout = 10;
                 }
 
@@ -172,7 +188,7 @@ namespace DDM2._0_UX.ViewPage
                     }
                 }
 
-                if (Timeout < 0)
+                if (Timeout <= 0 && DDMHandler.getContentDialogShow())
                 {
                     //Hide && silently handle asyncOperation.Cancel,
                     CloseDialog();
@@ -216,9 +232,18 @@ namespace DDM2._0_UX.ViewPage
                     }
 
                     DDMHandler.setContentDialogShow(true);
-                    // Parents the dialog to the form currently shown, if any.
-                    Owner = FormHandler.GetInstance()?.GetCurrentShowWindow();
-                    await ShowAsync();
+                    try
+                    {
+                        // Parents the dialog to the form currently shown, if any.
+                        Owner = FormHandler.GetInstance()?.GetCurrentShowWindow();
+                        await ShowAsync();
+                    }
+                    catch
+                    {
+                        CloseDialog();
+                        MISC.sendHotkeyFocusChanged2Winform(false, HKDef.Nothing);
+                        throw;
+                    }
                     DDMHandler.setContentDialogShow(false);
 
                     // If no button set a result, the dialog is hidden and the hotkey focus is
@@ -363,13 +388,13 @@ namespace DDM2._0_UX.ViewPage
                 var control = Keyboard.FocusedElement;
                 if (control is System.Windows.Controls.Button _button)
                 {
-                    // This compares the button's displayed text, so it matches only when the
-                    // content is exactly "Yes" or "No".
-                    if (_button.Content.ToString() == "Yes")
+                    // This compares the focused button itself, so it matches whatever label the
+                    // button shows.
+                    if (ReferenceEquals(_button, btnYes))
                     {
                         Result = MyResult.Yes;
                     }
-                    else if (_button.Content.ToString() == "No")
+                    else if (ReferenceEquals(_button, btnNo))
                     {
                         Result = MyResult.No;
                     }
