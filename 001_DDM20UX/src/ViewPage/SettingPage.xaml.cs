@@ -66,6 +66,7 @@ namespace DDM2._0_UX.ViewPage
         public SettingPage(int displayTabItemIndex = 0, System.Windows.Window _parentWindow = null)
         {
             InitializeComponent();
+            parentWindow = _parentWindow;
             init();
             Loaded += Page1_Loaded;
             Unloaded += Page1_Unloaded;
@@ -411,10 +412,13 @@ namespace DDM2._0_UX.ViewPage
                 _ = Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
                 {
                     // A response with a "Null" key or with no entries at all means there is
-                    // nothing to show. Returning here leaves the old lists, the old last-checked
-                    // time and a running timer in place.
+                    // nothing to show. Returning here leaves the old lists and the old last-checked
+                    // time in place, and stops the timer.
                     if (response.Value.ContainsKey("Null") || response.Value.Count < 1)
+                    {
+                        t.Stop();
                         return;
+                    }
                     // The connection state is checked only for a manual check. Automatic refreshes
                     // stay quiet even when offline.
                     if (inline && response.Value.ContainsKey("connectstate"))
@@ -539,11 +543,10 @@ namespace DDM2._0_UX.ViewPage
         }
 
         /// <summary>
-        /// The timer is static, so all SettingPage instances share it. Each constructor adds
-        /// another Tick handler, which means that after several pages have been created, one
-        /// timeout runs timer_Tick once per page.
+        /// Each SettingPage instance has its own timer, and its constructor adds one Tick
+        /// handler, so one timeout runs timer_Tick once for that page.
         /// </summary>
-        static DispatcherTimer t = new DispatcherTimer();
+        DispatcherTimer t = new DispatcherTimer();
         /// <summary>
         /// Runs on the UI thread while initUpdateTab may still be blocked in Send on a worker
         /// thread. The timeout flag is how it tells that call to drop its response.
