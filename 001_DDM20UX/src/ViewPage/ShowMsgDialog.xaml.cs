@@ -196,7 +196,7 @@ namespace DDM2._0_UX.ViewPage
                     }
                 }
 
-                if (this.Timeout < 0)
+                if (this.Timeout <= 0)
                 {
                     this.CloseDialog();
 
@@ -260,6 +260,8 @@ namespace DDM2._0_UX.ViewPage
             catch (Exception ex)
             {
                 Logger.LogLine(LogLevel.Error, ex.ToString());
+                DDMExtension.DDMHandler.DDMHandler.setContentDialogShow(false);
+                MISC.sendHotkeyFocusChanged2Winform(false, HotkeyFunTable.Invalid);
             }
 
             return this.Result;
@@ -417,18 +419,18 @@ namespace DDM2._0_UX.ViewPage
             {
                 var focusedElement = System.Windows.Input.Keyboard.FocusedElement;
 
-                // Check if the focused element is a Button and its content is "Yes"
+                // Check if the focused element is the Yes or No button
                 if (focusedElement is System.Windows.Controls.Button)
                 {
                     var button = focusedElement as System.Windows.Controls.Button;
-                    // This compares against the literal text "Yes". With localized button content
-                    // neither branch matches, Result keeps its previous value, and the dialog
+                    // This compares the button itself, so localized button content still matches.
+                    // Any other button leaves Result at its previous value, and the dialog
                     // still closes.
-                    if (button.Content.ToString() == "Yes")
+                    if (button == btnYes)
                     {
                         this.Result = MyResult.Yes;
                     }
-                    else if(button.Content.ToString() == "No"){
+                    else if(button == btnNo){
                         this.Result = MyResult.No;
                     }
                 }
