@@ -146,7 +146,7 @@ namespace DDM2._0_UX.ViewPage.Splash
                 }
                 // With no shrink needed, the scale is reset to 1 and stored globally, so the
                 // window keeps the design size.
-                if (realScale == 1)
+                else
                 {
                     scale = 1.0f;
                     UISetting.Scale = scale;
