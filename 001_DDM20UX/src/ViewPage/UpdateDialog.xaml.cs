@@ -115,8 +115,9 @@ namespace DDM2._0_UX.ViewPage
                 updatetype = updatetype_;
                 pb_import.Value = 0;
                 tbProgress.Text = "0 %";
-                // Subscribed on every show and removed in CloseDialog. If the dialog is shown
-                // again without passing through CloseDialog, the handler is attached twice.
+                // Subscribed on every show and removed in CloseDialog. Any earlier subscription
+                // is removed first, so the handler is never attached twice.
+                DDMHandler.GetInstance().RecieveEvent -= BasicRecieveEvent;
                 DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
                 url = url_;
                 tbStatus.Text = LanguageLibrary.FindResourceString("Downloading");
