@@ -33,8 +33,8 @@ namespace DDM2._0_UX.ViewPage
             Opacity = 1;
             DataContext = dialogProperty;
             ContentGrid.SizeChanged += ContentGrid_SizeChanged;
-            // Subscribed once in the constructor but removed in every CloseDialog. A reused
-            // instance stops receiving scale events after its first close.
+            // Subscribed in the constructor and again in every ShowDialog, and removed in every
+            // CloseDialog, so a reused instance keeps receiving scale events while shown.
             DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
         }
 
@@ -89,6 +89,8 @@ namespace DDM2._0_UX.ViewPage
             {
                 Logger.LogLine(LogLevel.DEBUG, "UpdateFinishDialog ShowDialog");
                 DorreTia.Utility.MISC.ClosePreviousPopup(w);
+                DDMHandler.GetInstance().RecieveEvent -= BasicRecieveEvent;
+                DDMHandler.GetInstance().RecieveEvent += BasicRecieveEvent;
 
                 if (w != null)
                 {
