@@ -35,6 +35,11 @@ namespace DDM2._0_UX.ViewPage
 
         private void Grid_TouchUp(object sender, TouchEventArgs e)
         {
+            if (blockHandlers)
+            {
+                e.Handled = true;
+                return;
+            }
             Close();
         }
 
@@ -226,9 +231,10 @@ namespace DDM2._0_UX.ViewPage
             ps = null;
             Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
             {
+                bool wasBlocked = blockHandlers;
                 blockHandlers = true;
                 gridContent.Children.Clear();
-                blockHandlers = false;
+                blockHandlers = wasBlocked;
             }));
             Task.Run(() =>
             {
