@@ -14,7 +14,7 @@ namespace DdmCommon.Utilities
     {
         public void Run(Func<Task> asyncOperation, int timeout)
         {
-            // Timeout is in milliseconds; the source is never disposed.
+            // Timeout is in milliseconds; the source is disposed when Run returns.
             var cts = new System.Threading.CancellationTokenSource(timeout);
 
             // using Task.Run(...) to run the lambda in its own parallel
@@ -34,6 +34,10 @@ namespace DdmCommon.Utilities
             {
                 Logger.LogLine(LogLevel.Information, $"[SKVM][SyncOverAsync][Run] error {aex.InnerException.Message}");
                 throw aex.InnerException;
+            }
+            finally
+            {
+                cts.Dispose();
             }
         }
 
@@ -61,6 +65,10 @@ namespace DdmCommon.Utilities
             {
                 Logger.LogLine(LogLevel.Information, $"[SKVM][SyncOverAsync][Run<T>] error {aex.InnerException.Message}");
                 throw aex.InnerException;
+            }
+            finally
+            {
+                cts.Dispose();
             }
 
             return result;
