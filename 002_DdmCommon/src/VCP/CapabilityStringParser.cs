@@ -82,6 +82,7 @@ namespace DdmCommon.VCP
                     catch (Exception ex)
                     {
                         // Skip processing this token.
+                        if (!insideBracket) currentMainCode = null;
                         continue;
                     }
 
