@@ -120,9 +120,9 @@ namespace DdmCommon.VCP
         {
             // The InputSelectName.NONE will denote that the value is unknown
             InputSelectName main = GetMainSource();
-            // This check ignores CheckCaps, unlike SetSources, so reads skip PIP input whenever
-            // the capability lacks it.
-            if (!this.Capability.IsSupportedCode((byte)VcpCode.PIPPBPInput))
+            // Like SetSources, this check honours CheckCaps, so reads skip PIP input only when
+            // caps are checked and the capability lacks it.
+            if (CheckCaps && !this.Capability.IsSupportedCode((byte)VcpCode.PIPPBPInput))
                 return (main, InputSelectName.NONE, InputSelectName.NONE, InputSelectName.NONE);
 
             (bool success, int value) = GetValue((byte)VcpCode.PIPPBPInput);
