@@ -104,6 +104,7 @@ namespace B
                     else
                     {
                         Logger.LogLine(LogLevel.DEBUG, $"{sz.wf.Gv()}{Model}{sz.wf.bY()}{ServiceTag}{sz.wf.GW()}");
+                        return;
                     }
                 }
                 else
@@ -313,7 +314,7 @@ namespace B
                 if (num <= 1)
                     adjustPeriod = 60;
                 else
-                    adjustPeriod = Convert.ToUInt16(Math.Floor((duration * 60) / (num - 1)));
+                    adjustPeriod = Convert.ToUInt16(Math.Min(duration * 60, Math.Floor((duration * 60) / (num - 1))));
                 Logger.LogLine(LogLevel.DEBUG, $"{sz.wf.gH()}{num}{sz.wf.gh()}{adjustTimes}{sz.wf.gI()}{adjustPeriod}{sz.wf.gi()}");
                 if (!isDurationZero)
                     CalcAdjustValues(nowValue, dir);
