@@ -92,7 +92,12 @@ namespace DDMextension.BriConScheduleHandler
 
                     }
 
-                    else Logger.LogLine((DorreTia.LogLevel)LogLevel.INFO, $"BCSch AdjustWorker.ctor() FAIL. {model}_{serviceTag} Can't get current MonitorInfo when try to get max of luminance.");                }
+                    else
+                    {
+                        Logger.LogLine((DorreTia.LogLevel)LogLevel.INFO, $"BCSch AdjustWorker.ctor() FAIL. {model}_{serviceTag} Can't get current MonitorInfo when try to get max of luminance.");
+                        return;
+                    }
+                }
                     else
                     {
                         Logger.LogLine((DorreTia.LogLevel)LogLevel.INFO, $"BCSch AdjustWorker.ctor() FAIL. {model}_{serviceTag} Can't get current monitorIndex when try to get max of luminance.");
@@ -198,6 +203,8 @@ namespace DDMextension.BriConScheduleHandler
                         // false and nothing is sent to the monitor.
                         isSchTimerActive = true;
                     }
+                    else
+                        return;
                 }
 
                 // do apply() here
