@@ -254,7 +254,7 @@ namespace DDMextension.BrightContrastHotkey
             // press.
             int Min = 25;
 
-            if (nowCon == Min && dataCount <= 0)
+            if (nowCon <= Min && dataCount <= 0)
                 return;
             else if (nowCon == maxCon && dataCount >= 0)
                 return;
@@ -299,7 +299,7 @@ namespace DDMextension.BrightContrastHotkey
                 else
                     tmpCount = tmpCount + totalCount;
 
-                diaIdx = defaultIdx;
+                diaIdx = idx;
                 diaValue = tmpCount;
                 diaMax = max;
                 // CountBright_up and CountBright_down stop this timer before each tick. Only a
@@ -359,11 +359,11 @@ namespace DDMextension.BrightContrastHotkey
                     if (MonitorCategoryTable.IsUPSeries(name))
                         DDMExtension.DDMHandler.DDMHandler.GetInstance().TelemetryHandler.Send(
                         DorreTia.Data.EventTag.AdjustImage,
-                        new DorreTia.Data.TelemEventData.DisplaySettings { Luminance = BrightNessContrastSetting.BrightnessVal.ToString() });
+                        new DorreTia.Data.TelemEventData.DisplaySettings { Luminance = value.ToString() });
                     else
                         DDMExtension.DDMHandler.DDMHandler.GetInstance().TelemetryHandler.Send(
                         DorreTia.Data.EventTag.AdjustImage,
-                        new DorreTia.Data.TelemEventData.DisplaySettings { Brightness = BrightNessContrastSetting.BrightnessVal.ToString() });
+                        new DorreTia.Data.TelemEventData.DisplaySettings { Brightness = value.ToString() });
 
                 });
                 thread.Start();
