@@ -21,6 +21,7 @@ namespace DDMExtension.EasyArrange
         public bool SpanMode = false;
 
         private Panel panel1;
+        private bool closeRequested;
         private System.ComponentModel.IContainer components = null;
 
         public EAGrid()
@@ -48,9 +49,9 @@ namespace DDMExtension.EasyArrange
 
         private void EAGrid_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
-            // Closes with reason UserClosing are cancelled so the overlay survives. Closes for
-            // other reasons, such as Windows shutdown, go through.
-            e.Cancel = e.CloseReason == CloseReason.UserClosing;
+            // Closes with reason UserClosing, other than through CloseGrid, are cancelled so the
+            // overlay survives. Closes for other reasons, such as Windows shutdown, go through.
+            e.Cancel = !closeRequested && e.CloseReason == CloseReason.UserClosing;
         }
 
         private void EAGrid_Load(object sender, EventArgs e)
@@ -72,6 +73,7 @@ namespace DDMExtension.EasyArrange
 
         public void CloseGrid()
         {
+            closeRequested = true;
             this.Close();
         }
 
@@ -113,8 +115,9 @@ namespace DDMExtension.EasyArrange
             {
                 // カスタムレイアウト情報を取得
                 custLayouts = DDMUserSettings.getCustLayouts();
-                // GridPosArray is cleared only inside this check. With no saved layouts, it keeps
-                // its earlier entries.
+                // GridPosArray is cleared before this check, so with no saved layouts it holds
+                // no zones.
+                GridPosArray.Clear();
                 if (custLayouts != null && custLayouts.Count > 0)
                 {
                     GridPosArray.Clear();
