@@ -32,6 +32,11 @@ namespace DDMExtension.FormUI
         private ShowType type;
         private String showtext;
 
+        private int mOwnWorkingArea_W;
+        private Graphics mOwnGraphics;
+        private Pen mOwnRedPen;
+        private bool mContentShown = false;
+
 
 
         System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
@@ -60,6 +65,7 @@ namespace DDMExtension.FormUI
             }
 
             mWorkingArea_W = winSettings[0];
+            mOwnWorkingArea_W = winSettings[0];
             mWorkingArea_H = winSettings[1];
 
             mBounds_X = winSettings[2];
@@ -73,6 +79,9 @@ namespace DDMExtension.FormUI
 
             mGraphics = CreateGraphics();
             mRedPen = new Pen(Color.Red, mPenWidth);
+            mOwnGraphics = mGraphics;
+            mOwnRedPen = mRedPen;
+            this.FormClosing += OnFormClosing;
         }
 
         /// <summary>
@@ -94,6 +103,12 @@ namespace DDMExtension.FormUI
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+
+            if (mContentShown)
+            {
+                return;
+            }
+            mContentShown = true;
 
             // PerformEAM starts no timer, so that notice stays open until closed from elsewhere.
             switch (this.type)
@@ -122,8 +137,8 @@ namespace DDMExtension.FormUI
 
         private void OnFormClosing(object sender, CancelEventArgs e)
         {
-            mRedPen.Dispose();
-            mGraphics.Dispose();
+            mOwnRedPen.Dispose();
+            mOwnGraphics.Dispose();
         }
         /// <summary>
         /// Integer division truncates. 3840 over 1920 gives 2, and 2880 over 1920 gives 1.
@@ -162,7 +177,7 @@ namespace DDMExtension.FormUI
             textLabel.AutoSize = true;
 
             // Right-aligns the label. x is the working width minus the label's preferred width.
-            int x = mWorkingArea_W - textLabel.PreferredWidth;
+            int x = mOwnWorkingArea_W - textLabel.PreferredWidth;
             int y = 0;
 
             textLabel.Location = new System.Drawing.Point(x, y);
