@@ -25,6 +25,7 @@ namespace DDMExtension.Snaplayout
         /// </summary>
         private static double ratioW = 0.06, ratioH = 0.06, ratio1 = 0.3;
         private const int ENUM_CURRENT_SETTINGS = -1;
+        private static readonly Font buttonLabelFont = new Font("굴림", 6F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point);
 
         backgroundColor bgColor;
         public ClassMonitorControllerBase ClassMonitorControllerBaseInstance;
@@ -218,7 +219,7 @@ namespace DDMExtension.Snaplayout
 
             Button_label.Text = count.ToString();
             Button_label.TextAlign = ContentAlignment.MiddleCenter;
-            Button_label.Font = new Font("굴림", 6F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point);
+            Button_label.Font = buttonLabelFont;
             Button_label.Anchor = AnchorStyles.None;
             // The label covers the whole button, so the centring offsets below come to zero and
             // mouse input over the button reaches the label.
