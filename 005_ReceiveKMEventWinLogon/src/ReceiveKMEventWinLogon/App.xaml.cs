@@ -195,6 +195,7 @@ namespace ReceiveKMEventWinLogon
                 {
                     writeEventLog("Skvm(logon) catch display change");
                     Logger.LogLine(LogLevel.Info, "Skvm(logon) catch display change");
+                    _systemManager.DisplayChanged -= _systemManager_DisplayChanged;
                     _systemManager.DisplayChanged += _systemManager_DisplayChanged;
                     CancellationTokenSource cts = new CancellationTokenSource();
                     CancellationToken token = cts.Token;
