@@ -112,14 +112,14 @@ namespace ReceiveKMEventWinLogon
                 {
                     try
                     {
-                        // Exceptions are swallowed, so a failing transition leaves the state as it
+                        // Exceptions are logged, not rethrown, so a failing transition leaves the state as it
                         // was and raises no event.
                         _vcpDataState.Handle(t);
                         e = _vcpDataState.GetChangedItems();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        // just Ignore error
+                        Logger.LogLine(LogLevel.Error, $"[SKVM] DoTransition {t} failed {ex}");
                     }
                 }
                 // DisplayChanged is raised outside the lock so handlers may read state or start
