@@ -116,7 +116,7 @@ namespace ReceiveKMEventWinLogon
                     StopInternal();
                     _skvmLogonControlHandler.RenewSecurityKeys();
                     // Re-reads the stored expiry, which the renewal has moved forward, so the timer
-                    // is armed; only a renewal that failed leaves it passed and renews again.
+                    // is armed; a renewal that throws skips this and is logged below.
                     StartInternal();
                     Renewed?.Invoke(this, DateTime.Now);
                 }

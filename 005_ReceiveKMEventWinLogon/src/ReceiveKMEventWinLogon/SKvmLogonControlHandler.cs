@@ -57,8 +57,8 @@ namespace ReceiveKMEventWinLogon
 
         public void RenewSecurityKeys()
         {
-            // Failures are logged and not rethrown, so the key manager still re-arms and raises
-            // Renewed.
+            // Failures are logged and rethrown, so the key manager does not treat them as a
+            // completed renewal.
             try
             {
                 _skvmControl.RenewSecurityKeys();
@@ -67,6 +67,7 @@ namespace ReceiveKMEventWinLogon
             catch (Exception ex)
             {
                 Logger.LogLine(LogLevel.Info, "Skvm(logon) renew security keys error ," + ex.Message);
+                throw;
             }
         }
     }
