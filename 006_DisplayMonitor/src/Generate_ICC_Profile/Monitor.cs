@@ -99,11 +99,11 @@ namespace Generate_ICC_Profile
                             Logger.LogLine("==ICC==: Retrieve-DKey: " + d.DeviceKey);
                             Logger.LogLine("==ICC==: Retrieve-Name: " + d.DeviceName);
 
-                            var findByEDIDSerieKey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\DISPLAY");
-                            // Throws NullReferenceException when the key is missing; the catch
-                            // then returns false and discards any matches already found.
-                            findByEDIDSerieKey = findByEDIDSerieKey.OpenSubKey(EDIDsrv + @"\" + HardwareID + @"\Device Parameters");
-                            if (Array.Exists(findByEDIDSerieKey.GetValueNames(), element => element == "EDID"))
+                            using (var displayKey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\DISPLAY"))
+                            // A monitor whose key is missing is skipped, and the others are still
+                            // checked.
+                            using (var findByEDIDSerieKey = displayKey.OpenSubKey(EDIDsrv + @"\" + HardwareID + @"\Device Parameters"))
+                            if (findByEDIDSerieKey != null && Array.Exists(findByEDIDSerieKey.GetValueNames(), element => element == "EDID"))
                             {
                                 var EDID = (byte[])findByEDIDSerieKey.GetValue("EDID");
 
@@ -133,10 +133,10 @@ namespace Generate_ICC_Profile
                                 {
                                     if (EDID[i + 3] == 0xFF) //Dipslay Serial number
                                     {
-                                        // The text ends at the first 0x0A at or after +5; if none
-                                        // exists IndexOf returns -1, the length goes negative and
-                                        // the exception is caught below.
-                                        var str = Encoding.ASCII.GetString(EDID, i + 5, Array.IndexOf<byte>(EDID, 0x0A, i + 5) - (i + 5));
+                                        // The text ends at the first 0x0A within the 13 text bytes;
+                                        // if none exists all 13 bytes are taken.
+                                        var end = Array.IndexOf<byte>(EDID, 0x0A, i + 5, 13);
+                                        var str = Encoding.ASCII.GetString(EDID, i + 5, (end < 0 ? i + 18 : end) - (i + 5));
                                         Logger.LogLine("==ICC==: Retrieve-STag: " + str);
 
                                         // Exact, case-sensitive match; a monitor whose serial is
