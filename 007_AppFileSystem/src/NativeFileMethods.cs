@@ -59,7 +59,7 @@ internal class NativeFileMethods
 	[DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
 	internal static extern bool DeviceIoControl([In] SafeFileHandle device, [In] uint ioControlCode, [In] nint inBuffer, [In] uint inBufferSize, [Out] nint outBuffer, [In] uint outBufferSize, out int bytesReturned, [In] nint overlapped);
 
-	[DllImport("kernel32.dll")]
+	[DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
 	internal static extern bool GetVolumePathName(string fileName, [Out] StringBuilder volumePathName, uint bufferLength);
 
 	/// <summary>
