@@ -44,10 +44,11 @@ namespace ShareMouseUtility.Security
         /// <param name="filePath"> Directory path to be created.</param>
         public static void CreateDirectory(string filePath)
         {
-            // A directory that does not exist yet is created without any redirection check. Only
-            // an existing directory is checked.
+            // A directory that does not exist yet is created after its nearest existing ancestor
+            // has been checked. An existing directory is checked itself.
             if (!Directory.Exists(filePath))
             {
+                SecureFileUtil.IsExistingAncestorValid(filePath);
                 Directory.CreateDirectory(filePath);
                 return;
             }
@@ -90,6 +91,7 @@ namespace ShareMouseUtility.Security
             // The missing parent directories are created before the file, because File.Create does
             // not create them.
             string directoryName = Path.GetDirectoryName(filePath);
+            SecureFileUtil.IsExistingAncestorValid(filePath);
             if (!Directory.Exists(directoryName))
             {
                 Directory.CreateDirectory(directoryName);
@@ -108,7 +110,7 @@ namespace ShareMouseUtility.Security
         {
             if (File.Exists(filePath))
             {
-                if (string.IsNullOrEmpty(SecureFileUtil.CheckPathValid(filePath)))
+                if (SecureFileUtil.IsPathValid(filePath))
                 {
                     File.Delete(filePath);
                 }
@@ -132,7 +134,8 @@ namespace ShareMouseUtility.Security
             string newDestFileName = SecurePathValidator.SecurityPathFilter(destFileName);
             // When the source is missing the copy is skipped without an error. A redirected source
             // throws from IsPathValid.
-            if (File.Exists(newSourceFileName) && SecureFileUtil.IsPathValid(newSourceFileName))
+            if (File.Exists(newSourceFileName) && SecureFileUtil.IsPathValid(newSourceFileName)
+                && SecureFileUtil.IsPathValid(newDestFileName) && SecureFileUtil.IsExistingAncestorValid(newDestFileName))
             {
                 File.Copy(newSourceFileName, newDestFileName, overwrite);
             }
@@ -169,6 +172,16 @@ namespace ShareMouseUtility.Security
         /// Returns true or throws an IOException that carries the reason text. It never returns
         /// false.
         /// </summary>
+        private static bool IsExistingAncestorValid(string path)
+        {
+            string dir = Path.GetDirectoryName(Path.GetFullPath(path));
+            while (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return string.IsNullOrEmpty(dir) || SecureFileUtil.IsPathValid(dir);
+        }
+
         private static bool IsPathValid(string filePath)
         {
             string valid = SecureFileUtil.CheckPathValid(filePath);
