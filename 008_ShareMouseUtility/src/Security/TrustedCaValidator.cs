@@ -116,10 +116,10 @@ namespace ShareMouseUtility.Security
                 Log.Debug($"Valid From: {cert.GetEffectiveDateString()}");
                 Log.Debug($"Valid To: {cert.GetExpirationDateString()}");
                 Log.Debug($"Issued By: {cert.Issuer}");
-                // Spaces are removed from both strings before the substring test, so spacing in
-                // the distinguished name does not matter. Any subject that contains the expected
-                // text passes.
-                if (cert.SubjectName.Name.Replace(" ", "").Contains(subject.Replace(" ", "")))
+                // Spaces are removed from both strings before each name part is compared, so spacing in
+                // the distinguished name does not matter. Every expected part must equal a whole
+                // part of the subject.
+                if (SubjectMatches(cert, subject))
                 {
                     return true;
                 }
@@ -151,7 +151,7 @@ namespace ShareMouseUtility.Security
                     Log.Debug($"Valid To: {cert.GetExpirationDateString()}");
                     Log.Debug($"Issued By: {cert.Issuer}");
 
-                    if (cert.SubjectName.Name.Replace(" ", "").Contains(subject.Replace(" ", "")))
+                    if (SubjectMatches(cert, subject))
                     {
                         return true;
                     }
@@ -163,6 +163,30 @@ namespace ShareMouseUtility.Security
                 }
             }
             return false;
+        }
+
+        private static bool SubjectMatches(X509Certificate2 cert, string subject)
+        {
+            string[] actual = cert.SubjectName.Decode(X500DistinguishedNameFlags.UseNewLines)
+                .Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string part in subject.Split(','))
+            {
+                string expected = part.Replace(" ", "");
+                bool found = false;
+                foreach (string rdn in actual)
+                {
+                    if (rdn.Replace(" ", "").Equals(expected))
+                    {
+                        found = true;
+                        break;
+                    }
+                }
+                if (!found)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>
