@@ -103,7 +103,7 @@ namespace Platinum_DirectApi_Sample.Helper
         {
             try
             {
-                RegistryKey openKey = OpenRegKey(subKeyName, RegistryView.Registry64, false) ?? OpenRegKey(subKeyName, RegistryView.Registry32, false);
+                using (RegistryKey openKey = OpenRegKey(subKeyName, RegistryView.Registry64, false) ?? OpenRegKey(subKeyName, RegistryView.Registry32, false))
                 if (openKey != null)
                 {
                     var result = openKey.GetValue(valueName);
@@ -133,8 +133,15 @@ namespace Platinum_DirectApi_Sample.Helper
                     SystemTime systemTimeStamp = new SystemTime();
                     int size = Marshal.SizeOf(systemTimeStamp);
                     IntPtr ptr = Marshal.AllocHGlobal(size);
-                    Marshal.Copy(tempDate, 0, ptr, size);
-                    systemTimeStamp = (SystemTime)Marshal.PtrToStructure(ptr, systemTimeStamp.GetType());
+                    try
+                    {
+                        Marshal.Copy(tempDate, 0, ptr, size);
+                        systemTimeStamp = (SystemTime)Marshal.PtrToStructure(ptr, systemTimeStamp.GetType());
+                    }
+                    finally
+                    {
+                        Marshal.FreeHGlobal(ptr);
+                    }
 
                     DateTime oobeCompletionTime = new DateTime(systemTimeStamp.Year, systemTimeStamp.Month, systemTimeStamp.Day, systemTimeStamp.Hour, systemTimeStamp.Minute, systemTimeStamp.Second, systemTimeStamp.Milliseconds);
                     formattedDate = oobeCompletionTime.ToUniversalTime().ToString(@"yyyy-MM-dd'T'HH:mm:ss.fffffff'Z'", new CultureInfo("en-US"));
@@ -175,7 +182,6 @@ namespace Platinum_DirectApi_Sample.Helper
                         {
                             // The file contents is invalid.
                             hasDeviceAppID = false;
-                            throw;
                         }
                     }
                 }
