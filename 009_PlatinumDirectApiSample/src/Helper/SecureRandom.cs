@@ -47,7 +47,7 @@ namespace Platinum_DirectApi_Sample.Helper
             }
 
             int range = maxValue - minValue;
-            return minValue + this.Next(range);
+            return range == 0 ? minValue : minValue + this.Next(range);
         }
 
         public double NextDouble()
