@@ -92,13 +92,13 @@ namespace App.Cluster
             }
             else
             {
-                // GetRange(0, 3) needs at least three segments after the split; an endpoint text
-                // with fewer throws ArgumentOutOfRangeException.
+                // Take(3) keeps at most the first three segments after the split; an endpoint text
+                // with fewer keeps all of them.
                 var ipSegments = ip.ToString().Split(StringResources.GetString59(), StringSplitOptions.None).ToList();
                 // Stores a marked prefix made of the first three segments, then a second marker
                 // and the full endpoint text, so BuildPrivacyText can later find both parts by
                 // their markers.
-                _value = StringResources.GetString345() + string.Join(StringResources.GetString59(), ipSegments.GetRange(0, 3)) + StringResources.GetString347() + ip.ToString();
+                _value = StringResources.GetString345() + string.Join(StringResources.GetString59(), ipSegments.Take(3)) + StringResources.GetString347() + ip.ToString();
             }
         }
 
@@ -116,7 +116,7 @@ namespace App.Cluster
                 if (privacyType == PrivacyType.IP &&
                     value.GetType() == typeof(string))
                 {
-                    // Same three-segment rule as the endpoint constructor: shorter input throws.
+                    // Needs at least three segments: shorter input throws.
                     var ipArray = value.ToString()!.Split(StringResources.GetString59(), StringSplitOptions.None).ToList();
                     _value = StringResources.GetString345() + string.Join(StringResources.GetString59(), ipArray.GetRange(0, 3)) + StringResources.GetString347() + value.ToString();
                 }
@@ -163,7 +163,7 @@ namespace App.Cluster
         }
         /// <summary>
         /// Busy-polls the queue, sleeping about 1 ms only when it is empty; the message is passed
-        /// as the Serilog template, so braces in it are read as template holes.
+        /// as a literal property value, so braces in it are written as they are.
         /// </summary>
         public static void ProcessQueue()
         {
@@ -173,6 +173,7 @@ namespace App.Cluster
                 // spin on TryDequeue.
                 if (LogObjCollect.Count > 0)
                 {
+                    _isWriting = true;
                     if (LogObjCollect.TryDequeue(out LogEntry raw))
                     {
                         switch (raw.Type)
@@ -180,67 +181,68 @@ namespace App.Cluster
                             case LogLevel.Info:
                                 if (raw.ExceptionObj != null)
                                 {
-                                    Log.Information(raw.ExceptionObj, raw.Message);
+                                    Log.Information(raw.ExceptionObj, "{LogText:l}", raw.Message);
                                 }
                                 else
                                 {
-                                    Log.Information(raw.Message);
+                                    Log.Information("{LogText:l}", raw.Message);
                                 }
                                 break;
                             case LogLevel.Warning:
                                 if (raw.ExceptionObj != null)
                                 {
-                                    Log.Warning(raw.ExceptionObj, raw.Message);
+                                    Log.Warning(raw.ExceptionObj, "{LogText:l}", raw.Message);
                                 }
                                 else
                                 {
-                                    Log.Warning(raw.Message);
+                                    Log.Warning("{LogText:l}", raw.Message);
                                 }
                                 break;
                             case LogLevel.Error:
                                 if (raw.ExceptionObj != null)
                                 {
-                                    Log.Error(raw.ExceptionObj, raw.Message);
+                                    Log.Error(raw.ExceptionObj, "{LogText:l}", raw.Message);
                                 }
                                 else
                                 {
-                                    Log.Error(raw.Message);
+                                    Log.Error("{LogText:l}", raw.Message);
                                 }
                                 break;
                             case LogLevel.Fatal:
                                 if (raw.ExceptionObj != null)
                                 {
-                                    Log.Fatal(raw.ExceptionObj, raw.Message);
+                                    Log.Fatal(raw.ExceptionObj, "{LogText:l}", raw.Message);
                                 }
                                 else
                                 {
-                                    Log.Fatal(raw.Message);
+                                    Log.Fatal("{LogText:l}", raw.Message);
                                 }
                                 break;
                             case LogLevel.Debug:
                                 if (raw.ExceptionObj != null)
                                 {
-                                    Log.Debug(raw.ExceptionObj, raw.Message);
+                                    Log.Debug(raw.ExceptionObj, "{LogText:l}", raw.Message);
                                 }
                                 else
                                 {
-                                    Log.Debug(raw.Message);
+                                    Log.Debug("{LogText:l}", raw.Message);
                                 }
                                 break;
                             case LogLevel.Verbose:
                                 if (raw.ExceptionObj != null)
                                 {
-                                    Log.Verbose(raw.ExceptionObj, raw.Message);
+                                    Log.Verbose(raw.ExceptionObj, "{LogText:l}", raw.Message);
                                 }
                                 else
                                 {
-                                    Log.Verbose(raw.Message);
+                                    Log.Verbose("{LogText:l}", raw.Message);
                                 }
                                 break;
                             default:
                                 break;
                         }
                     }
+                    _isWriting = false;
                 }
                 else
                 {
@@ -249,6 +251,7 @@ namespace App.Cluster
             }
         }
         private static ConcurrentQueue<LogEntry> LogObjCollect = new ConcurrentQueue<LogEntry>();
+        private static volatile bool _isWriting = false;
 #pragma warning disable CA1810 // 初始化引用类型静态字段并内联
         private readonly static LogFileWriter _logHelper = new LogFileWriter(StringResources.GetString349());
 #pragma warning restore CA1810 // 初始化引用类型静态字段并内联
@@ -440,7 +443,7 @@ namespace App.Cluster
                 {
                     Thread.Sleep(1);
                     ++count;
-                } while (count <= 1000 && LogObjCollect.Count != 0);
+                } while (count <= 1000 && (LogObjCollect.Count != 0 || _isWriting));
             }
             catch { }
             // Entries still queued when the wait runs out are never written.
