@@ -139,7 +139,7 @@ namespace App.Cluster
 
 					// maxNumberOfServerInstances is 1, so only one client can connect at a time; a
 					// new instance is created for each round.
-					_server = NamedPipeServerStreamConstructors.New(_obscurePipeName, PipeDirection.In, 1,
+					_server = NamedPipeServerStreamConstructors.New(_obscurePipeName, PipeDirection.InOut, 1,
 						PipeTransmissionMode.Byte, options, 4096, 4096, GetPipeSecurity(), HandleInheritability.None, 0);
 
 					// Wait for remote connection
@@ -210,10 +210,10 @@ namespace App.Cluster
 				pSec.AddAccessRule(psRule);
 			}
 
-			// These Deny rules apply to Everyone and anonymous logons. Under Windows ACL
+			// These Deny rules apply to network logons and anonymous logons. Under Windows ACL
 			// evaluation, explicit denies are honored before allows, so the order of adding does
 			// not matter.
-			PipeAccessRule psRule2 = new PipeAccessRule(ClientAuthorizer.EVERYONE, PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Deny);
+			PipeAccessRule psRule2 = new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.NetworkSid, null), PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Deny);
 			pSec.AddAccessRule(psRule2);
 
 			PipeAccessRule psRule3 = new PipeAccessRule(ClientAuthorizer.ANONYMOUS_LOGON, PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Deny);
