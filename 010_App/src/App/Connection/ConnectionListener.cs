@@ -77,6 +77,7 @@ namespace App.Connection
                 _securedListenerRX.Start();
                 _securedListenerTX = new DevTunnelsSshListener(IPAddress.Any, _core.NetworkWritePort, _core.GetSessionToken(), null);
                 _securedListenerTX.Start();
+                _cts = new CancellationTokenSource();
                 Loop();
                 _running = true;
                 return true;
@@ -84,6 +85,14 @@ namespace App.Connection
             catch (Exception e)
             {
                 Logger.LogError(e, "Starting listener port failed");
+                try
+                {
+                    _securedListenerRX?.Stop();
+                }
+                catch (Exception stopError)
+                {
+                    Logger.LogError(stopError, "Stopping port listener RX");
+                }
                 var displayMessage = _core.ResolveClusterName("cluster-listener-port-inuse");
                 displayMessage = displayMessage ?? StringResources.GetString21();
                 displayMessage = displayMessage?.Replace(StringResources.NetworkWritePortKey(), _core.NetworkWritePort.ToString());
@@ -208,11 +217,11 @@ namespace App.Connection
                         var remoteAddress = remote.RemoteEp.Address;
                         // Whichever of the two ports connects first creates the pair, and the
                         // second one completes it. If the same port connects twice from one
-                        // address, the earlier half-open stream is overwritten without being
-                        // closed.
+                        // address, the earlier half-open stream is closed and replaced.
                         if (_streamPairPool.ContainsKey(remoteAddress))
                         {
                             var StreamPair = _streamPairPool[remoteAddress];
+                            StreamPair.StreamClientRead?.Close();
                             StreamPair.StreamClientRead = remote;
                             // The event is only set when a pair may be complete. AutoResetEvent
                             // lets several completions collapse into one wake-up, which is why the
