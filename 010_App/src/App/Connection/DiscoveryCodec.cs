@@ -19,6 +19,8 @@ namespace App.Connection
 
         private static DateTime last_udp_handle_time = DateTime.Now;
 
+        private static readonly object counter_lock = new object();
+
         private DiscoveryCodec()
         {
         }
@@ -32,20 +34,23 @@ namespace App.Connection
         {
             try
             {
-                if (DateTime.Now - last_udp_handle_time > new TimeSpan(0, 0, 60))
+                lock (counter_lock)
                 {
-                    counter_exception = 0;
-                    last_udp_handle_time = DateTime.Now;
-                }
+                    if (DateTime.Now - last_udp_handle_time > new TimeSpan(0, 0, 60))
+                    {
+                        counter_exception = 0;
+                        last_udp_handle_time = DateTime.Now;
+                    }
 
-                counter_exception++;
+                    counter_exception++;
 
-                if (counter_exception > 2500)
-                {
-                    Logger.LogError($"{StringResources.GetString568()}{2500}{StringResources.GetString569()}{last_udp_handle_time}");
-                    counter_exception = 0;
-                    last_udp_handle_time = DateTime.Now;
-                    throw new UDPFloodException();
+                    if (counter_exception > 2500)
+                    {
+                        Logger.LogError($"{StringResources.GetString568()}{2500}{StringResources.GetString569()}{last_udp_handle_time}");
+                        counter_exception = 0;
+                        last_udp_handle_time = DateTime.Now;
+                        throw new UDPFloodException();
+                    }
                 }
 
                 if (b.Length < 16)
