@@ -48,13 +48,19 @@ namespace App.Connection
         {
             base.RefreshSecurityState();
 
-            _authorizedAccounts.Clear();
-            _authorizedAccounts.Add(USERNAME_SD, string.Empty);
-            if (!IsSecurityLocked())
+            lock (_authorizedAccountsLock)
             {
-                _pinCodeAuthFailures = 0;
+                _authorizedAccounts.Clear();
+                _authorizedAccounts.Add(USERNAME_SD, string.Empty);
+                if (!IsSecurityLocked())
+                {
+                    _pinCodeAuthFailures = 0;
+                }
             }
-            _userAuthAccount = new Tuple<string, string>(USERNAME_MD, string.Empty);
+            lock (_userAuthLock)
+            {
+                _userAuthAccount = new Tuple<string, string>(USERNAME_MD, string.Empty);
+            }
             _authorizedKeysStore.Build();
             _authorizedKeysStore.Load(KeyPathManager.GetAuthorizedKeysFilePath());
 
