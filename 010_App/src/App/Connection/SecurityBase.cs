@@ -135,12 +135,13 @@ internal abstract class SecurityBase
         // If the lock is locked already,
         //  Stop the timer.
         _securityLockTimer.Stop();
-        // The interval is capped at int.MaxValue ms (about 24.8 days); a later end time leaves the
-        // timer to fire at the cap and release early.
-        _securityLockTimer.Interval = GetLockIntervalMs(lockValidUntilTime);
+        // The interval is capped at int.MaxValue ms (about 24.8 days); for a later end time the
+        // timer fires at the cap and is started again for the remaining time.
+        double intervalMs = GetLockIntervalMs(lockValidUntilTime);
         _securityLockTimer.AutoReset = false;
         // A zero or negative interval, meaning the end time has passed, leaves the timer stopped.
-        if (_securityLockTimer.Interval > 0) {
+        if (intervalMs > 0) {
+            _securityLockTimer.Interval = intervalMs;
             _securityLockTimer.Start();
         }
     }
@@ -177,7 +178,18 @@ internal abstract class SecurityBase
         object sender, System.Timers.ElapsedEventArgs e)
     {
         Logger.LogDebug(StringResources.GetString436());
-        ApplySecurityLock(this, default(DateTime));
+        lock (_securityLockLock) {
+            DateTime lockTime = _skvmSettings.SecurityLockFeatureTime;
+            if (lockTime != default(DateTime)) {
+                double intervalMs = GetLockIntervalMs(lockTime);
+                if (intervalMs > 0) {
+                    _securityLockTimer.Interval = intervalMs;
+                    _securityLockTimer.Start();
+                    return;
+                }
+            }
+            ApplySecurityLock(this, default(DateTime));
+        }
     }
 
     public static string USERNAME_SD = StringResources.GetString437();
