@@ -171,6 +171,7 @@ namespace App.Resume {
 			_phase = ResumePhase.MULTIPLE_DISPLAYS_RESUME_PHASE_INIT;
 			_connected = false;
 			_helloQueue = new List<Task>();
+			_currentMdrc = null;
 		}
 
 		/// <summary>
@@ -179,8 +180,7 @@ namespace App.Resume {
 		/// </summary>
 		public Task<AutoConnectResult> StartWithRecentClusters(List<SkvmRecentCluster> mdrcs, string networkInterfaceId, CancellationTokenSource cts)
 		{
-			// reset() does not clear _currentMdrc, so a later run continues from the index after
-			// the cluster used last time unless that cluster is no longer in the list.
+			// reset() clears _currentMdrc, so every run starts from the first cluster in the list.
 			reset();
 			_networkInterfaceId = networkInterfaceId;
 			Task<AutoConnectResult> result = Task.Run(delegate
@@ -310,6 +310,10 @@ namespace App.Resume {
 				return nextClientOrRetry();
 			}
 			Logger.LogDebug(StringResources.PF() + Logger.BuildPrivacyText(new PrivacyValue(PrivacyType.ClusterName, _currentMdrc.ClusterName)));
+			lock (_helloLock)
+			{
+				_foundClients.Clear();
+			}
 			scanCluster();
 			if (_isCancelled)
 			{
