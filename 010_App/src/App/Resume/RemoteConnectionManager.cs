@@ -111,12 +111,20 @@ namespace App.Resume
                 IPEndPoint localIpEndpoint = sshNetClient.GetLocalIPEndpoint();
                 SshNetStream result = new SshNetStream(sshNetClient);
                 endPoint.Port = f.NetworkPort;
-                sshNetClient =
-                    new SshNetClient(endPoint,
-                        f.GetSessionToken());
-                if (!sshNetClient.Connect(TimeSpan.FromMilliseconds(5000.0), e.KnownHostOnly))
+                try
                 {
-                    throw new Exception($"{StringResources.RF()}{sshNetClient}");
+                    sshNetClient =
+                        new SshNetClient(endPoint,
+                            f.GetSessionToken());
+                    if (!sshNetClient.Connect(TimeSpan.FromMilliseconds(5000.0), e.KnownHostOnly))
+                    {
+                        throw new Exception($"{StringResources.RF()}{sshNetClient}");
+                    }
+                }
+                catch
+                {
+                    result.Dispose();
+                    throw;
                 }
 
                 // Reports the local endpoint of the first channel, so the peer can tie the two
@@ -193,9 +201,15 @@ namespace App.Resume
             while (!_cancellationTokenSource.Token.IsCancellationRequested)
             {
                
-                // StopProcessing cancels this wait, which ends the loop with an
-                // OperationCanceledException.
-                await _taskAvailable.WaitAsync(_cancellationTokenSource.Token);            
+                // StopProcessing cancels this wait, which ends the loop.
+                try
+                {
+                    await _taskAvailable.WaitAsync(_cancellationTokenSource.Token);
+                }
+                catch (OperationCanceledException)
+                {
+                    break;
+                }
 
                 while (_taskQueue.TryDequeue(out var taskData))
                 {                    
@@ -205,7 +219,7 @@ namespace App.Resume
                         // attempt for a cluster other than the current one is cancelled, but still
                         // started, so whoever awaits it gets a result.
                         if(taskData.ClusterId != StringResources.GetString21())
-                        if (_core.GetCluster().ClusterId != taskData.ClusterId)
+                        if (_core.GetCluster()?.ClusterId != taskData.ClusterId)
                         {
                             taskData.cts.Cancel();
                         }
@@ -297,6 +311,7 @@ namespace App.Resume
                     return new WrongClientException();
                 }
             }
+            Stream? clientReadStream = null, serverReadStream = null;
             try {
                 if (ct.IsCancellationRequested)
                 {
@@ -318,7 +333,7 @@ namespace App.Resume
 
                 // The tuple comes back as (first channel, second channel), and is passed on below
                 // in swapped order.
-                var (clientReadStream, serverReadStream) = _connectionBuilder.OpenStreams(option,_core);
+                (clientReadStream, serverReadStream) = _connectionBuilder.OpenStreams(option,_core);
                 BaseClusterCommand? helloReply = null;
                 if (IsResume)
                 {
@@ -337,6 +352,7 @@ namespace App.Resume
                     // the link is refused.
                     if (!_core.GetCluster().compare(ClientId,reply.ClientId))
                     {
+                        CloseStreams(clientReadStream, serverReadStream);
                         return new WrongClientException();
                     }
                 }
@@ -383,6 +399,7 @@ namespace App.Resume
                             JoinAsResume(ep, setup, ClusterId, _core.GetClusterTimestamp(ClusterId), serverReadStream, clientReadStream);
                         }
                         else {
+                            CloseStreams(clientReadStream, serverReadStream);
                             return new WrongClusterException();
                         }
 
@@ -415,10 +432,12 @@ namespace App.Resume
                     // treated as a protocol violation.
                     if (helloReply.Type == BaseClusterCommand.Types.Type.Error)
                     {
+                        CloseStreams(clientReadStream, serverReadStream);
                         return ProtoErrorMapper.ToException(helloReply.Error);
                     }
                     else
                     {
+                        CloseStreams(clientReadStream, serverReadStream);
                         return new BadProtocolException();
                     }
                         
@@ -426,14 +445,22 @@ namespace App.Resume
 
             }
             catch (ConnectAuthFailedException e) {
+                CloseStreams(clientReadStream, serverReadStream);
                 return e;
             }
             catch (Exception e) {
+                CloseStreams(clientReadStream, serverReadStream);
                 return e;
             }
             // Reached after JoinAsResume, Invite or InviteAsResume from the online/offline
             // branches, meaning success.
             return null;
+        }
+
+        private static void CloseStreams(Stream? a, Stream? b)
+        {
+            a?.Dispose();
+            b?.Dispose();
         }
 
         /// <summary>
@@ -666,8 +693,8 @@ namespace App.Resume
 
 
         /// <summary>
-        /// Disconnected links are skipped. After the first failed send, &amp;&amp; skips every
-        /// later send, so the remaining peers get nothing.
+        /// Disconnected links are skipped. A failed send does not stop the later sends; the
+        /// result is false if any send failed.
         /// </summary>
         public bool SendAll(BaseClusterCommand cmd)
         {
@@ -678,7 +705,7 @@ namespace App.Resume
                     Logger.LogDebug($"{StringResources.oY()}{cmd}");
                     continue;
                 }
-                flag = flag && connection.Send(cmd);
+                flag = connection.Send(cmd) && flag;
             }
             return flag;
         }
