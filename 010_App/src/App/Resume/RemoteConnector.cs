@@ -69,8 +69,10 @@ namespace App.Resume
             }
             catch (DuplicateSystemIdException e)
             {
-                // A duplicate system id is rethrown without logging or closing the streams here.
+                // A duplicate system id is rethrown without logging; both streams are closed first.
                 // "throw e" also resets the stack trace to this line.
+                _streamClientRead?.Close();
+                _streamServerRead?.Close();
                 throw e;
             }
             catch (Exception e)
