@@ -186,12 +186,15 @@ namespace App.Resume
         /// </summary>
         public void CancelResume()
         {
-            if (IsResumeActive())
+            lock (_lock)
             {
-                Logger.LogDebug(StringResources.ResumeCancelling());
-                CancellationTokenSourceinside.Cancel();
-                instance.SwitchState(new OnState(_currentState), null);
-                instance.RaiseResumeFinish();
+                if (IsResumeActive())
+                {
+                    Logger.LogDebug(StringResources.ResumeCancelling());
+                    CancellationTokenSourceinside.Cancel();
+                    instance.SwitchState(new OnState(_currentState), null);
+                    instance.RaiseResumeFinish();
+                }
             }
         }
 
@@ -572,8 +575,8 @@ namespace App.Resume
 
                     case Transition.Finish:
                         nextstate = new OnState(this);
-                        instance.RaiseResumeFinish();
                         instance.SwitchState(nextstate, null);
+                        instance.RaiseResumeFinish();
                         return null;
                     // Uses only the network. The monitor id is not passed for selective resume.
                     case Transition.ResumeSelect:
