@@ -187,8 +187,10 @@ namespace App.Resume
         private void StreanRX_ClosedHandler(object sender, EventArgs e)
         {
             Logger.LogDebug($"RemoteConnectHandler read closed");
-            Task.Run(CloseStreamRX);
-            Task.Run(CloseStreamTX);
+            var streamClientRead = _streamClientRead;
+            var streamServerRead = _streamServerRead;
+            Task.Run(() => streamClientRead?.Close());
+            Task.Run(() => streamServerRead?.Close());
         }
 
         private void CloseStreamRX()
