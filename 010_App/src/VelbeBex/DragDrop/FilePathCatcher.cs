@@ -160,9 +160,10 @@ namespace VelbeBex.DragDrop
                 FileInfo fileInfo = new FileInfo(path);
                 if (fileInfo.Exists)
                 {
-                    // Blocks this watcher's thread until the file can be opened exclusively. A
-                    // file that never becomes free keeps it waiting here with no timeout.
-                    while (IsFileLocked(fileInfo))
+                    // Blocks this watcher's thread until the file can be opened exclusively, is
+                    // gone, or about 10 s have passed.
+                    int waits = 0;
+                    while (File.Exists(path) && IsFileLocked(fileInfo) && ++waits < 100)
                     {
                         // 等待一段时间再尝试
                         Thread.Sleep(100);
