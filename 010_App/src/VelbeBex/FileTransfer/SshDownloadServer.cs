@@ -311,6 +311,7 @@ namespace VelbeBex.FileTransfer
                 // A subsystem request is authorized only for an authenticated session, meaning one
                 // that has a principal.
                 e.IsAuthorized = e.Principal != null;
+                if (!e.IsAuthorized) return;
                 if (req.Command == StringResources.SftpSubsystemName())
                 {
                     var ddir = Path.Combine(Path.GetTempPath(), StringResources.GetString349());
