@@ -187,6 +187,7 @@ internal class SingleDisplayAutoConnector
                     fc.ClusterId = msg.HelloResponse.ClusterId;
                     fc.IpAddress = remote.Address;
                     fc.IsOnline = msg.HelloResponse.IsOnline;
+                    fc.IsSameMoniter = true;
                     
                     _foundClients.Add(fc);
                 }
