@@ -1725,7 +1725,7 @@ namespace DDM2._0_UX.DorreTia.Utility
             bIsImportRunning = false;
             if (!isImportRequirePermission)
             {
-                Loop();
+                new Thread(() => Loop()).Start();
                 return;
             }
             if(info == null)
