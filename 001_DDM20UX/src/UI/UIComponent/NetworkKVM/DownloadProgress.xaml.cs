@@ -362,9 +362,12 @@ namespace DDM2._0_UX.UI.UIComponent.NetworkKVM
                     hideDebounceTimer.AutoReset = false;
                     hideDebounceTimer.Elapsed += (o, e) =>
                     {
-                        hideDebounceTimer.Stop();
-                        hideDebounceTimer.Close();
-                        hideDebounceTimer = null;
+                        lock (this)
+                        {
+                            hideDebounceTimer?.Stop();
+                            hideDebounceTimer?.Close();
+                            hideDebounceTimer = null;
+                        }
                         // Elapsed fires on a thread-pool thread, so the action is posted to the
                         // dispatcher because it touches the window.
                         Application.Current.Dispatcher.BeginInvoke(action);
