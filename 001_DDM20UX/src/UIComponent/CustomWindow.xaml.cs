@@ -47,12 +47,13 @@ namespace DDM2._0_UX.UIComponent
             InitializeComponent();
 
             // These are static events, so a "Close" raised by any of these pages reaches every
-            // window built so far; only the one on top (onChhildTask) closes.
+            // open window; only the one on top (onChhildTask) closes.
             ApplicationList.onDelegate += new DDM2._0_UX.ViewPage.ApplicationList.onDelegateHandler(onChhildTask);
             HelpPage.onDelegate += new DDM2._0_UX.ViewPage.HelpPage.onDelegateHandler(onChhildTask);
             SettingPage.onDelegate += new DDM2._0_UX.ViewPage.SettingPage.onDelegateHandler(onChhildTask);
             AnalyticsPage.onDelegate += new DDM2._0_UX.ViewPage.AnalyticsPage.onDelegateHandler(onChhildTask);
             ScheduleSettingsPage.onDelegate += new DDM2._0_UX.ViewPage.ScheduleSettingsPage.onDelegateHandler(onChhildTask);
+            this.Closed += (s, e) => UnsubscribePageEvents();
 
             this.Title = global::DorreTia.Logger.Assemblytitle;
             // AllowsTransparency requires WindowStyle None, and both must be set before the window
@@ -63,6 +64,15 @@ namespace DDM2._0_UX.UIComponent
             // UserControl host hidden.
             this.PageContentVisibility = System.Windows.Visibility.Visible;
             this.UserControlContentVisibility = System.Windows.Visibility.Collapsed;
+        }
+
+        private void UnsubscribePageEvents()
+        {
+            ApplicationList.onDelegate -= new DDM2._0_UX.ViewPage.ApplicationList.onDelegateHandler(onChhildTask);
+            HelpPage.onDelegate -= new DDM2._0_UX.ViewPage.HelpPage.onDelegateHandler(onChhildTask);
+            SettingPage.onDelegate -= new DDM2._0_UX.ViewPage.SettingPage.onDelegateHandler(onChhildTask);
+            AnalyticsPage.onDelegate -= new DDM2._0_UX.ViewPage.AnalyticsPage.onDelegateHandler(onChhildTask);
+            ScheduleSettingsPage.onDelegate -= new DDM2._0_UX.ViewPage.ScheduleSettingsPage.onDelegateHandler(onChhildTask);
         }
 
         private void Window_Deactivated(object sender, EventArgs e)
