@@ -86,10 +86,9 @@ namespace DDM2._0_UX.ViewPage
                     else
                     {
                         // On cancel the UI is refreshed from the monitor's current
-                        // ambient-brightness VCP value. A value of 0 or less leaves the UI as it
-                        // is.
+                        // ambient-brightness VCP value. A negative value leaves the UI as it is.
                         int ALS = info.vcpValues.GetVCPValue(VcpTypes.AmbientBrightness).Now;
-                        if (ALS > 0)
+                        if (ALS >= 0)
                             UpdateAutoColorTemperature(ALS);
                     }
                 }
