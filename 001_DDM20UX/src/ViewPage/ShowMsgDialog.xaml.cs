@@ -146,6 +146,7 @@ namespace DDM2._0_UX.ViewPage
             catch (Exception ex)
             {
                 Logger.LogLine(LogLevel.Error, ex.ToString());
+                DDMExtension.DDMHandler.DDMHandler.setContentDialogShow(false);
             }
 
             return this.Result;
