@@ -947,7 +947,7 @@ namespace DDM2._0_UX.ViewPage
         /// </summary>
         private void EAProfile1_Unloaded(object sender, RoutedEventArgs e)
         {
-            showMsgDialog.CloseDialog();
+            showMsgDialog?.CloseDialog();
             showMsgDialog = null;
         }
 
