@@ -346,7 +346,7 @@ namespace DDMextension.BriConScheduleHandler
                 if (temp <= 1)
                     adjustPeriod = 60;
                     else //計算出墊腳石的平衡週期
-                    adjustPeriod = Convert.ToUInt16(Math.Floor(duration*60 / (temp-1)));
+                    adjustPeriod = Convert.ToUInt16(Math.Min(duration*60, Math.Floor(duration*60 / (temp-1))));
 
                 Logger.LogLine((DorreTia.LogLevel)LogLevel.INFO, $"BCSch CalculateAdjustParams() : actualAdjustedTimes is {temp} , used adjustTimes={adjustTimes} ; adjustPeriod={adjustPeriod} (sec)");
 
