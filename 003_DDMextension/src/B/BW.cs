@@ -178,6 +178,8 @@ namespace B
                         // because IsTimerRunning gates every RaiseApplyToMonitor call.
                         isSchTimerActive = true;
                     }
+                    else
+                        return;
                 }
                 // A zero duration skips the stepping table and applies the target in one go on the
                 // first tick.
