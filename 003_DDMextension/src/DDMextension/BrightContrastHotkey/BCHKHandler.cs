@@ -422,7 +422,7 @@ namespace DDMextension.BrightContrastHotkey
                 BrightNessContrastSetting.ContrastVal = value;
                 DDMExtension.DDMHandler.DDMHandler.GetInstance().TelemetryHandler.Send(
                     DorreTia.Data.EventTag.AdjustImage,
-                    new DorreTia.Data.TelemEventData.DisplaySettings { Contrast = BrightNessContrastSetting.ContrastVal.ToString() });
+                    new DorreTia.Data.TelemEventData.DisplaySettings { Contrast = value.ToString() });
             });
             thread.Start();
 
