@@ -107,7 +107,7 @@ namespace ShareMouseUtility.Security
          * The buffer that receives the path of the volume, that is, the drive-letter string, volume-GUID path, or mounted folder (containing 
          * the file name with which the input path begins). This buffer has the same size as the input path buffer.
          */
-        [DllImport("kernel32.dll")]
+        [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
         internal static extern bool GetVolumePathName(string lpszFileName,
                                                       [Out] StringBuilder lpszVolumePathName,
                                                       UInt32 cchBufferLength);
