@@ -78,6 +78,7 @@ namespace DDM.Tests
         [InlineData("vcp(10 12 60(0F (11) 12) E9)")]    // a list inside a list
         [InlineData("vcp(10 12 60(0F 11 12)")]          // vcp( never closed
         [InlineData("vcp((0F 11) 10 12)")]              // a list before any code
+        [InlineData("vcp(10 ZZ(01 02) 12)")]            // a list after a code that is not hex
         [InlineData("model(U2723QE)cmds(01 02)")]       // no vcp section
         [InlineData(null)]
         public void MalformedCapabilityString_GivesNoCodes(string capabilityString)
