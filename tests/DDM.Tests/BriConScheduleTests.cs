@@ -67,6 +67,15 @@ namespace DDM.Tests
         }
 
         [Fact]
+        public void UPRamp_JustOverOneStep_OverTwoHours_StillSteps()
+        {
+            // 11 nits at 10 a step: two steps, spaced over the whole duration at most.
+            StartRamp("UP2720Q", 200, 250, 211, 120, ModelSeries.UPmax250);
+
+            Assert.Equal(210, Next(_applied));
+        }
+
+        [Fact]
         public void LastStep_LandsOnTheTarget_ThenTheNextProfileFollows()
         {
             // One step of 5 would overshoot 32; the last step writes the target itself.
