@@ -84,5 +84,15 @@ namespace DDM.Tests
             Assert.Equal(32, Next(_applied));
             Assert.True(Next(_disposed));
         }
+
+        [Fact]
+        public void AlreadyAtTheTarget_EndsOnce_WithoutApplying()
+        {
+            StartRamp("S2721D", 50, 100, 50, 10, ModelSeries.NonUP);
+
+            Assert.True(Next(_disposed));
+            Assert.False(_disposed.TryTake(out _, TimeSpan.FromSeconds(1)));  // the next profile is armed once
+            Assert.Empty(_applied);
+        }
     }
 }
