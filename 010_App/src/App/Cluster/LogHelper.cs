@@ -116,9 +116,9 @@ namespace App.Cluster
                 if (privacyType == PrivacyType.IP &&
                     value.GetType() == typeof(string))
                 {
-                    // Needs at least three segments: shorter input throws.
+                    // Same three-segment rule as the endpoint constructor: shorter input keeps all.
                     var ipArray = value.ToString()!.Split(StringResources.GetString59(), StringSplitOptions.None).ToList();
-                    _value = StringResources.GetString345() + string.Join(StringResources.GetString59(), ipArray.GetRange(0, 3)) + StringResources.GetString347() + value.ToString();
+                    _value = StringResources.GetString345() + string.Join(StringResources.GetString59(), ipArray.Take(3)) + StringResources.GetString347() + value.ToString();
                 }
                 else
                 {
