@@ -259,6 +259,7 @@ namespace App.Connection
                         if (_streamPairPool.ContainsKey(remoteAddress))
                         {
                             var StreamPair = _streamPairPool[remoteAddress];
+                            StreamPair.StreamServerRead?.Close();
                             StreamPair.StreamServerRead = remote;
                             _streamPairAdded.Set();
                         }
