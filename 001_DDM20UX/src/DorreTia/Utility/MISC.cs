@@ -1206,7 +1206,7 @@ namespace DDM2._0_UX.DorreTia.Utility
                 case "HotkeyBriPage":   
                         dialog.PageContent = new HotkeyBriPage();
                     break;
-#if ISSUE12
+#if COLOR_MANAGEMENT_PAGE
                 case "ColorManagementPage":
                     dialog.PageContent = new ColorManagementPage();
                     break;
