@@ -9,8 +9,8 @@ namespace DorreTia.Data
         DisplaySettings = 1,
         DISPLAYSETTINGS = DisplaySettings, // the same name in capitals, with a DisplaySettings payload (expKVMUCUSB.xaml.cs:518)
         DisplayerSettingSingle = DisplaySettings, // KVMPageUSB7_Single.xaml.cs:296 sends what expKVMUCUSB.xaml.cs:518 sends on a PC switch
-        AdjustImage = DisplaySettings, // BCHKHandler.cs:358-365 is BrightnessContrastPage.6.xaml.cs:150 (Luminance on UP models, else Brightness)
-        N0010 = DisplaySettings, // BrightnessContrastPage.3.xaml.cs:242 sends the contrast that BCHKHandler.cs:423 sends as AdjustImage
+        AdjustImage = DisplaySettings, // BCHKHandler.cs:358-365 is BrightnessContrastPage.Property.xaml.cs:150 (Luminance on UP models, else Brightness)
+        N0010 = DisplaySettings, // BrightnessContrastPage.Sliders.xaml.cs:242 sends the contrast that BCHKHandler.cs:423 sends as AdjustImage
         DisplayFeatures = 2,
         DisplayStatus = DisplayFeatures, // BS.cs:73 is VCPStatusChangeHandler.cs:80 under other names
         SettingChange = DisplayFeatures, // KVMPageUSB7.xaml.cs:74 sends the KVMMode that KVMPage.xaml.cs:186 sends as DisplayFeatures
