@@ -36,11 +36,11 @@ internal class RemoteConnectTask : IRemoteConnectTask
         Logger.LogDebug($"{StringResources.Pt()}{serverStream}");
         // The hello goes out on the server stream and the reply is read from the client stream, so
         // each stream carries one direction.
-        CommandStream.A(serverStream, AcknowledgementCommands.CreateHello(_core, clusterId, clusterTimeStamp));
+        CommandStream.WriteCommand(serverStream, AcknowledgementCommands.CreateHello(_core, clusterId, clusterTimeStamp));
         Logger.LogDebug($"{StringResources.PU()}{clientStream}");
         // Kept so callers can read the reply; if the handshake throws before this, Response keeps
         // the UnknownError default.
-        Response = CommandStream.A(clientStream);
+        Response = CommandStream.ReadCommand(clientStream);
         return AcknowledgementCommands.ParseResponse(Response);
     }
 
