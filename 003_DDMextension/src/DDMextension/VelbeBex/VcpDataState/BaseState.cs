@@ -79,7 +79,7 @@ namespace DDMextension.VelbeBex.VcpDataState
 
         public void InfoLog()
         {
-            Logger.LogLine(LogLevel.Info, $"{context.TP()}{Status}: monitor {currentMonitorIdx} {ModelName} {DeviceName} sn={SerialNumber} pc={PcSource} main={MainSource} mode={PipPbpMode} sources=[{string.Join(",", PipPbpSources ?? Array.Empty<InputSelectName>())}] limited={LimitedSW}");
+            Logger.LogLine(LogLevel.Info, $"{context.LogPrefix()}{Status}: monitor {currentMonitorIdx} {ModelName} {DeviceName} sn={SerialNumber} pc={PcSource} main={MainSource} mode={PipPbpMode} sources=[{string.Join(",", PipPbpSources ?? Array.Empty<InputSelectName>())}] limited={LimitedSW}");
         }
 
         public void AddAllChangedItems() => _changedItems = DisplayChangedItem.All;

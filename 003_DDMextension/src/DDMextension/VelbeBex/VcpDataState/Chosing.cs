@@ -17,7 +17,7 @@ namespace DDMextension.VelbeBex.VcpDataState
 
         public override void Handle(Transition transition)
         {
-            Logger.LogLine(LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+            Logger.LogLine(LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
             BaseState newState;
             if (vcpDataOp.IsSkvmSupportedMonitorCount() > 0 && vcpDataOp.IsSkvmSupportedMonitorIndex(vcpDataOp.GetCurrentMonitorIdx()))
             {

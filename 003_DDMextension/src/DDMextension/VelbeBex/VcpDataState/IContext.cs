@@ -12,11 +12,11 @@ namespace DDMextension.VelbeBex.VcpDataState
         /// <summary>
         /// The prefix of the states' log lines.
         /// </summary>
-        string TP() => "[SKVM][VcpDataState] ";
+        string LogPrefix() => "[SKVM][VcpDataState] ";
 
         /// <summary>
         /// The prefix of a state's error lines, naming where the error came from.
         /// </summary>
-        string ME([System.Runtime.CompilerServices.CallerMemberName] string member = "") => $"[SKVM][VcpDataState] {member}: ";
+        string ErrorPrefix([System.Runtime.CompilerServices.CallerMemberName] string member = "") => $"[SKVM][VcpDataState] {member}: ";
     }
 }

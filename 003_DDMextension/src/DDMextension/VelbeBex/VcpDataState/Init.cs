@@ -25,7 +25,7 @@ namespace DDMextension.VelbeBex.VcpDataState
                 case Transition.reloadUI:
                 case Transition.NetworkSupportCT_0toN:
                 case Transition.PBT_APMRESUMESUSPEND:
-                    Logger.LogLine(LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     var newState = new Chosing(this);
                     context.SetVcpDataState(newState);
                     newState.Handle(transition);

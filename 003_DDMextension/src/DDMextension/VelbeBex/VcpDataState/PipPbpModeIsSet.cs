@@ -25,23 +25,23 @@ namespace DDMextension.VelbeBex.VcpDataState
             switch (transition)
             {
                 case Transition.ChangeMonitorId:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Chosing(this);
                     break;
                 case Transition.NetworkSupportCT_Nto0:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Unplugged(this);
                     break;
                 case Transition.PBT_APMSUSPEND:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Unplugged(this);
                     break;
                 case Transition.RefreshUI:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Plugged(this);
                     break;
                 case Transition.reloadUI:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Chosing(this);
                     break;
                 case Transition.NotifyIconStatusChange:
@@ -88,7 +88,7 @@ namespace DDMextension.VelbeBex.VcpDataState
         /// </summary>
         public override bool SetMainSource(InputSelectName mainSource)
         {
-            Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.SetMainSource({mainSource}): not implemination");
+            Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.SetMainSource({mainSource}): not implemination");
             bool success;
             if (!NeedChangeMainSource(mainSource))
                 success = false;
@@ -102,7 +102,7 @@ namespace DDMextension.VelbeBex.VcpDataState
 
         public override bool SetPipPbpMode(PxPModeNames pipPbpMode)
         {
-            Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.SetPipPbpMode({pipPbpMode}): not implemination");
+            Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.SetPipPbpMode({pipPbpMode}): not implemination");
             bool success;
             if (!NeedChangePipPbpMode(pipPbpMode))
             {
@@ -124,7 +124,7 @@ namespace DDMextension.VelbeBex.VcpDataState
                 success = false;
             else
             {
-                Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.SetPipPbpSource({string.Join(',',pipPbpSources)}): not implemination");
+                Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.SetPipPbpSource({string.Join(',',pipPbpSources)}): not implemination");
                 if (!NeedChangePipPbpSources(pipPbpSources))
                 {
                     success = false;

@@ -66,7 +66,7 @@ namespace DDMextension.VelbeBex.VcpDataState
             }
             catch (Exception ex)
             {
-                Logger.LogLine(DorreTia.LogLevel.Info, context.ME() + ex.Message);
+                Logger.LogLine(DorreTia.LogLevel.Info, context.ErrorPrefix() + ex.Message);
             }
         }
 
@@ -82,7 +82,7 @@ namespace DDMextension.VelbeBex.VcpDataState
             switch (transition)
             {
                 case Transition.DDMLaunchReady_after:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     GetNeededVcp();
                     InfoLog();
                     AddAllChangedItems();
@@ -90,60 +90,60 @@ namespace DDMextension.VelbeBex.VcpDataState
                     RemoveChangedItem(DisplayChangedItem.NotifyIcon);
                     break;
                 case Transition.RefreshUI:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     AddChangedItem(DisplayChangedItem.OsdUI);
                     GetNeededVcp();
                     InfoLog();
                     break;
                 case Transition.reloadUI:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Chosing(this);
                     break;
                 case Transition.reloadUI_after:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     AddChangedItem(DisplayChangedItem.OsdUI);
                     GetNeededVcp();
                     InfoLog();
                     break;
                 case Transition.ChangeMonitorId:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Chosing(this);
                     break;
                 case Transition.ChangeMonitorId_after:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     GetNeededVcp();
                     InfoLog();
                     // 抗Deadlock所以NotifyIcon也要更新
                     AddAllChangedItems();   // 抗Deadlock所以NotifyIcon也要更新
                     break;
                 case Transition.PBPLocationChange:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     GetPipPbpSources();
                     InfoLog();
                     break;
                 case Transition.NetworkSupportCT_0toN_after:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     GetNeededVcp();
                     InfoLog();
                     AddAllChangedItems();
                     break;
                 case Transition.NetworkSupportCT_Nto0:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Unplugged(this);
                     break;
                 case Transition.PBT_APMSUSPEND:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Unplugged(this);
                     break;
                 case Transition.PBT_APMRESUMESUSPEND_after:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     GetNeededVcp();
                     InfoLog();
                     AddAllChangedItems();
                     RemoveChangedItem(DisplayChangedItem.NotifyIcon);
                     break;
                 case Transition.ConsoleConnect:
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     GetNeededVcp();
                     InfoLog();
                     break;
@@ -192,13 +192,13 @@ namespace DDMextension.VelbeBex.VcpDataState
             var originalPcSource = value >> 8;
             originalPcSource = ConvertSource(originalPcSource);
             if (!ValidSource(originalPcSource))
-                Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}InputSelect(Main None):" + $"{originalPcSource:X2}");
+                Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}InputSelect(Main None):" + $"{originalPcSource:X2}");
             else
                 this.PcSource = (InputSelectName)originalPcSource;
 
             var originalMainSource = ConvertSource(value & 0x00ff);
             if (!ValidSource(originalMainSource))
-                Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}InputSelect(Sub None):" + $"{originalMainSource:X2}");
+                Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}InputSelect(Sub None):" + $"{originalMainSource:X2}");
             else
                 this.MainSource = (InputSelectName)originalMainSource;
         }
@@ -216,7 +216,7 @@ namespace DDMextension.VelbeBex.VcpDataState
                 if (success)
                 {
                     if (!ValidPipPbpMode(value))
-                        Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}PipPbpMode:" + $"{value:X2}");
+                        Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}PipPbpMode:" + $"{value:X2}");
                     else
                         this.PipPbpMode = (PxPModeNames)value;
                 }
@@ -267,7 +267,7 @@ namespace DDMextension.VelbeBex.VcpDataState
         public override bool SetMainSource(InputSelectName mainSource)
         {
             // This log line is written on every call, whether or not the change goes ahead.
-            Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{MethodBase.GetCurrentMethod().Name}({mainSource}): invalid in current state");
+            Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{MethodBase.GetCurrentMethod().Name}({mainSource}): invalid in current state");
             bool success;
             // Returns false and stays in this state when the requested source needs no change.
             if (!NeedChangeMainSource(mainSource))
@@ -287,7 +287,7 @@ namespace DDMextension.VelbeBex.VcpDataState
                 }
                 catch (Exception ex)
                 {
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.SetMainSource(), inavlid in this state: {ex}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.SetMainSource(), inavlid in this state: {ex}");
                     success = false;
                 }
             }
@@ -297,7 +297,7 @@ namespace DDMextension.VelbeBex.VcpDataState
 
         public override bool SetPipPbpMode(PxPModeNames pipPbpMode)
         {
-            Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{MethodBase.GetCurrentMethod().Name}({pipPbpMode}): invalid in current state");
+            Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{MethodBase.GetCurrentMethod().Name}({pipPbpMode}): invalid in current state");
             bool success;
             if (!NeedChangePipPbpMode(pipPbpMode))
                 success = false;
@@ -313,7 +313,7 @@ namespace DDMextension.VelbeBex.VcpDataState
                 }
                 catch (Exception ex)
                 {
-                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.SetPipPbpMode(), inavlid in this state: {ex}");
+                    Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.SetPipPbpMode(), inavlid in this state: {ex}");
                     success = false;
                 }
             }
@@ -329,7 +329,7 @@ namespace DDMextension.VelbeBex.VcpDataState
                 success = false;
             else
             {
-                Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.{MethodBase.GetCurrentMethod().Name}({string.Join(',', pipPbpSources)}): invalid in current state");
+                Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.{MethodBase.GetCurrentMethod().Name}({string.Join(',', pipPbpSources)}): invalid in current state");
                 if (!NeedChangePipPbpSources(pipPbpSources))
                     success = false;
                 else
@@ -344,7 +344,7 @@ namespace DDMextension.VelbeBex.VcpDataState
                     }
                     catch (Exception ex)
                     {
-                        Logger.LogLine(DorreTia.LogLevel.Info, $"{context.TP()}{Status}.SetPipPbpSources(), inavlid in this state: {ex}");
+                        Logger.LogLine(DorreTia.LogLevel.Info, $"{context.LogPrefix()}{Status}.SetPipPbpSources(), inavlid in this state: {ex}");
                         success = false;
                     }
                 }

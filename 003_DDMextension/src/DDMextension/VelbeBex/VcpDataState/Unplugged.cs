@@ -22,7 +22,7 @@ namespace DDMextension.VelbeBex.VcpDataState
             {
                 case Transition.NetworkSupportCT_Nto0:
                 case Transition.PBT_APMSUSPEND:
-                    Logger.LogLine(LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     currentMonitorIdx = -1;
                     SupportMoniterCount = 0;
                     LimitedSW = true;
@@ -37,7 +37,7 @@ namespace DDMextension.VelbeBex.VcpDataState
                 case Transition.reloadUI:
                 case Transition.DDMLaunchReady:
                 case Transition.PBT_APMRESUMESUSPEND:
-                    Logger.LogLine(LogLevel.Info, $"{context.TP()}{Status}.{transition}");
+                    Logger.LogLine(LogLevel.Info, $"{context.LogPrefix()}{Status}.{transition}");
                     newState = new Chosing(this);
                     break;
                 default:
