@@ -16,7 +16,7 @@ namespace DDMextension.Utility
 
         public void RecheckMousePosition(MonitorInfo info, PointLocationInRect location)
         {
-            B.Br.A().A(info, location);
+            PxPActiveWindowSwitcher.GetInstance().SwitchActiveWindow(info, location);
         }
     }
 }

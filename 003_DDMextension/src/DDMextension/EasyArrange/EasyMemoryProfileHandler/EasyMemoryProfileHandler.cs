@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices.JavaScript;
 using System.Windows;
-using B;
 using static DorreTia.Utility.ClassEAProfileInfo;
 using Microsoft.Win32;
 using System.Text.Json;

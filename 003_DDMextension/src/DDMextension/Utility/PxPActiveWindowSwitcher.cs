@@ -4,13 +4,13 @@ using DorreTia.Monitor;
 using DorreTia.Utility;
 using System.Reflection;
 
-namespace B
+namespace DDMextension.Utility
 {
     /// <summary>
     /// Maps a pointer position at a window edge to the picture-by-picture sub-window that should
     /// become active, then writes that choice to the monitor.
     /// </summary>
-    class Br
+    class PxPActiveWindowSwitcher
     {
         /// <summary>
         /// Sentinel for "no target window". It must stay different from every real PxPSplit value,
@@ -19,15 +19,15 @@ namespace B
         private const InputSelectStructure.PxPSplit NoSplit = (InputSelectStructure.PxPSplit)int.MinValue;
 
         /// <summary>
-        /// Created lazily on the first call to A() and reused for every later call.
+        /// Created lazily on the first call to GetInstance() and reused for every later call.
         /// </summary>
-        private static Br instance;
+        private static PxPActiveWindowSwitcher instance;
 
-        public static Br A()
+        public static PxPActiveWindowSwitcher GetInstance()
         {
             if (instance == null)
             {
-                instance = new Br();
+                instance = new PxPActiveWindowSwitcher();
             }
             return instance;
         }
@@ -36,13 +36,13 @@ namespace B
         /// Called with the monitor under the current window and the edge region the pointer
         /// reached. The monitor is only written to when a target sub-window is found.
         /// </summary>
-        internal void A(MonitorInfo monitorInfo, DDMextension.Utility.PointLocationInRect pointLocation)
+        internal void SwitchActiveWindow(MonitorInfo monitorInfo, DDMextension.Utility.PointLocationInRect pointLocation)
         {
             // Without monitor info there is no input or split to read, so the call is logged and
             // nothing is sent.
             if (monitorInfo == null)
             {
-                Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.CurrentWindowMonitorInfoIsNull, nameof(Br), MethodBase.GetCurrentMethod().Name));
+                Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.CurrentWindowMonitorInfoIsNull, nameof(PxPActiveWindowSwitcher), MethodBase.GetCurrentMethod().Name));
                 return;
             }
 
@@ -53,7 +53,7 @@ namespace B
             InputSelectStructure.PxPSplit result = NoSplit;
             Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.CurrentWindowObjInfo, new object[]
             {
-                typeof(Br).Name,
+                typeof(PxPActiveWindowSwitcher).Name,
                 MethodBase.GetCurrentMethod().Name,
                 num,
                 currentPxPSplit,
@@ -64,7 +64,7 @@ namespace B
             // method returns before any USB swap or VCP write.
             if (MonitorCapabilities.IsCurrentSplitInAAMode(monitorInfo, currentPxPSplit))
             {
-                Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.CurrentWindowSourceIsInAAMode, typeof(Br).Name, MethodBase.GetCurrentMethod().Name));
+                Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.CurrentWindowSourceIsInAAMode, typeof(PxPActiveWindowSwitcher).Name, MethodBase.GetCurrentMethod().Name));
                 return;
             }
 
@@ -123,7 +123,7 @@ namespace B
                 }
             }
 
-            Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.ChangeSplitWindowParam, typeof(Br).Name, MethodBase.GetCurrentMethod().Name, result));
+            Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.ChangeSplitWindowParam, typeof(PxPActiveWindowSwitcher).Name, MethodBase.GetCurrentMethod().Name, result));
             // int.MinValue marks "nothing to write". It stays set both when no split was chosen
             // and when the chosen split is not one of _1 to _4.
             int value = int.MinValue;
@@ -154,14 +154,14 @@ namespace B
                 // the monitor keeps its previous active window.
                 if (!DorreTia.CLI.SetVCP(monitorInfo, VcpTypes.VCP_PXP_ACTIVE_WINDOW, value))
                 {
-                    Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.ChangeSplitWindowIsFaild, typeof(Br).Name, MethodBase.GetCurrentMethod().Name, value.ToString()));
+                    Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.ChangeSplitWindowIsFaild, typeof(PxPActiveWindowSwitcher).Name, MethodBase.GetCurrentMethod().Name, value.ToString()));
                 }
             }
             else
             {
                 // This line is reached both for layouts that give no target and for edge regions
                 // that the tables do not list.
-                Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.ChangeSplitWindowNoMatchSplit, typeof(Br).Name, MethodBase.GetCurrentMethod().Name));
+                Logger.LogLine(LogLevel.Info, string.Format(SimpleMonitoring.ChangeSplitWindowNoMatchSplit, typeof(PxPActiveWindowSwitcher).Name, MethodBase.GetCurrentMethod().Name));
             }
         }
 
