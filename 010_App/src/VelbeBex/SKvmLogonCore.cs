@@ -1738,11 +1738,11 @@ namespace VelbeBex
         void IClusterOperations.SetActiveMonitor(int position) => ChangeActiveByHotkey(position);
         void IClusterOperations.SendClusterCommand(string clientId, BaseClusterCommand cmd) => Send(clientId, cmd);
         BaseClusterCommand IClusterOperations.QueueClusterCommand(string clientId, BaseClusterCommand cmd) => SendAndWaitResponse(clientId, cmd);
-        void IClusterOperations.RemoveClient(string clientId) => Disconnect(clientId);
-        void IClusterOperations.ConnectClient(string clientId) => Leave(clientId);
+        void IClusterOperations.DisconnectClient(string clientId) => Disconnect(clientId);
+        void IClusterOperations.LeaveClient(string clientId) => Leave(clientId);
         void IClusterOperations.StopService() => ForceStop();
         /// <summary>Called with the text of a message for the user.</summary>
-        void IClusterOperations.DisconnectClient(string notice) => RaiseNotification(notice);
+        void IClusterOperations.RaiseNotification(string notice) => RaiseNotification(notice);
         /// <summary>The logon core keeps no scan results.</summary>
         List<FoundClient> IClusterOperations.GetFoundClients() => new List<FoundClient>();
         void IClusterOperations.RegisterRemoteConnection(string clientId, IRemoteConnection connection) => SetRemoteConnection(clientId, connection);
@@ -1760,7 +1760,7 @@ namespace VelbeBex
         /// The client is a member of this cluster: its key may connect (authenticators), and an
         /// invite from it is one from a cluster this machine is already in (ConnectionSession).
         /// </summary>
-        bool IClusterOperations.CanJoinCluster(string clientId)
+        bool IClusterOperations.IsClusterMember(string clientId)
         {
             lock (SyncLocks.CLUSTER)
             {

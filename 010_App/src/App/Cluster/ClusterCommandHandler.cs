@@ -345,19 +345,19 @@ namespace App.Cluster
             }
             else if (command.SourceClientId == command.DisconnectClientId)
            {
-                this._core.RemoveClient(command.DisconnectClientId);
+                this._core.DisconnectClient(command.DisconnectClientId);
                 return BaseCommandFactory.CreateAck(id);
             }
 
             this._core.IsClientOnline(command.DisconnectClientId);
-            this._core.RemoveClient(command.DisconnectClientId);
+            this._core.DisconnectClient(command.DisconnectClientId);
             return BaseCommandFactory.CreateAck(id);
         }
 
         private BaseClusterCommand HandleLeave(ulong id, CommandLeave command)
        {
             Logger.LogInfo(StringResources.GetString310() + Logger.BuildPrivacyText(new PrivacyValue[] { new PrivacyValue(PrivacyType.ClientID, command.LeaveClientId) }));
-            this._core.ConnectClient(command.LeaveClientId);
+            this._core.LeaveClient(command.LeaveClientId);
             return null;
         }
 

@@ -167,7 +167,7 @@ internal class ClusterEventHandler
 
     public void OnSessionRefresh(object sender, EventArgs args)
     {
-        this._core.RemoveClient(this._core.GetLocalClient().ClientId);
+        this._core.DisconnectClient(this._core.GetLocalClient().ClientId);
         this._core.ShowHotkeyEditor();
     }
 

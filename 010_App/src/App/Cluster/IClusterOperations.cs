@@ -38,13 +38,13 @@ internal interface IClusterOperations {
      /// </summary>
      BaseClusterCommand QueueClusterCommand(string _clientId, BaseClusterCommand _cmd);
 
-     void RemoveClient(string _message);
+     void DisconnectClient(string _clientId);
 
-     void ConnectClient(string _message);
+     void LeaveClient(string _clientId);
 
      void StopService();
 
-     void DisconnectClient(string _clientId);
+     void RaiseNotification(string _notice);
 
      List<FoundClient> GetFoundClients();
 
@@ -83,7 +83,7 @@ internal interface IClusterOperations {
 
      bool IsReady();
 
-     bool CanJoinCluster(string _clientId);
+     bool IsClusterMember(string _clientId);
 
      void ResetCluster();
 

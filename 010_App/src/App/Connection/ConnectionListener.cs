@@ -97,7 +97,7 @@ namespace App.Connection
                 displayMessage = displayMessage ?? StringResources.GetString21();
                 displayMessage = displayMessage?.Replace(StringResources.NetworkWritePortKey(), _core.NetworkWritePort.ToString());
                 displayMessage = displayMessage?.Replace(StringResources.NetworkPortKey(), _core.NetworkPort.ToString());
-                _core.DisconnectClient(displayMessage);
+                _core.RaiseNotification(displayMessage);
                 return false;
             }
         }

@@ -127,7 +127,7 @@ internal class ConnectionSession {
 
         // The order sets priority. A resume in progress wins over every other error, and a
         // matching system id is rejected only when the client id does not also match.
-        var isAlreadyConnected = _core.CanJoinCluster(commandInvite.ClientId);
+        var isAlreadyConnected = _core.IsClusterMember(commandInvite.ClientId);
         var isDuplicateSystemId = commandInvite.SystemIds.Contains(_core.GetCluster().Local.SystemClientId) &&
                                   !_core.GetCluster().isSystem;
         var isDuplicateClientId = commandInvite.ClientIds.Contains(_core.GetCluster().Local.ClientId);

@@ -74,7 +74,7 @@ namespace App.Connection
         {
             string publicKeyID = StringResources.GetString21();
             var result = _authorizedKeysStore.TryGetIdentity(identity, identityBase64, ref publicKeyID);
-            var ownKey = _core.CanJoinCluster(publicKeyID);
+            var ownKey = _core.IsClusterMember(publicKeyID);
             return result && ownKey;
         }
 

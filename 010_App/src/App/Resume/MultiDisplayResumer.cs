@@ -196,7 +196,7 @@ namespace App.Resume {
 					{
 						return finish();
 					}
-					_core.DisconnectClient(StringResources.RK());
+					_core.RaiseNotification(StringResources.RK());
 					_mdrcs = mdrcs;
 					_core.ClearSessions();
 					AutoConnectResult autoConnectResult = nextClientOrRetry();
@@ -210,7 +210,7 @@ namespace App.Resume {
 							// The resolved text may be null; the null-conditional keeps the
 							// Replace from throwing.
 							text = text?.Replace(StringResources.RL(), autoConnectResult.ClusterName);
-							_core.DisconnectClient(text);
+							_core.RaiseNotification(text);
 						}
 						catch
 						{
@@ -221,7 +221,7 @@ namespace App.Resume {
 					{
 						try
 						{
-							_core.DisconnectClient(StringResources.RM());
+							_core.RaiseNotification(StringResources.RM());
 							_core.SaveSettings();
 						}
 						catch
@@ -560,7 +560,7 @@ namespace App.Resume {
 					catch (SKvmException.ClientNotExistException)
 					{
 						Logger.LogDebug(StringResources.mL());
-						_core.DisconnectClient(StringResources.ml());
+						_core.RaiseNotification(StringResources.ml());
 						_core.RenameCluster(_core.GetCluster().ClusterId);
 						return resumeOthers();
 					}
@@ -658,7 +658,7 @@ namespace App.Resume {
 			catch (SKvmException.ClientNotExistException)
 			{
 				Logger.LogDebug(StringResources.mL());
-				_core.DisconnectClient(StringResources.ml());
+				_core.RaiseNotification(StringResources.ml());
 				_core.RenameCluster(_core.GetCluster().ClusterId);
 				return resumeOthers();
 			}

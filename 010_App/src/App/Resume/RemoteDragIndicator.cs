@@ -84,7 +84,7 @@ namespace App.Resume
             if (!Enable)
             {
                 Logger.LogDebug(StringResources.qc());
-                _remoteOp.DisconnectClient(StringResources.mR());
+                _remoteOp.RaiseNotification(StringResources.mR());
                 return null;
             }
             Logger.LogDebug(StringResources.qD() + x + StringResources.GetString170() + y);
