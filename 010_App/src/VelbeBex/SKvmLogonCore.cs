@@ -1734,19 +1734,19 @@ namespace VelbeBex
         void IClusterOperations.StartDrag(DragData dropItem) => StartDragOnActive(dropItem);
         void IClusterOperations.SendKeyboardCommand(CommandKeyboard.Types.SubType subtype, Keys key) => RedirectKeyToActive(subtype, key);
         void IClusterOperations.SendMouseCommand(CommandMouse.Types.SubType subtype, int dx, int dy, int delta) => RedirectMouseToActive(subtype, dx, dy, delta);
-        void IClusterOperations.SetClientCursorPosition(string clientId, float startPercentX, float startPercentY) => ChangeActiveByMouseCrossing(clientId, startPercentX, startPercentY);
-        void IClusterOperations.SetActiveMonitor(int position) => ChangeActiveByHotkey(position);
+        void IClusterOperations.ChangeActiveByMouseCrossing(string clientId, float startPercentX, float startPercentY) => ChangeActiveByMouseCrossing(clientId, startPercentX, startPercentY);
+        void IClusterOperations.ChangeActiveByHotkey(int position) => ChangeActiveByHotkey(position);
         void IClusterOperations.SendClusterCommand(string clientId, BaseClusterCommand cmd) => Send(clientId, cmd);
-        BaseClusterCommand IClusterOperations.QueueClusterCommand(string clientId, BaseClusterCommand cmd) => SendAndWaitResponse(clientId, cmd);
+        BaseClusterCommand IClusterOperations.SendAndWaitResponse(string clientId, BaseClusterCommand cmd) => SendAndWaitResponse(clientId, cmd);
         void IClusterOperations.DisconnectClient(string clientId) => Disconnect(clientId);
         void IClusterOperations.LeaveClient(string clientId) => Leave(clientId);
-        void IClusterOperations.StopService() => ForceStop();
+        void IClusterOperations.ForceStop() => ForceStop();
         /// <summary>Called with the text of a message for the user.</summary>
         void IClusterOperations.RaiseNotification(string notice) => RaiseNotification(notice);
         /// <summary>The logon core keeps no scan results.</summary>
         List<FoundClient> IClusterOperations.GetFoundClients() => new List<FoundClient>();
         void IClusterOperations.RegisterRemoteConnection(string clientId, IRemoteConnection connection) => SetRemoteConnection(clientId, connection);
-        void IClusterOperations.AddDiscoveredClient(IPEndPoint remoteEp, string remoteClientId) => StartDirect(remoteEp, remoteClientId);
+        void IClusterOperations.StartDirectConnection(IPEndPoint remoteEp, string remoteClientId) => StartDirect(remoteEp, remoteClientId);
         void IClusterOperations.UpdateClusterStateWithEndPoint(ClusterState state, ClusterData data, IPEndPoint preferredLocalEp) => SetCluster(state, data, preferredLocalEp);
         void IClusterOperations.UpdateClusterState(ClusterState state, ClusterData data) => UpdateClusterAll(state, data);
         void IClusterOperations.SetClusterState(ClusterState state) => UpdateClusterState(state);
@@ -1755,7 +1755,7 @@ namespace VelbeBex
         /// <summary>A member that is online: the local client, or a remote with a live connection.</summary>
         bool IClusterOperations.HasClient(string clientId) => IsOnline(clientId);
         /// <summary>The cluster has a live connection to some remote.</summary>
-        bool IClusterOperations.IsReady() => IsCurrentClusterOnline();
+        bool IClusterOperations.IsCurrentClusterOnline() => IsCurrentClusterOnline();
         /// <summary>
         /// The client is a member of this cluster: its key may connect (authenticators), and an
         /// invite from it is one from a cluster this machine is already in (ConnectionSession).
@@ -1768,19 +1768,19 @@ namespace VelbeBex
             }
         }
         void IClusterOperations.ResetCluster() => resetCluster();
-        void IClusterOperations.ReleaseResources() => SyncHotkey();
+        void IClusterOperations.SyncHotkey() => SyncHotkey();
         /// <summary>After a display change or a lost connection the peers get this machine's state.</summary>
-        void IClusterOperations.StartService() => SyncState();
-        void IClusterOperations.Refresh() => SyncAll();
+        void IClusterOperations.SyncState() => SyncState();
+        void IClusterOperations.SyncAll() => SyncAll();
         void IClusterOperations.Pause() => Suspend();
-        SecurityBase IClusterOperations.GetSessionToken() => GetSecurityManager();
-        void IClusterOperations.SetAutoConnect(string remoteClientId, bool requestRelay, bool scanAll) => SetSecureConnected(remoteClientId, requestRelay, scanAll);
+        SecurityBase IClusterOperations.GetSecurityManager() => GetSecurityManager();
+        void IClusterOperations.SetSecureConnected(string remoteClientId, bool requestRelay, bool scanAll) => SetSecureConnected(remoteClientId, requestRelay, scanAll);
         void IClusterOperations.SetExpiryDate(DateTime validTime) => SecurityLock(validTime);
         void IClusterOperations.ShowSettingsWindow() => SecurityUnlock();
-        void IClusterOperations.ApplySecuritySettings(SKvmSecurityForUi security) => UpdateSecurityUI(security);
+        void IClusterOperations.UpdateSecurityUI(SKvmSecurityForUi security) => UpdateSecurityUI(security);
         /// <summary>After joining a single-display cluster the positions are exchanged.</summary>
-        void IClusterOperations.LockSecurityUi() => SyncSingleDisplayPositions();
-        string IClusterOperations.GetCurrentStatus() => GetMonitorDeviceName();
+        void IClusterOperations.SyncSingleDisplayPositions() => SyncSingleDisplayPositions();
+        string IClusterOperations.GetMonitorDeviceName() => GetMonitorDeviceName();
         int IClusterOperations.GetConnectionCount()
         {
             lock (SyncLocks.CLUSTER)
@@ -1796,42 +1796,42 @@ namespace VelbeBex
             }
         }
         /// <summary>Called wherever a screen edge may have moved: positions, members, connections, displays.</summary>
-        void IClusterOperations.ClearHotkeys() => UpdateBoundary();
-        void IClusterOperations.Initialize() => UpdateUI();
-        void IClusterOperations.Restart() => DoUpdateUI();
-        void IClusterOperations.CloseAllWindows() => HandleIdentify();
+        void IClusterOperations.UpdateBoundary() => UpdateBoundary();
+        void IClusterOperations.UpdateUI() => UpdateUI();
+        void IClusterOperations.DoUpdateUI() => DoUpdateUI();
+        void IClusterOperations.HandleIdentify() => HandleIdentify();
         void IClusterOperations.ReportError(ErrorType error) => HandleNotifyError(error);
-        void IClusterOperations.ScheduleRefresh() => SyncHotkey();
-        void IClusterOperations.AddCluster(Common.Cluster cluster) => SaveCluster(cluster);
+        void IClusterOperations.SendHotkeysToAll() => SyncHotkey();
+        void IClusterOperations.SaveCluster(Common.Cluster cluster) => SaveCluster(cluster);
         long IClusterOperations.GetClusterTimestamp(string clusterId) => getClusterTimestamp(clusterId);
         bool IClusterOperations.IsClientInCluster(string clusterId, string clientId) => isClientExsist(clusterId, clientId);
         void IClusterOperations.RemoveCluster(string clusterId) => RemoveClusterWithId(clusterId);
-        void IClusterOperations.SaveRecentClusters() => SaveCluster(_cluster);
-        void IClusterOperations.ApplySettings(ISKvmSettings settings) => CheckPrivacyFlag(settings);
-        Exception IClusterOperations.BuildError(string clientId, bool isUserActive, bool inviteClientFlag) => Reconnect(clientId, isUserActive, inviteClientFlag);
+        void IClusterOperations.SaveCurrentCluster() => SaveCluster(_cluster);
+        void IClusterOperations.CheckPrivacyFlag(ISKvmSettings settings) => CheckPrivacyFlag(settings);
+        Exception IClusterOperations.Reconnect(string clientId, bool isUserActive, bool inviteClientFlag) => Reconnect(clientId, isUserActive, inviteClientFlag);
         void IClusterOperations.ApplyHotkeys(List<HotkeyInfo> hotkeyInfos) => TryToUpdateHotkeys(hotkeyInfos);
-        void IClusterOperations.ConnectToEndPoint(IPEndPoint ep) => CheckNetworkChanged(ep);
-        void IClusterOperations.SelectCluster(string clientId) => TrySyncClipboard(clientId);
+        void IClusterOperations.CheckNetworkChanged(IPEndPoint ep) => CheckNetworkChanged(ep);
+        void IClusterOperations.TrySyncClipboard(string clientId) => TrySyncClipboard(clientId);
         void IClusterOperations.StartDiscovery() => StartListen();
         void IClusterOperations.StopDiscovery() => StopListen();
-        void IClusterOperations.ResumeSessions() => CancelResume();
-        void IClusterOperations.ClearSessions() => cancelretry();
-        void IClusterOperations.ShowHotkeyEditor() => CheckContentTransferSFTP();
-        void IClusterOperations.HideHotkeyEditor() => CheckPreferCluster();
-        BaseClusterCommand IClusterOperations.CreateClusterCommand(string clientId) => getDisConnctCmd(clientId);
+        void IClusterOperations.CancelResume() => CancelResume();
+        void IClusterOperations.CancelRetry() => cancelretry();
+        void IClusterOperations.CheckContentTransferSFTP() => CheckContentTransferSFTP();
+        void IClusterOperations.CheckPreferCluster() => CheckPreferCluster();
+        BaseClusterCommand IClusterOperations.CreateDisconnectCommand(string clientId) => getDisConnctCmd(clientId);
         void IClusterOperations.AddRecentCluster(SkvmRecentCluster recentCluster) => LoadRecentCluster(recentCluster);
-        void IClusterOperations.SaveSettings() => LoadRecentClusterOne();
+        void IClusterOperations.LoadRecentClusterOne() => LoadRecentClusterOne();
         bool IClusterOperations.IsConnected() => IsClusterOnline();
         /// <summary>
         /// The setup goes to NewConnect with the key path arguments, which carry the client and
         /// cluster ids of the resume (the logon core makes no new connections).
         /// </summary>
-        Exception IClusterOperations.StartClusterSetup(IPAddress address, SetupType type, bool overwriteWarnings, bool skipLBTest, CancellationTokenSource ctsCancelTask, bool isFirstTimeSetup, bool isForAuthentication, string userKeyPath, string systemKeyPath) =>
+        Exception IClusterOperations.NewConnect(IPAddress address, SetupType type, bool overwriteWarnings, bool skipLBTest, CancellationTokenSource ctsCancelTask, bool isFirstTimeSetup, bool isForAuthentication, string userKeyPath, string systemKeyPath) =>
             NewConnect(address, type, overwriteWarnings, skipLBTest, ctsCancelTask, isFirstTimeSetup, userKeyPath, systemKeyPath);
-        void IClusterOperations.RenameCluster(string clusterId) => LoadRecentClusterWithId(clusterId);
-        string IClusterOperations.ResolveClusterName(string resourceName) => FindResourceString(resourceName);
+        void IClusterOperations.CancelRetryForCluster(string clusterId) => LoadRecentClusterWithId(clusterId);
+        string IClusterOperations.FindResourceString(string resourceName) => FindResourceString(resourceName);
         /// <summary>Called with the network interface that scans go out on.</summary>
-        void IClusterOperations.SetLocalClientName(string networkInterfaceId) => scanNetworkInterfaceId = networkInterfaceId;
+        void IClusterOperations.SetScanNetworkInterfaceId(string networkInterfaceId) => scanNetworkInterfaceId = networkInterfaceId;
         void IClusterOperations.Shutdown() => Stop();
 
         #endregion

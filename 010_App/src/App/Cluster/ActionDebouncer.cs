@@ -8,7 +8,7 @@ using Resources;
 namespace App.Cluster;
 
 /// <summary>
-/// Process-wide singleton that collapses bursts of Enqueue calls into one _core.Restart call run
+/// Process-wide singleton that collapses bursts of Enqueue calls into one _core.DoUpdateUI call run
 /// after the interval has passed quietly.
 /// </summary>
 internal class ActionDebouncer
@@ -67,7 +67,7 @@ internal class ActionDebouncer
         _core = core;
         _lock = new();
         _started = false;
-        _debounceAction = _core.Restart;
+        _debounceAction = _core.DoUpdateUI;
         _interval = interval;
     }
 

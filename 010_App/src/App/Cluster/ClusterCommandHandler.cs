@@ -173,7 +173,7 @@ namespace App.Cluster
 
         private BaseClusterCommand HandleIdentify(ulong id)
        {
-            this._core.CloseAllWindows();
+            this._core.HandleIdentify();
             return BaseCommandFactory.CreateAck(id);
         }
 
@@ -187,7 +187,7 @@ namespace App.Cluster
        {
             Logger.LogDebug(StringResources.GetString302() + command);
             this._core.UpdateClusterState(command.ClusterState, command.ClusterData);
-            this._core.Initialize();
+            this._core.UpdateUI();
             CoreServiceImpl coreService = _core as CoreServiceImpl;
             coreService?.RefreshState();
             return null;
@@ -197,7 +197,7 @@ namespace App.Cluster
        {
             Logger.LogDebug(StringResources.GetString303() + command);
             this._core.SetClusterState(command.ClusterState);
-            this._core.Initialize();
+            this._core.UpdateUI();
             CoreServiceImpl coreService = _core as CoreServiceImpl;
             coreService?.RefreshState();
             return null;
@@ -207,7 +207,7 @@ namespace App.Cluster
        {
             Logger.LogDebug(StringResources.GetString304() + command);
             this._core.SetClusterData(command.ClusterData);
-            this._core.Initialize();
+            this._core.UpdateUI();
             CoreServiceImpl coreService = _core as CoreServiceImpl;
             coreService?.RefreshState();
             return null;
@@ -245,20 +245,20 @@ namespace App.Cluster
                {
                     if (command.Reason == CommandSetActive.Types.ActiveReason.ChangeSource)
                    {
-                        CursorPositioner.PlaceCursor(this._core.GetCurrentStatus(), this._shareMouseServiceConnection);
+                        CursorPositioner.PlaceCursor(this._core.GetMonitorDeviceName(), this._shareMouseServiceConnection);
                     }
                     else
                    {
-                        CursorPositioner.PlaceCursor(this._core.GetCurrentStatus(), this._cluster, command.StartPercentX, command.StartPercentY, this._shareMouseServiceConnection);
+                        CursorPositioner.PlaceCursor(this._core.GetMonitorDeviceName(), this._cluster, command.StartPercentX, command.StartPercentY, this._shareMouseServiceConnection);
                     }
                 }
                 ulong term = command.Term > this._cluster.ActiveTerm ? command.Term : this._cluster.ActiveTerm;
                 this._cluster.SetActive(term + 1, command.ToClientId);
             }
-            this._core.Initialize();
+            this._core.UpdateUI();
             if(command.Reason == CommandSetActive.Types.ActiveReason.Hotkey && !String.IsNullOrEmpty(localClientId) && !String.IsNullOrEmpty(activeClientId) && !String.IsNullOrEmpty(toClientId) && localClientId == activeClientId && localClientId != toClientId) {
     
-                this._core.SelectCluster(toClientId);
+                this._core.TrySyncClipboard(toClientId);
             }
             return null;
         }
@@ -450,8 +450,8 @@ namespace App.Cluster
            {
                 cluster.UpdateSingleDisplayClientPosition(command.ClientId, command.Positions[0]);
             }
-            this._core.ClearHotkeys();
-            this._core.Initialize();
+            this._core.UpdateBoundary();
+            this._core.UpdateUI();
         }
 
         private void HandleUpdatePbpPositions(CommandUpdatePbpPositions command)

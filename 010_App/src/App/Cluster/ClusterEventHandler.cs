@@ -88,7 +88,7 @@ internal class ClusterEventHandler
             if (_shareMouseServiceConnection == null) { InputSimulator.HideCursor(); }
         }
 
-        this._core.Initialize();
+        this._core.UpdateUI();
     }
 
     public void OnArrangementChanged(object sender, VelbeBex.Common.Cluster cluster)
@@ -106,9 +106,9 @@ internal class ClusterEventHandler
     {
         this._remoteConnectionManager.Remove(clientId);
         this.SelectFallbackActiveClient();
-        this._core.Initialize();
-        this._core.ClearHotkeys();
-        this._core.ShowHotkeyEditor();
+        this._core.UpdateUI();
+        this._core.UpdateBoundary();
+        this._core.CheckContentTransferSFTP();
     }
 
     /// <summary>
@@ -149,12 +149,12 @@ internal class ClusterEventHandler
     public void OnRemoteConnectionClosed(VelbeBex.Net.IRemoteConnection connection)
     {
         this._remoteConnectionManager.RemoveConnection(connection);
-        this._core.ScheduleRefresh();
+        this._core.SendHotkeysToAll();
         this.SelectFallbackActiveClient();
-        this._core.StartService();
+        this._core.SyncState();
 
-        this._core.Initialize();
-        this._core.ClearHotkeys();
+        this._core.UpdateUI();
+        this._core.UpdateBoundary();
         Logger.LogDebug(StringResources.GetString294() + $"{connection.IsDisconnect}");
 
         // Retry to reconnect peer client.
@@ -162,13 +162,13 @@ internal class ClusterEventHandler
         {
             this._remoteConnectionManager.RetryToReconnect(connection.ClientId);
         }
-        this._core.ShowHotkeyEditor();
+        this._core.CheckContentTransferSFTP();
     }
 
     public void OnSessionRefresh(object sender, EventArgs args)
     {
         this._core.DisconnectClient(this._core.GetLocalClient().ClientId);
-        this._core.ShowHotkeyEditor();
+        this._core.CheckContentTransferSFTP();
     }
 
     public void OnDisplayChanged(object sender, VelbeBex.Common.DisplayChangedItem changedItems)
@@ -192,7 +192,7 @@ internal class ClusterEventHandler
             VelbeBex.Common.Proto.BaseClusterCommand command = null;
             lock (SyncLocks.CLUSTER)
             {
-                // Returning here also skips the hotkey clear and Initialize at the end.
+                // Returning here also skips the UpdateBoundary and UpdateUI at the end.
                 if (_cluster == null) { return; }
 
                 _cluster.UpdateSingleDisplayLocalClientPosition(_systemManager.PbpWindow);
@@ -204,8 +204,8 @@ internal class ClusterEventHandler
 
             _remoteConnectionManager.SendAll(command);
 
-            _core.ScheduleRefresh();
-            _core.StartService();
+            _core.SendHotkeysToAll();
+            _core.SyncState();
         }
 
         // Layout 0 is treated as no PbP split; a main source change in single-display setup resets
@@ -241,14 +241,14 @@ internal class ClusterEventHandler
 
         if (check(VelbeBex.Common.DisplayChangedItem.MonitorsChanged, changedItems))
         {
-            _core.SaveRecentClusters();
+            _core.SaveCurrentCluster();
 
-            _core.ScheduleRefresh();
-            _core.StartService();
+            _core.SendHotkeysToAll();
+            _core.SyncState();
         }
 
-        _core.ClearHotkeys();
-        _core.Initialize();
+        _core.UpdateBoundary();
+        _core.UpdateUI();
     }
 
     public void OnClusterRefreshed(object sender, EventArgs args)
@@ -294,12 +294,12 @@ internal class ClusterEventHandler
             }
         }
 
-        _core.ClearHotkeys();
-        _core.Initialize();
+        _core.UpdateBoundary();
+        _core.UpdateUI();
     }
     public void OnRemoteStatusChanged(object sender, string clientId)
     {
-        _core.ShowHotkeyEditor();
+        _core.CheckContentTransferSFTP();
     }
     public void OnRemoteConnected(object sender, string clientId)
     {

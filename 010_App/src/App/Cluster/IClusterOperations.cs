@@ -26,23 +26,22 @@ internal interface IClusterOperations {
 
      void SendMouseCommand(CommandMouse.Types.SubType _subtype, int _param1, int _param2, int _param3);
 
-     void SetClientCursorPosition(string _clientId, float _scrollX, float _scrollY);
+     void ChangeActiveByMouseCrossing(string _clientId, float _startPercentX, float _startPercentY);
 
-     void SetActiveMonitor(int _sourceMonitorId);
+     void ChangeActiveByHotkey(int _position);
 
      void SendClusterCommand(string _clientId, BaseClusterCommand _cmd);
 
      /// <summary>
-     /// Unlike SendClusterCommand, this returns a command, so callers can keep a handle on what was
-     /// queued.
+     /// Unlike SendClusterCommand, this waits for the client's response and returns it.
      /// </summary>
-     BaseClusterCommand QueueClusterCommand(string _clientId, BaseClusterCommand _cmd);
+     BaseClusterCommand SendAndWaitResponse(string _clientId, BaseClusterCommand _cmd);
 
      void DisconnectClient(string _clientId);
 
      void LeaveClient(string _clientId);
 
-     void StopService();
+     void ForceStop();
 
      void RaiseNotification(string _notice);
 
@@ -56,7 +55,7 @@ internal interface IClusterOperations {
 
      void RegisterRemoteConnection(string _clientId, IRemoteConnection _connection);
 
-     void AddDiscoveredClient(IPEndPoint _endPoint, string _description);
+     void StartDirectConnection(IPEndPoint _endPoint, string _remoteClientId);
 
      bool IsClientOnline(string _clientId);
 
@@ -81,51 +80,51 @@ internal interface IClusterOperations {
 
      bool HasClient(string _clientId);
 
-     bool IsReady();
+     bool IsCurrentClusterOnline();
 
      bool IsClusterMember(string _clientId);
 
      void ResetCluster();
 
-     void ReleaseResources();
+     void SyncHotkey();
 
-     void StartService();
+     void SyncState();
 
-     void Refresh();
+     void SyncAll();
 
      void Pause();
 
-     global::App.Connection.SecurityBase GetSessionToken();
+     global::App.Connection.SecurityBase GetSecurityManager();
 
-     void SetAutoConnect(string _clientId, bool _skipWarnAboutWrongArrangement, bool _allowRetry);
+     void SetSecureConnected(string _clientId, bool _requestRelay, bool _scanAll);
 
      void SetExpiryDate(DateTime _launchTime);
 
      void ShowSettingsWindow();
 
-     void ApplySecuritySettings(SKvmSecurityForUi _security);
+     void UpdateSecurityUI(SKvmSecurityForUi _security);
 
-     void LockSecurityUi();
+     void SyncSingleDisplayPositions();
 
-     string GetCurrentStatus();
+     string GetMonitorDeviceName();
 
      int GetConnectionCount();
 
      int GetClientCount();
 
-     void ClearHotkeys();
+     void UpdateBoundary();
 
-     void Initialize();
+     void UpdateUI();
 
-     void Restart();
+     void DoUpdateUI();
 
-     void CloseAllWindows();
+     void HandleIdentify();
 
      void ReportError(ErrorType _error);
 
-     void ScheduleRefresh();
+     void SendHotkeysToAll();
 
-     void AddCluster(Cluster _cluster);
+     void SaveCluster(Cluster _cluster);
 
      /// <summary>
      /// A long timestamp per cluster id; the result for an unknown id is left to the
@@ -133,25 +132,24 @@ internal interface IClusterOperations {
      /// </summary>
      long GetClusterTimestamp(string _clusterid);
 
-     bool IsClientInCluster(string _clusterid, string _nameShouldNotBe);
+     bool IsClientInCluster(string _clusterid, string _clientId);
 
      void RemoveCluster(string _clusterid);
 
-     void SaveRecentClusters();
+     void SaveCurrentCluster();
 
-     void ApplySettings(ISKvmSettings _settings);
+     void CheckPrivacyFlag(ISKvmSettings _settings);
 
      /// <summary>
-     /// Returns the exception instead of throwing it; the two flags default to false, so the extra
-     /// checks run only on request.
+     /// Returns the exception instead of throwing it; the two flags default to false.
      /// </summary>
-     global::System.Exception BuildError(string _message, bool _checkServiceIsRunning = false, bool _checkMonitorCount = false);
+     global::System.Exception Reconnect(string _clientId, bool _isUserActive = false, bool _inviteClientFlag = false);
 
      void ApplyHotkeys(List<HotkeyInfo> _hotkeyInfo);
 
-     void ConnectToEndPoint(IPEndPoint _endPoint);
+     void CheckNetworkChanged(IPEndPoint _endPoint);
 
-     void SelectCluster(string _message);
+     void TrySyncClipboard(string _clientId);
 
      List<SkvmRecentCluster> GetRecentClusters();
 
@@ -159,33 +157,33 @@ internal interface IClusterOperations {
 
      void StopDiscovery();
 
-     void ResumeSessions();
+     void CancelResume();
 
-     void ClearSessions();
+     void CancelRetry();
 
-     void ShowHotkeyEditor();
+     void CheckContentTransferSFTP();
 
-     void HideHotkeyEditor();
+     void CheckPreferCluster();
 
-     BaseClusterCommand CreateClusterCommand(string _clientId);
+     BaseClusterCommand CreateDisconnectCommand(string _clientId);
 
      void AddRecentCluster(SkvmRecentCluster _skvmRecentCluster);
 
-     void SaveSettings();
+     void LoadRecentClusterOne();
 
      bool IsConnected();
 
      /// <summary>
      /// Returns an Exception rather than throwing; every parameter after the setup type is
-     /// optional, and the key paths default to empty strings.
+     /// optional, and the client and cluster ids default to empty strings.
      /// </summary>
-     global::System.Exception StartClusterSetup(IPAddress _address, SetupType _type, bool _overwriteWarnings = false, bool skipLBTest = false, System.Threading.CancellationTokenSource ctsCancelTask = null, bool _isFirstTimeSetup = false, bool isForAuthentication = default (bool), string userKeyPath = "", string systemKeyPath = "");
+     global::System.Exception NewConnect(IPAddress _address, SetupType _type, bool _isUserActive = false, bool _inviteClientFlag = false, System.Threading.CancellationTokenSource ctsCancelTask = null, bool _isResume = false, bool isForAuthentication = default (bool), string _clientId = "", string _clusterId = "");
 
-     void RenameCluster(string _registerId);
+     void CancelRetryForCluster(string _clusterId);
 
-     string ResolveClusterName(string _registerId);
+     string FindResourceString(string _resourceName);
 
-     void SetLocalClientName(string _message);
+     void SetScanNetworkInterfaceId(string _networkInterfaceId);
 
      void Shutdown();
 }

@@ -58,7 +58,7 @@ namespace App.Connection
 
                     return BaseCommandFactory.A(b.Id, cluster.ClusterId, cluster.Local.ClientId,
                         item1, item2, cluster.IsActive(),
-                        GetActiveClientAddress(cluster), core.IsReady());
+                        GetActiveClientAddress(cluster), core.IsCurrentClusterOnline());
                 }
 
             return BaseCommandFactory.A(b.Id, ErrorType.BadProtocol, StringResources.GetString21(), StringResources.GetString21());

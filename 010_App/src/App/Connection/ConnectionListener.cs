@@ -72,10 +72,10 @@ namespace App.Connection
             {
                 // RX accepts on NetworkPort, which the dialer uses for the stream it reads from.
                 // TX accepts on NetworkWritePort, which the dialer uses for the stream it writes
-                // to. Both use the same session token.
-                _securedListenerRX = new DevTunnelsSshListener(IPAddress.Any, _core.NetworkPort, _core.GetSessionToken(), null);
+                // to. Both use the same security manager.
+                _securedListenerRX = new DevTunnelsSshListener(IPAddress.Any, _core.NetworkPort, _core.GetSecurityManager(), null);
                 _securedListenerRX.Start();
-                _securedListenerTX = new DevTunnelsSshListener(IPAddress.Any, _core.NetworkWritePort, _core.GetSessionToken(), null);
+                _securedListenerTX = new DevTunnelsSshListener(IPAddress.Any, _core.NetworkWritePort, _core.GetSecurityManager(), null);
                 _securedListenerTX.Start();
                 _cts = new CancellationTokenSource();
                 Loop();
@@ -93,7 +93,7 @@ namespace App.Connection
                 {
                     Logger.LogError(stopError, "Stopping port listener RX");
                 }
-                var displayMessage = _core.ResolveClusterName("cluster-listener-port-inuse");
+                var displayMessage = _core.FindResourceString("cluster-listener-port-inuse");
                 displayMessage = displayMessage ?? StringResources.GetString21();
                 displayMessage = displayMessage?.Replace(StringResources.NetworkWritePortKey(), _core.NetworkWritePort.ToString());
                 displayMessage = displayMessage?.Replace(StringResources.NetworkPortKey(), _core.NetworkPort.ToString());

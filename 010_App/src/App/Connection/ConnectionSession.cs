@@ -104,7 +104,7 @@ internal class ConnectionSession {
     }
 
     private void Listen(Stream streamServerRead, Stream streamClientRead) {
-        _core.ConnectToEndPoint(_localEp);
+        _core.CheckNetworkChanged(_localEp);
         var command = streamServerRead.ReadCommand();
         Logger.LogDebug($"Cancel connection [{_no}] with read stream [{streamServerRead}] - command: {command}");
 
@@ -141,10 +141,10 @@ internal class ConnectionSession {
             WriteError(streamClientRead, id, ErrorType.DuplicateSystemId);
         }
         else {
-            // Existing sessions are resumed and cleared before Ok is sent, so the setup exchange
-            // starts from an empty session set.
-            _core.ResumeSessions();
-            _core.ClearSessions();
+            // A resume in progress and pending connection retries are cancelled before Ok is
+            // sent, so neither runs during the setup exchange.
+            _core.CancelResume();
+            _core.CancelRetry();
             var response = id.CreateOkResponse();
             Logger.LogDebug($"Connection [{_no}] send Ok: {streamClientRead}");
             streamClientRead.SendCommand(response);

@@ -149,7 +149,7 @@ namespace App.Connection
                     Stop();
                     DateTime lockTime = DateTime.Now;
                     lockTime = lockTime.AddDays(1);
-                    _core.ApplySecuritySettings(new SKvmSecurityForUi(SKvmSecurityForUi.SecurityAction.UDPFlood,lockTime));
+                    _core.UpdateSecurityUI(new SKvmSecurityForUi(SKvmSecurityForUi.SecurityAction.UDPFlood,lockTime));
                     ErrorLock?.Invoke(this,lockTime);
                 }
                 catch (Exception ex)
@@ -175,7 +175,7 @@ namespace App.Connection
                 var cluster = _core.GetCluster();
                 resp = PongBuilder.A(t, localc.ClientId, localc.ClientName,
                     cluster.ClusterId, cluster.ClusterName,
-                    _core.IsReady(), IsSameMonitor(r));
+                    _core.IsCurrentClusterOnline(), IsSameMonitor(r));
             }
 
             try

@@ -339,7 +339,7 @@ namespace App.Connection
         {
             Logger.LogDebug(StringResources.GetString1469() + Logger.BuildPrivacyText(new PrivacyValue[] { new PrivacyValue(PrivacyType.ClientID, clientId) }));
             BaseClusterCommand clusterCommand = BaseCommandFactory.BuildSshCopyId(GetIdentityText() , _core.GetLocalClient().ClientId, allKnownHost);
-            BaseClusterCommand response = _core.QueueClusterCommand(clientId, clusterCommand);
+            BaseClusterCommand response = _core.SendAndWaitResponse(clientId, clusterCommand);
             if (response != null && response.Type == BaseClusterCommand.Types.Type.SshCopyIdResponse)
             {
                 Logger.LogDebug(StringResources.GetString1470() + Logger.BuildPrivacyText(new PrivacyValue[] { new PrivacyValue(PrivacyType.ClientID, clientId) }));
@@ -435,7 +435,7 @@ namespace App.Connection
         {
             Logger.LogDebug(StringResources.GetString1478() + Logger.BuildPrivacyText(new PrivacyValue[] { new PrivacyValue(PrivacyType.ClientID, remoteClientId) }));
             BaseClusterCommand clusterCommand = BaseCommandFactory.BuildSshCopyId(sshAuthorizedKeys, _core.GetLocalClient().ClientId , false);
-            BaseClusterCommand response = _core.QueueClusterCommand(remoteClientId, clusterCommand);
+            BaseClusterCommand response = _core.SendAndWaitResponse(remoteClientId, clusterCommand);
             if (response == null || response.Type != BaseClusterCommand.Types.Type.SshCopyIdResponse)
             {
                 Logger.LogError(StringResources.GetString1479() + clusterCommand.Id + StringResources.GetString1480() + Logger.BuildPrivacyText(new PrivacyValue[] { new PrivacyValue(PrivacyType.ClientID, remoteClientId) }));
@@ -460,7 +460,7 @@ namespace App.Connection
             while (trytimes > 0)
             {
                 trytimes--;
-                response = _core.QueueClusterCommand(clientId, clusterCommand);
+                response = _core.SendAndWaitResponse(clientId, clusterCommand);
                 if (response != null && response.Type == BaseClusterCommand.Types.Type.SshKeyScanResponse)
                 {
                     Logger.LogDebug(StringResources.GetString1482() + Logger.BuildPrivacyText(new PrivacyValue[] { new PrivacyValue(PrivacyType.ClientID, clientId) }));

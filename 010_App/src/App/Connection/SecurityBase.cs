@@ -272,6 +272,6 @@ internal abstract class SecurityBase
 
     public virtual void NotifyUi(SKvmSecurityForUi result)
     {
-        _core.ApplySecuritySettings(result);
+        _core.UpdateSecurityUI(result);
     }
 }

@@ -71,7 +71,7 @@ namespace App.Resume
                 var protocalDiff = cluster.GetLatestProtocolVersion().Item1 !=
                                    r.Client.ProtocolMajorVersion;
                 var isFirstClient = !cluster.InCluster;
-                var existFirstClient = core.IsReady();
+                var existFirstClient = core.IsCurrentClusterOnline();
                 var hasResumeRequest = !String.IsNullOrEmpty(r.ResumeClusterId);
                 var isSystemClientIdDuplay =
                     cluster.getAllSystemClientIds().Contains(r.Client
@@ -155,10 +155,10 @@ namespace App.Resume
 
                 var conn = new RemoteConnection(remoteIp, s, w, true);
                 core.RegisterRemoteConnection(clientId, conn);
-                core.ScheduleRefresh();
+                core.SendHotkeysToAll();
                 NotifyClients(core, clientId);
                 cluster.SetActive(cluster.ActiveTerm, cluster.ActiveClientId);
-                core.Initialize();
+                core.UpdateUI();
 
                 cluster.ClearEmptyHotkeys();
 
@@ -187,7 +187,7 @@ namespace App.Resume
                     core.SendClusterCommand(id, n); //issue state and data by command ClusterCommand with Data attached 
             }
 
-            core.AddCluster(core.GetCluster());
+            core.SaveCluster(core.GetCluster());
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace App.Resume
                 core.SetClusterState(r.ClusterState);
                 var rmc = new RemoteConnection(remoteIp, w, s, false);
                 core.RegisterRemoteConnection(r.ClientId, rmc);
-                core.SetAutoConnect(r.ClientId, true, true);
+                core.SetSecureConnected(r.ClientId, true, true);
                 var (item1, item2) = core.GetClusterStateAndData();
                 var lclCS = item1;
                 var localClientId = core.GetCluster().Local.ClientId;
@@ -247,12 +247,12 @@ namespace App.Resume
                             var rep = new IPEndPoint(
                                 IPAddress.Parse(rc.IpAddress),
                                 core.NetworkPort);
-                            core.AddDiscoveredClient(rep, rc.ClientId);
+                            core.StartDirectConnection(rep, rc.ClientId);
                         }
                     }
                 }
 
-                core.ReleaseResources();
+                core.SyncHotkey();
             }
             else // if the request is just a simple join request
             {
@@ -260,7 +260,7 @@ namespace App.Resume
                 core.SetSetupType(r.ClusterState.Setup);
                 var rmc = new RemoteConnection(remoteIp, w, s, false);
                 core.RegisterRemoteConnection(r.ClientId, rmc);
-                core.SetAutoConnect(r.ClientId, true, true); 
+                core.SetSecureConnected(r.ClientId, true, true); 
                 var localClientId = core.GetCluster().Local.ClientId;
 
                 foreach (var rc in r.ClusterState.Clients)
@@ -271,7 +271,7 @@ namespace App.Resume
                     {
                         var rep = new IPEndPoint(IPAddress.Parse(rc.IpAddress),
                             core.NetworkPort); 
-                        core.AddDiscoveredClient(rep, rc.ClientId);
+                        core.StartDirectConnection(rep, rc.ClientId);
                     }
                 }
 
@@ -281,7 +281,7 @@ namespace App.Resume
             if (core.GetCluster().Setup == SetupType.SingleDisplay || 
                 core.GetCluster().Setup == SetupType.Pbp)
             {
-                core.LockSecurityUi();
+                core.SyncSingleDisplayPositions();
             }
         }
     }

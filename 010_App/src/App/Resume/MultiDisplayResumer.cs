@@ -198,7 +198,7 @@ namespace App.Resume {
 					}
 					_core.RaiseNotification(StringResources.RK());
 					_mdrcs = mdrcs;
-					_core.ClearSessions();
+					_core.CancelRetry();
 					AutoConnectResult autoConnectResult = nextClientOrRetry();
 					// A non-blank ClusterName only comes from repaint, that is, after at least one
 					// successful connect.
@@ -206,7 +206,7 @@ namespace App.Resume {
 					{
 						try
 						{
-							string text = _core.ResolveClusterName(StringResources.Rk());
+							string text = _core.FindResourceString(StringResources.Rk());
 							// The resolved text may be null; the null-conditional keeps the
 							// Replace from throwing.
 							text = text?.Replace(StringResources.RL(), autoConnectResult.ClusterName);
@@ -222,7 +222,7 @@ namespace App.Resume {
 						try
 						{
 							_core.RaiseNotification(StringResources.RM());
-							_core.SaveSettings();
+							_core.LoadRecentClusterOne();
 						}
 						catch
 						{
@@ -349,7 +349,7 @@ namespace App.Resume {
 			}
 			if (_needScannedFlag)
 			{
-				_core.SetLocalClientName(_networkInterfaceId);
+				_core.SetScanNetworkInterfaceId(_networkInterfaceId);
 			}
 		}
 
@@ -547,11 +547,11 @@ namespace App.Resume {
 					IPEndPoint iPEndPoint = new IPEndPoint(foundClient.IpAddress, _port);
 					try
 					{
-						_core.GetSessionToken().ApplySetup(SetupType.MultipleDisplays);
-						Exception ex = _core.StartClusterSetup(iPEndPoint.Address, SetupType.MultipleDisplays, false, false, _cts, true, true, foundClient.ClientId, foundClient.ClusterId);
+						_core.GetSecurityManager().ApplySetup(SetupType.MultipleDisplays);
+						Exception ex = _core.NewConnect(iPEndPoint.Address, SetupType.MultipleDisplays, false, false, _cts, true, true, foundClient.ClientId, foundClient.ClusterId);
 						if (ex != null)
 						{
-							// StartClusterSetup reports failure as a returned exception; it is
+							// NewConnect reports failure as a returned exception; it is
 							// rethrown so the typed catches below handle it.
 							throw ex;
 						}
@@ -561,7 +561,7 @@ namespace App.Resume {
 					{
 						Logger.LogDebug(StringResources.mL());
 						_core.RaiseNotification(StringResources.ml());
-						_core.RenameCluster(_core.GetCluster().ClusterId);
+						_core.CancelRetryForCluster(_core.GetCluster().ClusterId);
 						return resumeOthers();
 					}
 					catch (SKvmException.AlreadyConnectedException)
@@ -640,7 +640,7 @@ namespace App.Resume {
 			IPEndPoint iPEndPoint = new IPEndPoint(foundClient.IpAddress, _port);
 			try
 			{
-				_core.GetSessionToken().ApplySetup(SetupType.MultipleDisplays);
+				_core.GetSecurityManager().ApplySetup(SetupType.MultipleDisplays);
 				_core.GetCluster();
 				// A peer that already has a remote connection counts as connected without a new
 				// setup.
@@ -648,7 +648,7 @@ namespace App.Resume {
 				{
 					return SKvmDidConnectIp(iPEndPoint);
 				}
-				Exception ex = _core.StartClusterSetup(iPEndPoint.Address, SetupType.MultipleDisplays, false, true, _cts, true, true, foundClient.ClientId, StringResources.GetString21());
+				Exception ex = _core.NewConnect(iPEndPoint.Address, SetupType.MultipleDisplays, false, true, _cts, true, true, foundClient.ClientId, StringResources.GetString21());
 				if (ex != null)
 				{
 					throw ex;
@@ -659,7 +659,7 @@ namespace App.Resume {
 			{
 				Logger.LogDebug(StringResources.mL());
 				_core.RaiseNotification(StringResources.ml());
-				_core.RenameCluster(_core.GetCluster().ClusterId);
+				_core.CancelRetryForCluster(_core.GetCluster().ClusterId);
 				return resumeOthers();
 			}
 			catch (SKvmException.AlreadyConnectedException)

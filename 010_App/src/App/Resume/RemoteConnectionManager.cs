@@ -99,7 +99,7 @@ namespace App.Resume
                 endPoint.Port = f.NetworkWritePort;
                 SshNetClient sshNetClient =
                     new SshNetClient(endPoint,
-                        f.GetSessionToken());
+                        f.GetSecurityManager());
                 // Each channel gets up to 5000 ms to connect; any failure throws instead of
                 // returning a half-built pair.
                 if (!sshNetClient.Connect(TimeSpan.FromMilliseconds(5000.0), e.KnownHostOnly))
@@ -115,7 +115,7 @@ namespace App.Resume
                 {
                     sshNetClient =
                         new SshNetClient(endPoint,
-                            f.GetSessionToken());
+                            f.GetSecurityManager());
                     if (!sshNetClient.Connect(TimeSpan.FromMilliseconds(5000.0), e.KnownHostOnly))
                     {
                         throw new Exception($"{StringResources.RF()}{sshNetClient}");
@@ -129,7 +129,7 @@ namespace App.Resume
 
                 // Reports the local endpoint of the first channel, so the peer can tie the two
                 // channels together. It runs only after the second channel connects.
-                f.ConnectToEndPoint(localIpEndpoint);
+                f.CheckNetworkChanged(localIpEndpoint);
                 SshNetStream item = new SshNetStream(sshNetClient);
                 return (result, item);
             }
@@ -370,7 +370,7 @@ namespace App.Resume
 
                 }
 
-                if (_core.IsReady())
+                if (_core.IsCurrentClusterOnline())
                 {
                     if (ct.IsCancellationRequested)
                     {
@@ -656,8 +656,8 @@ namespace App.Resume
                             break;
                         }
                         Logger.LogDebug($"{Logger.BuildPrivacyText(new PrivacyValue[] { new PrivacyValue(PrivacyType.ClientID, clientId) })}{StringResources.Ri()}");
-                        _core.BuildError(clientId,false,false);
-                        // The check is repeated after BuildError so a reconnect made by that call
+                        _core.Reconnect(clientId,false,false);
+                        // The check is repeated after Reconnect so a reconnect made by that call
                         // ends the loop at once.
                         if (_connections.ContainsKey(clientId) && !_connections[clientId].IsClose())
                         {
@@ -718,7 +718,7 @@ namespace App.Resume
                     //只能在已连接的情况下使用
                     connection.IsDisconnect = true;
                     Logger.LogDebug($"{StringResources.oy()}{Logger.BuildPrivacyText(new PrivacyValue[] { new PrivacyValue(PrivacyType.ClientID, clientId) })}");
-                    BaseClusterCommand cmd = _core.CreateClusterCommand(connection.LocalClientId);
+                    BaseClusterCommand cmd = _core.CreateDisconnectCommand(connection.LocalClientId);
                     // The peer is told, and the reply waited for, before the link is closed.
                     connection.SendAndWaitResponse(cmd);
                     connection.Close();

@@ -67,7 +67,7 @@ namespace App.Resume
                     // after every attempt.
                     var writeSetting = RemoteEp;
                     writeSetting.Port = _core.NetworkWritePort;
-                    var client = new SshNetClient(writeSetting, _core.GetSessionToken());
+                    var client = new SshNetClient(writeSetting, _core.GetSecurityManager());
                     if (!client.Connect(ConnectionTimings.SSH_CONNECT_TIMEOUT, true))
                     {
                         throw new Exception($"connecting to primary port {client}");
@@ -83,7 +83,7 @@ namespace App.Resume
 
                     var readSetting = RemoteEp;
                     readSetting.Port = _core.NetworkPort;
-                    client = new SshNetClient(readSetting, _core.GetSessionToken());
+                    client = new SshNetClient(readSetting, _core.GetSecurityManager());
                     if (!client.Connect(ConnectionTimings.SSH_CONNECT_TIMEOUT, true))
                     {
                         throw new Exception($"connecting to primary port {client}");
@@ -173,9 +173,9 @@ namespace App.Resume
         {
             var connection = new RemoteConnection(RemoteEp, clientRead, fromServer, true);
             _core.RegisterRemoteConnection(_remoteClientId, connection);
-            // Once this is registered, auto-connect for this remote is turned off so no second
-            // dial is started for a peer that is already connected.
-            _core.SetAutoConnect(_remoteClientId, false, false);
+            // Once this is registered, the security manager exchanges keys with this remote over
+            // it (for this remote only, not all known hosts).
+            _core.SetSecureConnected(_remoteClientId, false, false);
             return;
         }
 

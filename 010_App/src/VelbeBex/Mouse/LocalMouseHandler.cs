@@ -119,7 +119,7 @@ namespace VelbeBex.Mouse
                 InputSimulator.SendKeyDown(27);
                 InputSimulator.SendKeyUp(27);
             }
-            _core.SetClientCursorPosition(result.NewClientId, result.StartPercentX, result.StartPercentY);
+            _core.ChangeActiveByMouseCrossing(result.NewClientId, result.StartPercentX, result.StartPercentY);
             if (dragData != null)
             {
                 _dragHandler.SendDragData(dragData);

@@ -185,7 +185,7 @@ namespace VelbeBex.FileTransfer.Download
             var overwriteAll = false;
             try
             {
-                var security = _core.GetSessionToken();
+                var security = _core.GetSecurityManager();
                 sftp = new SftpClient(SshNetClient.CreateConnectionInfo(request.Host, _port, security, ConnectionTimings.SSH_CONNECT_TIMEOUT));
                 SshNetClient.CheckHostKey(sftp, request.Host, _port, security, true);
                 sftp.Connect();

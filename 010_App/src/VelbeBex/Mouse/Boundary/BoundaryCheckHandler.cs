@@ -28,7 +28,7 @@ namespace VelbeBex.Mouse.Boundary
             // setup works on the derived data without holding that lock.
             lock (SyncLocks.CLUSTER)
             {
-                clusterData = ClusterDataForBoundary.From(cluster, core.GetCurrentStatus(), core.IsClientOnline);
+                clusterData = ClusterDataForBoundary.From(cluster, core.GetMonitorDeviceName(), core.IsClientOnline);
             }
             try
             {
