@@ -61,15 +61,15 @@ namespace DDM2._0_UX
             // the policy expects.
             int size = Marshal.SizeOf(typeof(PROCESS_MITIGATION_REDIRECTION_TRUST_POLICY));
 
-            // If the redirection-trust policy cannot be set, only a message is shown. All the
-            // later constructor work is then skipped: path and signature checks, ProgramData
-            // setup, render mode and the pointer switch.
+            // If the redirection-trust policy cannot be set, a message is shown. The later
+            // constructor work runs either way: path and signature checks, ProgramData setup,
+            // render mode and the pointer switch.
             if (!SetProcessMitigationPolicy(ProcessRedirectionTrustPolicy, ref policy, (uint)size))
             {
                 int win32Error = Marshal.GetLastWin32Error();
                 System.Windows.Forms.MessageBox.Show($"Failed to set process mitigation policy :{win32Error}");
             }
-            else
+
             {
 
                 ProgramDataHandler.CheckPth();
