@@ -41,6 +41,23 @@ public class AppInputTests
         Assert.Null(DragData.From(new CommandStartDrag { ClusterId = "cluster" }));
     }
 
+    [Fact]
+    public void TheFileServerSendsTheDraggedFilesAndNoOther()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "dragged");
+        var server = new FileDownloadServer(null);
+        server.SetWhiteListPaths(new List<FileItem>
+        {
+            new FileItem { Path = Path.Combine(folder, "report.docx"), isDirectory = false },
+            new FileItem { Path = Path.Combine(folder, "photos"), isDirectory = true },
+        });
+
+        // GetResponse sends a file only past this check (its log lines reach the hidden table).
+        Assert.True(server.IsInWhiteListPaths(Path.Combine(folder, "report.docx"), out _));
+        Assert.True(server.IsInWhiteListPaths(Path.Combine(folder, "photos", "a.jpg"), out _));
+        Assert.False(server.IsInWhiteListPaths(Path.Combine(folder, "other.docx"), out _));
+    }
+
     /// <summary>
     /// J7: this PC's clipboard goes to the peer as the command it applies; an empty one sends
     /// nothing.

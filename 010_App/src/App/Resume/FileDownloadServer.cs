@@ -13,6 +13,7 @@ namespace App.Resume;
 internal class FileDownloadServer : IDownloadServer
 {
     private bool Enable = false;
+    private List<FileItem> _whiteListPaths = new List<FileItem>();
     private readonly IClusterOperations _remoteOp;
 
     public FileDownloadServer(IClusterOperations remoteOp)
@@ -51,6 +52,9 @@ internal class FileDownloadServer : IDownloadServer
         try
         {
             Logger.LogDebug($"[文件传输] 开始获取{cId}所需文件。来源目标客户端：{Logger.BuildPrivacyText(new[] { new PrivacyValue(PrivacyType.ClientID, requestClientId) })}，文件路径：{filePath}");
+            // 只发送拖放时共享的文件或共享文件夹下的文件
+            if (!IsInWhiteListPaths(filePath, out _))
+                return BaseCommandFactory.CreateFileResponse(cId, ErrorType.UnknownError);
 
             // 从目标文件路径读取文件成字节数组
             var fileBytes = File.ReadAllBytes(filePath);
@@ -71,11 +75,17 @@ internal class FileDownloadServer : IDownloadServer
 
     public void SetWhiteListPaths(List<FileItem> paths)
     {
+        _whiteListPaths = paths ?? new List<FileItem>();
     }
 
     public bool IsInWhiteListPaths(string path, out int reason)
     {
         reason = 0;
-        return true;
+        string fullPath = string.IsNullOrEmpty(path) ? null : Path.GetFullPath(path);
+        if (fullPath != null && _whiteListPaths.Exists(p => p?.Path != null && (string.Equals(fullPath, Path.GetFullPath(p.Path), StringComparison.OrdinalIgnoreCase)
+                || (p.isDirectory && fullPath.StartsWith(Path.TrimEndingDirectorySeparator(Path.GetFullPath(p.Path)) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)))))
+            return true;
+        reason = 3;
+        return false;
     }
 }
