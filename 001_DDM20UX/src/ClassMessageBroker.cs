@@ -91,7 +91,7 @@ namespace DDM2._0_UX
 
                     // A worker is started only when none is recorded. A running worker picks up
                     // this request on its next pass.
-                    if (task == null) task = Task.Factory.StartNew(() => VcpDequeue());
+                    lock (locker) { if (task == null) task = Task.Factory.StartNew(() => VcpDequeue()); }
                     break;
                 case MessageTypes.VcpCommand_Get:
                     VcpStruct vcpGet = (VcpStruct)packet;
@@ -99,7 +99,7 @@ namespace DDM2._0_UX
 
                     CheckQueue(vcpGet);
                     Logger.LogLine(LogLevel.Debug, $"[Publish_GetSetVcp] VcpCommand: mode:Get, vcptype:{vcpGet.vcptype}");
-                    if (task == null) task = Task.Factory.StartNew(() => VcpDequeue());
+                    lock (locker) { if (task == null) task = Task.Factory.StartNew(() => VcpDequeue()); }
                     break;
             }
         }
@@ -119,7 +119,7 @@ namespace DDM2._0_UX
             Logger.LogLine(LogLevel.Debug, $"[Publish_SetVcp] mode:Set, vcptype:{vcptype_}, setval:{setval}");
 
             CheckQueue(vcp);
-            if (task == null) task = Task.Factory.StartNew(() => VcpDequeue());
+            lock (locker) { if (task == null) task = Task.Factory.StartNew(() => VcpDequeue()); }
         }
 
         /// <summary>
@@ -140,7 +140,7 @@ namespace DDM2._0_UX
             };
             Logger.LogLine(LogLevel.Debug, $"[Publish_GetVcp] mode:Set, vcptype:{vcptype_}, SendId:{SendId}, retry:{Retry}, monitorID:{monitorID}");
             CheckQueue(vcp);
-            if (task == null) task = Task.Factory.StartNew(() => VcpDequeue());
+            lock (locker) { if (task == null) task = Task.Factory.StartNew(() => VcpDequeue()); }
         }
 
         /// <summary>
@@ -151,9 +151,9 @@ namespace DDM2._0_UX
         /// </summary>
         public static void CheckQueue(VcpStruct _vcp)
         {
-            // This lock only serialises callers of CheckQueue against each other. Enqueue and
-            // DeQueue take the separate locker.
-            lock (CheckQueueLocker)
+            // The scan takes the queue's own lock, so the worker cannot dequeue while an entry is
+            // matched or replaced.
+            lock (locker)
             {
                 bool bRemoveInQueue = false;
                 for (int i = 0; i < vcpQueue.Count; i++)
@@ -229,15 +229,20 @@ namespace DDM2._0_UX
                     VcpStruct _vcp = new VcpStruct();
 
                     // The empty check is made here, once per pass. When it sees zero items the
-                    // loop ends.
-                    if (vcpQueue.Count > 0)
+                    // loop ends and task is cleared under the same lock a publish call starts a
+                    // worker under, so no request is left without one.
+                    lock (locker)
                     {
-                        exit = false;
-                        _vcp = DeQueue();
-                    }
-                    else
-                    {
-                        exit = true;
+                        if (vcpQueue.Count > 0)
+                        {
+                            exit = false;
+                            _vcp = DeQueue();
+                        }
+                        else
+                        {
+                            exit = true;
+                            task = null;
+                        }
                     }
 
                     if (!exit)
@@ -272,11 +277,12 @@ namespace DDM2._0_UX
                     }
                 }
             }
-            catch { }
-
-            // Clearing task happens after the loop and after any exception, so a later publish can
-            // always start a worker again.
-            task = null;
+            catch
+            {
+                // After an exception task is cleared too, so a later publish can start a worker
+                // again.
+                lock (locker) task = null;
+            }
         }
 
         public static void Publish_SetMonitorIndex2Winform(int MonitorIndex)
