@@ -187,8 +187,9 @@ namespace DDM2._0_UX.ViewPage.KVM
                     break;
 
                 // The network sub-panel is built by the parent through the delegate, not in
-                // gridContent.
+                // gridContent, so the USB sub-panel is taken out.
                 case KVMType.NETWORK_KVM:
+                    Application.Current.Dispatcher.BeginInvoke(() => gridContent.Children.Clear());
                     DoDelegate(TargetJob.KVMJob, (int)DDM.KVM, (int)KVMJob.KVMContentPanel, this);
                     break;
             }
@@ -332,6 +333,8 @@ namespace DDM2._0_UX.ViewPage.KVM
 
             e.Handled = true;
             KVMSetting? setting = GetSetting();
+            if (setting == null)
+                return;
 
             if (sender is RadioButton)
             {
