@@ -101,9 +101,8 @@ internal class ScreenEdgeTracker : IGridMap {
         // 构建链表, 先找左侧
         int left = position - 1;
         int right = position + 1; 
-        // Walks outward past offline clients so the nearest online one becomes the neighbour. An
-        // online slot with a blank client id is neither linked nor stepped past, so the loop never
-        // ends on it.
+        // Walks outward past offline clients, and online slots with a blank client id, so the
+        // nearest online client becomes the neighbour.
         while (0 <= left) {
             PositionNode l = new PositionNode(left);
             l.ClientId = c.GetClientIdByMultipleDisplaysPosition(left);
@@ -113,6 +112,8 @@ internal class ScreenEdgeTracker : IGridMap {
             } else if (!string.IsNullOrWhiteSpace(l.ClientId)) {
                 l.LinkTo(this._localItem);
                 break;
+            } else {
+                left--;
             }
         }
 
@@ -128,6 +129,9 @@ internal class ScreenEdgeTracker : IGridMap {
             else if (!string.IsNullOrWhiteSpace(r.ClientId)) {
                 this._localItem.LinkTo(r);
                 break;
+            }
+            else {
+                right++;
             }
         }
         Logger.LogDebug($"{StringResources.Ox()}{this._localItem.Left?.Position}{StringResources.OY()}{this._localItem.Position}{StringResources.OY()}{this._localItem.Right?.Position}{StringResources.GetString259()}");
