@@ -289,8 +289,8 @@ namespace DDM2._0_UX.UIComponent
 
         internal String getColorMode()
         {
-            // Throws when nothing is selected.
-            return cbColorMode.SelectedItem.ToString();
+            // The mode name the item shows. Throws when nothing is selected.
+            return ((ComboBoxItem)cbColorMode.SelectedItem).Content.ToString();
         }
 
         internal void TurnOnOff(Boolean bTurnOn, Int32 Theme=0)
