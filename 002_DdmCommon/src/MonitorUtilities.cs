@@ -458,8 +458,8 @@ namespace DdmCommon
                     // No more data available
                     break;
                 }
-                // The filter keeps only bytes from '0' to '~', so the 0x0A end marker, padding and
-                // spaces inside the name are dropped, and "AB 12" reads as "AB12".
+                // The filter keeps only bytes from ' ' to '~', so the 0x0A end marker is dropped;
+                // the padding spaces after it are trimmed below, and "AB 12" keeps its space.
                 if (IsAlphanumericOrSpace(edid[index + i]))
                 {
                     // Add the byte to our buffer
@@ -475,9 +475,8 @@ namespace DdmCommon
 
         public bool IsAlphanumericOrSpace(byte b)
         {
-            // Despite the name, 0x20 (space) is outside this range, and punctuation from ':' to
-            // '~' is inside it.
-            return (b >= 0x30 && b <= 0x7E); // '0' ~ '~'
+            // Punctuation from '!' to '/' and from ':' to '~' is inside this range too.
+            return (b >= 0x20 && b <= 0x7E); // ' ' ~ '~'
         }
 
 

@@ -74,6 +74,16 @@ namespace DDM.Tests
             Assert.Empty(caps.GetSupportedValues(0x61));
         }
 
+        [Fact]
+        public void EdidModelName_KeepsTheSpacesBetweenItsWords()
+        {
+            // A monitor-name descriptor (tag FC): the name ends with 0x0A and is padded with spaces.
+            byte[] edid = new byte[] { 0x00, 0x00, 0x00, 0xFC, 0x00 }
+                .Concat(System.Text.Encoding.ASCII.GetBytes("TORRITIX U27\n ")).ToArray();
+
+            Assert.Equal("TORRITIX U27", new MonitorUtilities().GetModelNameFromEdid(edid));
+        }
+
         [Theory]
         [InlineData("vcp(10 12 60(0F (11) 12) E9)")]    // a list inside a list
         [InlineData("vcp(10 12 60(0F 11 12)")]          // vcp( never closed
