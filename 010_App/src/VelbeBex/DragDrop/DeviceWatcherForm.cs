@@ -7,23 +7,27 @@ namespace VelbeBex.DragDrop
     /// <summary>
     /// Hidden window that reports drives coming and going (WM_DEVICECHANGE): DeviceArrival and
     /// DeviceRemoved with the drive's root ("E:\"), DeviceQueryRemove when a drive is about to be
-    /// ejected. Windows sends that query only to a window holding a handle notification for the
-    /// drive, so ReigisterAll opens one per drive, and the query closes it again so the eject can go
-    /// on. The handle must exist (the form shown once) before ReigisterAll.
+    /// ejected and DeviceQueryRemoveFailed when that eject is cancelled. Windows sends the query
+    /// only to a window holding a handle notification for the drive, so ReigisterAll opens one per
+    /// drive; the query closes the drive's handle so the eject can go on, a cancelled eject opens it
+    /// again and a finished one drops the notification. The handle must exist (the form shown once)
+    /// before ReigisterAll.
     /// </summary>
     public class DeviceWatcherForm : Form
     {
         private const int WM_DEVICECHANGE = 0x0219;
         private const int DBT_DEVICEARRIVAL = 0x8000;
         private const int DBT_DEVICEQUERYREMOVE = 0x8001;
+        private const int DBT_DEVICEQUERYREMOVEFAILED = 0x8002;
         private const int DBT_DEVICEREMOVECOMPLETE = 0x8004;
         private const int DBT_DEVTYP_VOLUME = 2;
         private const int DBT_DEVTYP_HANDLE = 6;
 
-        private readonly Dictionary<nint, (SafeFileHandle File, nint Notify)> _drives = new();
+        private readonly Dictionary<nint, (SafeFileHandle File, nint Notify, string Drive)> _drives = new();
 
         public event EventHandler<string> DeviceArrival;
         public event EventHandler DeviceQueryRemove;
+        public event EventHandler DeviceQueryRemoveFailed;
         public event EventHandler<string> DeviceRemoved;
 
         public DeviceWatcherForm()
@@ -69,7 +73,7 @@ namespace VelbeBex.DragDrop
                 file.Dispose();
                 return;
             }
-            _drives[filter.Handle] = (file, notify);
+            _drives[filter.Handle] = (file, notify, drive);
         }
 
         private void Unregister(nint file)
@@ -99,6 +103,21 @@ namespace VelbeBex.DragDrop
                 else if (change == DBT_DEVICEQUERYREMOVE && type == DBT_DEVTYP_HANDLE)
                 {
                     DeviceQueryRemove?.Invoke(this, EventArgs.Empty);
+                    if (_drives.TryGetValue(Marshal.PtrToStructure<DevBroadcastHandle>(m.LParam).Handle, out var drive))
+                        drive.File.Dispose();
+                }
+                else if (change == DBT_DEVICEQUERYREMOVEFAILED && type == DBT_DEVTYP_HANDLE)
+                {
+                    nint file = Marshal.PtrToStructure<DevBroadcastHandle>(m.LParam).Handle;
+                    if (_drives.TryGetValue(file, out var drive))
+                    {
+                        Unregister(file);
+                        Register(drive.Drive);
+                    }
+                    DeviceQueryRemoveFailed?.Invoke(this, EventArgs.Empty);
+                }
+                else if (change == DBT_DEVICEREMOVECOMPLETE && type == DBT_DEVTYP_HANDLE)
+                {
                     Unregister(Marshal.PtrToStructure<DevBroadcastHandle>(m.LParam).Handle);
                 }
                 else if (change == DBT_DEVICEREMOVECOMPLETE && type == DBT_DEVTYP_VOLUME)

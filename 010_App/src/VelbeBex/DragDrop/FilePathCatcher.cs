@@ -410,6 +410,11 @@ namespace VelbeBex.DragDrop
             // drive.
             Pause();
         }
+        private void OnDeviceQueryRemoveFailed(object? sender, EventArgs e)
+        {
+            // The eject was cancelled, so the paused watchers are turned on again.
+            Continue();
+        }
         private void OnDeviceRemoved(object? sender, string newRemovedDrive)
         {
             var removedDrive = newRemovedDrive;
@@ -429,6 +434,7 @@ namespace VelbeBex.DragDrop
         {
             _deviceWatcherForm.DeviceArrival += OnDeviceArrival;
             _deviceWatcherForm.DeviceQueryRemove += OnDeviceQueryRemove;
+            _deviceWatcherForm.DeviceQueryRemoveFailed += OnDeviceQueryRemoveFailed;
             _deviceWatcherForm.DeviceRemoved += OnDeviceRemoved;
             // The form is shown briefly so it has a window handle when registering, then hidden
             // again.
@@ -440,6 +446,7 @@ namespace VelbeBex.DragDrop
         {
             _deviceWatcherForm.DeviceArrival -= OnDeviceArrival;
             _deviceWatcherForm.DeviceQueryRemove -= OnDeviceQueryRemove;
+            _deviceWatcherForm.DeviceQueryRemoveFailed -= OnDeviceQueryRemoveFailed;
             _deviceWatcherForm.DeviceRemoved -= OnDeviceRemoved;
             _deviceWatcherForm.UnregisterAll();
             _deviceWatcherForm.Hide();
