@@ -334,22 +334,25 @@ internal class SftpChannelHandler : IDisposable
       uint appendFlag = openFlags & 4U;
       try
       {
-        FileInfo fileInfo = new FileInfo(path);
-        if (readFlag > 0U && writeFlag == 0U && appendFlag == 0U)
+        try
         {
-          FileStream fileStream = fileInfo.OpenRead();
+          FileInfo fileInfo = new FileInfo(path);
+          if (readFlag > 0U && writeFlag == 0U && appendFlag == 0U)
+          {
+            FileStream fileStream = fileInfo.OpenRead();
+            this.HandleToFileStreamDictionary.Add(key, fileStream);
+          }
+          else
+          {
+            this.SendStatus(requestId, SftpStatusCode.SSH_FX_OP_UNSUPPORTED);
+            return;
+          }
+        }
+        catch (IOException)
+        {
+          FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
           this.HandleToFileStreamDictionary.Add(key, fileStream);
         }
-        else
-        {
-          this.SendStatus(requestId, SftpStatusCode.SSH_FX_OP_UNSUPPORTED);
-          return;
-        }
-      }
-      catch (IOException)
-      {
-        FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-        this.HandleToFileStreamDictionary.Add(key, fileStream);
       }
       catch (Exception ex)
       {
@@ -357,7 +360,7 @@ internal class SftpChannelHandler : IDisposable
         SftpStatusCode code;
         if (ex is ArgumentNullException || ex is ArgumentException || ex is PathTooLongException || ex is NotSupportedException)
           code = SftpStatusCode.SSH_FX_INVALID_FILENAME;
-        else if (ex is DirectoryNotFoundException)
+        else if (ex is DirectoryNotFoundException || ex is FileNotFoundException)
           code = SftpStatusCode.SSH_FX_NO_SUCH_FILE;
         else if (ex is SecurityException || ex is UnauthorizedAccessException || ex is IOException)
           code = SftpStatusCode.SSH_FX_PERMISSION_DENIED;
