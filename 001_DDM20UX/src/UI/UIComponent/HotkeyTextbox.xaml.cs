@@ -509,9 +509,9 @@ namespace DDM2._0_UX.UI.UIComponent
             InitText();
             hkDDM = ClassDDMHotKeySetting.GetInstance().DDMHotKeySettings;
             hkCur = hkDDM.GetKey(HotkeyType);
-            // A conflict is reported only if the companion rejected a key that would have been
-            // sent, using the same test as KeyUp.
-            if ((!hk.CompareKey(hkCur) || hkCur.isControl || hkCur.isShift) && !hk.CompareKey(hkSend))
+            // A conflict is reported only if the companion rejected the key KeyUp sent as new
+            // (KeyUp's test, with hkSend now holding that key).
+            if ((!hk.CompareKey(hkCur) || hkCur.isControl || hkCur.isShift) && hk.CompareKey(hkSend))
                 if (!res.bRegistryResult)
                 {
                     showconflictMsg("HKconflictMsg");
